@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Shared base type for multi-cell gifts.
+/// </summary>
+public class GiftBehaviour : BoardObject {
+
+}
