@@ -281,7 +281,7 @@ public class AlbumBehaviour : Dialog
         }
         else if (MonoSingleton<SocialController>.Instance.isUserLoggedInFacebook())
         {
-            MonoSingleton<SocialController>.Instance.directLoginWithGetSocial(_getSocialShareLink);
+            MonoSingleton<SocialController>.Instance.directLoginWithGetSocial(_getSocialShareLink, null);
         }
         else
         {
@@ -377,7 +377,7 @@ public class AlbumBehaviour : Dialog
             MonoSingleton<SocialController>.Instance.shareImageGetSocial(string.Empty, mShareTexture, delegate ()
             {
                 CameraBehaviour.UseBattery();
-            });
+            }, null);
         }, delegate () {
             if (PlayerPrefs.GetInt("FINISH_TUT_MESSAGE", 0) == 0)
             {

@@ -30,6 +30,8 @@ public class AppManager : MonoSingleton<AppManager>
 
 	private const string RECORD_FREE_STUFF_FB 	= "record_free_stuff_fb";
 	private const string RECORD_FREE_STUFF_TW 	= "record_free_stuff_tw";
+	public const string RECORD_HAVE_RATED_GAME 	= "record_have_rated_game";
+	public const string PREFAB_PATH_SIMULATION 	= "prefabs/simulation/";
 
 	[Header("STATE")]
 	[HideInInspector]

@@ -41,6 +41,50 @@ public class AtlasRegionAttacher : MonoBehaviour
         }
     }
 
+    SkeletonRenderer skeletonRenderer;
+
+    /// <summary>
+    /// Binds the attacher to the skeleton it dresses: its own renderer, or the one it was parented under.
+    /// </summary>
+    public void Setup()
+    {
+        skeletonRenderer = GetComponentInParent<SkeletonRenderer>();
+    }
+
+    /// <summary>
+    /// Shows the named atlas region in every slot of this attacher.
+    /// </summary>
+    public void SetRegion(string region)
+    {
+        foreach (var pair in attachments)
+        {
+            pair.region = region;
+        }
+        if (skeletonRenderer != null)
+        {
+            Apply(skeletonRenderer);
+        }
+    }
+
+    /// <summary>
+    /// Empties the slots of this attacher.
+    /// </summary>
+    public void ClearAttachment()
+    {
+        if (skeletonRenderer == null)
+        {
+            return;
+        }
+        foreach (var pair in attachments)
+        {
+            var slot = skeletonRenderer.skeleton.FindSlot(pair.slot);
+            if (slot != null)
+            {
+                slot.Attachment = null;
+            }
+        }
+    }
+
     /// <summary>
     /// Serializable structure associating an atlas region with a slot.
     /// </summary>

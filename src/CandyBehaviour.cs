@@ -474,7 +474,7 @@ public class CandyBehaviour : BoardObject, IHitable, ICrossable, IDownable, ISwa
 			return;
 		}
 		Singleton<SoundController>.Instance.playSound(35);
-		mBlocker.setAnim("Bento_break");
+		mBlocker.setAnim("Bento_break", false);
 		StartCoroutine(destroyBlockAnimProcess(mBlocker));
 		BoardBehaviours.Instance.removeBoardObjectFromCross(this);
 	}

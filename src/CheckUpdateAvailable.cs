@@ -29,7 +29,7 @@ public class CheckUpdateAvailable : Singleton<CheckUpdateAvailable>
         while (AppManager.mCurrentActiveDialog != null || UnboxReward.Instance != null)
             yield return null;
 
-        MonoSingleton<SimulationInstanceBehaviour>.Instance.hideUI(closeCatCount: false);
+        MonoSingleton<SimulationInstanceBehaviour>.Instance.hideUI(isHideOtherUI: false);
         AppManager.ShowForceUpdate(updateTitle, updateDesc, updateType, OnUpdateClick, OnCloseClick);
     }
 

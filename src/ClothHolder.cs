@@ -60,7 +60,7 @@ public class ClothHolder : MonoBehaviour, IDropHandler, IBeginDragHandler, IDrag
 		}
 		
 		catinfo.meowAttachHelper.SetCloth (mType, mChildID);
-		catinfo.mMeoW.meowAttachHelper.SetCloth (mType, mChildID);
+		catinfo.mMeoW.meowWearingHelper.SetCloth (mType, mChildID);
 		
 		// Writes to the cat's stored cloth dictionary; nothing here saves it.
 		catinfo.mMeoW.meowProperties.cloth [clothItem.mType] = clothItem.mID;
@@ -84,13 +84,13 @@ public class ClothHolder : MonoBehaviour, IDropHandler, IBeginDragHandler, IDrag
 			catinfo.mMeoW.meowProperties.cloth [mType] = string.Empty;
 			if (mType == "Head") {
 				catinfo.meowAttachHelper.ResetCloth (MeowSlot.Head);
-				catinfo.mMeoW.meowAttachHelper.ResetCloth (MeowSlot.Head);
+				catinfo.mMeoW.meowWearingHelper.ResetCloth (MeowSlot.Head);
 			} else if (mType == "Face") {
 				catinfo.meowAttachHelper.ResetCloth (MeowSlot.Face);
-				catinfo.mMeoW.meowAttachHelper.ResetCloth (MeowSlot.Face);
+				catinfo.mMeoW.meowWearingHelper.ResetCloth (MeowSlot.Face);
 			} else if (mType == "Neck") {
 				catinfo.meowAttachHelper.ResetCloth (MeowSlot.Neck);
-				catinfo.mMeoW.meowAttachHelper.ResetCloth (MeowSlot.Neck);
+				catinfo.mMeoW.meowWearingHelper.ResetCloth (MeowSlot.Neck);
 			} else if (mType == "Wings") {
 				catinfo.ResetWing ();
 				catinfo.mMeoW.DisableWing ();

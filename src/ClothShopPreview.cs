@@ -618,7 +618,7 @@ public class ClothShopPreview : Dialog
 		// Funds are checked and deducted here and nowhere else; OnBuySuccess assumes payment has
 		// already been made.
 		if (PlayerData.Current.diamond >= cost) {
-			Singleton<AnalyticManager>.Instance.SetDiamondUseEvent(cost, "UNLOCK_CLOTHES");
+			Singleton<AnalyticManager>.Instance.SetDiamondUseEvent(cost, "UNLOCK_CLOTHES", "NONE", "NONE");
 			PlayerData.Current.diamond -= cost;
 			OnBuySuccess ();
 		} else {
@@ -637,7 +637,7 @@ public class ClothShopPreview : Dialog
 			string skuAPBackpack = "Shop" + PreviewItem.mType + "." + PreviewItem.mID;
 			int skuBackpack = (GameModel.Instance.analyticClothesID.IndexOf (skuAPBackpack)) + 1;
 			if (skuBackpack != 0) {
-				Singleton<AnalyticManager>.Instance.SetCoinUseEvent (cost, skuBackpack.ToString(), "CLOTHES_SHOP");
+				Singleton<AnalyticManager>.Instance.SetCoinUseEvent (cost, skuBackpack.ToString(), "CLOTHES_SHOP", "NONE");
 			}
 		} else {
 			hide (false);

@@ -35,6 +35,7 @@ public class DialogClothShopBehaviour : Dialog
 		}
 	}
 
+	private const string IDLE_ANIM_NAME = "Idle";
 	public void setAnimatorIdle()
 	{
 		GetComponent<Animator> ().Play (IDLE_ANIM_NAME);

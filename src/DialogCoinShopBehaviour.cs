@@ -32,7 +32,7 @@ public class DialogCoinShopBehaviour : Dialog
             txtName.font = Singleton<FontManager>.Instance.GetFont(FontType.ChaleOne);
             AppManager.SafeSetText(txtName, Singleton<GameText>.Instance.CoinShopPackNames[i - 2]);
         }
-        var txtFree = AppManager.SafeGetChildComponent<Text>(transform, index1: 5, index2: 3);
+        var txtFree = AppManager.SafeGetChildComponent<Text>(transform, indexchild: 5, indexgrandchild: 3);
         txtFree.font = Singleton<FontManager>.Instance.GetFont(FontType.ChaleOne);
         AppManager.SafeSetText(txtFree, Singleton<GameText>.Instance.TEXT_DIALOG_FREE);
 
@@ -213,7 +213,7 @@ public class DialogCoinShopBehaviour : Dialog
         {
             // Only diamond purchases log diamond use. Rewarded coins are logged in
             // OnTouchFreePackButton instead.
-            Singleton<AnalyticManager>.Instance.SetDiamondUseEvent(diamondcost, "MORE_COINS");
+            Singleton<AnalyticManager>.Instance.SetDiamondUseEvent(diamondcost, "MORE_COINS", "NONE", "NONE");
         }
 
         PlayerData.Current.coin += coingain;

@@ -166,7 +166,7 @@ public class DialogMoreFoodBehaviour : Dialog
   	/// </summary>
   	void OnPurchaseSuccess (int diamondCost, int fistGain) 
 	{
-        AnalyticManager.Instance.SetDiamondUseEvent(diamondCost, "MORE_FISH");
+        AnalyticManager.Instance.SetDiamondUseEvent(diamondCost, "MORE_FISH", "NONE", "NONE");
 
 		PlayerData.Current.diamond -= diamondCost;
 		PlayerData.Current.fish += fistGain;

@@ -136,7 +136,7 @@ public class DialogMoreMissionBehaviour : Dialog
     }
     private void OnPurchaseSuccess (int diamondCost) 
 	{
-        AnalyticManager.Instance.SetDiamondUseEvent(diamondCost, "RECHARGE_MISSION");
+        AnalyticManager.Instance.SetDiamondUseEvent(diamondCost, "RECHARGE_MISSION", "NONE", "NONE");
 
 		// Gems are deducted before refreshFullMode and refreshBus, so the new state is already in
 		// place when the dialog closes and the save runs.

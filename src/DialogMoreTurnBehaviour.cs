@@ -174,7 +174,7 @@ public class DialogMoreTurnBehaviour : Dialog
 	
 	void OnPurchaseSuccess (int diamondCost) 
 	{
-        AnalyticManager.Instance.SetDiamondUseEvent(diamondCost, "MORE_TURNS");
+        AnalyticManager.Instance.SetDiamondUseEvent(diamondCost, "MORE_TURNS", "NONE", "NONE");
 
 		PlayerData.Current.diamond -= diamondCost;
 		GameInstanceBehaviour.Instance.updateDiamond(true);

@@ -76,19 +76,19 @@ public class GiftSlot : MonoBehaviour
             case (GiftType.Common):
                 {
                     // Box IDs are 7 for common, 8 for rare and 9 for legendary.
-                    ShopManager.Instance.InitDetail(ShopDetails.TypeItems.GiftCards, "7",
+                    ShopManager.Instance.InitDetail(ShopDetails.TypeItems.Gift, "7",
                     this.Cost, currency == EnumCurrency.Gold ? ShopDetails.Currency.Coins : ShopDetails.Currency.Diamonds, this.GitfIcon.sprite, Singleton<GameText>.Instance.TEXT_COMMON_BOX);
             }
                 break;
             case (GiftType.Legend):
                 {
-                    ShopManager.Instance.InitDetail(ShopDetails.TypeItems.GiftCards, "9",
+                    ShopManager.Instance.InitDetail(ShopDetails.TypeItems.Gift, "9",
                     this.Cost, currency == EnumCurrency.Gold ? ShopDetails.Currency.Coins : ShopDetails.Currency.Diamonds, this.GitfIcon.sprite, Singleton<GameText>.Instance.TEXT_LENGEDARY_BOX);
             }
                 break;
             case (GiftType.Rare):
                 {
-                    ShopManager.Instance.InitDetail(ShopDetails.TypeItems.GiftCards, "8",
+                    ShopManager.Instance.InitDetail(ShopDetails.TypeItems.Gift, "8",
                     this.Cost, currency == EnumCurrency.Gold ? ShopDetails.Currency.Coins : ShopDetails.Currency.Diamonds, this.GitfIcon.sprite, Singleton<GameText>.Instance.TEXT_RARE_BOX);
                 }
                 break;

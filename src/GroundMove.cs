@@ -53,7 +53,7 @@ public class GroundMove : MonoBehaviour
         // Horizontal moves under 0.2 world units are ignored so a tap does not pan.
         if (Math.Abs(mousePosition.x) < 0.2f) return;
         if (Singleton<DressingRoomBehaviour>.Instance.state !=
-            DressingRoomBehaviour.ePanelState.Hide)
+            DressingRoomBehaviour.DressingRoomState.Disappear)
             Singleton<DressingRoomBehaviour>.Instance.HidePanel();
         // Passes the offset from the press point, not the delta since the last frame.
         MonoSingleton<SimulationInstanceBehaviour>.Instance.move(mousePosition);

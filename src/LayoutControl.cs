@@ -1001,7 +1001,7 @@ public class LayoutControl : MonoBehaviour
             ids.AddRange(items.clothesID);
         for (int i = 0; i < Split.Length; i++)
         {
-            if (ids.Find((ClothesID vids) => { return vids.ID.Trim().ToLower() == Split[i].Trim().ToLower(); }) != null)
+            if (ids.Exists((ClothesID vids) => { return vids.ID.Trim().ToLower() == Split[i].Trim().ToLower(); }))
             {
                 for (int j = 0; j < transFinishItems.Length; j++)
                 {

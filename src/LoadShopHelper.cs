@@ -99,7 +99,7 @@ public class LoadShopHelper : MonoBehaviour
 			if (type != "Featured") {
 				slot.Init(item);
 			} else {
-				slot.InitFeaturedItem (item);
+				slot.Init (item);
 			}
 
 			// instantiate the prefab name clothSlot and as a child of board

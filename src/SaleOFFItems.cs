@@ -31,7 +31,7 @@ public class SaleOFFItems : MonoBehaviour
         // Removes the preview icon from the previous item before a new one loads.
         if (this.IconList != null)
         {
-            Destroy(IconList);
+            Destroy(this.IconList);
         }
 
         this.items = item;
@@ -97,7 +97,7 @@ public class SaleOFFItems : MonoBehaviour
         }
 
 
-        ShopManager.Instance.InitDetail(ShopDetails.TypeItems.Items, this.items.mID,
+        ShopManager.Instance.InitDetail(ShopDetails.TypeItems.Clothes, this.items.mID,
             this.valueSale, this.IsCoin ? ShopDetails.Currency.Coins : ShopDetails.Currency.Diamonds, this.IconList, itemName, true, this.cost);
 
 

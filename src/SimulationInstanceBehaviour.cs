@@ -1758,7 +1758,7 @@ public class SimulationInstanceBehaviour : MonoSingleton<SimulationInstanceBehav
     public void MoveToGarden(int gardenId, System.Action callbackDelay)
     {
         MoveToGarden(gardenId);
-        Run.After(0.4f, callbackDelay);
+        AppManager.Instance.SafeRunAction(callbackDelay, 0.4f);
     }
 
     /// <summary>
@@ -2625,7 +2625,7 @@ public class SimulationInstanceBehaviour : MonoSingleton<SimulationInstanceBehav
                 }, () =>
                 {
                     showUI();
-                }, order: "overlay");
+                }, sortingName: "overlay");
         }
     }
 
@@ -2808,6 +2808,6 @@ public class SimulationInstanceBehaviour : MonoSingleton<SimulationInstanceBehav
             }, () =>
             {
                 SimulationInstanceBehaviour.Instance.showUI();
-            }, Singleton<GameText>.Instance.TEXT_DIALOG_YES, Singleton<GameText>.Instance.TEXT_DIALOG_NOT_NOW, order: "overlay");
+            }, Singleton<GameText>.Instance.TEXT_DIALOG_YES, Singleton<GameText>.Instance.TEXT_DIALOG_NOT_NOW, sortingName: "overlay");
     }
 }

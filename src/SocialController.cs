@@ -112,7 +112,7 @@ public class SocialController : MonoSingleton<SocialController>
 				finalizeAction(obj: true);
 				return;
 			}
-			MonoSingleton<SimulationInstanceBehaviour>.Instance.hideUI(restoreCurrentView: false);
+			MonoSingleton<SimulationInstanceBehaviour>.Instance.hideUI(isHideOtherUI: false);
 			GetSocial.Instance.CloseView(animated: false);
 			AppManager.ShowYesNo(Singleton<GameText>.Instance.TEXT_FACEBOOK_LOGIN_REQUIRE, text, delegate
 			{
@@ -210,7 +210,7 @@ public class SocialController : MonoSingleton<SocialController>
 	private void BuySomeThing(string currency, int cost, string itemName, Action onSuccess)
 	{
 		getSocial.CloseView(animated: false);
-		MonoSingleton<SimulationInstanceBehaviour>.Instance.hideUI(restoreCurrentView: false);
+		MonoSingleton<SimulationInstanceBehaviour>.Instance.hideUI(isHideOtherUI: false);
 		string text = string.Format(Singleton<GameText>.Instance.BUY_CONFIRM_DESC, itemName, cost);
 		AppManager.ShowYesNoSmall(Singleton<GameText>.Instance.BUY_CONFIRM_TITLE, text, delegate
 		{
@@ -224,12 +224,12 @@ public class SocialController : MonoSingleton<SocialController>
 						onSuccess();
 					}
 					PlayerData.Save();
-					Singleton<AnalyticManager>.Instance.SetCoinUseEvent(cost, "GetSocialPurchase", "GETSOCIAL");
+					Singleton<AnalyticManager>.Instance.SetCoinUseEvent(cost, "GetSocialPurchase", "GETSOCIAL", "NONE");
 				}
 				else
 				{
 					getSocial.CloseView(animated: false);
-					MonoSingleton<SimulationInstanceBehaviour>.Instance.hideUI(restoreCurrentView: false);
+					MonoSingleton<SimulationInstanceBehaviour>.Instance.hideUI(isHideOtherUI: false);
 					AppManager.ShowAlert(Singleton<GameText>.Instance.TEXT_DIALOG_NOT_ENOUGH_COIN_TITLE, Singleton<GameText>.Instance.TEXT_DIALOG_NOT_ENOUGH_COIN_DESC, delegate
 					{
 						MonoSingleton<SimulationInstanceBehaviour>.Instance.OpenShop(OpenShopTo.Coin, null, delegate
@@ -250,12 +250,12 @@ public class SocialController : MonoSingleton<SocialController>
 					onSuccess();
 				}
 				PlayerData.Save();
-				Singleton<AnalyticManager>.Instance.SetDiamondUseEvent(cost, "GETSOCIAL");
+				Singleton<AnalyticManager>.Instance.SetDiamondUseEvent(cost, "GETSOCIAL", "NONE");
 			}
 			else
 			{
 				getSocial.CloseView(animated: false);
-				MonoSingleton<SimulationInstanceBehaviour>.Instance.hideUI(restoreCurrentView: false);
+				MonoSingleton<SimulationInstanceBehaviour>.Instance.hideUI(isHideOtherUI: false);
 				AppManager.ShowAlert(Singleton<GameText>.Instance.TEXT_DIALOG_NOT_ENOUGH_DIAMOND_TITLE, Singleton<GameText>.Instance.TEXT_DIALOG_NOT_ENOUGH_DIAMOND_DESC, delegate
 				{
 					MonoSingleton<SimulationInstanceBehaviour>.Instance.OpenShop(OpenShopTo.Diamond, delegate
@@ -294,11 +294,11 @@ public class SocialController : MonoSingleton<SocialController>
 			MonoSingleton<SimulationInstanceBehaviour>.Instance.turnOnNotifyNewItem();
 			AppManager.ShowAlert(Singleton<GameText>.Instance.BUY_SUCCESS_TITLE, string.Format(Singleton<GameText>.Instance.BUY_SUCCESS_DESC, nameLocalized), delegate
 			{
-				MonoSingleton<SimulationInstanceBehaviour>.Instance.UpdateCoinAndDiamond(playAnim: true);
+				MonoSingleton<SimulationInstanceBehaviour>.Instance.UpdateCoinAndDiamond(withAnim: true);
 				MonoSingleton<SimulationInstanceBehaviour>.Instance.showUI();
 			}, delegate
 			{
-				MonoSingleton<SimulationInstanceBehaviour>.Instance.UpdateCoinAndDiamond(playAnim: true);
+				MonoSingleton<SimulationInstanceBehaviour>.Instance.UpdateCoinAndDiamond(withAnim: true);
 				MonoSingleton<SimulationInstanceBehaviour>.Instance.showUI();
 			});
 		});
@@ -314,14 +314,14 @@ public class SocialController : MonoSingleton<SocialController>
 			PanelItemBehaviour.Instance.scrollRect.updateNumOfItem();
 			PanelItemBehaviour.Instance.updateNotice();
 			MonoSingleton<SimulationInstanceBehaviour>.Instance.turnOnNotifyNewItem();
-			MonoSingleton<SimulationInstanceBehaviour>.Instance.hideUI(restoreCurrentView: false);
+			MonoSingleton<SimulationInstanceBehaviour>.Instance.hideUI(isHideOtherUI: false);
 			AppManager.ShowAlert(Singleton<GameText>.Instance.BUY_SUCCESS_TITLE, string.Format(Singleton<GameText>.Instance.BUY_SUCCESS_DESC, skin), delegate
 			{
-				MonoSingleton<SimulationInstanceBehaviour>.Instance.UpdateCoinAndDiamond(playAnim: true);
+				MonoSingleton<SimulationInstanceBehaviour>.Instance.UpdateCoinAndDiamond(withAnim: true);
 				MonoSingleton<SimulationInstanceBehaviour>.Instance.showUI();
 			}, delegate
 			{
-				MonoSingleton<SimulationInstanceBehaviour>.Instance.UpdateCoinAndDiamond(playAnim: true);
+				MonoSingleton<SimulationInstanceBehaviour>.Instance.UpdateCoinAndDiamond(withAnim: true);
 				MonoSingleton<SimulationInstanceBehaviour>.Instance.showUI();
 			});
 		});
@@ -342,14 +342,14 @@ public class SocialController : MonoSingleton<SocialController>
 			PanelItemBehaviour.Instance.scrollRect.updateNumOfItem();
 			PanelItemBehaviour.Instance.updateNotice();
 			MonoSingleton<SimulationInstanceBehaviour>.Instance.turnOnNotifyNewItem();
-			MonoSingleton<SimulationInstanceBehaviour>.Instance.hideUI(restoreCurrentView: false);
+			MonoSingleton<SimulationInstanceBehaviour>.Instance.hideUI(isHideOtherUI: false);
 			AppManager.ShowAlert(Singleton<GameText>.Instance.BUY_SUCCESS_TITLE, string.Format(Singleton<GameText>.Instance.BUY_SUCCESS_DESC, nameLocalized), delegate
 			{
-				MonoSingleton<SimulationInstanceBehaviour>.Instance.UpdateCoinAndDiamond(playAnim: true);
+				MonoSingleton<SimulationInstanceBehaviour>.Instance.UpdateCoinAndDiamond(withAnim: true);
 				MonoSingleton<SimulationInstanceBehaviour>.Instance.showUI();
 			}, delegate
 			{
-				MonoSingleton<SimulationInstanceBehaviour>.Instance.UpdateCoinAndDiamond(playAnim: true);
+				MonoSingleton<SimulationInstanceBehaviour>.Instance.UpdateCoinAndDiamond(withAnim: true);
 				MonoSingleton<SimulationInstanceBehaviour>.Instance.showUI();
 			});
 		});
@@ -384,11 +384,11 @@ public class SocialController : MonoSingleton<SocialController>
 			MonoSingleton<SimulationInstanceBehaviour>.Instance.dialogPreventRayCast.SetActive(value: true);
 			AppManager.ShowAlert(Singleton<GameText>.Instance.BUY_SUCCESS_TITLE, string.Format(Singleton<GameText>.Instance.BUY_SUCCESS_DESC, itemName), delegate
 			{
-				MonoSingleton<SimulationInstanceBehaviour>.Instance.UpdateCoinAndDiamond(playAnim: true);
+				MonoSingleton<SimulationInstanceBehaviour>.Instance.UpdateCoinAndDiamond(withAnim: true);
 				MonoSingleton<SimulationInstanceBehaviour>.Instance.CheckUnboxReward();
 			}, delegate
 			{
-				MonoSingleton<SimulationInstanceBehaviour>.Instance.UpdateCoinAndDiamond(playAnim: true);
+				MonoSingleton<SimulationInstanceBehaviour>.Instance.UpdateCoinAndDiamond(withAnim: true);
 				MonoSingleton<SimulationInstanceBehaviour>.Instance.CheckUnboxReward();
 			});
 		});

@@ -8,7 +8,7 @@ public class UI_ShopDelegate : MonoBehaviour
         // close callback undoes both.
         ShopInstanceBehaviour.Instance.blackEffect.turnOn();
         ShopInstanceBehaviour.Instance.diableHUD();
-         var i = AppManager.ShowDialog<DialogCoinShopBehaviour>("prefabs/simulation/DialogCoinShop", callback: () =>
+         var i = AppManager.ShowDialog<DialogCoinShopBehaviour>("prefabs/simulation/DialogCoinShop", action: () =>
 		{
                 ShopInstanceBehaviour.Instance.blackEffect.turnOff();
                 ShopInstanceBehaviour.Instance.enableHUD();
@@ -20,7 +20,7 @@ public class UI_ShopDelegate : MonoBehaviour
     {
         ShopInstanceBehaviour.Instance.blackEffect.turnOn();
         ShopInstanceBehaviour.Instance.diableHUD();
-      AppManager.ShowDialog("prefabs/simulation/DialogDiamondShop", callback: () =>
+      AppManager.ShowDialog("prefabs/simulation/DialogDiamondShop", action: () =>
 		{
                 ShopInstanceBehaviour.Instance.blackEffect.turnOff();
                 ShopInstanceBehaviour.Instance.enableHUD();

@@ -49,9 +49,8 @@ public class UI_SimulationDelegate : MonoBehaviour
             Singleton<DressingRoomBehaviour>.Instance.DisableUI();
 
         MonoSingleton<SimulationInstanceBehaviour>.Instance.closePanelItem();
-        // The cat counter stays visible while the shop is open; showUI in the close callback
-        // restores the rest.
-        MonoSingleton<SimulationInstanceBehaviour>.Instance.hideUI(closeCatCount: false);
+        // The UI is hidden while the shop is open; showUI in the close callback restores it.
+        MonoSingleton<SimulationInstanceBehaviour>.Instance.hideUI(isHideOtherUI: false);
         Singleton<SoundController>.Instance.playButtonSound();
         MonoSingleton<SimulationInstanceBehaviour>.Instance.OpenShop(OpenShopTo.Coin, () =>
         {
@@ -70,7 +69,7 @@ public class UI_SimulationDelegate : MonoBehaviour
             Singleton<DressingRoomBehaviour>.Instance.DisableUI();
 
         MonoSingleton<SimulationInstanceBehaviour>.Instance.closePanelItem();
-        MonoSingleton<SimulationInstanceBehaviour>.Instance.hideUI(closeCatCount: false);
+        MonoSingleton<SimulationInstanceBehaviour>.Instance.hideUI(isHideOtherUI: false);
         Singleton<SoundController>.Instance.playButtonSound();
         MonoSingleton<SimulationInstanceBehaviour>.Instance.OpenShop(OpenShopTo.Diamond, () =>
         {
@@ -152,7 +151,7 @@ public class UI_SimulationDelegate : MonoBehaviour
     public void OnTouchShowShopShortcutPanel()
     {
         Singleton<SoundController>.Instance.playButtonSound();
-        MonoSingleton<SimulationInstanceBehaviour>.Instance.hideUI(closeCatCount: false);
+        MonoSingleton<SimulationInstanceBehaviour>.Instance.hideUI(isHideOtherUI: false);
         MonoSingleton<SimulationInstanceBehaviour>.Instance.OpenShop(OpenShopTo.Cats, () =>
         {
             MonoSingleton<SimulationInstanceBehaviour>.Instance.showUI();
@@ -168,7 +167,7 @@ public class UI_SimulationDelegate : MonoBehaviour
     #region Left Side UI Delegate
     public void OnTouchShowDialogMoreFood()
     {
-        MonoSingleton<SimulationInstanceBehaviour>.Instance.hideUI(closeCatCount: false);
+        MonoSingleton<SimulationInstanceBehaviour>.Instance.hideUI(isHideOtherUI: false);
         Singleton<SoundController>.Instance.playButtonSound();
         // The dialog is shown after hiding the UI and is expected to restore it when it closes.
         AppManager.ShowDialog("prefabs/simulation/DialogMoreFood");
@@ -212,7 +211,7 @@ public class UI_SimulationDelegate : MonoBehaviour
         {
             // The UI is hidden while the login prompt is up, and every branch of the prompt calls
             // showUI to restore it.
-            MonoSingleton<SimulationInstanceBehaviour>.Instance.hideUI(closeCatCount: false);
+            MonoSingleton<SimulationInstanceBehaviour>.Instance.hideUI(isHideOtherUI: false);
 
             AppManager.ShowYesNo(
                     Singleton<GameText>.Instance.TEXT_FACEBOOK_LOGIN_REQUIRE,
@@ -259,7 +258,7 @@ public class UI_SimulationDelegate : MonoBehaviour
 
     public void OnTouchGetFBRequestButton()
     {
-        MonoSingleton<SimulationInstanceBehaviour>.Instance.hideUI(closeCatCount: false);
+        MonoSingleton<SimulationInstanceBehaviour>.Instance.hideUI(isHideOtherUI: false);
         AppManager.ShowDialog("prefabs/simulation/DialogFBRequests");
         Singleton<SoundController>.Instance.playButtonSound();
     }
@@ -283,7 +282,7 @@ public class UI_SimulationDelegate : MonoBehaviour
 
     public void OnTouchOptionButton()
     {
-        MonoSingleton<SimulationInstanceBehaviour>.Instance.hideUI(closeCatCount: false);
+        MonoSingleton<SimulationInstanceBehaviour>.Instance.hideUI(isHideOtherUI: false);
         Singleton<SoundController>.Instance.playButtonSound();
         var dialog=AppManager.ShowDialog<DialogOptionBehaviour>("prefabs/simulation/DialogOption");
         // Refresh runs right after the dialog is created, so its settings match the current

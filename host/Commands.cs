@@ -1,0 +1,286 @@
+// The host's commands and scene table (the engine's part of the game): Boot starts the engine on State_Init; Run executes one command line and returns what it printed.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+namespace Host
+{
+	public static class Commands
+	{
+		// Scene objects are spec lines as in src/Resources/prefabs.txt without the path (syntax: stubs/UnityEngine/Builder.cs):
+		// `Comp,Comp` (the object is named after the first), then TAB-separated items for children, tags and serialized fields.
+		static string[] Simulation(int gardens) => new[]
+		{
+			string.Join("\t", new[] { "SimulationInstanceBehaviour",
+				"SimulationInstanceBehaviour.gardenObjects=" + gardens + "*",
+				"SimulationInstanceBehaviour.busPos=5*", "busPos0#pos=-2,-1,0", "busPos1#pos=-1,-1,0", "busPos2#pos=0,-1,0", "busPos3#pos=1,-1,0", "busPos4#pos=2,-1,0",
+				"SimulationInstanceBehaviour.cameraHolder=>/Main Camera",
+				"InventoryBadge/Count=Text", "SimulationInstanceBehaviour.inventoryNewItemText=>InventoryBadge/Count",
+				"MailBadge/Count=Text", "SimulationInstanceBehaviour.txtMail=>MailBadge/Count",
+				"FbRequestBadge/Count=Text", "SimulationInstanceBehaviour.txtFbRequest=>FbRequestBadge/Count",
+				"SocialBadge/Count=Text", "SimulationInstanceBehaviour.txtSocial=>SocialBadge/Count",
+				"GardenNameBar/GardenName=InputField", "GardenNameBar/Label=Text", "SimulationInstanceBehaviour.GardenName=>GardenNameBar/GardenName",
+				"HUD/Canvas=Canvas,GraphicRaycaster",
+				"panelMenu/Item0=", "panelMenu/Item1=", "panelMenu/Item2=", "panelMenu/Item3=",
+				"panelMenuBottom=HorizontalLayoutGroup", "panelMenuBottom/Button0=Button", "panelMenuBottom/Button1=Button", "panelMenuBottom/Button2=Button" }
+				.Concat(Enumerable.Range(0, gardens).Select(i => "gardenObjects" + i + "#pos=" + (6 * (i + 1)) + ",0,0"))),
+			"UI_SimulationDelegate", "ShopManager",
+			"Canvas,GraphicRaycaster\tDressingRoom=DressingRoomBehaviour",
+			"PanelItemBehaviour", "BathRoomService", "TouchGardenBehaviour", "EffectPool", "TalkContentManager", "OfferButtonBehaviour", "LoadSpriteFromSpriteHelper",
+			"MissionHud,Canvas\tactive=true\tMissionHud.missionLayouts=3*\tBadge/Count=Text\tMissionHud.numberOfMissionComplete=>Badge/Count",
+		};
+
+		// Scene name -> its objects, in build order (State_Init is 0; CheckUpdateAvailable expects State_Simulation at 2).
+		// State_Init's objects stand under the game's DontDestroyOnLoad init object, so they all outlive scene loads.
+		public static readonly (string Name, string[] Objects)[] Scenes =
+		{
+			("State_Init", new[] { "InitInstanceBehaviour", "AppManager", "SoundController", "EventDispatcher", "AnalyticManager", "AndroidSync",
+				"MisionControl\tMisionControl.misionData=null",
+				"MissionData\tMissionData.datasFile=@MissionData/datasFile\tMissionData.actionFile=@MissionData/actionFile\tMissionData.SpecialDataFile=@MissionData/SpecialDataFile",
+				"NewLoadingScreenBehaviour", "GlobalObjectPool", "IAPController", "SocialController", "AdsManager", "AchievementController", "DeepLinkManager", "CheckUpdateAvailable", "CoroutineHelper", "LoadSprite", "FontManager", "RestAPIHelper" }),
+			("State_Splash", new[] { "SplashScreenBehaviour\tpanelHudLogin#active=false\thudLogin#active=false\thudLogin/newGame=Button\thudLogin/loginGoogleAccount=Button" +
+				"\tSplashScreenBehaviour.newGame=>hudLogin/newGame\tSplashScreenBehaviour.loginGoogleAccount=>hudLogin/loginGoogleAccount" }),
+			("State_Simulation", Simulation(5)),
+			("State_Simulation_Sky", Simulation(3)),
+			("State_Loading", new[] { "LoadingScreenBehaviour" }),
+			("State_Empty", new string[0]),
+			("State_Game", new[] { "GameInstanceBehaviour", "BoardBehaviours", "PowerUpManager", "EffectController", "PoolController" }),
+			("State_eCards", new[] { "eCardsManager" }),
+			("State_Editor", new[] { "MapsEditor" }),
+		};
+
+		/// <summary>Set by the quit command.</summary>
+		public static bool Quit { get; private set; }
+
+		public static void Boot()
+		{
+			Quit = false;
+			Engine.Reset();
+			try { Assembly.Load("Game"); } catch (Exception) { }
+			foreach (var s in Scenes) Engine.AddScene(s.Name, s.Objects.Select(Present).Where(o => o != null).ToList());
+			// Dialogs placed in a scene wait there inactive until the code opens them.
+			Engine.StartsInactive = t => IsA(t, "Dialog");
+			SceneManager.sceneLoaded += (scene, mode) =>
+			{
+				if (scene.buildIndex == 0)
+					foreach (var g in scene.GetRootGameObjects()) if (g.GetComponent<Camera>() == null) Object.DontDestroyOnLoad(g);
+			};
+			Engine.Start("State_Init");
+		}
+
+		public static string Run(string line)
+		{
+			var old = Console.Out;
+			var w = new StringWriter();
+			Console.SetOut(w);
+			try { Execute(Split(line)); }
+			catch (Exception e) { Console.WriteLine("error: " + (e is TargetInvocationException && e.InnerException != null ? e.InnerException : e).Message); }
+			finally { Console.SetOut(old); }
+			return w.ToString();
+		}
+
+		static void Execute(List<string> a)
+		{
+			if (a.Count == 0) return;
+			switch (a[0])
+			{
+				case "frames": Engine.Frames(a.Count > 1 ? int.Parse(a[1], CultureInfo.InvariantCulture) : 1); break;
+				case "tap": Tap(string.Join(" ", a.Skip(1))); break;
+				case "drag": Drag(a[1], float.Parse(a[2], CultureInfo.InvariantCulture), a.Count > 3 ? float.Parse(a[3], CultureInfo.InvariantCulture) : 0); break;
+				case "call": Call(a[1], a[2], a.Skip(3).ToList()); break;
+				case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true)); break;
+				case "screen": Screen(); break;
+				case "prefs": foreach (var kv in PlayerPrefs.All) Console.WriteLine(kv.Key + " = " + Convert.ToString(kv.Value, CultureInfo.InvariantCulture)); break;
+				case "quit": Engine.SendToAll("OnApplicationQuit"); PlayerPrefs.Save(); Quit = true; break;
+				default: Console.WriteLine("unknown command: " + a[0]); break;
+			}
+		}
+
+		// Words split on blanks; "double quotes" keep blanks in one argument.
+		static List<string> Split(string line)
+		{
+			var r = new List<string>(); var cur = new StringBuilder(); bool q = false, any = false;
+			foreach (var ch in line.Trim())
+			{
+				if (ch == '"') { q = !q; any = true; }
+				else if (char.IsWhiteSpace(ch) && !q) { if (any) r.Add(cur.ToString()); cur.Clear(); any = false; }
+				else { cur.Append(ch); any = true; }
+			}
+			if (any) r.Add(cur.ToString());
+			return r;
+		}
+
+		static Type FindType(string name)
+		{
+			foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				Type[] ts;
+				try { ts = asm.GetTypes(); } catch (ReflectionTypeLoadException e) { ts = e.Types.Where(t => t != null).ToArray(); }
+				var t = ts.FirstOrDefault(x => x.FullName == name) ?? ts.FirstOrDefault(x => x.Name == name && !x.IsNested);
+				if (t != null) return t;
+			}
+			return null;
+		}
+
+		// The object's spec without the component types the build does not hold yet (null when none is left).
+		static string Present(string spec)
+		{
+			int tab = spec.IndexOf('\t');
+			var names = (tab < 0 ? spec : spec.Substring(0, tab)).Split(',').Where(n => FindType(n.Trim()) is Type t && typeof(Component).IsAssignableFrom(t)).ToList();
+			return names.Count == 0 ? null : string.Join(",", names) + (tab < 0 ? "" : spec.Substring(tab));
+		}
+
+		static bool IsA(Type t, string baseName) { for (; t != null; t = t.BaseType) if (t.Name == baseName) return true; return false; }
+
+		// A tap as the event system would deliver it: the button is down for one frame and up the next (Input sees both), with the pointer
+		// handlers of the object (or of the nearest parent having one), else its OnMouse* messages. With no name: a tap on the screen's centre.
+		static void Tap(string name)
+		{
+			GameObject go = null;
+			if (name.Length > 0)
+			{
+				go = Engine.Live.LastOrDefault(g => g.name == name && g.activeInHierarchy && Handler(g) != null) ?? Engine.Live.LastOrDefault(g => g.name == name && g.activeInHierarchy);
+				if (go == null) { Console.WriteLine("tap: no active object " + name); return; }
+			}
+			var screen = ScreenPoint(go);
+			var target = go != null ? Handler(go) : null;
+			var ev = new PointerEventData(EventSystem.current) { position = screen, pressPosition = screen, pointerPress = target, rawPointerPress = go, clickCount = 1, eligibleForClick = true };
+			bool any = go == null || target != null;
+			Engine.SetMouse(screen, true);
+			if (target != null) foreach (var h in target.GetComponents<IPointerDownHandler>()) h.OnPointerDown(ev);
+			else any |= Send(go, "OnMouseDown");
+			Engine.Frame();
+			Engine.SetMouse(screen, false);
+			if (target != null)
+			{
+				foreach (var h in target.GetComponents<IPointerUpHandler>()) h.OnPointerUp(ev);
+				foreach (var h in target.GetComponents<IPointerClickHandler>()) h.OnPointerClick(ev);
+			}
+			else any |= Send(go, "OnMouseUp") | Send(go, "OnMouseUpAsButton");
+			Engine.Frame();
+			if (!any) Console.WriteLine("tap: " + name + " has nothing to tap");
+		}
+
+		// A drag by (dx, dy) screen pixels from the object named NAME ("-": from the screen's centre): down, five moves, up, one frame each,
+		// with OnMouseDown/OnMouseDrag/OnMouseUp sent to the object.
+		static void Drag(string name, float dx, float dy)
+		{
+			GameObject go = name == "-" ? null : Engine.Live.LastOrDefault(g => g.name == name && g.activeInHierarchy);
+			if (go == null && name != "-") { Console.WriteLine("drag: no active object " + name); return; }
+			var start = ScreenPoint(go);
+			Engine.SetMouse(start, true);
+			Send(go, "OnMouseDown");
+			Engine.Frame();
+			for (int i = 1; i <= 5; i++)
+			{
+				Engine.SetMouse(start + new Vector3(dx, dy, 0) * (i / 5f), true);
+				Send(go, "OnMouseDrag");
+				Engine.Frame();
+			}
+			Engine.SetMouse(start + new Vector3(dx, dy, 0), false);
+			Send(go, "OnMouseUp");
+			Engine.Frame();
+		}
+
+		static Vector3 ScreenPoint(GameObject go)
+		{
+			var cam = Camera.main;
+			if (go == null || cam == null) return new Vector3(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f, 0);
+			var p = cam.WorldToScreenPoint(go.transform.position);
+			return new Vector3(p.x, p.y, 0);
+		}
+
+		static bool Send(GameObject go, string message)
+		{
+			bool any = false;
+			if (go != null)
+				foreach (var b in go.GetComponents<MonoBehaviour>())
+					if (b != null && b.isActiveAndEnabled && Engine.FindMethod(b.GetType(), message, 0) != null) { any = true; Engine.CallByName(b, message); }
+			return any;
+		}
+
+		static GameObject Handler(GameObject go)
+		{
+			for (var t = go.transform; t != null; t = t.parent)
+				if (t.GetComponents<Component>().Any(c => c is IPointerClickHandler || c is IPointerDownHandler || c is IPointerUpHandler)) return t.gameObject;
+			return null;
+		}
+
+		// Invokes a public method of the live TYPE (an active one first), or a static method, with the arguments converted.
+		static void Call(string typeName, string method, List<string> args)
+		{
+			var type = FindType(typeName);
+			if (type == null) { Console.WriteLine("call: no type " + typeName); return; }
+			object target = null;
+			if (typeof(Object).IsAssignableFrom(type)) target = Object.FindObjectOfType(type) ?? Engine.Find(type);
+			else target = type.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy)?.GetValue(null);
+			foreach (var m in type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static).Where(m => m.Name == method))
+			{
+				var ps = m.GetParameters();
+				if (args.Count > ps.Length || ps.Skip(args.Count).Any(p => !p.IsOptional)) continue;
+				if (!m.IsStatic && target == null) { Console.WriteLine("call: no live " + typeName); return; }
+				object[] values;
+				try { values = ps.Select((p, i) => i < args.Count ? Arg(args[i], p.ParameterType) : p.DefaultValue).ToArray(); }
+				catch (Exception) { continue; }
+				object r;
+				try { r = m.Invoke(m.IsStatic ? null : target, values); }
+				catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); return; }
+				if (m.ReturnType != typeof(void)) Console.WriteLine("=> " + (r == null ? "null" : Convert.ToString(r, CultureInfo.InvariantCulture)));
+				return;
+			}
+			Console.WriteLine("call: no public method " + typeName + "." + method + " taking " + args.Count + " argument(s)");
+		}
+
+		static object Arg(string s, Type t)
+		{
+			var u = Nullable.GetUnderlyingType(t) ?? t;
+			if (s == "null" && !u.IsValueType) return null;
+			if (u == typeof(string)) return s;
+			if (u == typeof(bool)) return s == "1" || bool.Parse(s);
+			if (u.IsEnum) return Enum.Parse(u, s, true);
+			return Convert.ChangeType(s, u, CultureInfo.InvariantCulture);
+		}
+
+		static void Screen()
+		{
+			Console.WriteLine("scene " + SceneManager.GetActiveScene().name);
+			foreach (var r in Engine.Roots) Print(r, 0);
+		}
+
+		static void Print(GameObject go, int depth)
+		{
+			if (!go.activeSelf) return;
+			var d = Describe(go);
+			if (d.Length > 0) Console.WriteLine(new string(' ', depth * 2) + go.name + ": " + d);
+			foreach (Transform c in go.transform) Print(c.gameObject, d.Length > 0 ? depth + 1 : depth);
+		}
+
+		static string Describe(GameObject go)
+		{
+			var parts = new List<string>();
+			foreach (var c in go.GetComponents<Component>())
+			{
+				if (c is Behaviour b && !b.enabled) continue;
+				if (IsA(c.GetType(), "Dialog")) parts.Add("Dialog " + c.GetType().Name);
+				else if (c is Text t && !string.IsNullOrEmpty(t.text)) parts.Add("Text \"" + Flat(t.text) + "\"");
+				else if (c is TextMesh tm && !string.IsNullOrEmpty(tm.text)) parts.Add("TextMesh \"" + Flat(tm.text) + "\"");
+				else if (c is InputField f) parts.Add("InputField \"" + Flat(f.text) + "\"");
+				else if (c is Image i && i.sprite != null) parts.Add("Image " + i.sprite.name);
+				else if (c is Button bt) parts.Add(bt.IsInteractable() ? "Button" : "Button (not interactable)");
+				else if (c is Toggle tg) parts.Add("Toggle " + (tg.isOn ? "on" : "off"));
+			}
+			return string.Join(" | ", parts);
+		}
+
+		static string Flat(string s) => (s ?? "").Replace("\r", "").Replace("\n", "\\n");
+	}
+}

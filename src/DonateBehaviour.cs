@@ -1,0 +1,84 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// The donate box over the open inventory: an item dropped in it (a cat, a cloth or a toy of the
+/// list) is given away for good, to make room; the action given to enable then runs (e.g. the
+/// unbox that was waiting for room), else the garden's UI comes back. cancelDonate closes the box
+/// without giving anything.
+/// </summary>
+public class DonateBehaviour : Dialog, IDropHandler
+{
+	public void enable(Action action)
+	{
+		setAction(action);
+		enable();
+	}
+
+	public void OnDrop(PointerEventData eventData)
+	{
+		MonoBehaviour dragged = PanelItemBehaviour.Instance.currentDraggingObject;
+		PanelItemBehaviour.Item item = dragged != null ? dragged.GetComponent<PanelItemBehaviour.Item>() : null;
+		if (item != null)
+		{
+			Donate(item);
+		}
+	}
+
+	public void Donate(PanelItemBehaviour.Item item)
+	{
+		PlayerData data = PlayerData.Current;
+		switch (item.kind)
+		{
+			case PanelItemBehaviour.Item.Kind.Cat:
+				data.cats.Remove(item.cat);
+				break;
+			case PanelItemBehaviour.Item.Kind.Cloth:
+				Dictionary<string, int> ofType = data.cloths[item.type];
+				if (--ofType[item.id] <= 0)
+				{
+					ofType.Remove(item.id);
+					data.clothsList.RemoveAll(c => c[0] == item.type && c[1] == item.id);
+				}
+				break;
+			default:
+				if (--data.effects[item.id] <= 0)
+				{
+					data.effects.Remove(item.id);
+					data.effectsList.Remove(item.id);
+				}
+				break;
+		}
+		PlayerData.Save();
+		PanelItemBehaviour.Instance.currentDraggingObject = null;
+		PanelItemBehaviour.Instance.scrollRect.RefreshAll();
+		PanelItemBehaviour.Instance.updateCurrentNumOfItemText();
+
+		Action donated = mEndAction;
+		Close();
+		SimulationInstanceBehaviour.Instance.closePanelItem();
+		if (donated != null)
+		{
+			donated();
+		}
+		else
+		{
+			SimulationInstanceBehaviour.Instance.showUI();
+		}
+	}
+
+	public void cancelDonate()
+	{
+		Close();
+		SimulationInstanceBehaviour.Instance.showUI();
+	}
+
+	private void Close()
+	{
+		mEndAction = null;
+		SimulationInstanceBehaviour.Instance.DonateBox = null;
+		hideWithAction(destroy);
+	}
+}

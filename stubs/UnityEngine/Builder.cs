@@ -1,0 +1,376 @@
+// Stand-in for what the Unity editor saves in prefabs and scenes (engine stand-in, not a Unity API): builds GameObjects from spec lines
+// (prefabs.txt, the host's scene table) - components, children, tags, positions, serialized field values - and fills the remaining
+// serialized fields as the editor would have left them.
+//
+// A spec line is `Comp,Comp` followed by TAB-separated items, applied in order:
+//   tag=NAME | layer=N | active=false | pos=X,Y,Z         the root object (pos: local position)
+//   child/path#tag=NAME (#layer, #active, #pos)           the same for a child
+//   child/path=CompA,CompB                                a child (missing parents made on the way, in order) with those components (maybe none)
+//   [child/path:]Type.field=VALUE                         a field (or settable property) of the Type component on the root or that child
+//                                                         (field.sub or field[i].sub reach into a class value or an element);
+//                                                         VALUE: N* (array/List of N elements, filled as the filler does; objects and
+//                                                         components become children named <field><i>), @res/path (Resources.Load of the
+//                                                         field's type), >child/path (the object, or its component of the field's type;
+//                                                         >/Root/path starts at a scene root; >a,>b fills an array/List), null (stays null),
+//                                                         or a literal (int, float, bool, string, enum, Vector2/3 as X,Y[,Z]).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	internal sealed class Spec
+	{
+		internal readonly string[] names, items;
+		Type[] types;
+
+		internal Spec(Type[] components) { types = components.Where(t => t != null).ToArray(); names = types.Select(t => t.Name).ToArray(); items = new string[0]; }
+		internal Spec(string line)
+		{
+			var p = line.Split('\t').Select(s => s.Trim()).ToArray();
+			names = p[0].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(s => s.Trim()).ToArray();
+			items = p.Skip(1).Where(s => s.Length > 0).ToArray();
+		}
+
+		internal Type[] Types(string where) => types ?? (types = names.Select(n => Builder.CompType(n, where)).Where(t => t != null).ToArray());
+	}
+
+	internal static class Builder
+	{
+		const int FillDepth = 3;
+		static readonly Assembly stubs = typeof(Object).Assembly;
+		static readonly Dictionary<Type, FieldInfo[]> serialized = new Dictionary<Type, FieldInfo[]>();
+
+		sealed class Ctx
+		{
+			public string where;
+			public readonly List<Component> lookup = new List<Component>();  // the spec's own components: a field of their type gets one instead of a new child
+			public readonly List<Component> made = new List<Component>();
+			public readonly List<GameObject> roots = new List<GameObject>();
+			public readonly HashSet<(object, string)> keepNull = new HashSet<(object, string)>();
+		}
+
+		internal static Type CompType(string name, string where)
+		{
+			var t = Resources.FindType(name);
+			if (t == null) Debug.LogError(where + ": no component type " + name);
+			return t;
+		}
+
+		internal static GameObject Prefab(string path, Spec spec)
+		{
+			Engine.assetMode++; Engine.building++;
+			try
+			{
+				var ctx = new Ctx { where = "prefabs.txt " + path };
+				var g = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
+				ctx.roots.Add(g);
+				foreach (var t in spec.Types(ctx.where)) ctx.lookup.Add(Add(g, t, ctx));
+				Apply(g, spec, ctx);
+				FillAll(ctx);
+				return g;
+			}
+			finally { Engine.building--; Engine.assetMode--; }
+		}
+
+		// A scene: the Main Camera, then one root per spec named after its first component (a component that requires a Camera goes on the camera).
+		internal static List<GameObject> Scene(string name, List<Spec> specs)
+		{
+			var ctx = new Ctx { where = "scene " + name };
+			Engine.building++;
+			try
+			{
+				var cam = new GameObject("Main Camera") { tag = "MainCamera" };
+				cam.transform.position = new Vector3(0, 0, -10);
+				ctx.lookup.Add(cam.AddComponent<Camera>());
+				ctx.roots.Add(cam);
+				var owners = new List<GameObject>();
+				foreach (var s in specs)
+				{
+					var ts = s.Types(ctx.where);
+					if (ts.Length == 0) { owners.Add(null); continue; }
+					bool onCamera = ts[0].GetCustomAttributes(typeof(RequireComponent), true).Cast<RequireComponent>().Any(r => r.m_Type0 == typeof(Camera) || r.m_Type1 == typeof(Camera) || r.m_Type2 == typeof(Camera));
+					var g = onCamera ? cam : new GameObject(ts[0].Name);
+					foreach (var t in ts) ctx.lookup.Add(Add(g, t, ctx));
+					if (!onCamera) { ctx.roots.Add(g); if (Engine.StartsInactive?.Invoke(ts[0]) == true) g.active = false; }
+					owners.Add(g);
+				}
+				for (int i = 0; i < specs.Count; i++) if (owners[i] != null) Apply(owners[i], specs[i], ctx);
+				FillAll(ctx);
+			}
+			finally { Engine.building--; }
+			return ctx.roots;
+		}
+
+		static Component Add(GameObject g, Type t, Ctx ctx)
+		{
+			var c = g.AddComponent(t);
+			Dress(g, t);
+			ctx.made.Add(c);
+			return c;
+		}
+
+		static void FillAll(Ctx ctx) { foreach (var c in ctx.made.ToList()) if (!(c is Camera)) Fill(c, c.gameObject, 0, ctx); }
+
+		// ---- spec items ----
+		static void Apply(GameObject root, Spec spec, Ctx ctx)
+		{
+			foreach (var item in spec.items)
+			{
+				try { ApplyItem(root, item, ctx); }
+				catch (Exception e) { Debug.LogError(ctx.where + ": " + item + ": " + e.Message); }
+			}
+		}
+
+		static void ApplyItem(GameObject root, string item, Ctx ctx)
+		{
+			int eq = item.IndexOf('=');
+			if (eq <= 0) throw new FormatException("expected NAME=VALUE");
+			string left = item.Substring(0, eq).Trim(), value = item.Substring(eq + 1).Trim();
+			int hash = left.IndexOf('#');
+			if (hash >= 0 || left == "tag" || left == "layer" || left == "active" || left == "pos")
+			{
+				var o = Path(root, hash >= 0 ? left.Substring(0, hash) : "");
+				switch (hash >= 0 ? left.Substring(hash + 1) : left)
+				{
+					case "tag": o.tag = value; break;
+					case "layer": o.layer = int.Parse(value, CultureInfo.InvariantCulture); break;
+					case "active": o.active = bool.Parse(value); break;
+					case "pos": o.tr.localPosition = (Vector3)Literal(value, typeof(Vector3)); break;
+					default: throw new FormatException("unknown attribute " + left);
+				}
+				return;
+			}
+			int colon = left.LastIndexOf(':');
+			string rest = colon >= 0 ? left.Substring(colon + 1) : left;
+			int dot = rest.IndexOf('.');
+			if (colon < 0 && dot < 0)
+			{
+				var ch = Path(root, left);
+				foreach (var n in value.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+				{
+					var t = CompType(n.Trim(), ctx.where);
+					if (t == null) continue;
+					ctx.lookup.Add(Add(ch, t, ctx));
+					if (Engine.StartsInactive?.Invoke(t) == true) ch.active = false;
+				}
+				return;
+			}
+			if (dot <= 0) throw new FormatException("expected Type.field");
+			var owner = Path(root, colon >= 0 ? left.Substring(0, colon) : "");
+			var type = CompType(rest.Substring(0, dot), ctx.where);
+			if (type == null) return;
+			object target = owner.GetComponent(type) ?? throw new MissingMemberException("no " + type.Name + " on " + owner.name);
+			// field.field[i].field: the steps before the last one walk into the field's (class) value or element i.
+			var steps = rest.Substring(dot + 1).Split('.');
+			for (int i = 0; i < steps.Length - 1; i++) target = Get(target, steps[i]) ?? throw new NullReferenceException(steps[i] + " is null");
+			Set(target, steps[steps.Length - 1], value, owner, ctx);
+		}
+
+		static object Get(object target, string step)
+		{
+			int b = step.IndexOf('[');
+			var m = Member(target.GetType(), b < 0 ? step : step.Substring(0, b));
+			var v = m.f != null ? m.f.GetValue(target) : m.p.GetValue(target);
+			return b < 0 ? v : ((IList)v)[int.Parse(step.Substring(b + 1).TrimEnd(']'), CultureInfo.InvariantCulture)];
+		}
+
+		static (FieldInfo f, PropertyInfo p) Member(Type type, string member)
+		{
+			const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+			for (var t = type; t != null; t = t.BaseType)
+			{
+				var f = t.GetField(member, all);
+				if (f != null) return (f, null);
+				var p = t.GetProperty(member, all);
+				if (p != null && p.CanWrite) return (null, p);
+			}
+			throw new MissingMemberException(type.Name + " has no field " + member);
+		}
+
+		static void Set(object target, string member, string value, GameObject owner, Ctx ctx)
+		{
+			var (f, p) = Member(target.GetType(), member);
+			var ft = f?.FieldType ?? p.PropertyType;
+			object v;
+			if (value == "null") { v = null; ctx.keepNull.Add((target, member)); }
+			else if (value.EndsWith("*") && int.TryParse(value.TrimEnd('*'), NumberStyles.Integer, CultureInfo.InvariantCulture, out int n)) v = Collection(ft, n, member, owner, ctx);
+			else if (value.StartsWith("@"))
+			{
+				v = Resources.Load(value.Substring(1), ft);
+				if (v == null) throw new ArgumentException("no resource " + value.Substring(1) + " of type " + ft.Name);
+			}
+			else if (value.StartsWith(">"))
+			{
+				var refs = value.Split(',').Select(s => s.Trim()).ToArray();
+				var et = Element(ft);
+				if (et != null && refs.All(r => r.StartsWith(">"))) v = Fill(ft, refs.Select(r => Ref(owner, r.Substring(1), et, ctx)).ToList());
+				else v = Ref(owner, value.Substring(1), ft, ctx);
+			}
+			else v = Literal(value, ft);
+			if (f != null) f.SetValue(target, v); else p.SetValue(target, v);
+		}
+
+		static Type Element(Type t) => t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
+
+		static object Fill(Type collection, List<object> values)
+		{
+			var et = Element(collection);
+			if (collection.IsArray) { var a = Array.CreateInstance(et, values.Count); for (int i = 0; i < values.Count; i++) a.SetValue(values[i], i); return a; }
+			var l = (IList)Activator.CreateInstance(collection);
+			foreach (var x in values) l.Add(x);
+			return l;
+		}
+
+		// N elements, each made as the filler makes a field's value; objects and components become (or reuse) the children <field><i>.
+		static object Collection(Type ft, int n, string field, GameObject owner, Ctx ctx)
+		{
+			var et = Element(ft) ?? throw new ArgumentException(field + " is not an array or List");
+			var values = new List<object>();
+			for (int i = 0; i < n; i++)
+			{
+				object e;
+				if (et == typeof(GameObject) || typeof(Component).IsAssignableFrom(et)) e = Obj(owner, field + i, et, 0, ctx);
+				else if (et.IsValueType)
+				{
+					e = Activator.CreateInstance(et);
+					if (!et.IsPrimitive && !et.IsEnum && et.Assembly != stubs && et.IsDefined(typeof(SerializableAttribute), false)) Fill(e, owner, 1, ctx);
+				}
+				else e = Make(et, field + i, owner, 0, ctx);
+				values.Add(e);
+			}
+			return Fill(ft, values);
+		}
+
+		static object Ref(GameObject from, string path, Type t, Ctx ctx)
+		{
+			GameObject g;
+			if (path.StartsWith("/"))
+			{
+				var parts = path.Substring(1).Split(new[] { '/' }, 2);
+				var root = ctx.roots.FirstOrDefault(r => r.name == parts[0]) ?? throw new ArgumentException("no root object " + parts[0]);
+				g = parts.Length > 1 ? Path(root, parts[1]) : root;
+			}
+			else g = Path(from, path);
+			if (t == typeof(GameObject) || t == typeof(Object)) return g;
+			if (typeof(Transform).IsAssignableFrom(t)) return g.tr;
+			return g.GetComponent(t) ?? (t.IsAbstract ? throw new ArgumentException("no " + t.Name + " on " + g.name) : Add(g, t, ctx));
+		}
+
+		static object Literal(string s, Type t)
+		{
+			var u = Nullable.GetUnderlyingType(t) ?? t;
+			if (u == typeof(string)) return s;
+			if (u == typeof(bool)) return s == "1" || bool.Parse(s);
+			if (u.IsEnum) return Enum.Parse(u, s, true);
+			if (u == typeof(Vector3) || u == typeof(Vector2))
+			{
+				var f = s.Split(',').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
+				var v = new Vector3(f[0], f.Length > 1 ? f[1] : 0, f.Length > 2 ? f[2] : 0);
+				return u == typeof(Vector2) ? (object)(Vector2)v : v;
+			}
+			return Convert.ChangeType(s, u, CultureInfo.InvariantCulture);
+		}
+
+		// The child at path (parts split by '/'), made where missing.
+		static GameObject Path(GameObject g, string path)
+		{
+			foreach (var part in path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries)) g = Child(g, part.Trim());
+			return g;
+		}
+
+		// ---- serialized fields ----
+		// Fields Unity would serialize (public or [SerializeField], not static/readonly/[NonSerialized]) declared in game types.
+		static FieldInfo[] SerializedFields(Type type)
+		{
+			if (serialized.TryGetValue(type, out var r)) return r;
+			var l = new List<FieldInfo>();
+			for (var t = type; t != null && t.Assembly != stubs && t != typeof(object); t = t.BaseType)
+				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.Name.Contains('<') && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))) l.Add(f);
+			return serialized[type] = l.ToArray();
+		}
+
+		static void Fill(object target, GameObject owner, int depth, Ctx ctx)
+		{
+			foreach (var f in SerializedFields(target.GetType()))
+			{
+				if (f.FieldType.IsValueType || f.GetValue(target) != null || ctx.keepNull.Contains((target, f.Name))) continue;
+				// The editor cannot assign a reference the inspector hides: it stays null.
+				if (typeof(Object).IsAssignableFrom(f.FieldType) && f.IsDefined(typeof(HideInInspector), true)) continue;
+				var v = Make(f.FieldType, f.Name, owner, depth, ctx);
+				if (v != null) f.SetValue(target, v);
+			}
+		}
+
+		static object Make(Type t, string name, GameObject owner, int depth, Ctx ctx)
+		{
+			if (t == typeof(GameObject)) return Child(owner, name);
+			if (typeof(Component).IsAssignableFrom(t))
+			{
+				if (t != typeof(Transform) && t != typeof(RectTransform) && t != typeof(Component))
+				{
+					// A scene holds one object per table entry; of its cameras only a field named like the main camera gets the scene's Main Camera.
+					var s = ctx.lookup.FirstOrDefault(c => t.IsInstanceOfType(c) && (!(c is Camera) || name.IndexOf("main", StringComparison.OrdinalIgnoreCase) >= 0));
+					if (s != null) return s;
+				}
+				return Obj(owner, name, t, depth, ctx);
+			}
+			if (t == typeof(Sprite)) return Sprite.Placeholder(name);
+			if (t == typeof(Texture2D) || t == typeof(Texture)) return new Texture2D(4, 4) { name = name };
+			if (t == typeof(Material)) return new Material((Shader)null) { name = name };
+			if (t == typeof(Font)) return new Font(name);
+			if (t == typeof(AudioClip)) return new AudioClip { name = name };
+			if (t == typeof(string)) return "";
+			if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
+			if (IsUnityEvent(t)) return t.IsAbstract ? null : Activator.CreateInstance(t, true);
+			if (t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != stubs && !typeof(Delegate).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null && depth + 1 < FillDepth)
+			{
+				var o = Activator.CreateInstance(t);
+				Fill(o, owner, depth + 1, ctx);
+				return o;
+			}
+			return null;
+		}
+
+		// The child named name (reused when there is one) as GameObject, Transform or a component of type t (reused, or added and filled).
+		static object Obj(GameObject owner, string name, Type t, int depth, Ctx ctx)
+		{
+			bool fresh = !owner.tr.children.Any(c => c.go.name == name);
+			if (fresh && (t.IsAbstract || t.ContainsGenericParameters)) return null;
+			var ch = Child(owner, name);
+			if (t == typeof(GameObject)) return ch;
+			if (t.IsAssignableFrom(typeof(RectTransform))) return ch.transform;
+			var comp = ch.GetComponent(t);
+			if (comp != null || t.IsAbstract || t.ContainsGenericParameters) return comp;
+			comp = ch.AddComponent(t);
+			Dress(ch, t);
+			if (fresh && Engine.StartsInactive?.Invoke(t) == true) ch.active = false;
+			if (depth + 1 < FillDepth) Fill(comp, ch, depth + 1, ctx);
+			return comp;
+		}
+
+		// The editor's default Button and Toggle carry a child Text label.
+		static void Dress(GameObject g, Type t)
+		{
+			var text = stubs.GetType("UnityEngine.UI.Text");
+			if ((t.FullName == "UnityEngine.UI.Button" || t.FullName == "UnityEngine.UI.Toggle") && text != null && g.GetComponentInChildren(text, true) == null)
+				Child(g, "Text").AddComponent(text);
+		}
+
+		static GameObject Child(GameObject owner, string name)
+		{
+			var old = owner.tr.children.FirstOrDefault(c => c.go.name == name);
+			if (old != null) return old.go;
+			var g = new GameObject(name);
+			g.tr.SetParent(owner.tr, false);
+			return g;
+		}
+
+		internal static bool IsUnityEvent(Type t) { for (; t != null; t = t.BaseType) if (t.FullName == "UnityEngine.Events.UnityEventBase") return true; return false; }
+	}
+}
