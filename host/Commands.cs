@@ -14,7 +14,7 @@ using Object = UnityEngine.Object;
 
 namespace Host
 {
-	public static class Commands
+	public static partial class Commands
 	{
 		// Scene objects are spec lines as in src/Resources/prefabs.txt without the path (syntax: stubs/UnityEngine/Builder.cs):
 		// `Comp,Comp` (the object is named after the first), then TAB-separated items for children, tags and serialized fields.
@@ -23,20 +23,35 @@ namespace Host
 			string.Join("\t", new[] { "SimulationInstanceBehaviour",
 				"SimulationInstanceBehaviour.gardenObjects=" + gardens + "*",
 				"SimulationInstanceBehaviour.busPos=5*", "busPos0#pos=-2,-1,0", "busPos1#pos=-1,-1,0", "busPos2#pos=0,-1,0", "busPos3#pos=1,-1,0", "busPos4#pos=2,-1,0",
-				"SimulationInstanceBehaviour.cameraHolder=>/Main Camera",
+				"SimulationInstanceBehaviour.cameraHolder=>/Main Camera", "SimulationInstanceBehaviour.offerButton=>/OfferButtonBehaviour",
 				"InventoryBadge/Count=Text", "SimulationInstanceBehaviour.inventoryNewItemText=>InventoryBadge/Count",
 				"MailBadge/Count=Text", "SimulationInstanceBehaviour.txtMail=>MailBadge/Count",
 				"FbRequestBadge/Count=Text", "SimulationInstanceBehaviour.txtFbRequest=>FbRequestBadge/Count",
 				"SocialBadge/Count=Text", "SimulationInstanceBehaviour.txtSocial=>SocialBadge/Count",
 				"GardenNameBar/GardenName=InputField", "GardenNameBar/Label=Text", "SimulationInstanceBehaviour.GardenName=>GardenNameBar/GardenName",
-				"HUD/Canvas=Canvas,GraphicRaycaster",
+				"HUD/Canvas=Canvas,GraphicRaycaster", "HUD/Canvas/txtCoin=Text", "HUD/Canvas/txtDiamond=Text", "HUD/Canvas/lvlnumberText=Text", "HUD/Canvas/lvlValue=Text",
+				"HUD/Canvas/lvlBarScale=Image", "HUD/Canvas/catbookStatus=Text", "HUD/Canvas/coinHUD=", "HUD/Canvas/MissionButton=",
+				"SimulationInstanceBehaviour.txtCoin=>HUD/Canvas/txtCoin", "SimulationInstanceBehaviour.txtDiamond=>HUD/Canvas/txtDiamond",
+				"SimulationInstanceBehaviour.lvlnumberText=>HUD/Canvas/lvlnumberText", "SimulationInstanceBehaviour.lvlValue=>HUD/Canvas/lvlValue",
+				"SimulationInstanceBehaviour.lvlBarScale=>HUD/Canvas/lvlBarScale", "SimulationInstanceBehaviour.catbookStatus=>HUD/Canvas/catbookStatus",
+				"SimulationInstanceBehaviour.coinHUD=>HUD/Canvas/coinHUD", "SimulationInstanceBehaviour.MissionButton=>HUD/Canvas/MissionButton",
 				"panelMenu/Item0=", "panelMenu/Item1=", "panelMenu/Item2=", "panelMenu/Item3=",
-				"panelMenuBottom=HorizontalLayoutGroup", "panelMenuBottom/Button0=Button", "panelMenuBottom/Button1=Button", "panelMenuBottom/Button2=Button" }
+				"panelMenuBottom=HorizontalLayoutGroup", "panelMenuBottom/Button0=Button", "panelMenuBottom/Button1=Button", "panelMenuBottom/Button2=Button",
+				// The ground takes the taps and drags that reach no cat; the inventory bar below the gardens takes dropped cats.
+				"groundMove=GroundMove,BoxCollider2D", "groundMove:BoxCollider2D.size=200,10",
+				"warehouseUI=BoxCollider2D", "warehouseUI#tag=inventoryUI", "warehouseUI#pos=0,-4.5,0", "warehouseUI:BoxCollider2D.size=200,1.5" }
 				.Concat(Enumerable.Range(0, gardens).Select(i => "gardenObjects" + i + "#pos=" + (6 * (i + 1)) + ",0,0"))),
-			"UI_SimulationDelegate", "ShopManager",
-			"Canvas,GraphicRaycaster\tDressingRoom=DressingRoomBehaviour",
+			"UI_SimulationDelegate", ShopManagerSpec(),
+			DressingRoomSpec(),
 			"PanelItemBehaviour", "BathRoomService", "TouchGardenBehaviour", "EffectPool", "TalkContentManager", "OfferButtonBehaviour", "LoadSpriteFromSpriteHelper",
-			"MissionHud,Canvas\tactive=true\tMissionHud.missionLayouts=3*\tBadge/Count=Text\tMissionHud.numberOfMissionComplete=>Badge/Count",
+			"MissionHud,Canvas\tactive=true\tMissionHud.missionLayouts=3*\tBadge/Count=Text\tMissionHud.numberOfMissionComplete=>Badge/Count\tSpecialLayout#active=false",
+			// The special event's garden objects: the tree the player taps for the event's progress, and what claimed special missions change.
+			"ActionMission\tXmasTree=MissionInput,BoxCollider2D\tXmasTree#pos=6,1,0\tXmasTree/XmasStar#active=false\tXmasTree/XmasLights#active=false\tSnowPile=" +
+				"\tActionMission.targets=>XmasTree/XmasStar,>XmasTree/XmasLights,>SnowPile",
+			"XmasPopup,Canvas\tCanvasPanel#active=false\tCanvasPanel/Board=Image\tCanvasPanel/Board/Title=Text\tCanvasPanel/Board/Bar=Image\tCanvasPanel/Board/Progress=Text" +
+				"\tCanvasPanel/Board/RewardTitle=Text\tCanvasPanel/Board/TimeLeft=Text\tCanvasPanel/Board/Reward0=\tCanvasPanel/Board/Reward1=\tXmasPopup.boardTransform=>CanvasPanel/Board" +
+				"\tXmasPopup.boardTitle=>CanvasPanel/Board/Title\tXmasPopup.barProcess=>CanvasPanel/Board/Bar\tXmasPopup.barTextProcess=>CanvasPanel/Board/Progress" +
+				"\tXmasPopup.rewardTitle=>CanvasPanel/Board/RewardTitle\tXmasPopup.timeLeftTile=>CanvasPanel/Board/TimeLeft\tXmasPopup.rewardContent=>CanvasPanel/Board/Reward0,>CanvasPanel/Board/Reward1",
 		};
 
 		// Scene name -> its objects, in build order (State_Init is 0; CheckUpdateAvailable expects State_Simulation at 2).
@@ -46,16 +61,25 @@ namespace Host
 			("State_Init", new[] { "InitInstanceBehaviour", "AppManager", "SoundController", "EventDispatcher", "AnalyticManager", "AndroidSync",
 				"MisionControl\tMisionControl.misionData=null",
 				"MissionData\tMissionData.datasFile=@MissionData/datasFile\tMissionData.actionFile=@MissionData/actionFile\tMissionData.SpecialDataFile=@MissionData/SpecialDataFile",
-				"NewLoadingScreenBehaviour", "GlobalObjectPool", "IAPController", "SocialController", "AdsManager", "AchievementController", "DeepLinkManager", "CheckUpdateAvailable", "CoroutineHelper", "LoadSprite", "FontManager", "RestAPIHelper" }),
-			("State_Splash", new[] { "SplashScreenBehaviour\tpanelHudLogin#active=false\thudLogin#active=false\thudLogin/newGame=Button\thudLogin/loginGoogleAccount=Button" +
-				"\tSplashScreenBehaviour.newGame=>hudLogin/newGame\tSplashScreenBehaviour.loginGoogleAccount=>hudLogin/loginGoogleAccount" }),
-			("State_Simulation", Simulation(5)),
+				"NewLoadingScreenBehaviour\tNewLoadingScreenBehaviour.listSticker=4*\tNewLoadingScreenBehaviour.listColor=3*\tNewLoadingScreenBehaviour.numOfFunfact=30" +
+					"\ttutorialObj/Tip0=\ttutorialObj/Tip1=\ttutorialObj/Tip2=\tNewLoadingScreenBehaviour.tutorials=>tutorialObj/Tip0,>tutorialObj/Tip1,>tutorialObj/Tip2",
+				GlobalObjectPoolSpec(), "IAPController", "SocialController", "AdsManager", "AchievementController", "DeepLinkManager", "CheckUpdateAvailable", "CoroutineHelper", "LoadSprite", "FontManager", "RestAPIHelper" }),
+			// The login panel (a backdrop) holds the login HUD with its two buttons.
+			("State_Splash", new[] { "SplashScreenBehaviour\tpanelHudLogin#active=false\tpanelHudLogin/hudLogin#active=false\tpanelHudLogin/hudLogin/newGame=Button" +
+				"\tpanelHudLogin/hudLogin/loginGoogleAccount=Button\tSplashScreenBehaviour.panelHudLogin=>panelHudLogin\tSplashScreenBehaviour.hudLogin=>panelHudLogin/hudLogin" +
+				"\tSplashScreenBehaviour.newGame=>panelHudLogin/hudLogin/newGame\tSplashScreenBehaviour.loginGoogleAccount=>panelHudLogin/hudLogin/loginGoogleAccount" }),
+			// The bus stop's sign to the sky garden (GroundMove sends a tap on the skyMove tag to it).
+			("State_Simulation", Simulation(5).Concat(new[] { "NewGardenChange,BoxCollider2D\ttag=skyMove\tpos=0,2.5,0" }).ToArray()),
 			("State_Simulation_Sky", Simulation(3)),
 			("State_Loading", new[] { "LoadingScreenBehaviour" }),
 			("State_Empty", new string[0]),
-			("State_Game", new[] { "GameInstanceBehaviour", "BoardBehaviours", "PowerUpManager", "EffectController", "PoolController" }),
-			("State_eCards", new[] { "eCardsManager" }),
-			("State_Editor", new[] { "MapsEditor" }),
+			("State_Game", new[] { "GameInstanceBehaviour", "BoardBehaviours", "PowerUpManager", "EffectController", "PoolController", ShopManagerSpec() }),
+			("State_eCards", new[] { "eCardsManager\tBlur=Image\teCardsManager.Blur=>Blur\teCardsManager.Blur.enabled=false\tCard#active=false\tCard=eCardsTem,Animator\tcardShare#active=false\tcardShare=eCardsShare\tcardShare:eCardsShare.iconButton=2*" +
+				"\tcardShare/Origin#pos=-2,-1.5,0\tcardShare/Right#pos=2,-1.5,0\tcardShare/Top#pos=-2,1.5,0\teCardsManager.eCardsImage=6*\teCardsManager.color=6*\teCardsManager.DefaultText=6*" +
+				string.Concat(Enumerable.Range(0, 6).Select(i => "\teCardsManager.eCardsImage[" + i + "].name=" + (i + 1))) }),
+			("State_Editor", new[] { "MapsEditor\tMapsEditor.GridPrefab=@prefabs/editor/Grid\tMapsEditor.itemCreate=4*" +
+				"\trowMatch=Slider\trowMatch:Slider.minValue=3\trowMatch:Slider.maxValue=10\trowMatch:Slider.wholeNumbers=true\tcolumnMatch=Slider\tcolumnMatch:Slider.minValue=3\tcolumnMatch:Slider.maxValue=10\tcolumnMatch:Slider.wholeNumbers=true" +
+				string.Concat(new[] { 1, 13, 14, 20 }.Select((id, i) => "\tMapsEditor.itemCreate[" + i + "].IdItem=" + id)) }),
 		};
 
 		/// <summary>Set by the quit command.</summary>
@@ -69,10 +93,11 @@ namespace Host
 			foreach (var s in Scenes) Engine.AddScene(s.Name, s.Objects.Select(Present).Where(o => o != null).ToList());
 			// Dialogs placed in a scene wait there inactive until the code opens them.
 			Engine.StartsInactive = t => IsA(t, "Dialog");
+			// State_Init's objects persist, tagged as the restart after a data transfer (DialogTransferDataBehaviour) finds them.
 			SceneManager.sceneLoaded += (scene, mode) =>
 			{
 				if (scene.buildIndex == 0)
-					foreach (var g in scene.GetRootGameObjects()) if (g.GetComponent<Camera>() == null) Object.DontDestroyOnLoad(g);
+					foreach (var g in scene.GetRootGameObjects()) if (g.GetComponent<Camera>() == null) { g.tag = "DontDestroyOnload"; Object.DontDestroyOnLoad(g); }
 			};
 			Engine.Start("State_Init");
 		}
@@ -95,6 +120,7 @@ namespace Host
 			{
 				case "frames": Engine.Frames(a.Count > 1 ? int.Parse(a[1], CultureInfo.InvariantCulture) : 1); break;
 				case "tap": Tap(string.Join(" ", a.Skip(1))); break;
+				case "type": TypeText(a[1], string.Join(" ", a.Skip(2))); break;
 				case "drag": Drag(a[1], float.Parse(a[2], CultureInfo.InvariantCulture), a.Count > 3 ? float.Parse(a[3], CultureInfo.InvariantCulture) : 0); break;
 				case "call": Call(a[1], a[2], a.Skip(3).ToList()); break;
 				case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true)); break;
@@ -153,6 +179,9 @@ namespace Host
 			}
 			var screen = ScreenPoint(go);
 			var target = go != null ? Handler(go) : null;
+			// As Unity sends mouse messages to the collider under the pointer: an object with no handler of its own passes the tap to the
+			// nearest (lowest z) active collider there whose object has OnMouse* handlers (e.g. a bus to the ground behind it).
+			if (go != null && target == null && !HasMouse(go)) go = UnderPointer(screen) ?? go;
 			var ev = new PointerEventData(EventSystem.current) { position = screen, pressPosition = screen, pointerPress = target, rawPointerPress = go, clickCount = 1, eligibleForClick = true };
 			bool any = go == null || target != null;
 			Engine.SetMouse(screen, true);
@@ -191,12 +220,31 @@ namespace Host
 			Engine.Frame();
 		}
 
+		// Typing into the active InputField on the object named NAME: focus, the text, focus left (onValueChanged, onEndEdit), one frame.
+		static void TypeText(string name, string text)
+		{
+			var f = Engine.Live.Where(g => g.name == name && g.activeInHierarchy).Select(g => g.GetComponent<InputField>()).LastOrDefault(c => c != null);
+			if (f == null) { Console.WriteLine("type: no active input field " + name); return; }
+			f.ActivateInputField();
+			f.text = text;
+			f.DeactivateInputField();
+			Engine.Frame();
+		}
+
 		static Vector3 ScreenPoint(GameObject go)
 		{
 			var cam = Camera.main;
 			if (go == null || cam == null) return new Vector3(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f, 0);
 			var p = cam.WorldToScreenPoint(go.transform.position);
 			return new Vector3(p.x, p.y, 0);
+		}
+
+		static bool HasMouse(GameObject go) => go.GetComponents<MonoBehaviour>().Any(b => b != null && new[] { "OnMouseDown", "OnMouseUp", "OnMouseUpAsButton" }.Any(m => Engine.FindMethod(b.GetType(), m, 0) != null));
+
+		static GameObject UnderPointer(Vector3 screen)
+		{
+			var p = Camera.main != null ? (Vector2)Camera.main.ScreenToWorldPoint(screen) : Vector2.zero;
+			return Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled && c.OverlapPoint(p) && HasMouse(c.gameObject)).OrderBy(c => c.transform.position.z).Select(c => c.gameObject).FirstOrDefault();
 		}
 
 		static bool Send(GameObject go, string message)
@@ -223,7 +271,7 @@ namespace Host
 			object target = null;
 			if (typeof(Object).IsAssignableFrom(type)) target = Object.FindObjectOfType(type) ?? Engine.Find(type);
 			else target = type.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy)?.GetValue(null);
-			foreach (var m in type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static).Where(m => m.Name == method))
+			foreach (var m in type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static).Where(m => m.Name == method && !m.ContainsGenericParameters))
 			{
 				var ps = m.GetParameters();
 				if (args.Count > ps.Length || ps.Skip(args.Count).Any(p => !p.IsOptional)) continue;
@@ -245,6 +293,8 @@ namespace Host
 			var u = Nullable.GetUnderlyingType(t) ?? t;
 			if (s == "null" && !u.IsValueType) return null;
 			if (u == typeof(string)) return s;
+			// An object argument (a listener saved with an object, e.g. the tapped Button): the live object named s, or its component of that type.
+			if (typeof(Object).IsAssignableFrom(u)) { var g = Engine.Live.LastOrDefault(x => x.name == s) ?? throw new ArgumentException("no object " + s); return u == typeof(GameObject) ? g : g.GetComponent(u) ?? throw new ArgumentException("no " + u.Name + " on " + s); }
 			if (u == typeof(bool)) return s == "1" || bool.Parse(s);
 			if (u.IsEnum) return Enum.Parse(u, s, true);
 			return Convert.ChangeType(s, u, CultureInfo.InvariantCulture);

@@ -19,6 +19,7 @@ public class BusBehaviour : MonoBehaviour
 	public void Init(BusProperties properties)
 	{
 		busProperties = properties;
+		name = "Bus" + properties.index;
 		txtCountDown.gameObject.SetActive(false);
 		if (properties.IsProcessing)
 		{

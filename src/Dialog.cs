@@ -21,6 +21,7 @@ public class Dialog : MonoBehaviour
 	private Vector3 mShownScale = Vector3.one;
 	private bool mInited;
 	private bool mHiding;
+	private Coroutine mHideProcess;
 
 	protected virtual void Awake()
 	{
@@ -76,7 +77,11 @@ public class Dialog : MonoBehaviour
 
 	public virtual void enable()
 	{
-		StopAllCoroutines();
+		if (mHideProcess != null)
+		{
+			StopCoroutine(mHideProcess);
+			mHideProcess = null;
+		}
 		mHiding = false;
 		transform.localScale = mShownScale;
 		if (mRoot != null && !mRoot.activeSelf)
@@ -109,7 +114,7 @@ public class Dialog : MonoBehaviour
 		}
 
 		mHiding = true;
-		StartCoroutine(HideProcess(action));
+		mHideProcess = StartCoroutine(HideProcess(action));
 	}
 
 	private IEnumerator HideProcess(Action action)

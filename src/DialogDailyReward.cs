@@ -23,6 +23,8 @@ public class DialogDailyReward : Dialog
 	protected override void Init()
 	{
 		base.Init();
+		btnClaim.onClick.AddListener(OnTouchClaimButton);
+		btnClose.onClick.AddListener(OnTouchCloseButton);
 		txtClaim.text = Singleton<GameText>.Instance.TEXT_PREFAB_DAILY_REWARD_CLAIM;
 		txtClose.text = Singleton<GameText>.Instance.TEXT_DAILY_REWARD_CLOSE;
 	}

@@ -14,6 +14,12 @@ public class DialogUnblockGardenBehaviour : Dialog
 	public Text txtPrice;
 	public Button btnUnlock;
 
+	protected override void Init()
+	{
+		base.Init();
+		btnUnlock.onClick.AddListener(OnTouchUnlockButton);
+	}
+
 	public override void enable()
 	{
 		base.enable();

@@ -85,6 +85,7 @@ public class GardenBehaviour : MonoBehaviour
 		prefab.SetActive(false);
 		GameObject cat = Instantiate(prefab) as GameObject;
 		prefab.SetActive(true);
+		cat.name = "Meow." + prop.id;
 		cat.transform.SetParent(meowHolder);
 		cat.transform.position = position;
 		MeowBehaviour meow = cat.GetComponent<MeowBehaviour>();

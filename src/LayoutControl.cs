@@ -472,9 +472,9 @@ public class LayoutControl : MonoBehaviour
     public void UpdateLanguage()
     {
         if (btnClaimReady)
-            btnClaimReady.GetComponentInChildren<Text>().text = Singleton<GameText>.Instance.MISSION_BUTTON_CLAIM;
+            btnClaimReady.GetComponentInChildren<Text>(true).text = Singleton<GameText>.Instance.MISSION_BUTTON_CLAIM;
         if (btnClaimWaiting)
-            btnClaimWaiting.GetComponentInChildren<Text>().text = Singleton<GameText>.Instance.MISSION_BUTTON_CLAIM;
+            btnClaimWaiting.GetComponentInChildren<Text>(true).text = Singleton<GameText>.Instance.MISSION_BUTTON_CLAIM;
         if (Items != null)
             AddDescription(Items, string.Empty);
         if (ItemsSpecial != null)
@@ -537,11 +537,11 @@ public class LayoutControl : MonoBehaviour
                 {
                     case MissionValue.LikeSocialType.Facebook:
                         Like.image.sprite = FacebookButton;
-                        Like.GetComponentInChildren<Text>().text = "Like";
+                        Like.GetComponentInChildren<Text>(true).text = "Like";
                         break;
                     case MissionValue.LikeSocialType.Twitter:
                         Like.image.sprite = TwitterButton;
-                        Like.GetComponentInChildren<Text>().text = "Tweet";
+                        Like.GetComponentInChildren<Text>(true).text = "Tweet";
                         break;
                 }
                 processLikeSocial.gameObject.SetActive(true);
@@ -550,7 +550,7 @@ public class LayoutControl : MonoBehaviour
                 Like.enabled = true;
                 SkipMission.image.DOColor(new Color(1f, 1f, 1f, 1f), 0.3f);
                 SkipMission.enabled = true;
-                SkipMission.GetComponentInChildren<Text>().text = Singleton<GameText>.Instance.TEXT_MISSION_SKIP_BUTTON;
+                SkipMission.GetComponentInChildren<Text>(true).text = Singleton<GameText>.Instance.TEXT_MISSION_SKIP_BUTTON;
             }
             else
             {

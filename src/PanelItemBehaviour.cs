@@ -26,8 +26,8 @@ public class PanelItemBehaviour : Panel
 	}
 
 	/// <summary>
-	/// One entry of the list. Tapping a cat puts it into the garden on screen (headless, the tap
-	/// stands for dragging it there).
+	/// One entry of the list. Tapping a cat puts it into the garden on screen, tapping any item
+	/// while the donate box is open gives it away (headless, the tap stands for dragging it there).
 	/// </summary>
 	public class Item : MonoBehaviour, IPointerClickHandler
 	{
@@ -55,7 +55,13 @@ public class PanelItemBehaviour : Panel
 
 		public void OnPointerClick(PointerEventData eventData)
 		{
-			if (kind == Kind.Cat)
+			// With the donate box open, the tap stands for dropping the item into it.
+			DonateBehaviour donateBox = MonoSingleton<SimulationInstanceBehaviour>.Instance.DonateBox;
+			if (donateBox != null)
+			{
+				donateBox.Donate(this);
+			}
+			else if (kind == Kind.Cat)
 			{
 				Instance.PlaceCat(this);
 			}
@@ -315,6 +321,7 @@ public class PanelItemBehaviour : Panel
 				if (cloth == null && property != null)
 				{
 					cloth = item.gameObject.AddComponent<ClothItemBehaviour>();
+					cloth.iconHolder = item.transform;
 				}
 				if (cloth != null && property != null)
 				{

@@ -3,8 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// The game's bridge to the device's share sheet and social apps. This build runs without a device:
-/// every call prints what it would share or open, and a social app counts as installed only when it
-/// is listed in InstalledApps (empty unless a test adds one). The native share sheet is always there.
+/// every call prints what it would share or open. A social app counts as installed while it is listed
+/// in InstalledApps (all three at start; a test may remove one). The native share sheet is always there.
 /// </summary>
 public static class ShareApp
 {
@@ -18,7 +18,12 @@ public static class ShareApp
 
 	public const string FACEBOOK_FANPAGE_URL = "http://www.game-site.example/facebook";
 
-	public static readonly List<ShareAppProvider> InstalledApps = new List<ShareAppProvider>();
+	public static readonly List<ShareAppProvider> InstalledApps = new List<ShareAppProvider>
+	{
+		ShareAppProvider.FACEBOOK,
+		ShareAppProvider.TWITTER,
+		ShareAppProvider.INSTAGRAM
+	};
 
 	public static bool IsFacebookAppInstalled()
 	{

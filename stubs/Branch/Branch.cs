@@ -40,6 +40,18 @@ public static class Branch
 
 	// Test hook: a link with these parameters (e.g. "+clicked_branch_link": true, "~id": "x")
 	// opened the app; values become metadata strings as Branch gives them.
+	// The same from a query text "key=value&key=value" (as the host's call command can pass it).
+	public static void TestLink(string query)
+	{
+		var parameters = new Dictionary<string, object>();
+		foreach (var pair in (query ?? "").Split('&'))
+		{
+			int eq = pair.IndexOf('=');
+			if (eq > 0) parameters[pair.Substring(0, eq)] = pair.Substring(eq + 1);
+		}
+		TestLink(parameters);
+	}
+
 	public static void TestLink(Dictionary<string, object> parameters)
 	{
 		var link = new BranchUniversalObject();

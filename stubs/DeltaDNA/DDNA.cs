@@ -1,7 +1,9 @@
 // Stand-in for the deltaDNA analytics SDK (namespace DeltaDNA): plain, no network. RecordEvent
 // prints `DDNA event <name> <json params>` and keeps (name, json) in DDNA.RecordedEvents (tests
-// may read and clear it). RequestEngagement answers at once with an empty response (no
-// "parameters"). StartSDK keeps a user id (PlayerPrefs "DDSDK_USER_ID", a new GUID at first).
+// may read and clear it). RequestEngagement prints `DDNA engagement <decision point> <json params>`
+// and answers at once with an empty response (no "parameters"); test hook: SetEngagementResponse
+// gives a decision point the response its later engagements get (JSON text, as the service sends
+// it). StartSDK keeps a user id (PlayerPrefs "DDSDK_USER_ID", a new GUID at first).
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
@@ -104,9 +106,20 @@ namespace DeltaDNA
 			RecordedEvents.Add((gameEvent.Name, json));
 		}
 
+		static readonly Dictionary<string, string> responses = new Dictionary<string, string>();
+
+		// Test hook: later engagements at decisionPoint answer this JSON object (null: empty again).
+		public void SetEngagementResponse(string decisionPoint, string json)
+		{
+			if (json == null) responses.Remove(decisionPoint); else responses[decisionPoint] = json;
+		}
+
 		public void RequestEngagement(Engagement engagement, Action<Dictionary<string, object>> callback)
 		{
-			if (callback != null) callback(new Dictionary<string, object>());
+			string point = engagement == null ? "" : engagement.DecisionPoint, json;
+			Debug.Log("DDNA engagement " + point + " " + (engagement == null ? "{}" : JsonConvert.SerializeObject(engagement.parameters.AsDictionary())));
+			var response = responses.TryGetValue(point, out json) ? Facebook.MiniJSON.Json.Deserialize(json) as Dictionary<string, object> : null;
+			if (callback != null) callback(response ?? new Dictionary<string, object>());
 		}
 	}
 }

@@ -1,8 +1,9 @@
-// Stand-in for the Facebook SDK for Unity (Facebook.Unity): plain, never signed in. FB.Init
-// succeeds and calls back; IsLoggedIn stays false and CurrentAccessToken null. LogIn* answers a
+// Stand-in for the Facebook SDK for Unity (Facebook.Unity): plain, not signed in. FB.Init
+// succeeds and calls back; IsLoggedIn is false and CurrentAccessToken null. LogIn* answers a
 // cancelled result, API (Graph) calls answer a result with an Error, FeedShare and AppRequest
-// answer cancelled ({"cancelled":true}); ActivateApp and LogOut do nothing. Callbacks are
-// called at once.
+// answer cancelled ({"cancelled":true}); ActivateApp does nothing. Callbacks are called at once.
+// Test hook: FB.TestLogIn signs a user in (only a test's own call does): IsLoggedIn is true and
+// CurrentAccessToken holds the given permissions until LogOut; the answers above stay the same.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -46,6 +47,7 @@ namespace Facebook.Unity
 	public class AccessToken
 	{
 		public static AccessToken CurrentAccessToken { get; internal set; }
+		internal AccessToken(string userId, IEnumerable<string> permissions) { TokenString = "test-token-" + userId; UserId = userId; Permissions = permissions; }
 		public string TokenString { get; private set; }
 		public string UserId { get; private set; }
 		public IEnumerable<string> Permissions { get; private set; }
@@ -54,7 +56,9 @@ namespace Facebook.Unity
 	public static class FB
 	{
 		public static bool IsInitialized { get; private set; }
-		public static bool IsLoggedIn { get { return false; } }
+		public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
+
+		public static void TestLogIn(string userId, params string[] permissions) { AccessToken.CurrentAccessToken = new AccessToken(userId, permissions); }
 
 		public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
 		{
@@ -63,7 +67,7 @@ namespace Facebook.Unity
 		}
 
 		public static void ActivateApp() { }
-		public static void LogOut() { }
+		public static void LogOut() { AccessToken.CurrentAccessToken = null; }
 
 		public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null) { LogIn(callback); }
 		public static void LogInWithPublishPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null) { LogIn(callback); }

@@ -1,8 +1,10 @@
 // Stand-in for Google Play Games for Unity (GooglePlayGames, .BasicApi, .BasicApi.SavedGame):
 // plain, never signed in. Activate makes it Social.Active; its local user is not authenticated
 // and Authenticate answers false; achievements report false; every saved-game call answers
-// SavedGameRequestStatus.AuthenticationError.
+// SavedGameRequestStatus.AuthenticationError. Only a test's own call may set SignInSucceeds: the
+// next Authenticate then signs in, and achievement progress is printed and kept in Reported.
 using System;
+using System.Collections.Generic;
 using GooglePlayGames.BasicApi;
 using GooglePlayGames.BasicApi.SavedGame;
 using UnityEngine;
@@ -12,13 +14,14 @@ namespace GooglePlayGames
 {
 	public class PlayGamesLocalUser : ILocalUser
 	{
-		public bool authenticated { get { return false; } }
+		public bool authenticated { get; private set; }
 		public string id { get { return ""; } }
 		public string userName { get { return ""; } }
 		public void Authenticate(Action<bool> callback)
 		{
-			Debug.Log("PlayGames: sign-in unavailable");
-			if (callback != null) callback(false);
+			authenticated = PlayGamesPlatform.SignInSucceeds;
+			Debug.Log(authenticated ? "PlayGames: signed in" : "PlayGames: sign-in unavailable");
+			if (callback != null) callback(authenticated);
 		}
 	}
 
@@ -26,6 +29,8 @@ namespace GooglePlayGames
 	{
 		static PlayGamesPlatform instance;
 		public static bool DebugLogEnabled { get; set; }
+		public static bool SignInSucceeds;
+		public static readonly Dictionary<string, double> Reported = new Dictionary<string, double>();
 		public static PlayGamesPlatform Instance { get { return instance ?? (instance = new PlayGamesPlatform()); } }
 
 		readonly PlayGamesLocalUser user = new PlayGamesLocalUser();
@@ -41,8 +46,16 @@ namespace GooglePlayGames
 			return Instance;
 		}
 
-		public void ReportProgress(string achievementID, double progress, Action<bool> callback) { if (callback != null) callback(false); }
-		public void ShowAchievementsUI() { Debug.Log("PlayGames: achievements UI unavailable (not signed in)"); }
+		public void ReportProgress(string achievementID, double progress, Action<bool> callback)
+		{
+			if (user.authenticated)
+			{
+				Reported[achievementID] = progress;
+				Debug.Log("PlayGames: achievement " + achievementID + " progress " + progress);
+			}
+			if (callback != null) callback(user.authenticated);
+		}
+		public void ShowAchievementsUI() { Debug.Log(user.authenticated ? "PlayGames: achievements UI shown" : "PlayGames: achievements UI unavailable (not signed in)"); }
 	}
 }
 

@@ -53,7 +53,9 @@ namespace UnityEngine
 		public static void LogError(object message, Object context) => LogError(message);
 		public static void LogException(Exception e)
 		{
-			var at = e.StackTrace?.Split('\n').Select(l => l.Trim()).FirstOrDefault(l => l.Length > 0) ?? "";
+			// The first frame, and the first frame in game code when the first is in a stand-in.
+			var frames = (e.StackTrace ?? "").Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0).ToList();
+			var at = string.Join(" <- ", frames.Take(1).Concat(frames.Skip(1).Where(l => !l.Contains("/stubs/") && frames[0].Contains("/stubs/")).Take(1)));
 			var s = e.GetType().Name + ": " + Line(e.Message) + " " + at;
 			Engine.Errors.Add(s);
 			Console.WriteLine("Exception: " + s);

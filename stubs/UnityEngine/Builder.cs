@@ -2,7 +2,7 @@
 // (prefabs.txt, the host's scene table) - components, children, tags, positions, serialized field values - and fills the remaining
 // serialized fields as the editor would have left them.
 //
-// A spec line is `Comp,Comp` followed by TAB-separated items, applied in order:
+// A spec is `Comp,Comp` (maybe empty) followed by TAB-separated items, applied in order:
 //   tag=NAME | layer=N | active=false | pos=X,Y,Z         the root object (pos: local position)
 //   child/path#tag=NAME (#layer, #active, #pos)           the same for a child
 //   child/path=CompA,CompB                                a child (missing parents made on the way, in order) with those components (maybe none)
@@ -13,6 +13,9 @@
 //                                                         field's type), >child/path (the object, or its component of the field's type;
 //                                                         >/Root/path starts at a scene root; >a,>b fills an array/List), null (stays null),
 //                                                         or a literal (int, float, bool, string, enum, Vector2/3 as X,Y[,Z]).
+// Then every null serialized field is filled: a GameObject/Transform/Component field takes the child named after it (made when missing);
+// a Component field first takes a game component of its type that a spec placed (or a prefab root's own, or the scene's Main Camera
+// for a field named like it). References the inspector hides ([HideInInspector]) stay null.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -47,7 +50,9 @@ namespace UnityEngine
 		sealed class Ctx
 		{
 			public string where;
-			public readonly List<Component> lookup = new List<Component>();  // the spec's own components: a field of their type gets one instead of a new child
+			// Components a field of their type gets instead of a new child: the game components the specs place (scene objects, children),
+			// a prefab root's own components, the scene's Main Camera.
+			public readonly List<Component> lookup = new List<Component>();
 			public readonly List<Component> made = new List<Component>();
 			public readonly List<GameObject> roots = new List<GameObject>();
 			public readonly HashSet<(object, string)> keepNull = new HashSet<(object, string)>();
@@ -94,7 +99,7 @@ namespace UnityEngine
 					if (ts.Length == 0) { owners.Add(null); continue; }
 					bool onCamera = ts[0].GetCustomAttributes(typeof(RequireComponent), true).Cast<RequireComponent>().Any(r => r.m_Type0 == typeof(Camera) || r.m_Type1 == typeof(Camera) || r.m_Type2 == typeof(Camera));
 					var g = onCamera ? cam : new GameObject(ts[0].Name);
-					foreach (var t in ts) ctx.lookup.Add(Add(g, t, ctx));
+					foreach (var t in ts) Shared(Add(g, t, ctx), ctx);
 					if (!onCamera) { ctx.roots.Add(g); if (Engine.StartsInactive?.Invoke(ts[0]) == true) g.active = false; }
 					owners.Add(g);
 				}
@@ -112,6 +117,8 @@ namespace UnityEngine
 			ctx.made.Add(c);
 			return c;
 		}
+
+		static void Shared(Component c, Ctx ctx) { if (c.GetType().Assembly != stubs) ctx.lookup.Add(c); }
 
 		static void FillAll(Ctx ctx) { foreach (var c in ctx.made.ToList()) if (!(c is Camera)) Fill(c, c.gameObject, 0, ctx); }
 
@@ -154,7 +161,7 @@ namespace UnityEngine
 				{
 					var t = CompType(n.Trim(), ctx.where);
 					if (t == null) continue;
-					ctx.lookup.Add(Add(ch, t, ctx));
+					Shared(Add(ch, t, ctx), ctx);
 					if (Engine.StartsInactive?.Invoke(t) == true) ch.active = false;
 				}
 				return;
@@ -166,8 +173,19 @@ namespace UnityEngine
 			object target = owner.GetComponent(type) ?? throw new MissingMemberException("no " + type.Name + " on " + owner.name);
 			// field.field[i].field: the steps before the last one walk into the field's (class) value or element i.
 			var steps = rest.Substring(dot + 1).Split('.');
-			for (int i = 0; i < steps.Length - 1; i++) target = Get(target, steps[i]) ?? throw new NullReferenceException(steps[i] + " is null");
+			var chain = new List<object> { target };
+			for (int i = 0; i < steps.Length - 1; i++) chain.Add(target = Get(target, steps[i]) ?? throw new NullReferenceException(steps[i] + " is null"));
 			Set(target, steps[steps.Length - 1], value, owner, ctx);
+			// A struct value or element walked into is a boxed copy: put the changed copies back, innermost first.
+			for (int i = steps.Length - 2; i >= 0; i--) if (chain[i + 1].GetType().IsValueType) Put(chain[i], steps[i], chain[i + 1]);
+		}
+
+		static void Put(object target, string step, object value)
+		{
+			int b = step.IndexOf('[');
+			var m = Member(target.GetType(), b < 0 ? step : step.Substring(0, b));
+			if (b >= 0) ((IList)(m.f != null ? m.f.GetValue(target) : m.p.GetValue(target)))[int.Parse(step.Substring(b + 1).TrimEnd(']'), CultureInfo.InvariantCulture)] = value;
+			else if (m.f != null) m.f.SetValue(target, value); else m.p.SetValue(target, value);
 		}
 
 		static object Get(object target, string step)

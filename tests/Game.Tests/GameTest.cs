@@ -29,6 +29,12 @@ public abstract class GameTest : IDisposable
 		return string.Concat(lines.Select(Host.Commands.Run));
 	}
 
+	// First launch: the splash's New Game, through loading, into the garden scene.
+	protected void StartNewGame()
+	{
+		Run("frames 300", "tap newGame", "frames 900");
+	}
+
 	protected string Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 
 	public void Dispose()

@@ -1,0 +1,90 @@
+// The garden scene's shop dialog and dressing room as the scene holds them (spec syntax: stubs/UnityEngine/Builder.cs): the shop's
+// sections (cats, sale-off, offer, gift boxes, diamonds, coins) stacked in its scroll content, each with the label the shop scrolls to,
+// the toy shop, the shared confirm dialog, and the dressing room's four cloth slots and clothes panels.
+using System.Linq;
+
+namespace Host
+{
+	public static partial class Commands
+	{
+		const string Content = "UIFeatureContents/UIContents/";
+		// Properties, not fields: the scene table (a static field of the other part) is built from them first.
+		static string[] Sections => new[] { "Cats", "SaleOff", "Offer", "Gifts", "Diamonds", "Coins" };
+		static string[] Rarities => new[] { "Common", "Rare", "Legend" };
+
+		static string Items(params string[] items) => string.Join("\t", items);
+
+		static string Refs(string field, params string[] paths) => field + "=" + string.Join(",", paths.Select(p => ">" + p));
+
+		// A section at the shop's scroll content: sized, with the label the shop lines up when it scrolls there.
+		static string Section(string name, string component) => Items(Content + name + "=" + component, Content + name + ":RectTransform.sizeDelta=1080,800",
+			Content + name + "/Label=Text", Content + name + "/Label#pos=0,380,0");
+
+		static string ShopManagerSpec() => Items(new[] { "ShopManager", "UIFadeSystems=Image", "UIFadeSystems#active=false", "UILockPosition#pos=0,700,0",
+			"UIFeatureScroll=ScrollRect", "UIFeatureContents=Image", Content + "Offer=",
+			Section("Cats", "CatShop"), Section("SaleOff", "SaleOFFShop"), Section("Gifts", "GiftShop"), Section("Diamonds", "MoreDiamonds"), Section("Coins", "MoreCoins"),
+			"ShopManager.UIContents=>UIFeatureContents/UIContents", "ShopManager.OfferContent=>" + Content + "Offer",
+			Refs("ShopManager.ShopContents", Sections.Select(s => Content + s).ToArray()),
+			Refs("ShopManager.LabelLockPosition", Sections.Select(s => Content + s + (s == "Offer" ? "" : "/Label")).ToArray()),
+			Content + "Cats/TimeLeft=Text", Content + "Cats/RefreshIn=Text", Content + "SaleOff/TimeLeft=Text", Content + "SaleOff/RefreshIn=Text",
+			Refs("ShopManager.timeCoutDown", Content + "Cats/TimeLeft", Content + "SaleOff/TimeLeft"),
+			Refs("ShopManager.refreshIn", Content + "Cats/RefreshIn", Content + "SaleOff/RefreshIn"),
+			// One confirm dialog serves the coin packs and the "no ads" notice of both currency sections.
+			"MoreCoinDialog=DialogMoreCoin",
+			"UIToysContents=Image", "UIToysContents/Toys=ToyShop", "UIToysContents/Toys:ToyShop.itemPrefab=@prefabs/simulation/shop/ToySlot" }
+			.Concat(Rarities.SelectMany(r => new[] {
+				Content + "Cats/" + r + "=CatSlot", Content + "Cats/" + r + ":CatSlot.typeCatSlot=" + (r == "Common" ? "common" : r == "Rare" ? "rare" : "legend"),
+				Content + "Cats/" + r + "/Buy" + r + "Cat=Button", Content + "Cats/" + r + ":CatSlot.buy=>Buy" + r + "Cat",
+				Content + "SaleOff/" + r + "=SaleOFFItems",
+				Content + "Gifts/" + r + "=GiftSlot", Content + "Gifts/" + r + ":GiftSlot.giftType=" + r,
+				Content + "Gifts/" + r + "/Buy" + r + "Box=Button", Content + "Gifts/" + r + ":GiftSlot.buy=>Buy" + r + "Box" }))
+			.Concat(new[] {
+				Content + "Cats:CatShop.commonCatSlot=>Common", Content + "Cats:CatShop.rareCatSlot=>Rare", Content + "Cats:CatShop.legendCatSlot=>Legend",
+				Content + "SaleOff:SaleOFFShop.CommonItems=>Common", Content + "SaleOff:SaleOFFShop.RareItems=>Rare", Content + "SaleOff:SaleOFFShop.LegendItems=>Legend",
+				Refs(Content + "Gifts:GiftShop.gitfSlots", Rarities) })
+			// Currency packs: small, medium, big, and the free one a rewarded video gives; each button shows its name, gain and price, and
+			// a diamond button's overlay image greys it out while a purchase runs.
+			.Concat(new[] { "Diamonds", "Coins" }.SelectMany(s => Enumerable.Range(0, 4).SelectMany(i => new[] {
+				Content + s + "/Pack" + i + "=Button", Content + s + "/Pack" + i + "/Name=Text", Content + s + "/Pack" + i + "/Gain=Text",
+				Content + s + "/Pack" + i + "/Price=Text", Content + s + "/Pack" + i + "/Lock=Image", Content + s + "/Pack" + i + "/Lock#active=false" })))
+			.Concat(new[] {
+				Refs(Content + "Diamonds:MoreDiamonds.UIPackName", Enumerable.Range(0, 4).Select(i => "Pack" + i + "/Name").ToArray()),
+				Refs(Content + "Diamonds:MoreDiamonds.txtDiamondGains", Enumerable.Range(0, 4).Select(i => "Pack" + i + "/Gain").ToArray()),
+				Refs(Content + "Diamonds:MoreDiamonds.txtPrice", Enumerable.Range(0, 3).Select(i => "Pack" + i + "/Price").ToArray()),
+				Refs(Content + "Diamonds:MoreDiamonds.ButtonArr", Enumerable.Range(0, 4).Select(i => "Pack" + i + "/Lock").ToArray()),
+				Content + "Diamonds:MoreDiamonds.buttonReward=>Pack3", Content + "Diamonds/BtnNoAds=Button",
+				Refs(Content + "Coins:MoreCoins.UIPackName", Enumerable.Range(0, 4).Select(i => "Pack" + i + "/Name").ToArray()),
+				Refs(Content + "Coins:MoreCoins.txtCoinGains", Enumerable.Range(0, 4).Select(i => "Pack" + i + "/Gain").ToArray()),
+				Content + "Coins:MoreCoins.butonReward=>Pack3", Content + "Coins:MoreCoins.DisableButtonReward=>Pack3/Lock", Content + "Coins/BtnNoAds=Button" })
+			.ToArray());
+
+		// The effect pools' prefabs, in the order of GlobalObjectPool.objectsIndex and objectFade: coins, diamonds, fish and xp that fly
+		// to their counters, the star particles, the fireworks, and the fading picture of a bought item.
+		static string GlobalObjectPoolSpec() => Items("GlobalObjectPool", "GlobalObjectPool.poolSize=5",
+			"CoinFly=FlyToTargetBehaviour,SpriteRenderer", "CoinFly:FlyToTargetBehaviour.poolIndex=coinFly",
+			"DiamondFly=FlyToTargetBehaviour,SpriteRenderer", "DiamondFly:FlyToTargetBehaviour.poolIndex=diamondFly",
+			"FishFly=FlyToTargetBehaviour,SpriteRenderer", "FishFly:FlyToTargetBehaviour.poolIndex=fish",
+			"XpFly=FlyToTargetBehaviour,SpriteRenderer", "XpFly:FlyToTargetBehaviour.poolIndex=xp",
+			"StarFire=ParticleSystem", "FireworkA=ParticleSystem", "FireworkB=ParticleSystem", "FireworkShooter=ParticleSystem", "FireworkC=ParticleSystem",
+			"ItemFade=FlyAndFade,SpriteRenderer",
+			Refs("GlobalObjectPool.objects", "CoinFly", "DiamondFly", "FishFly", "XpFly", "StarFire", "FireworkA", "FireworkB", "FireworkShooter", "FireworkC"),
+			Refs("GlobalObjectPool.objectFades", "ItemFade"));
+
+		// The dressing room under its canvas: the cloth slots (head, face, neck, wings: the ShopType order), the clothes panel of each,
+		// the price boxes the buy bar shows, and the labelled buy, cancel and close buttons.
+		static string DressingRoomSpec() => Items(new[] { "Canvas,GraphicRaycaster", "DressingRoom=DressingRoomBehaviour", "DressingRoom:DressingRoomBehaviour.currentMeow=null",
+			"DressingRoom/CoinBox/txtCoinCost=Text", "DressingRoom/DiamondBox/txtDiamondCost=Text",
+			"DressingRoom:DressingRoomBehaviour.txtCoinCost=>CoinBox/txtCoinCost", "DressingRoom:DressingRoomBehaviour.txtDiamondCost=>DiamondBox/txtDiamondCost",
+			"DressingRoom/allButton/btnBuy=Button", "DressingRoom/allButton/btnCancel=Button", "DressingRoom/allButton/btnClose=Button", "DressingRoom/allButton#active=false",
+			"DressingRoom:DressingRoomBehaviour.btnBuy=>allButton/btnBuy", "DressingRoom:DressingRoomBehaviour.btnCancel=>allButton/btnCancel",
+			"DressingRoom:DressingRoomBehaviour.btnClose=>allButton/btnClose", "DressingRoom:DressingRoomBehaviour.allButton=>allButton" }
+			.Concat(new[] { "Head", "Face", "Neck", "Wings" }.SelectMany(t => new[] {
+				"DressingRoom/Slots/Slot" + t + "=Button,ButtonSlotBehaviour",
+				"DressingRoom/Panels/Panel" + t + "=ClothShopPanelLoader", "DressingRoom/Panels/Panel" + t + ":ClothShopPanelLoader.type=" + t,
+				"DressingRoom/Panels/Panel" + t + "/Undress" + t + "=Button", "DressingRoom/Panels/Panel" + t + ":ClothShopPanelLoader.btnUndress=>Undress" + t }))
+			.Concat(new[] {
+				Refs("DressingRoom:DressingRoomBehaviour.slots", "Slots/SlotHead", "Slots/SlotFace", "Slots/SlotNeck", "Slots/SlotWings"),
+				Refs("DressingRoom:DressingRoomBehaviour.panels", "Panels/PanelHead", "Panels/PanelFace", "Panels/PanelNeck", "Panels/PanelWings") })
+			.ToArray());
+	}
+}

@@ -1,0 +1,514 @@
+// The garden scene and its cats (issue 5): entering the garden, the first-time tutorial, swiping, the HUD, cats (tap, drag, eat,
+// grow, groom, potions, talk), the inventory and cloth panels, the donate box, daily rewards, gift boxes, the sky-garden sign, the
+// garden's name, links, fish bowls, baths and the bus stop.
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class GardenTests : GameTest
+{
+	static PlayerData P => PlayerData.Current;
+	static SimulationInstanceBehaviour Sim => SimulationInstanceBehaviour.Instance;
+	static GardenBehaviour Garden(int i) => Sim.gardenObjects[i];
+
+	// A new game whose first tutorial is over, its save changed by setup, relaunched on the same data folder: the garden at the bus stop.
+	// Unless setup says otherwise, today's daily reward is taken.
+	void ReturningGame(Action<PlayerData> setup = null)
+	{
+		StartNewGame();
+		P.HaveShowFirstTimesSimulationTutorial = true;
+		P.DailyRewardTime = GameUtils.getTomorrowTimeSecond();
+		setup?.Invoke(P);
+		PlayerData.Save();
+		Run("quit");
+		StaticState.Reset();
+		Host.Commands.Boot();
+		Run("frames 600");
+		Assert.Equal("State_Simulation", Scene);
+	}
+
+	static MeowProperties Cat(PlayerData p, int garden, MeowSkin skin, int level = 1, int exp = 0)
+	{
+		var cat = new MeowProperties(skin) { level = level, exp = exp, gardenIndex = garden };
+		if (p.gardens[garden].catList == null) p.gardens[garden].catList = new System.Collections.Generic.Dictionary<int, MeowProperties>();
+		p.gardens[garden].catList[cat.id] = cat;
+		return cat;
+	}
+
+	static MeowBehaviour Meow(MeowProperties cat) => Object.FindObjectsOfType<MeowBehaviour>().Single(m => m.meowProperties.id == cat.id);
+
+	const string SwipeLeft = "drag groundMove -600 0", SwipeRight = "drag groundMove 600 0";
+
+	[Fact]
+	public void EnteringTheGardenBuildsItsGardensCatsBusesAndBowlsFromTheSave()
+	{
+		MeowProperties a = null, b = null, c = null;
+		ReturningGame(p =>
+		{
+			p.gardens[1].isUnblock = true;
+			a = Cat(p, 0, MeowSkin.Munchkin); b = Cat(p, 0, MeowSkin.Bombay); c = Cat(p, 1, MeowSkin.Balinese);
+			p.fishBowls.Add(new FishBowlProp { NumOfFood = 5, PosX = 6, PosY = 1, GardenIndex = 0 });
+			p.fishBowls.Add(new FishBowlProp { NumOfFood = 7, PosX = 12, PosY = 1, GardenIndex = 4 });   // a bowl of a garden not open: goes to the last open one
+		});
+
+		Assert.Equal(new[] { 0, 1 }, Sim.gardenList.Select(g => g.mIndex));
+		Assert.Equal(new[] { a.id, b.id }, Garden(0).meowList.Select(m => m.meowProperties.id).OrderBy(i => i == b.id));
+		Assert.Equal(c.id, Garden(1).meowList.Single().meowProperties.id);
+		var preview = Garden(2).meowList.Single();                        // a locked garden shows a cat that cannot be touched
+		Assert.True(preview.meowProperties.IsLocked);
+		Assert.Equal(5, Sim.busList.Count);
+		Assert.All(P.buspro, bus => Assert.NotNull(bus));
+		var bowls = Object.FindObjectsOfType<FishBowlBehavior>().OrderBy(f => f.transform.position.x).ToList();
+		Assert.Equal(new[] { Garden(0).transform, Garden(1).transform }, bowls.Select(f => f.transform.parent));
+		Assert.Equal(1, bowls[1].prop.GardenIndex);
+		Assert.Empty(P.fishBowls);                                        // saved again when the scene goes
+		Assert.Equal(3, P.totalcats);
+		Assert.Contains("txtFoods: TextMesh", Run("screen"));
+	}
+
+	[Fact]
+	public void FirstLaunchPicksTheLanguageAndLeadsThroughTheTutorialToTheFirstBus()
+	{
+		StartNewGame();
+		Assert.Equal("en", PlayerPrefs.GetString("LANG_CODE"));           // English system language: no language dialog
+		Assert.True(P.HaveSelectLanguage);
+		Assert.Contains("Detail: Text \"Welcome to your garden!\"", Run("screen"));
+
+		Run("tap", "frames 30", "tap", "frames 60");                      // the two welcome messages, then today's reward
+		Assert.Contains("Dialog DialogDailyReward", Run("screen"));
+		Run("tap btnClaim", "frames 60");
+		Assert.Equal(600, P.coin);
+		Assert.Contains("Your cat needs friends.", Run("screen"));
+		Run("tap", "frames 30", "tap", "frames 30");
+		Run("drag - -600 0", "frames 30");                                // the wrong way: the camera stays on the garden
+		Assert.Equal(1, SimulationInstanceBehaviour.currentScreenIndex);
+		Run("drag - 600 0", "frames 30");
+		Assert.Equal(0, SimulationInstanceBehaviour.currentScreenIndex);
+		Assert.Contains("Tap a bus\\nto play.", Run("screen"));
+
+		Assert.Single(Sim.busList, bus => bus.gameObject.activeSelf);     // only the bus the hand points at
+		Run("tap Bus2", "frames 30");
+		Assert.Contains("txtTitle: Text \"Pick the gifts\"", Run("screen"));
+		Run("call BusInfo OnTouchPlayButton", "frames 300");
+		Assert.Equal("State_Game", Scene);
+		Assert.Equal(2, GameModel.Instance.FirstTimesTutorialPhaseNumber);
+		Assert.False(P.HaveShowFirstTimesSimulationTutorial);
+	}
+
+	[Fact]
+	public void TheTutorialsThirdPartUnboxesACatPlacesItAndEndsWithAPhoto()
+	{
+		StartNewGame();
+		GameModel.Instance.FirstTimesTutorialPhaseNumber = 3;             // as the match-3 tutorial leaves it
+		Run("call NewLoadingScreenBehaviour LoadScene State_Simulation", "frames 400");
+		Run("tap", "frames 60", "tap", "frames 60");                      // open the gift, take the cat
+		var cat = P.cats.Single();
+		Assert.Equal(MeowSkin.Bombay, cat.skin);
+		Assert.Contains("Swipe left\\nto the garden.", Run("screen"));
+		Run("drag - -600 0", "frames 60", "call UI_SimulationDelegate OnTouchWareButton", "frames 60");
+		Assert.Contains("Drag your cat\\ninto the garden.", Run("screen"));
+		Run("tap Cat." + cat.id, "frames 60");
+		Assert.Equal(cat.id, Garden(0).meowList.Single().meowProperties.id);
+		Assert.Contains("Dress your cat\\nwith a hat.", Run("screen"));
+		Run("call SimulationInstanceBehaviour FinishFirstTimeTutorialPart", "frames 60");   // what dressing the cat reports
+		Assert.Contains("Take a picture\\nof your cats.", Run("screen"));
+		Run("call CameraBehaviour TakePhoto", "frames 100");
+		Assert.True(P.HaveShowFirstTimesSimulationTutorial);
+		Assert.False(Sim.IsInFirstTimesTutorial);
+		Assert.Equal(1, P.numOfTimesToTakePhoto);
+	}
+
+	[Fact]
+	public void SwipingMovesBetweenTheBusStopAndTheGardensAndALockedGardenShowsItsBoard()
+	{
+		ReturningGame(p => p.gardens[1].isUnblock = true);
+		Run(SwipeLeft, "frames 30");
+		Assert.Same(Garden(0), Sim.currentGarden);
+		Assert.Equal(6f, Sim.cameraHolder.position.x);
+		Run("drag groundMove -60 0", "frames 30");                        // too short: back to the same garden
+		Assert.Same(Garden(0), Sim.currentGarden);
+		Run(SwipeLeft, "frames 30", SwipeLeft, "frames 30");
+		Assert.Same(Garden(2), Sim.currentGarden);
+		string board = Run("screen");
+		Assert.Contains("Dialog DialogUnblockGardenBehaviour", board);
+		Assert.Contains("txtLevel: Text \"5\"", board);
+		Assert.Contains("txtPrice: Text \"3000\"", board);
+		Run("tap btnUnlock", "frames 10");                                // level 1: the board's button does nothing
+		Assert.False(P.gardens[2].isUnblock);
+		Run(SwipeRight, "frames 30");
+		Assert.Same(Garden(1), Sim.currentGarden);
+		Assert.DoesNotContain("DialogUnblockGardenBehaviour", Run("screen"));
+		Run(SwipeRight, "frames 30", SwipeRight, "frames 30", SwipeRight, "frames 30");   // past the bus stop it stays there
+		Assert.Equal(0, SimulationInstanceBehaviour.currentScreenIndex);
+		Assert.Null(Sim.currentGarden);
+	}
+
+	[Fact]
+	public void UnlockingAGardenNeedsItsLevelThenItsCoins()
+	{
+		ReturningGame(p => { p.level = 3; p.coin = 900; });
+		Run(SwipeLeft, "frames 30", SwipeLeft, "frames 30");
+		Run("tap btnUnlock", "frames 10");                                // 900 of 1000 coins: asked to buy coins instead
+		Assert.False(P.gardens[1].isUnblock);
+		Assert.Contains("Dialog DialogYesNo", Run("screen"));
+		Run("call DialogYesNo OnTouchCloseButton", "frames 30");
+		P.coin = 1200;
+		Run("tap btnUnlock", "frames 10");
+		Assert.True(P.gardens[1].isUnblock);
+		Assert.Equal(200, P.coin);
+		Assert.Contains(Garden(1), Sim.gardenList);
+		Assert.True(Garden(1).meowList.Single().meowProperties.gardenIndex == 1 && !Garden(1).meowList[0].meowProperties.IsLocked);
+		Assert.True(Sim.warehouseUI.activeSelf);
+	}
+
+	[Fact]
+	public void TheHudCountsCoinsUpAndALevelUpRebuildsTheBuses()
+	{
+		ReturningGame();
+		P.coin += 1000;
+		P.diamond += 5;
+		Run("call SimulationInstanceBehaviour UpdateCoinAndDiamond", "frames 10");
+		int shown = int.Parse(Sim.txtCoin.text);
+		Assert.InRange(shown, 501, 1499);                                 // counting up, one step a frame
+		Run("frames 120");
+		Assert.Equal("1500", Sim.txtCoin.text);
+		Assert.Equal("25", Sim.txtDiamond.text);
+
+		var oldBuses = Sim.busList.ToList();
+		Run("call SimulationInstanceBehaviour calculateLevelUp 1 15 30", "call SimulationInstanceBehaviour UpdateLevelUI", "frames 5");
+		Assert.Equal(2, P.level);
+		Assert.Equal(25, P.exp);                                          // 45 xp less the 20 of level 1
+		Assert.Equal("2", Sim.lvlnumberText.text);
+		Assert.Equal("25/40", Sim.lvlValue.text);
+		Assert.Equal(5, Sim.busList.Count);
+		Assert.All(oldBuses, bus => Assert.True(bus == null));
+
+		Run("call SimulationInstanceBehaviour calculateLevelUp 14 0 5000");   // the last level keeps its full bar
+		Assert.Equal(15, P.level);
+		Assert.Equal(GameModel.Instance.levelConfig[14], P.exp);
+	}
+
+	[Fact]
+	public void TappingACatShowsItsBarAndDraggingItDownPutsItInTheInventoryUnlessFull()
+	{
+		MeowProperties a = null, b = null, c = null;
+		ReturningGame(p => { a = Cat(p, 0, MeowSkin.Munchkin); b = Cat(p, 0, MeowSkin.Bombay); c = Cat(p, 0, MeowSkin.Balinese); });
+		Run(SwipeLeft, "frames 30");
+		int love = a.loveMaster;
+		string shown = Run("tap " + Meow(a).name, "frames 5", "screen");
+		Assert.Contains("Name: TextMesh \"" + a.name + "\"", shown);
+		Assert.Equal(MeowState.LayUp, Meow(a).meowState);
+		Assert.Equal(love - 1, a.loveMaster);
+		Assert.Equal(1, P.numOfTapOnCat);
+
+		Run("frames 200", "drag " + Meow(b).name + " 20 -850", "frames 10");
+		Assert.Contains(b, P.cats);
+		Assert.False(P.gardens[0].catList.ContainsKey(b.id));
+		Assert.Equal(2, Garden(0).meowList.Count);
+		Assert.Equal(PanelItemBehaviour.Tab.Cat, PanelItemBehaviour.Instance.currentTab);
+
+		Run("call UI_SimulationDelegate OnTouchClosePanelItemButton", "frames 30");
+		P.capacity = PanelItemBehaviour.Instance.returnTotal();           // no room for one more
+		Run("drag " + Meow(c).name + " 20 -850", "frames 10");
+		Assert.True(P.gardens[0].catList.ContainsKey(c.id));
+		Assert.DoesNotContain(c, P.cats);
+		Assert.Contains("Dialog DialogNoSpaceBehaviour", Run("screen"));
+	}
+
+	[Fact]
+	public void CatsEatFromABowlGrowAndFromLevelFiveNeedGrooming()
+	{
+		MeowProperties young = null, grown = null;
+		ReturningGame(p =>
+		{
+			young = Cat(p, 0, MeowSkin.Munchkin, 1, 4); young.stomach = 0;
+			grown = Cat(p, 0, MeowSkin.Bombay, 4, 19); grown.stomach = 0;
+		});
+		Vector3 youngScale = Meow(young).transform.localScale;
+		Run(SwipeLeft, "frames 30", "drag foodBowl 1152 0", "frames 10");   // a bowl of 10 fish into the first garden
+		Assert.Equal(110, P.fish);
+		Run("drag foodBowl 1152 -600", "frames 10");                      // dropped on the panel, not the ground: no bowl
+		Assert.Equal(110, P.fish);
+		Assert.Single(Object.FindObjectsOfType<FishBowlBehavior>());
+
+		Run("frames 600");
+		Assert.Equal(2, young.level);
+		Assert.True(young.stomach > 0 && young.startDigest.HasValue);
+		Assert.Equal(youngScale.x * 1.05f, Meow(young).transform.localScale.x, 3);
+		Assert.Equal(5, grown.level);
+		Assert.Equal((int)DirtyCat.Type.Cut, P.MewoInDirty[grown.id]);
+		Assert.Equal(MeowState.Dirty, Meow(grown).meowState);
+		Assert.NotEqual("", PlayerPrefs.GetString("LastGroomingTime"));
+	}
+
+	[Fact]
+	public void PotionsAndFireworksChangeTheCatsStates()
+	{
+		MeowProperties a = null, b = null;
+		ReturningGame(p => { a = Cat(p, 0, MeowSkin.Munchkin); b = Cat(p, 0, MeowSkin.Bombay); });
+		Run(SwipeLeft, "frames 30", "call SimulationInstanceBehaviour EnableFadeNight 3", "frames 5");
+		Assert.Equal(MeowState.Dance, Meow(a).meowState);
+		Assert.Equal(MeowState.Dance, Meow(b).meowState);
+		Run("frames 120");
+		Assert.NotEqual(MeowState.Dance, Meow(a).meowState);
+
+		var first = Object.FindObjectOfType<MeowBehaviour>();             // what `call MeowBehaviour` reaches
+		Vector3 scale = first.transform.localScale;
+		Run("call MeowBehaviour EatChili", "frames 5");
+		Assert.True(first.underChiliEffect);
+		Assert.Equal(MeowState.ChiliRun, first.meowState);
+		Run("frames 450");
+		Assert.False(first.underChiliEffect);
+		Run("call MeowBehaviour EatBigPotion", "frames 90");
+		Assert.Equal(1, first.bigScaleTimes);
+		Assert.True(first.transform.localScale.x > scale.x);
+		Run("call MeowBehaviour EatSpringPotion", "frames 30");
+		Assert.True(first.underSpringEffect);
+	}
+
+	[Fact]
+	public void ACatInTheGardenOnScreenTalksEveryMinute()
+	{
+		ReturningGame(p => { Cat(p, 0, MeowSkin.Munchkin); Cat(p, 0, MeowSkin.Bombay); });
+		Run("frames 1800");                                               // a minute at the bus stop: no garden, nobody talks
+		Assert.DoesNotContain("Bubble: TextMesh", Run("screen"));
+		Run(SwipeLeft, "frames 1800");
+		Assert.Contains("Bubble: TextMesh", Run("screen"));
+	}
+
+	[Fact]
+	public void TheInventoryAndClothPanelsOpenAndClose()
+	{
+		ReturningGame();
+		P.listClothNotice["Head"] = new System.Collections.Generic.Dictionary<string, int> { { "Worker", 1 } };
+		Run(SwipeLeft, "frames 30", "call UI_SimulationDelegate OnTouchWareButton", "frames 30");
+		Assert.Equal(Panel.State.APPEAR, PanelItemBehaviour.Instance.state);
+		Assert.Contains("label: Text \"Head Worker x1\"", Run("screen"));
+		Assert.False(Sim.panelMenuBottom.gameObject.activeSelf);
+		Assert.Equal(0, GameModel.GetNumOfNewItem());
+		Run("call UI_SimulationDelegate OnTouchClosePanelItemButton", "frames 30");
+		Assert.NotEqual(Panel.State.APPEAR, PanelItemBehaviour.Instance.state);
+		Assert.True(Sim.panelMenuBottom.gameObject.activeSelf);
+		Assert.Empty(P.listClothNotice);                                  // what it showed is no longer new
+		Run("call UI_SimulationDelegate OnTouchClosePanelItemButton", "frames 30");   // closed twice: still closed
+		Assert.NotEqual(Panel.State.APPEAR, PanelItemBehaviour.Instance.state);
+
+		Run("call UI_SimulationDelegate OnTouchOpenPanelClothButton", "frames 30");
+		Assert.Equal(Panel.State.APPEAR, PanelItemBehaviour.Instance.state);
+		Assert.False(Sim.panelMenu.activeSelf);
+		Run("call UI_SimulationDelegate OnTouchClosePanelClothButton", "frames 30");
+		Assert.NotEqual(Panel.State.APPEAR, PanelItemBehaviour.Instance.state);
+		Assert.True(Sim.panelMenu.activeSelf);
+	}
+
+	[Fact]
+	public void TheDonateBoxGivesAwayTheItemDroppedInIt()
+	{
+		MeowProperties bengal = null;
+		ReturningGame(p => { bengal = new MeowProperties(MeowSkin.Bengal); p.cats.Add(bengal); });
+		Run(SwipeLeft, "frames 30", "call UI_SimulationDelegate OnTouchShowDonateBox", "frames 30");
+		Run("call UI_SimulationDelegate OnTouchShowDonateBox", "frames 30");   // a second tap opens no second box
+		Assert.Single(Object.FindObjectsOfType<DonateBehaviour>());
+		Run("tap Cat." + bengal.id, "frames 30");
+		Assert.DoesNotContain(bengal, P.cats);
+		Assert.Null(Sim.DonateBox);
+		Assert.Equal(1, P.cloths["Head"]["Worker"]);
+		Assert.Empty(Garden(0).meowList);
+
+		Run("call UI_SimulationDelegate OnTouchShowDonateBox", "frames 30", "call UI_SimulationDelegate OnTouchClosePanelItemButton", "frames 30");
+		Assert.Null(Sim.DonateBox);                                       // closing the panel cancels the box: nothing given
+		Assert.Equal(1, P.cloths["Head"]["Worker"]);
+	}
+
+	[Fact]
+	public void TheDailyRewardGivesTodaysPrizeOnceAndMovesToTheNextDay()
+	{
+		ReturningGame(p => p.DailyRewardTime = 0);
+		string dialog = Run("screen");
+		Assert.Contains("txtDays0: Text \"100 coin\"", dialog);
+		Assert.Contains("txtDays6: Text \"1 SerkirkRex\"", dialog);
+		Run("tap btnClaim", "frames 30");
+		Assert.Equal(600, P.coin);
+		Assert.Equal(1, P.DailyRewardDay);
+		Assert.Equal(GameUtils.getTomorrowTimeSecond(), P.DailyRewardTime);
+		Assert.InRange(P.DailyRewardTimeToPush - GameUtils.getCurrentTimeSecondLocalTime(), 86000, 86400);
+
+		Run("call UI_SimulationDelegate OnTouchShowDialogDailyReward", "frames 30");
+		Assert.Contains("txtDays0: Text \"v 100 coin\"", Run("screen"));
+		Run("tap btnClaim", "frames 30");                                 // tomorrow's is not due yet
+		Assert.Equal(600, P.coin);
+		Assert.Equal(1, P.DailyRewardDay);
+
+		P.DailyRewardDay = 6;                                             // the week's last day: a cat in a box
+		P.DailyRewardTime = 0;
+		Run("call UI_SimulationDelegate OnTouchShowDialogDailyReward", "frames 30", "tap btnClaim", "frames 60", "tap", "frames 60", "tap", "frames 60");
+		Assert.Equal(new[] { 1, 0 }, new[] { P.DailyRewardWeek, P.DailyRewardDay });
+		Assert.Contains(P.cats, cat => cat.skin == MeowSkin.SerkirkRex);
+	}
+
+	[Fact]
+	public void GiftBoxesAreOpenedOneByOneIntoTheInventoryUnlessItIsFull()
+	{
+		ReturningGame(p =>
+		{
+			p.rewardAcquired = new System.Collections.Generic.List<int> { 9, 7 };
+			PlayerPrefs.SetInt("UnboxReward_mRewardType", 4);                // the first box's roll, kept from before the app closed
+			PlayerPrefs.SetString("UnboxReward_CatName", "Sphynx");
+		});
+		Assert.Contains("mRewardTxt: TextMesh \"01\"", Run("screen"));   // one more box after this one
+		Run("tap", "frames 60", "tap", "frames 60");
+		Assert.Contains(P.cats, cat => cat.skin == MeowSkin.Sphynx);
+		Assert.Equal(1, P.numOfUnboxedGift);
+		Assert.Equal(-1, PlayerPrefs.GetInt("UnboxReward_mRewardType"));
+		Run("tap", "frames 60", "tap", "frames 60", "frames 60");
+		Assert.Equal(2, P.numOfUnboxedGift);
+		Assert.Null(P.rewardAcquired);
+		Assert.Null(UnboxReward.Instance);
+	}
+
+	[Fact]
+	public void AGiftThatDoesNotFitWaitsBehindTheNoSpaceDialog()
+	{
+		ReturningGame(p =>
+		{
+			p.rewardAcquired = new System.Collections.Generic.List<int> { 8 };
+			p.capacity = 1;                                                  // the Worker hat fills it
+			PlayerPrefs.SetInt("UnboxReward_mRewardType", 4);
+			PlayerPrefs.SetString("UnboxReward_CatName", "Sphynx");
+		});
+		Run("tap", "frames 60", "tap", "frames 60");
+		Assert.Empty(P.cats);
+		Assert.Equal(0, P.numOfUnboxedGift);
+		Assert.Contains("Dialog DialogNoSpaceBehaviour", Run("screen"));
+		Assert.NotNull(UnboxReward.Instance);
+	}
+
+	[Fact]
+	public void TheSkyGardenSignAsksAboutTheNewGarden()
+	{
+		ReturningGame();
+		string shown = Run("tap NewGardenChange", "frames 30", "screen");
+		Assert.Contains("Dialog DialogGarden", shown);
+		Assert.Equal("true", PlayerPrefs.GetString("[NewGarden]IsTap"));
+		Run("call DialogGarden OnTouchCloseButton", "frames 30");
+		Assert.DoesNotContain("Dialog DialogGarden", Run("screen"));
+		Assert.Equal("State_Simulation", Scene);
+	}
+
+	[Fact]
+	public void TheGardensNameIsTypedAndKept()
+	{
+		ReturningGame();
+		Run("type GardenName \"Whisker Park\"");
+		Assert.Equal("Whisker Park", P.gardenname);
+		Assert.False(Sim.GardenName.enabled);
+		PlayerData.Save();
+		Run("quit");
+		StaticState.Reset();
+		Host.Commands.Boot();
+		Run("frames 600");
+		Assert.Equal("Whisker Park", Sim.GardenName.text);
+		Assert.Contains("Text: Text \"Whisker Park\"", Run("screen"));
+	}
+
+	[Fact]
+	public void MoreGamesAndTheTickerOpenTheirLinks()
+	{
+		ReturningGame();
+		Assert.Contains("OpenURL market://search?q=pub:Obvofen+Lab", Run("call UI_SimulationDelegate OnTouchObvofenMoreGame"));
+		Assert.Contains("OpenURL market://search?q=pub:Sample+Publisher", Run("call UI_SimulationDelegate OnTouchVeltelioMoreGame"));
+		Assert.Contains("OpenURL play.google.com", Run("tap TickerButton"));
+	}
+
+	[Fact]
+	public void FishBowlsInTwoGardensAreSavedWhenTheSceneGoesAndPutBack()
+	{
+		ReturningGame(p => p.gardens[1].isUnblock = true);
+		Run(SwipeLeft, "frames 30", "drag foodBowl 1152 0", "frames 10", SwipeLeft, "frames 30", "drag foodBowl 2304 0", "frames 10");
+		Assert.Equal(100, P.fish);
+		Run("call NewLoadingScreenBehaviour LoadScene State_Simulation", "frames 400");
+		var bowls = Object.FindObjectsOfType<FishBowlBehavior>().OrderBy(f => f.prop.GardenIndex).ToList();
+		Assert.Equal(new[] { 0, 1 }, bowls.Select(f => f.prop.GardenIndex));
+		Assert.Equal(new[] { 10, 10 }, bowls.Select(f => f.prop.NumOfFood));
+		Assert.Equal(new[] { Garden(0).transform, Garden(1).transform }, bowls.Select(f => f.transform.parent));
+		Assert.Equal(new[] { 6f, 12f }, bowls.Select(f => f.transform.position.x));
+	}
+
+	[Fact]
+	public void AGrownCatGetsDirtyAfterTheBathIntervalAndIsWashed()
+	{
+		MeowProperties big = null, small = null;
+		ReturningGame(p => { big = Cat(p, 0, MeowSkin.Munchkin, 4); small = Cat(p, 0, MeowSkin.Bombay, 3); });
+		Assert.Equal(new[] { big.id }, P.MewoInDirty.Keys);               // 48 h since the last bath: the cat above level 3
+		Assert.Equal((int)DirtyCat.Type.Soap, P.MewoInDirty[big.id]);
+		Assert.True(PlayerPrefs.HasKey("[BathRoom] IsOutOfService Earth"));
+		Assert.Equal(MeowState.Dirty, Meow(big).meowState);
+
+		Run(SwipeLeft, "frames 30", "tap " + Meow(big).name, "frames 5");
+		Assert.True(Object.FindObjectOfType<DirtyCat>().optionPanel.activeSelf);
+		Run("call DirtyCat OnTouchWash", "frames 10");
+		Assert.Equal(MeowState.Shower, Meow(big).meowState);
+		Run("frames 40");
+		Assert.Empty(P.MewoInDirty);
+		Assert.Equal(MeowState.Dance, Meow(big).meowState);
+	}
+
+	[Fact]
+	public void NoCatGetsDirtyBeforeTheIntervalIsOver()
+	{
+		MeowProperties big = null;
+		ReturningGame(p =>
+		{
+			big = Cat(p, 0, MeowSkin.Munchkin, 6);
+			PlayerPrefs.SetString("[BathRoom] IsOutOfService Earth", DateTime.Now.AddHours(-40).ToString());
+		});
+		Run("frames 60");
+		Assert.Empty(P.MewoInDirty);
+		Assert.NotEqual(MeowState.Dirty, Meow(big).meowState);
+	}
+
+	[Fact]
+	public void AnEmptyStopGetsABusThatCountsDownBeforeItCanBeTapped()
+	{
+		ReturningGame(p => { p.buspro[1] = null; p.timerefreshbus = 0; });   // the bus of stop 1 was played
+		Assert.Equal(5, Sim.busList.Count);
+		var bus = Sim.busList.Single(b => b.busProperties.index == 1);
+		Assert.True(bus.busProperties.IsProcessing);
+		Assert.Matches("00:(09|10):\\d\\d", bus.txtCountDown.text);
+		Run("tap Bus1", "frames 10");                                     // still on its way: it does not open
+		Assert.DoesNotContain("Dialog BusInfo", Run("screen"));
+
+		bus.busProperties.timeToRefresh = GameUtils.getCurrentTimeSecond();   // its time has come
+		Run("frames 40");
+		Assert.False(bus.txtCountDown.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void BusInfoShowsALevelsGoalsAndPlayStartsIt()
+	{
+		ReturningGame(p =>
+		{
+			p.buspro[0] = GameModel.Instance.createNewMode(0, GameMode.MODE_PLAY_FEED);
+			p.buspro[1] = GameModel.Instance.createNewMode(1, GameMode.MODE_PLAY_GIFT);
+		});
+		Run("tap Bus0", "frames 30");
+		string feed = Run("screen");
+		Assert.Contains("txtTitle: Text \"Catch the fish\"", feed);
+		Run("call BusInfo OnTouchCloseButton", "frames 30");
+		Run("tap Bus1", "frames 30");
+		Assert.Contains("txtTitle: Text \"Pick the gifts\"", Run("screen"));
+		var info = Object.FindObjectOfType<BusInfo>();
+		int gifts = ((System.Collections.Generic.List<object>)((System.Collections.Generic.Dictionary<string, object>)Facebook.MiniJSON.Json.Deserialize(P.buspro[1].pack))["GiftList"]).Count;
+		Assert.Equal(gifts, info.PanelGiftObject.Count(slot => slot.gameObject.activeSelf));
+		Assert.Equal("=> 1", Run("call BusInfo FindMapModeWithID G7").Trim());
+
+		Run("call BusInfo OnTouchPlayButton", "frames 300");
+		Assert.Equal("State_Game", Scene);
+		Assert.Equal(1, P.timesLoadMatchThreeGame);
+		Assert.Null(P.buspro[1]);
+		Assert.Equal(GameMode.MODE_PLAY_GIFT, GameModel.Instance.currentMode);
+	}
+}
