@@ -22,7 +22,7 @@ namespace Host
 		{
 			string.Join("\t", new[] { "SimulationInstanceBehaviour",
 				"SimulationInstanceBehaviour.gardenObjects=" + gardens + "*",
-				"SimulationInstanceBehaviour.busPos=5*", "busPos0#pos=-2,-1,0", "busPos1#pos=-1,-1,0", "busPos2#pos=0,-1,0", "busPos3#pos=1,-1,0", "busPos4#pos=2,-1,0",
+				"SimulationInstanceBehaviour.busPos=5*", "SimulationInstanceBehaviour.offsetLeft=-2.8125", "busPos0#pos=-2,-1,0", "busPos1#pos=-1,-1,0", "busPos2#pos=0,-1,0", "busPos3#pos=1,-1,0", "busPos4#pos=2,-1,0",
 				"SimulationInstanceBehaviour.cameraHolder=>/Main Camera", "SimulationInstanceBehaviour.offerButton=>/OfferButtonBehaviour",
 				"InventoryBadge/Count=Text", "SimulationInstanceBehaviour.inventoryNewItemText=>InventoryBadge/Count",
 				"MailBadge/Count=Text", "SimulationInstanceBehaviour.txtMail=>MailBadge/Count",
@@ -42,7 +42,7 @@ namespace Host
 				"warehouseUI=BoxCollider2D", "warehouseUI#tag=inventoryUI", "warehouseUI#pos=0,-4.5,0", "warehouseUI:BoxCollider2D.size=200,1.5" }
 				.Concat(Enumerable.Range(0, gardens).Select(i => "gardenObjects" + i + "#pos=" + (6 * (i + 1)) + ",0,0"))),
 			"UI_SimulationDelegate", ShopManagerSpec(),
-			DressingRoomSpec(),
+			DressingRoomSpec(), CatInfoSpec(),
 			"PanelItemBehaviour", "BathRoomService", "TouchGardenBehaviour", "EffectPool", "TalkContentManager", "OfferButtonBehaviour", "LoadSpriteFromSpriteHelper",
 			"MissionHud,Canvas\tactive=true\tMissionHud.missionLayouts=3*\tBadge/Count=Text\tMissionHud.numberOfMissionComplete=>Badge/Count\tSpecialLayout#active=false",
 			// The special event's garden objects: the tree the player taps for the event's progress, and what claimed special missions change.

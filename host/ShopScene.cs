@@ -1,6 +1,7 @@
-// The garden scene's shop dialog and dressing room as the scene holds them (spec syntax: stubs/UnityEngine/Builder.cs): the shop's
-// sections (cats, sale-off, offer, gift boxes, diamonds, coins) stacked in its scroll content, each with the label the shop scrolls to,
-// the toy shop, the shared confirm dialog, and the dressing room's four cloth slots and clothes panels.
+// The garden scene's shop dialog, dressing room and old cat-info panel, and State_Init's effect pools, as the scenes hold them (spec
+// syntax: stubs/UnityEngine/Builder.cs): the shop's sections (cats, sale-off, offer, gift boxes, diamonds, coins) stacked in its scroll
+// content, each with the label the shop scrolls to, the toy shop, the shared confirm dialog; the dressing room's four cloth slots and
+// clothes panels.
 using System.Linq;
 
 namespace Host
@@ -58,6 +59,17 @@ namespace Host
 				Content + "Coins:MoreCoins.butonReward=>Pack3", Content + "Coins:MoreCoins.DisableButtonReward=>Pack3/Lock", Content + "Coins/BtnNoAds=Button" })
 			.ToArray());
 
+		// The older cat-info panel with its drag-and-drop cloth holders, waiting in the garden like the other dialogs (nothing opens it).
+		static string CatInfoSpec() => Items(new[] { "CatInfo", "CatInfo.mMeoW=null", "CatInfo.panelSprites=3*", "CatInfo.avatarSprites=3*",
+			"Info/TypeLabel=Text", "Info/RateLabel=Text", "Info/LiveLabel=Text", "Info/BellyLabel=Text",
+			"Info/txtType=Text", "Info/txtRate=Text", "Info/txtLive=Text", "Info/txtBelly=Text",
+			"CatInfo.txtType=>Info/txtType", "CatInfo.txtRate=>Info/txtRate", "CatInfo.txtLive=>Info/txtLive", "CatInfo.txtBelly=>Info/txtBelly",
+			"expBar/Fill=", "AvatarCat=SkeletonAnimation,MeshRenderer", "AvatarCat/meowAttachHelper=MeowAttachHelper", "CatInfo.meowAttachHelper=>AvatarCat/meowAttachHelper" }
+			.Concat(new[] { "Hat:Head", "Face:Face", "Necklace:Neck", "Wing:Wings" }.SelectMany(h => new[] {
+				h.Split(':')[0] + "Holder=ClothHolder", h.Split(':')[0] + "Holder:ClothHolder.mType=" + h.Split(':')[1],
+				"CatInfo." + h.Split(':')[0] + "Holder=>" + h.Split(':')[0] + "Holder" }))
+			.ToArray());
+
 		// The effect pools' prefabs, in the order of GlobalObjectPool.objectsIndex and objectFade: coins, diamonds, fish and xp that fly
 		// to their counters, the star particles, the fireworks, and the fading picture of a bought item.
 		static string GlobalObjectPoolSpec() => Items("GlobalObjectPool", "GlobalObjectPool.poolSize=5",
@@ -71,17 +83,20 @@ namespace Host
 			Refs("GlobalObjectPool.objectFades", "ItemFade"));
 
 		// The dressing room under its canvas: the cloth slots (head, face, neck, wings: the ShopType order), the clothes panel of each,
-		// the price boxes the buy bar shows, and the labelled buy, cancel and close buttons.
+		// the price boxes the buy bar shows, the labelled buy, cancel and close buttons, and the next/previous cat buttons the shop view shows.
 		static string DressingRoomSpec() => Items(new[] { "Canvas,GraphicRaycaster", "DressingRoom=DressingRoomBehaviour", "DressingRoom:DressingRoomBehaviour.currentMeow=null",
 			"DressingRoom/CoinBox/txtCoinCost=Text", "DressingRoom/DiamondBox/txtDiamondCost=Text",
 			"DressingRoom:DressingRoomBehaviour.txtCoinCost=>CoinBox/txtCoinCost", "DressingRoom:DressingRoomBehaviour.txtDiamondCost=>DiamondBox/txtDiamondCost",
-			"DressingRoom/allButton/btnBuy=Button", "DressingRoom/allButton/btnCancel=Button", "DressingRoom/allButton/btnClose=Button", "DressingRoom/allButton#active=false",
-			"DressingRoom:DressingRoomBehaviour.btnBuy=>allButton/btnBuy", "DressingRoom:DressingRoomBehaviour.btnCancel=>allButton/btnCancel",
-			"DressingRoom:DressingRoomBehaviour.btnClose=>allButton/btnClose", "DressingRoom:DressingRoomBehaviour.allButton=>allButton" }
+			"DressingRoom/btnBuy=Button", "DressingRoom/btnCancel=Button", "DressingRoom/btnClose=Button",
+			"DressingRoom/allButton/NextMeow=Button", "DressingRoom/allButton/PrevMeow=Button", "DressingRoom/allButton#active=false" }
 			.Concat(new[] { "Head", "Face", "Neck", "Wings" }.SelectMany(t => new[] {
-				"DressingRoom/Slots/Slot" + t + "=Button,ButtonSlotBehaviour",
+				"DressingRoom/Slots/Slot" + t + "=Button,ButtonSlotBehaviour", "DressingRoom/Slots/Slot" + t + "/priceTag#active=false",
+				"DressingRoom/Slots/Slot" + t + "/priceTag/txtPrice=Text", "DressingRoom/Slots/Slot" + t + "/priceTag/imgCurrency=Image",
+				"DressingRoom/Slots/Slot" + t + ":ButtonSlotBehaviour.txtPrice=>priceTag/txtPrice", "DressingRoom/Slots/Slot" + t + ":ButtonSlotBehaviour.imgCurrency=>priceTag/imgCurrency",
 				"DressingRoom/Panels/Panel" + t + "=ClothShopPanelLoader", "DressingRoom/Panels/Panel" + t + ":ClothShopPanelLoader.type=" + t,
-				"DressingRoom/Panels/Panel" + t + "/Undress" + t + "=Button", "DressingRoom/Panels/Panel" + t + ":ClothShopPanelLoader.btnUndress=>Undress" + t }))
+				// Each slot carries its panel's undress button (a panel's own children are hidden while another tab shows).
+				"DressingRoom/Slots/Slot" + t + "/Undress" + t + "=Button",
+				"DressingRoom/Panels/Panel" + t + ":ClothShopPanelLoader.btnUndress=>/Canvas/DressingRoom/Slots/Slot" + t + "/Undress" + t }))
 			.Concat(new[] {
 				Refs("DressingRoom:DressingRoomBehaviour.slots", "Slots/SlotHead", "Slots/SlotFace", "Slots/SlotNeck", "Slots/SlotWings"),
 				Refs("DressingRoom:DressingRoomBehaviour.panels", "Panels/PanelHead", "Panels/PanelFace", "Panels/PanelNeck", "Panels/PanelWings") })

@@ -221,6 +221,15 @@ public class BoardBehaviours : MonoBehaviour
 	}
 
 	/// <summary>
+	/// True while a won piece that counts only on arrival still flies to its counter: the last turn
+	/// may yet have won the level.
+	/// </summary>
+	protected virtual bool IsCollecting()
+	{
+		return false;
+	}
+
+	/// <summary>
 	/// The fish still to catch.
 	/// </summary>
 	public int getRemainReward()
@@ -363,7 +372,7 @@ public class BoardBehaviours : MonoBehaviour
 		}
 		else if (turnsLeft <= 0)
 		{
-			if (!isWaitingMoreTurn)
+			if (!isWaitingMoreTurn && !IsCollecting())
 			{
 				ShowMoreTurn();
 			}

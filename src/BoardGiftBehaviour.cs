@@ -70,10 +70,15 @@ public class BoardGiftBehaviour : BoardBehaviours
 		return gifts.ConvertAll(gift => gift.mID);
 	}
 
-	protected override bool IsGoalComplete()
+	protected override bool IsCollecting()
 	{
 		giftCatchOutList.RemoveAll(gift => gift == null);
-		return gifts.Count == 0 && giftCatchOutList.Count == 0;
+		return giftCatchOutList.Count > 0;
+	}
+
+	protected override bool IsGoalComplete()
+	{
+		return gifts.Count == 0 && !IsCollecting();
 	}
 
 	protected override void GiveRewards(bool win)

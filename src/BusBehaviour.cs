@@ -84,6 +84,13 @@ public class BusBehaviour : MonoBehaviour
 		simulation.busInfo.Show(busProperties);
 	}
 
+	// A tap on the bus itself; it is what reaches the bus while the ground (GroundMove, which passes on the taps that reach it at a
+	// bus) is off, as in the first-time tutorial.
+	void OnMouseUpAsButton()
+	{
+		enable();
+	}
+
 	public void disable()
 	{
 		touchable = false;

@@ -98,20 +98,25 @@ public class ButtonSlotBehaviour : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Flashes the slot's light after delay seconds, once its item is bought.
+	/// Flashes the slot's light after delay seconds, once its item is bought (the paid price tag
+	/// goes away with it).
 	/// </summary>
 	public void PlayLightAnimDelay(float delay)
 	{
-		if (lightEffect != null)
-			StartCoroutine(PlayLight(delay));
+		StartCoroutine(PlayLight(delay));
 	}
 
 	IEnumerator PlayLight(float delay)
 	{
 		yield return new WaitForSeconds(delay);
+		if (priceTag != null)
+			priceTag.SetActive(false);
 		// Re-activating restarts the light's animation.
-		lightEffect.SetActive(false);
-		lightEffect.SetActive(true);
+		if (lightEffect != null)
+		{
+			lightEffect.SetActive(false);
+			lightEffect.SetActive(true);
+		}
 	}
 
 	void ClearIcon()

@@ -57,7 +57,7 @@ public class DonateBehaviour : Dialog, IDropHandler
 		PanelItemBehaviour.Instance.updateCurrentNumOfItemText();
 
 		Action donated = mEndAction;
-		Close();
+		Close(null);
 		SimulationInstanceBehaviour.Instance.closePanelItem();
 		if (donated != null)
 		{
@@ -69,16 +69,23 @@ public class DonateBehaviour : Dialog, IDropHandler
 		}
 	}
 
+	/// <summary>
+	/// The garden's UI comes back once the box has gone, after the item panel it came with
+	/// (closePanelItem).
+	/// </summary>
 	public void cancelDonate()
 	{
-		Close();
-		SimulationInstanceBehaviour.Instance.showUI();
+		Close(() => SimulationInstanceBehaviour.Instance.showUI());
 	}
 
-	private void Close()
+	private void Close(Action closed)
 	{
 		mEndAction = null;
 		SimulationInstanceBehaviour.Instance.DonateBox = null;
-		hideWithAction(destroy);
+		hideWithAction(() =>
+		{
+			destroy();
+			AppManager.SafeCall(closed);
+		});
 	}
 }

@@ -94,7 +94,7 @@ public class LoadShopHelper : MonoBehaviour
 			item.transform.SetParent(g.transform);
 			// set parent g so that the slot clothSlot.prefab declared as a child obj
 			
-			slot = g.GetComponent<ClothShopSlot> ();
+			slot = g.GetComponentInChildren<ClothShopSlot> ();
 
 			if (type != "Featured") {
 				slot.Init(item);

@@ -174,7 +174,7 @@ namespace UnityEngine
 			// field.field[i].field: the steps before the last one walk into the field's (class) value or element i.
 			var steps = rest.Substring(dot + 1).Split('.');
 			var chain = new List<object> { target };
-			for (int i = 0; i < steps.Length - 1; i++) chain.Add(target = Get(target, steps[i]) ?? throw new NullReferenceException(steps[i] + " is null"));
+			for (int i = 0; i < steps.Length - 1; i++) chain.Add(target = Get(target, steps[i]) ?? MakeStep(target, steps[i], owner, ctx) ?? throw new NullReferenceException(steps[i] + " is null"));
 			Set(target, steps[steps.Length - 1], value, owner, ctx);
 			// A struct value or element walked into is a boxed copy: put the changed copies back, innermost first.
 			for (int i = steps.Length - 2; i >= 0; i--) if (chain[i + 1].GetType().IsValueType) Put(chain[i], steps[i], chain[i + 1]);
@@ -186,6 +186,16 @@ namespace UnityEngine
 			var m = Member(target.GetType(), b < 0 ? step : step.Substring(0, b));
 			if (b >= 0) ((IList)(m.f != null ? m.f.GetValue(target) : m.p.GetValue(target)))[int.Parse(step.Substring(b + 1).TrimEnd(']'), CultureInfo.InvariantCulture)] = value;
 			else if (m.f != null) m.f.SetValue(target, value); else m.p.SetValue(target, value);
+		}
+
+		// A null field on the way (not an element) is made first as the filler would make it, e.g. an asset whose values the spec then sets.
+		static object MakeStep(object target, string step, GameObject owner, Ctx ctx)
+		{
+			if (step.IndexOf('[') >= 0) return null;
+			var (f, p) = Member(target.GetType(), step);
+			var v = Make(f?.FieldType ?? p.PropertyType, step, owner, 0, ctx);
+			if (f != null) f.SetValue(target, v); else p.SetValue(target, v);
+			return v;
 		}
 
 		static object Get(object target, string step)
@@ -342,6 +352,8 @@ namespace UnityEngine
 			if (t == typeof(Material)) return new Material((Shader)null) { name = name };
 			if (t == typeof(Font)) return new Font(name);
 			if (t == typeof(AudioClip)) return new AudioClip { name = name };
+			// An asset the editor references (a ScriptableObject, e.g. a Spine atlas): a blank one named after the field, its values set by spec items.
+			if (typeof(ScriptableObject).IsAssignableFrom(t) && !t.IsAbstract) { var so = ScriptableObject.CreateInstance(t); so.name = name; return so; }
 			if (t == typeof(string)) return "";
 			if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);

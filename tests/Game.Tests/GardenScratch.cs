@@ -40,6 +40,26 @@ public class GardenScratch : GameTest
 				continue;
 			}
 			if (l.StartsWith("!fresh")) continue;
+			if (l.StartsWith("!cat "))
+			{
+				var a = l.Split(' ');
+				int g = int.Parse(a[1]);
+				var m = new MeowProperties((MeowSkin)Enum.Parse(typeof(MeowSkin), a[2])) { level = int.Parse(a[3]), exp = int.Parse(a[4]), stomach = int.Parse(a[5]), gardenIndex = g };
+				if (PlayerData.Current.gardens[g].catList == null) PlayerData.Current.gardens[g].catList = new System.Collections.Generic.Dictionary<int, MeowProperties>();
+				PlayerData.Current.gardens[g].catList[m.id] = m;
+				continue;
+			}
+			if (l.StartsWith("!capfull")) { PlayerData.Current.capacity = PanelItemBehaviour.Instance.returnTotal(); continue; }
+			if (l.StartsWith("!savecopy"))
+			{
+				PlayerData.Current.HaveShowFirstTimesSimulationTutorial = true; PlayerData.Current.exp = 1;
+				PlayerData.Save(); Run("quit");
+				var dst = "/tmp/garden/save"; if (Directory.Exists(dst)) Directory.Delete(dst, true); Directory.CreateDirectory(dst);
+				foreach (var f in Directory.GetFiles(DataDir)) File.Copy(f, Path.Combine(dst, Path.GetFileName(f)));
+				continue;
+			}
+			if (l.StartsWith("!tomorrow")) { PlayerData.Current.DailyRewardTime = GameUtils.getTomorrowTimeSecond(); continue; }
+			if (l.StartsWith("!open1")) { PlayerData.Current.gardens[1].isUnblock = true; continue; }
 			if (l.StartsWith("!gifts")) { PlayerData.Current.rewardAcquired = new System.Collections.Generic.List<int> { 7, 8, 9 }; continue; }
 			if (l.StartsWith("!phase ")) { GameModel.Instance.FirstTimesTutorialPhaseNumber = int.Parse(l.Substring(7)); continue; }
 			if (l.StartsWith("!cs ")) { w.WriteLine(Eval(l.Substring(4))); continue; }

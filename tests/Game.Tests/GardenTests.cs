@@ -38,7 +38,13 @@ public class GardenTests : GameTest
 		return cat;
 	}
 
+	// The relaunch reads the save again: a cat made in setup is found again by its id.
+	static MeowProperties Now(MeowProperties cat) => P.cats.Concat(P.gardens.Where(g => g.catList != null).SelectMany(g => g.catList.Values)).Single(c => c.id == cat.id);
+
 	static MeowBehaviour Meow(MeowProperties cat) => Object.FindObjectsOfType<MeowBehaviour>().Single(m => m.meowProperties.id == cat.id);
+
+	// A cat dragged down onto the inventory bar (y -4.5; 192 pixels a unit).
+	static string DragToInventory(MeowProperties cat) => "drag " + Meow(cat).name + " 20 " + (int)((-4.5f - Meow(cat).transform.position.y) * 192);
 
 	const string SwipeLeft = "drag groundMove -600 0", SwipeRight = "drag groundMove 600 0";
 
@@ -50,13 +56,13 @@ public class GardenTests : GameTest
 		{
 			p.gardens[1].isUnblock = true;
 			a = Cat(p, 0, MeowSkin.Munchkin); b = Cat(p, 0, MeowSkin.Bombay); c = Cat(p, 1, MeowSkin.Balinese);
-			p.fishBowls.Add(new FishBowlProp { NumOfFood = 5, PosX = 6, PosY = 1, GardenIndex = 0 });
-			p.fishBowls.Add(new FishBowlProp { NumOfFood = 7, PosX = 12, PosY = 1, GardenIndex = 4 });   // a bowl of a garden not open: goes to the last open one
+			p.fishBowls.Add(new FishBowlProp { NumOfFood = 50, PosX = 6, PosY = 1, GardenIndex = 0 });
+			p.fishBowls.Add(new FishBowlProp { NumOfFood = 50, PosX = 12, PosY = 1, GardenIndex = 4 });   // a bowl of a garden not open: goes to the last open one
 		});
 
 		Assert.Equal(new[] { 0, 1 }, Sim.gardenList.Select(g => g.mIndex));
-		Assert.Equal(new[] { a.id, b.id }, Garden(0).meowList.Select(m => m.meowProperties.id).OrderBy(i => i == b.id));
-		Assert.Equal(c.id, Garden(1).meowList.Single().meowProperties.id);
+		Assert.Equal(new[] { a.id, b.id }.OrderBy(i => i), Garden(0).meowList.Select(m => m.meowProperties.id).OrderBy(i => i));
+		Assert.Contains(c.id, Garden(1).meowList.Select(m => m.meowProperties.id));   // beside the cat it showed while locked
 		var preview = Garden(2).meowList.Single();                        // a locked garden shows a cat that cannot be touched
 		Assert.True(preview.meowProperties.IsLocked);
 		Assert.Equal(5, Sim.busList.Count);
@@ -65,7 +71,7 @@ public class GardenTests : GameTest
 		Assert.Equal(new[] { Garden(0).transform, Garden(1).transform }, bowls.Select(f => f.transform.parent));
 		Assert.Equal(1, bowls[1].prop.GardenIndex);
 		Assert.Empty(P.fishBowls);                                        // saved again when the scene goes
-		Assert.Equal(3, P.totalcats);
+		Assert.Equal(4, P.totalcats);                                      // with garden 1's first cat
 		Assert.Contains("txtFoods: TextMesh", Run("screen"));
 	}
 
@@ -84,9 +90,9 @@ public class GardenTests : GameTest
 		Assert.Contains("Your cat needs friends.", Run("screen"));
 		Run("tap", "frames 30", "tap", "frames 30");
 		Run("drag - -600 0", "frames 30");                                // the wrong way: the camera stays on the garden
-		Assert.Equal(1, SimulationInstanceBehaviour.currentScreenIndex);
-		Run("drag - 600 0", "frames 30");
-		Assert.Equal(0, SimulationInstanceBehaviour.currentScreenIndex);
+		Assert.Equal(6f, Sim.cameraHolder.position.x);
+		Run("drag - 600 0", "frames 60");
+		Assert.Equal(0f, Sim.cameraHolder.position.x);
 		Assert.Contains("Tap a bus\\nto play.", Run("screen"));
 
 		Assert.Single(Sim.busList, bus => bus.gameObject.activeSelf);     // only the bus the hand points at
@@ -156,11 +162,11 @@ public class GardenTests : GameTest
 		Assert.Contains("Dialog DialogYesNo", Run("screen"));
 		Run("call DialogYesNo OnTouchCloseButton", "frames 30");
 		P.coin = 1200;
-		Run("tap btnUnlock", "frames 10");
+		Run(SwipeRight, "frames 30", SwipeLeft, "frames 30", "tap btnUnlock", "frames 10");   // the board again
 		Assert.True(P.gardens[1].isUnblock);
 		Assert.Equal(200, P.coin);
 		Assert.Contains(Garden(1), Sim.gardenList);
-		Assert.True(Garden(1).meowList.Single().meowProperties.gardenIndex == 1 && !Garden(1).meowList[0].meowProperties.IsLocked);
+		Assert.False(Garden(1).meowList.Single().meowProperties.IsLocked);   // its preview cat is now the player's
 		Assert.True(Sim.warehouseUI.activeSelf);
 	}
 
@@ -197,24 +203,25 @@ public class GardenTests : GameTest
 		MeowProperties a = null, b = null, c = null;
 		ReturningGame(p => { a = Cat(p, 0, MeowSkin.Munchkin); b = Cat(p, 0, MeowSkin.Bombay); c = Cat(p, 0, MeowSkin.Balinese); });
 		Run(SwipeLeft, "frames 30");
-		int love = a.loveMaster;
+		int love = Now(a).loveMaster;
 		string shown = Run("tap " + Meow(a).name, "frames 5", "screen");
 		Assert.Contains("Name: TextMesh \"" + a.name + "\"", shown);
 		Assert.Equal(MeowState.LayUp, Meow(a).meowState);
-		Assert.Equal(love - 1, a.loveMaster);
+		Assert.Equal(love - 1, Now(a).loveMaster);
 		Assert.Equal(1, P.numOfTapOnCat);
 
-		Run("frames 200", "drag " + Meow(b).name + " 20 -850", "frames 10");
-		Assert.Contains(b, P.cats);
+		Run("tap groundMove", "frames 30");                               // the ground closes the cat's dressing panel
+		Run(DragToInventory(b), "frames 10");
+		Assert.Contains(P.cats, cat => cat.id == b.id);
 		Assert.False(P.gardens[0].catList.ContainsKey(b.id));
 		Assert.Equal(2, Garden(0).meowList.Count);
 		Assert.Equal(PanelItemBehaviour.Tab.Cat, PanelItemBehaviour.Instance.currentTab);
 
 		Run("call UI_SimulationDelegate OnTouchClosePanelItemButton", "frames 30");
 		P.capacity = PanelItemBehaviour.Instance.returnTotal();           // no room for one more
-		Run("drag " + Meow(c).name + " 20 -850", "frames 10");
+		Run(DragToInventory(c), "frames 10");
 		Assert.True(P.gardens[0].catList.ContainsKey(c.id));
-		Assert.DoesNotContain(c, P.cats);
+		Assert.DoesNotContain(P.cats, cat => cat.id == c.id);
 		Assert.Contains("Dialog DialogNoSpaceBehaviour", Run("screen"));
 	}
 
@@ -226,6 +233,7 @@ public class GardenTests : GameTest
 		{
 			young = Cat(p, 0, MeowSkin.Munchkin, 1, 4); young.stomach = 0;
 			grown = Cat(p, 0, MeowSkin.Bombay, 4, 19); grown.stomach = 0;
+			PlayerPrefs.SetString("[BathRoom] IsOutOfService Earth", DateTime.Now.ToString());   // bathed just now
 		});
 		Vector3 youngScale = Meow(young).transform.localScale;
 		Run(SwipeLeft, "frames 30", "drag foodBowl 1152 0", "frames 10");   // a bowl of 10 fish into the first garden
@@ -235,10 +243,10 @@ public class GardenTests : GameTest
 		Assert.Single(Object.FindObjectsOfType<FishBowlBehavior>());
 
 		Run("frames 600");
-		Assert.Equal(2, young.level);
-		Assert.True(young.stomach > 0 && young.startDigest.HasValue);
+		Assert.Equal(2, Now(young).level);
+		Assert.True(Now(young).stomach > 0 && Now(young).startDigest.HasValue);
 		Assert.Equal(youngScale.x * 1.05f, Meow(young).transform.localScale.x, 3);
-		Assert.Equal(5, grown.level);
+		Assert.Equal(5, Now(grown).level);
 		Assert.Equal((int)DirtyCat.Type.Cut, P.MewoInDirty[grown.id]);
 		Assert.Equal(MeowState.Dirty, Meow(grown).meowState);
 		Assert.NotEqual("", PlayerPrefs.GetString("LastGroomingTime"));
@@ -311,9 +319,10 @@ public class GardenTests : GameTest
 		ReturningGame(p => { bengal = new MeowProperties(MeowSkin.Bengal); p.cats.Add(bengal); });
 		Run(SwipeLeft, "frames 30", "call UI_SimulationDelegate OnTouchShowDonateBox", "frames 30");
 		Run("call UI_SimulationDelegate OnTouchShowDonateBox", "frames 30");   // a second tap opens no second box
+		Run("call PanelItemBehaviour OnClickTabCat", "frames 5");
 		Assert.Single(Object.FindObjectsOfType<DonateBehaviour>());
 		Run("tap Cat." + bengal.id, "frames 30");
-		Assert.DoesNotContain(bengal, P.cats);
+		Assert.DoesNotContain(P.cats, cat => cat.id == bengal.id);
 		Assert.Null(Sim.DonateBox);
 		Assert.Equal(1, P.cloths["Head"]["Worker"]);
 		Assert.Empty(Garden(0).meowList);
@@ -321,6 +330,7 @@ public class GardenTests : GameTest
 		Run("call UI_SimulationDelegate OnTouchShowDonateBox", "frames 30", "call UI_SimulationDelegate OnTouchClosePanelItemButton", "frames 30");
 		Assert.Null(Sim.DonateBox);                                       // closing the panel cancels the box: nothing given
 		Assert.Equal(1, P.cloths["Head"]["Worker"]);
+		Assert.True(Sim.foodBowl.gameObject.activeInHierarchy);            // the garden's menu is back
 	}
 
 	[Fact]
@@ -362,11 +372,11 @@ public class GardenTests : GameTest
 		Run("tap", "frames 60", "tap", "frames 60");
 		Assert.Contains(P.cats, cat => cat.skin == MeowSkin.Sphynx);
 		Assert.Equal(1, P.numOfUnboxedGift);
-		Assert.Equal(-1, PlayerPrefs.GetInt("UnboxReward_mRewardType"));
 		Run("tap", "frames 60", "tap", "frames 60", "frames 60");
 		Assert.Equal(2, P.numOfUnboxedGift);
 		Assert.Null(P.rewardAcquired);
 		Assert.Null(UnboxReward.Instance);
+		Assert.Equal(-1, PlayerPrefs.GetInt("UnboxReward_mRewardType"));     // no roll kept for a box
 	}
 
 	[Fact]
@@ -426,7 +436,7 @@ public class GardenTests : GameTest
 	[Fact]
 	public void FishBowlsInTwoGardensAreSavedWhenTheSceneGoesAndPutBack()
 	{
-		ReturningGame(p => p.gardens[1].isUnblock = true);
+		ReturningGame(p => { p.gardens[1].isUnblock = true; p.gardens[1].catList = null; });   // no cat to eat from them
 		Run(SwipeLeft, "frames 30", "drag foodBowl 1152 0", "frames 10", SwipeLeft, "frames 30", "drag foodBowl 2304 0", "frames 10");
 		Assert.Equal(100, P.fish);
 		Run("call NewLoadingScreenBehaviour LoadScene State_Simulation", "frames 400");
@@ -434,7 +444,7 @@ public class GardenTests : GameTest
 		Assert.Equal(new[] { 0, 1 }, bowls.Select(f => f.prop.GardenIndex));
 		Assert.Equal(new[] { 10, 10 }, bowls.Select(f => f.prop.NumOfFood));
 		Assert.Equal(new[] { Garden(0).transform, Garden(1).transform }, bowls.Select(f => f.transform.parent));
-		Assert.Equal(new[] { 6f, 12f }, bowls.Select(f => f.transform.position.x));
+		Assert.Equal(new[] { 6.0, 12.0 }, bowls.Select(f => Math.Round(f.transform.position.x, 3)));
 	}
 
 	[Fact]

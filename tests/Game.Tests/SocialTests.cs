@@ -27,23 +27,34 @@ public class SocialTests : GameTest
 	string Cloud(string dir, string bucket, string folder) => Path.Combine(dir, "firebase", bucket, folder, "data.dat");
 
 	// The app is closed and started again on the data folder GAME_DATA_DIR names, as a new process would.
-	void Relaunch()
+	void Restart()
 	{
 		Run("quit");
 		StaticState.Reset();
 		Host.Commands.Boot();
 	}
 
-	// A game whose first garden tutorial is over, saved, started again (engagement answers set before its garden starts).
-	void PlayedGameRelaunched(params (string Point, string Json)[] answers)
+	// A game whose first garden tutorial is over, saved, started again (engagement answers set before its garden starts),
+	// its daily reward closed.
+	string PlayedGameRelaunched(params (string Point, string Json)[] answers)
 	{
 		StartNewGame();
 		PlayerData.Current.HaveShowFirstTimesSimulationTutorial = true;
 		Run("call PlayerData Save");
-		Relaunch();
+		string start = Relaunch(answers);
+		// The day's reward comes first; what waits for a free screen shows once it is closed.
+		return start + Run("call DialogDailyReward OnTouchCloseButton", "frames 60");
+	}
+
+	// Started again into the garden of a finished tutorial, with these engagement answers.
+	string Relaunch(params (string Point, string Json)[] answers)
+	{
+		Restart();
 		foreach (var a in answers) DDNA.Instance.SetEngagementResponse(a.Point, a.Json);
-		Run("frames 300");
+		string start = Run("frames 200");
+		for (int i = 0; i < 6 && Scene != "State_Simulation"; i++) start += Run("frames 100");
 		Assert.Equal("State_Simulation", Scene);
+		return start;
 	}
 
 	string OpenTransfer() => Run("call UI_SimulationDelegate OnTouchOptionButton", "frames 30", "call DialogOptionBehaviour OnTouchTransferDataButton", "frames 60", "screen");
@@ -70,7 +81,7 @@ public class SocialTests : GameTest
 			Directory.CreateDirectory(Path.Combine(device, "firebase", bucket, code));
 			File.Copy(Cloud(DataDir, bucket, code), Cloud(device, bucket, code));
 			Environment.SetEnvironmentVariable("GAME_DATA_DIR", device);
-			Relaunch();
+			Restart();
 			StartNewGame();
 			Assert.Equal(500, PlayerData.Current.coin);
 			OpenTransfer();
@@ -375,17 +386,13 @@ public class SocialTests : GameTest
 		Assert.Equal(15, GameModel.Instance.giftRewardPercents[7][0]);
 		Assert.Equal(0, PlayerPrefs.GetInt("Level2UserUnbox", -1));
 
-		Relaunch();
-		DDNA.Instance.SetEngagementResponse("UnboxDecisionPoint", "{'parameters':{'ab_unbox':' B_OPTION '}}");
-		DDNA.Instance.SetEngagementResponse("Level2UserUnboxDecisionPoint", "{'parameters':{'ab_unbox':'B_OPTION'}}");
-		Assert.Contains("DDNA engagement UnboxDecisionPoint {\"ab_unbox\":\"ORIGINAL\"}", Run("frames 300"));
+		Assert.Contains("DDNA engagement UnboxDecisionPoint {\"ab_unbox\":\"ORIGINAL\"}", Relaunch(("UnboxDecisionPoint", "{'parameters':{'ab_unbox':' B_OPTION '}}"),
+			("Level2UserUnboxDecisionPoint", "{'parameters':{'ab_unbox':'B_OPTION'}}")));
 		Assert.Equal(10, GameModel.Instance.giftRewardPercents[7][0]);
 		Assert.Equal(1, PlayerPrefs.GetInt("Level2UserUnbox"));
 
 		// Another option keeps the stored Level2 answer; the unbox odds are back to A at each start.
-		Relaunch();
-		DDNA.Instance.SetEngagementResponse("Level2UserUnboxDecisionPoint", "{'parameters':{'ab_unbox':'C_OPTION'}}");
-		Run("frames 300");
+		Relaunch(("Level2UserUnboxDecisionPoint", "{'parameters':{'ab_unbox':'C_OPTION'}}"));
 		Assert.Equal(15, GameModel.Instance.giftRewardPercents[7][0]);
 		Assert.Equal(1, PlayerPrefs.GetInt("Level2UserUnbox"));
 	}
@@ -394,8 +401,7 @@ public class SocialTests : GameTest
 	[Fact]
 	public void NoOfferWithoutAnEngagementAndACachedLocalOfferCountsDown()
 	{
-		PlayedGameRelaunched();
-		Assert.Contains(Events(), e => e == "fc_packageName");
+		Assert.Contains("DDNA engagement OfferDecisionPoint {\"coinLeft\":500", PlayedGameRelaunched());
 		Assert.Null(Live<DialogDDNAOffer>());
 		Assert.False(Active("OfferButtonBehaviour"));
 
@@ -403,7 +409,6 @@ public class SocialTests : GameTest
 		PlayerPrefs.SetString("TimeOffer", Convert.ToBase64String(GameUtils.ObjectToByteArray(offer)));
 		PlayerPrefs.Save();
 		Relaunch();
-		Run("frames 300");
 		Assert.Matches("Time: TextMesh \"01:5\\d:\\d\\d\"", Run("screen"));
 		string dialog = Run("tap OfferButtonBehaviour", "frames 30", "screen");
 		Assert.Contains("txtName: Text \"Starter\"", dialog);
@@ -422,16 +427,16 @@ public class SocialTests : GameTest
 	public void AnnouncementOpensItsLinkAndAForcedUpdateCannotBeClosed()
 	{
 		PlayedGameRelaunched(("checkForNewAnnouncementOnGameLaunch", "{'heading':'News','message':'New cats','parameters':{'announcementType':'URL','url':'http://www.game-site.example/news'}}"));
-		string screen = Run("screen");
-		Assert.Contains("txtTitle: Text \"News\"", screen);
-		Assert.Contains("btnClose: Button", screen);
+		Assert.Contains("txtTitle: Text \"News\"", Run("screen"));
+		Assert.True(Live<DialogForceUpdate>().btnClose.gameObject.activeSelf);
 		Assert.Equal(1, PlayerPrefs.GetInt("OnLaunch"));
 		Assert.Contains("OpenURL http://www.game-site.example/news", Run("call DialogForceUpdate OnTouchUpdateButton", "frames 30"));
 		Assert.Null(Live<DialogForceUpdate>());
 
-		DDNA.Instance.SetEngagementResponse("checkForNewAnnouncementOnGameResume", "{'heading':'Update','message':'Please update','parameters':{'announcementType':'FORCE_UPDATE'}}");
+		DDNA.Instance.SetEngagementResponse("checkForNewAnnouncementOnGameResume", "{'heading':'Update','message':'Please update','parameters':{'announcementType':'FORCE_UPDATE','url':''}}");
 		Run("call AnalyticManager CheckUpdateOnResume", "frames 30");
-		Assert.DoesNotContain("btnClose: Button", Run("screen"));
+		Assert.Contains("txtTitle: Text \"Update\"", Run("screen"));
+		Assert.False(Live<DialogForceUpdate>().btnClose.gameObject.activeSelf);
 		Assert.Contains("OpenURL market://details?id=", Run("call DialogForceUpdate OnTouchUpdateButton", "key Escape", "call DialogForceUpdate OnTouchCloseButton", "frames 30"));
 		Assert.NotNull(Live<DialogForceUpdate>());
 	}

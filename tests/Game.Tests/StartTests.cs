@@ -69,7 +69,10 @@ public class StartTests : GameTest
 	{
 		PlayedGame();
 		Relaunch("frames 2");
+		Assert.Equal("State_Splash", Scene);
 		Assert.False(Shown("hudLogin"));
+		// The splash labelled its hidden buttons on the way.
+		Assert.Equal("New game", Engine.Live.First(g => g.name == "newGame").GetComponentInChildren<UnityEngine.UI.Text>(true).text);
 		string screen = Run("frames 300", "screen");
 		Assert.Equal("State_Simulation", Scene);
 		Assert.Equal(1234, PlayerData.Current.coin);
@@ -85,6 +88,7 @@ public class StartTests : GameTest
 		PlayedGame();
 		PlayerPrefs.DeleteKey("OLDVERSION");
 		Relaunch("frames 2");
+		Assert.Equal("State_Splash", Scene);
 		Assert.False(Shown("hudLogin"));
 		Run("frames 300");
 		Assert.Equal("State_Simulation", Scene);
@@ -94,6 +98,7 @@ public class StartTests : GameTest
 		PlayerData.Current.coin = 999;
 		Run("call PlayerData Save");
 		Relaunch("frames 2");
+		Assert.Equal("State_Splash", Scene);
 		Assert.False(Shown("hudLogin"));
 		Assert.Equal(new PlayerData().coin, PlayerData.Current.coin);
 	}
