@@ -262,6 +262,7 @@ public class BoardBehaviours : MonoBehaviour
 		{
 			PlayerData.Current.fish += fishCollected;
 			PlayerData.Current.numOfFishCollected += fishCollected;
+			EventDispatcher.Instance.PostEvent(EventID.OnFising, fishCollected);
 		}
 		else
 		{

@@ -1210,7 +1210,7 @@ public class UnboxReward : MonoBehaviour
 		var toys = new List<string>(GameModel.Instance.Toys);
 		toys.Remove("Choux");
 		toys.Remove("BerryPudding");
-		toys.Remove("HonneySandWich");
+		toys.Remove("HonneySandwich");
 		toys.Remove("ChocolatePudding");
 		toys.Remove("CakeRoll");
 		toys.Remove("FruitPudding");

@@ -35,6 +35,15 @@ public abstract class GameTest : IDisposable
 		Run("frames 300", "tap newGame", "frames 900");
 	}
 
+	// The app is closed and started again on the same data folder, as a new process would; then these lines run.
+	protected string Relaunch(params string[] lines)
+	{
+		Run("quit");
+		StaticState.Reset();
+		Host.Commands.Boot();
+		return Run(lines);
+	}
+
 	protected string Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 
 	public void Dispose()

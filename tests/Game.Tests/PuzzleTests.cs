@@ -356,12 +356,14 @@ public class PuzzleTests : GameTest
 	public void CancellingMoreTurnsEndsTheLevelKeepingTheFishCaught()
 	{
 		RunOutOfMoves();
-		int fish = PlayerData.Current.fish;
+		int fish = PlayerData.Current.fish, fishing = 0;
+		EventDispatcher.Instance.RegisterListener(EventID.OnFising, (sender, param) => fishing += (int)param);
 
 		Run("call DialogMoreTurnBehaviour OnTouchCloseButton");
 		RunUntil(() => Scene == "State_Simulation");
 
 		Assert.Equal(fish + 3, PlayerData.Current.fish);
+		Assert.Equal(3, fishing);  // the catch reaches fishing missions
 		NoErrors();
 	}
 

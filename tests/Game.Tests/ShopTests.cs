@@ -42,13 +42,7 @@ public class ShopTests : GameTest
 
 	static void AtSection(int label) => Assert.Equal(Shop.UILockPosition.position.y, Shop.LabelLockPosition[label].position.y, 1);
 
-	void Relaunch()
-	{
-		Run("quit");
-		StaticState.Reset();
-		Host.Commands.Boot();
-		Run("frames 600");
-	}
+	void Relaunch() => base.Relaunch("frames 600");
 
 	string OpenShop(string button = "OnTouchShowShopShortcutPanel") => Run("call UI_SimulationDelegate " + button, "frames 30");
 

@@ -27,12 +27,7 @@ public class SocialTests : GameTest
 	string Cloud(string dir, string bucket, string folder) => Path.Combine(dir, "firebase", bucket, folder, "data.dat");
 
 	// The app is closed and started again on the data folder GAME_DATA_DIR names, as a new process would.
-	void Restart()
-	{
-		Run("quit");
-		StaticState.Reset();
-		Host.Commands.Boot();
-	}
+	void Restart() => base.Relaunch();
 
 	// A game whose first garden tutorial is over, saved, started again (engagement answers set before its garden starts),
 	// its daily reward closed.

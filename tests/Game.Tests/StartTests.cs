@@ -15,15 +15,6 @@ public class StartTests : GameTest
 
 	static bool Shown(string name) => GameObject.Find(name) != null;
 
-	// The app is closed and started again on the same data folder, as a new process would.
-	string Relaunch(params string[] lines)
-	{
-		Run("quit");
-		StaticState.Reset();
-		Host.Commands.Boot();
-		return Run(lines);
-	}
-
 	// A new game whose first garden tutorial is over, with some progress, saved.
 	void PlayedGame(int coin = 1234, int level = 3)
 	{

@@ -1,3 +1,4 @@
+// Stand-in for the Android launcher-badge plugin (a device part): no launcher here, the number is kept and printed.
 using UnityEngine;
 
 /// <summary>
