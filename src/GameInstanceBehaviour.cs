@@ -164,6 +164,11 @@ public class GameInstanceBehaviour : MonoSingleton<GameInstanceBehaviour>
 		if (!isLeaving)
 		{
 			isLeaving = true;
+			// Leaving the first-time tutorial's level ends its puzzle phase: the garden goes on with phase three.
+			if (GameModel.Instance.FirstTimesTutorialPhaseNumber == 2)
+			{
+				GameModel.Instance.FirstTimesTutorialPhaseNumber++;
+			}
 			StartCoroutine(BackToGardenProcess(delay));
 		}
 	}

@@ -102,6 +102,9 @@ public class GardenTests : GameTest
 		Assert.Equal("State_Game", Scene);
 		Assert.Equal(2, GameModel.Instance.FirstTimesTutorialPhaseNumber);
 		Assert.False(P.HaveShowFirstTimesSimulationTutorial);
+		Run("call GameInstanceBehaviour BackToGarden 0", "frames 400");   // the tutorial's level over: its third part
+		Assert.Equal("State_Simulation", Scene);
+		Assert.Equal(3, GameModel.Instance.FirstTimesTutorialPhaseNumber);
 	}
 
 	[Fact]
