@@ -17,15 +17,25 @@ public class BitmapNumber : MonoBehaviour
 
 	public void InitDefault()
 	{
-		if (digits == null || digits.Length < 10)
-		{
-			digits = new Sprite[10];
-			for (int i = 0; i < 10; i++)
-			{
-				digits[i] = Resources.Load<Sprite>("sprites/numbers/" + i);
-			}
-		}
+		digits = DefaultDigits(digits);
 		setValue(0);
+	}
+
+	/// <summary>
+	/// The given digit pictures, or Resources/sprites/numbers/&lt;0-9&gt; when fewer than ten are given.
+	/// </summary>
+	public static Sprite[] DefaultDigits(Sprite[] digits)
+	{
+		if (digits != null && digits.Length >= 10)
+		{
+			return digits;
+		}
+		digits = new Sprite[10];
+		for (int i = 0; i < 10; i++)
+		{
+			digits[i] = Resources.Load<Sprite>("sprites/numbers/" + i);
+		}
+		return digits;
 	}
 
 	public void setValue(int number)

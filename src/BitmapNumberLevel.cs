@@ -17,14 +17,7 @@ public class BitmapNumberLevel : MonoBehaviour
 
 	public void InitDefault()
 	{
-		if (digits == null || digits.Length < 10)
-		{
-			digits = new Sprite[10];
-			for (int i = 0; i < 10; i++)
-			{
-				digits[i] = Resources.Load<Sprite>("sprites/numbers/" + i);
-			}
-		}
+		digits = BitmapNumber.DefaultDigits(digits);
 		setValue(0);
 	}
 
