@@ -121,7 +121,7 @@ namespace Host
 				case "frames": Engine.Frames(a.Count > 1 ? int.Parse(a[1], CultureInfo.InvariantCulture) : 1); break;
 				case "tap": Tap(string.Join(" ", a.Skip(1))); break;
 				case "type": TypeText(a[1], string.Join(" ", a.Skip(2))); break;
-				case "drag": Drag(a[1], float.Parse(a[2], CultureInfo.InvariantCulture), a.Count > 3 ? float.Parse(a[3], CultureInfo.InvariantCulture) : 0); break;
+				case "drag": Drag(a[1], a.Skip(2).ToList()); break;
 				case "call": Call(a[1], a[2], a.Skip(3).ToList()); break;
 				case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true)); break;
 				case "screen": Screen(); break;
@@ -199,24 +199,43 @@ namespace Host
 			if (!any) Console.WriteLine("tap: " + name + " has nothing to tap");
 		}
 
-		// A drag by (dx, dy) screen pixels from the object named NAME ("-": from the screen's centre): down, five moves, up, one frame each,
-		// with OnMouseDown/OnMouseDrag/OnMouseUp sent to the object.
-		static void Drag(string name, float dx, float dy)
+		// A drag by (dx, dy) screen pixels, or onto the object named TARGET, from the object named NAME ("-": from the screen's centre): down, five
+		// moves, up, one frame each, with OnMouseDown/OnMouseDrag/OnMouseUp sent to the object, or OnBeginDrag/OnDrag/OnEndDrag to a UI object that takes drags.
+		static void Drag(string name, List<string> to)
 		{
 			GameObject go = name == "-" ? null : Engine.Live.LastOrDefault(g => g.name == name && g.activeInHierarchy);
 			if (go == null && name != "-") { Console.WriteLine("drag: no active object " + name); return; }
 			var start = ScreenPoint(go);
+			Vector3 move;
+			if (float.TryParse(to[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float dx))
+				move = new Vector3(dx, to.Count > 1 ? float.Parse(to[1], CultureInfo.InvariantCulture) : 0, 0);
+			else
+			{
+				var target = Engine.Live.LastOrDefault(g => g.name == to[0] && g.activeInHierarchy);
+				if (target == null) { Console.WriteLine("drag: no active object " + to[0]); return; }
+				move = ScreenPoint(target) - start;
+			}
+			// As the event system does, the drag goes to the nearest object up from the pointed one that takes drags, if any.
+			var dragged = go;
+			while (dragged != null && dragged.GetComponents<IBeginDragHandler>().Length == 0) dragged = dragged.transform.parent?.gameObject;
+			var ui = dragged != null;
+			if (ui) go = dragged;
+			var ev = new PointerEventData(EventSystem.current) { position = start, pressPosition = start, pointerDrag = go };
 			Engine.SetMouse(start, true);
-			Send(go, "OnMouseDown");
+			if (ui) foreach (var h in go.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(ev);
+			else Send(go, "OnMouseDown");
 			Engine.Frame();
 			for (int i = 1; i <= 5; i++)
 			{
-				Engine.SetMouse(start + new Vector3(dx, dy, 0) * (i / 5f), true);
-				Send(go, "OnMouseDrag");
+				ev.position = start + move * (i / 5f);
+				Engine.SetMouse(ev.position, true);
+				if (ui) foreach (var h in go.GetComponents<IDragHandler>()) h.OnDrag(ev);
+				else Send(go, "OnMouseDrag");
 				Engine.Frame();
 			}
-			Engine.SetMouse(start + new Vector3(dx, dy, 0), false);
-			Send(go, "OnMouseUp");
+			Engine.SetMouse(start + move, false);
+			if (ui) foreach (var h in go.GetComponents<IEndDragHandler>()) h.OnEndDrag(ev);
+			else Send(go, "OnMouseUp");
 			Engine.Frame();
 		}
 

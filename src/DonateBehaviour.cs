@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -29,28 +28,7 @@ public class DonateBehaviour : Dialog, IDropHandler
 
 	public void Donate(PanelItemBehaviour.Item item)
 	{
-		PlayerData data = PlayerData.Current;
-		switch (item.kind)
-		{
-			case PanelItemBehaviour.Item.Kind.Cat:
-				data.cats.Remove(item.cat);
-				break;
-			case PanelItemBehaviour.Item.Kind.Cloth:
-				Dictionary<string, int> ofType = data.cloths[item.type];
-				if (--ofType[item.id] <= 0)
-				{
-					ofType.Remove(item.id);
-					data.clothsList.RemoveAll(c => c[0] == item.type && c[1] == item.id);
-				}
-				break;
-			default:
-				if (--data.effects[item.id] <= 0)
-				{
-					data.effects.Remove(item.id);
-					data.effectsList.Remove(item.id);
-				}
-				break;
-		}
+		PanelItemBehaviour.Instance.TakeOne(item);
 		PlayerData.Save();
 		PanelItemBehaviour.Instance.currentDraggingObject = null;
 		PanelItemBehaviour.Instance.scrollRect.RefreshAll();

@@ -11,5 +11,7 @@ public enum EffectConfig
 	EXOTIC,
 	MOUSE,
 	CANDY,
-	FIREWORK
+	FIREWORK,
+	MUSIC_BOX,
+	BEACH_BALL
 }

@@ -16,6 +16,7 @@ using UnityEngine.EventSystems;
 public class PanelItemBehaviour : Panel
 {
 	public const string CLOTH_ITEM_PREFAB = "prefabs/simulation/ware/cloth/ClothItem";
+	public const string TOY_PREFAB = "prefabs/ai/toy/";
 	public const string CAT_TYPE = "Cat";
 	public const string TOY_TYPE = "Toy";
 
@@ -28,8 +29,9 @@ public class PanelItemBehaviour : Panel
 	/// <summary>
 	/// One entry of the list. Tapping a cat puts it into the garden on screen, tapping any item
 	/// while the donate box is open gives it away (headless, the tap stands for dragging it there).
+	/// Dragged and let go, it goes where it was let go (Drop).
 	/// </summary>
-	public class Item : MonoBehaviour, IPointerClickHandler
+	public class Item : MonoBehaviour, IPointerClickHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
 	{
 		public enum Kind
 		{
@@ -65,6 +67,25 @@ public class PanelItemBehaviour : Panel
 			{
 				Instance.PlaceCat(this);
 			}
+		}
+
+		public void OnBeginDrag(PointerEventData eventData)
+		{
+			Instance.currentDraggingObject = this;
+			SimulationInstanceBehaviour simulation = MonoSingleton<SimulationInstanceBehaviour>.Instance;
+			simulation.IsFirstTimesTutorialStartDragCat = simulation.IsInFirstTimesTutorial;
+		}
+
+		/// <summary>
+		/// The event system drags only what takes the drag; the entry stays in the list until let go.
+		/// </summary>
+		public void OnDrag(PointerEventData eventData)
+		{
+		}
+
+		public void OnEndDrag(PointerEventData eventData)
+		{
+			Instance.Drop(this, Camera.main.ScreenToWorldPoint(eventData.position));
 		}
 	}
 
@@ -665,6 +686,146 @@ public class PanelItemBehaviour : Panel
 		if (simulation.IsInFirstTimesTutorial)
 		{
 			simulation.FinishFirstTimeTutorialPart();
+		}
+	}
+
+	/// <summary>
+	/// A dragged entry let go at a point of the world: a cat goes into the garden on screen, a cloth
+	/// onto the cat under the point, a toy into the garden there. Let go over the inventory bar (or a
+	/// cloth beside every cat), it stays in the list and the tutorial shows its hint again. Nothing
+	/// happens when the donate box has taken it already.
+	/// </summary>
+	public void Drop(Item item, Vector2 point)
+	{
+		if (currentDraggingObject != item)
+		{
+			return;
+		}
+		MeowBehaviour cat = null;
+		bool onInventory = false;
+		foreach (RaycastHit2D hit in Physics2D.RaycastAll(point, Vector2.zero))
+		{
+			onInventory |= hit.transform.CompareTag("inventoryUI") || hit.transform.CompareTag("panelitem");
+			if (cat == null && hit.transform.CompareTag("cat"))
+			{
+				cat = hit.transform.GetComponent<MeowBehaviour>();
+			}
+		}
+		currentDraggingObject = null;
+		if (item.kind == Item.Kind.Cloth && cat != null)
+		{
+			DressCat(item, cat);
+		}
+		else if (item.kind == Item.Kind.Cat && !onInventory)
+		{
+			PlaceCat(item);
+		}
+		else if (item.kind == Item.Kind.Toy && !onInventory)
+		{
+			PlaceToy(item, point);
+		}
+		else
+		{
+			goback();
+			MonoSingleton<SimulationInstanceBehaviour>.Instance.IsResetFirstTimesTutorialDragCat = true;
+		}
+	}
+
+	/// <summary>
+	/// Puts a listed cloth on a cat of the garden; what the cat wore in that slot goes back into the
+	/// list.
+	/// </summary>
+	public void DressCat(Item item, MeowBehaviour meow)
+	{
+		MeowProperties cat = meow.meowProperties;
+		string worn = item.type == "Head" ? cat.clothHead : item.type == "Face" ? cat.clothFace : item.type == "Neck" ? cat.clothNeck : cat.clothWings;
+		TakeOne(item);
+		if (!string.IsNullOrEmpty(worn))
+		{
+			returnClothToPanel(item.type, worn, true);
+		}
+		switch (item.type)
+		{
+			case "Head":
+				cat.clothHead = item.id;
+				break;
+			case "Face":
+				cat.clothFace = item.id;
+				break;
+			case "Neck":
+				cat.clothNeck = item.id;
+				break;
+			default:
+				cat.clothWings = item.id;
+				meow.DisableWing();
+				break;
+		}
+		meow.SetCloth(item.type, item.id);
+		meow.SaveCatData();
+		PlayerData.Save();
+		scrollRect.updateNumOfItem();
+		SimulationInstanceBehaviour simulation = MonoSingleton<SimulationInstanceBehaviour>.Instance;
+		if (simulation.IsInFirstTimesTutorial)
+		{
+			simulation.FinishFirstTimeTutorialPart();
+		}
+	}
+
+	/// <summary>
+	/// Puts a listed toy (its prefab TOY_PREFAB + id) into the garden on screen at point, and tells
+	/// the missions which toy was used.
+	/// </summary>
+	public void PlaceToy(Item item, Vector2 point)
+	{
+		GardenBehaviour garden = MonoSingleton<SimulationInstanceBehaviour>.Instance.currentGarden;
+		GameObject prefab = Resources.Load<GameObject>(TOY_PREFAB + item.id);
+		if (garden == null || prefab == null)
+		{
+			goback();
+			return;
+		}
+		GameObject toy = Instantiate(prefab) as GameObject;
+		toy.name = item.id;
+		toy.transform.SetParent(garden.transform);
+		toy.transform.position = point;
+		TakeOne(item);
+		PlayerData.Save();
+		scrollRect.updateNumOfItem();
+		foreach (MissionValue.ToyType type in System.Enum.GetValues(typeof(MissionValue.ToyType)))
+		{
+			if (MissionData.ParseToyTypeToToyID(type) == item.id)
+			{
+				EventDispatcher.Instance.PostEvent(EventID.OnToy, type);
+			}
+		}
+	}
+
+	/// <summary>
+	/// One of the entry's items leaves the player's inventory (given away, worn or played with).
+	/// </summary>
+	public void TakeOne(Item item)
+	{
+		PlayerData data = PlayerData.Current;
+		switch (item.kind)
+		{
+			case Item.Kind.Cat:
+				data.cats.Remove(item.cat);
+				break;
+			case Item.Kind.Cloth:
+				Dictionary<string, int> ofType = data.cloths[item.type];
+				if (--ofType[item.id] <= 0)
+				{
+					ofType.Remove(item.id);
+					data.clothsList.RemoveAll(c => c[0] == item.type && c[1] == item.id);
+				}
+				break;
+			default:
+				if (--data.effects[item.id] <= 0)
+				{
+					data.effects.Remove(item.id);
+					data.effectsList.Remove(item.id);
+				}
+				break;
 		}
 	}
 

@@ -122,7 +122,11 @@ public class GardenTests : GameTest
 		Run("tap Cat." + cat.id, "frames 60");
 		Assert.Equal(cat.id, Garden(0).meowList.Single().meowProperties.id);
 		Assert.Contains("Dress your cat\\nwith a hat.", Run("screen"));
-		Run("call SimulationInstanceBehaviour FinishFirstTimeTutorialPart", "frames 60");   // what dressing the cat reports
+		var hat = PanelItemBehaviour.Instance.scrollRect.getItem(0);    // the one cloth listed
+		Run("drag " + hat.name + " groundMove", "frames 60");             // let go beside the cat: the step waits
+		Assert.Contains("Dress your cat\\nwith a hat.", Run("screen"));
+		Run("drag " + hat.name + " " + Meow(cat).name, "frames 60");
+		Assert.Equal(hat.id, Now(cat).clothHead);
 		Assert.Contains("Take a picture\\nof your cats.", Run("screen"));
 		Run("call CameraBehaviour TakePhoto", "frames 100");
 		Assert.True(P.HaveShowFirstTimesSimulationTutorial);
@@ -256,28 +260,36 @@ public class GardenTests : GameTest
 	}
 
 	[Fact]
-	public void PotionsAndFireworksChangeTheCatsStates()
+	public void ToysAndPotionsDraggedFromTheInventoryChangeTheCatsStates()
 	{
 		MeowProperties a = null, b = null;
-		ReturningGame(p => { a = Cat(p, 0, MeowSkin.Munchkin); b = Cat(p, 0, MeowSkin.Bombay); });
-		Run(SwipeLeft, "frames 30", "call SimulationInstanceBehaviour EnableFadeNight 3", "frames 5");
+		ReturningGame(p =>
+		{
+			a = Cat(p, 0, MeowSkin.Munchkin); b = Cat(p, 0, MeowSkin.Bombay);
+			foreach (var toy in new[] { "Firework", "chili", "BigPotion", "MachineMouse" }) { p.effects[toy] = 1; p.effectsList.Add(toy); }
+		});
+		Run(SwipeLeft, "frames 30", "call UI_SimulationDelegate OnTouchWareButton", "frames 30");
+		Run("drag Toy.chili warehouseUI", "frames 5");                    // let go on the inventory bar: still in the list
+		Assert.Equal(1, P.effects["chili"]);
+
+		Run("drag Toy.Firework " + Meow(a).name, "frames 5");
 		Assert.Equal(MeowState.Dance, Meow(a).meowState);
 		Assert.Equal(MeowState.Dance, Meow(b).meowState);
-		Run("frames 120");
+		Assert.False(P.effects.ContainsKey("Firework"));
+		Run("frames 600");                                                // the firework's 8 s are over
 		Assert.NotEqual(MeowState.Dance, Meow(a).meowState);
+		Assert.Null(GameObject.Find("Firework"));
 
-		var first = Object.FindObjectOfType<MeowBehaviour>();             // what `call MeowBehaviour` reaches
-		Vector3 scale = first.transform.localScale;
-		Run("call MeowBehaviour EatChili", "frames 5");
-		Assert.True(first.underChiliEffect);
-		Assert.Equal(MeowState.ChiliRun, first.meowState);
-		Run("frames 450");
-		Assert.False(first.underChiliEffect);
-		Run("call MeowBehaviour EatBigPotion", "frames 90");
-		Assert.Equal(1, first.bigScaleTimes);
-		Assert.True(first.transform.localScale.x > scale.x);
-		Run("call MeowBehaviour EatSpringPotion", "frames 30");
-		Assert.True(first.underSpringEffect);
+		Vector3 scale = Meow(b).transform.localScale;
+		Run("drag Toy.chili " + Meow(a).name, "frames 5", "drag Toy.BigPotion " + Meow(b).name, "frames 5");
+		Assert.True(Meow(a).underChiliEffect);
+		Assert.Equal(MeowState.ChiliRun, Meow(a).meowState);
+		Assert.Equal(1, Meow(b).bigScaleTimes);
+		Assert.True(Meow(b).transform.localScale.x > scale.x);
+		Assert.Empty(Object.FindObjectsOfType<PotionItem>());             // eaten
+
+		Run("frames 600", "drag Toy.MachineMouse " + Meow(a).name, "frames 5");
+		Assert.Equal(MeowState.RunToTarget, Meow(a).meowState);          // after the mouse that rolled off
 	}
 
 	[Fact]
