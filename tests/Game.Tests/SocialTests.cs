@@ -210,7 +210,7 @@ public class SocialTests : GameTest
 
 	// Job 75
 	[Fact]
-	public void AskingFriendsForFishNeedsAFacebookLoginThatFails()
+	public void AskingFriendsForFishNeedsAFacebookUser()
 	{
 		StartNewGame();
 		Run("call UI_SimulationDelegate OnTouchShowDialogMoreFood", "frames 30", "call DialogMoreFoodBehaviour OnAskFriendsClick", "frames 30");
@@ -219,10 +219,15 @@ public class SocialTests : GameTest
 		Assert.NotNull(Live<DialogAlert>());
 		Assert.Null(Live<DialogMoreFoodBehaviour>());
 
-		// The invite itself is cancelled by the stand-in.
-		string outcome = null;
-		ClassSingleton<FBSocialProvider>.Instance.Invite("Fish please", "Ask friends", (id, to) => outcome = "sent", () => outcome = "failed", () => outcome = "cancelled");
-		Assert.Equal("cancelled", outcome);
+		// A Facebook user gets the dialog; the stand-in lists no friends and cancels the invite, so it stays open until closed.
+		FB.TestLogIn("42");
+		Run("call DialogAlert OnTouchCloseButton", "call UI_SimulationDelegate OnTouchShowDialogMoreFood", "frames 30", "call DialogMoreFoodBehaviour OnAskFriendsClick", "frames 30");
+		Assert.Contains("Title: Text \"" + GameText.Instance.TEXT_BUTTON_ASK_FRIENDS + "\"", Run("screen"));
+		Assert.Null(Live<FBFriend>());
+		Run("call DialogAskFriendsBehaviour OnTouchSendButton", "call DialogAskFriendsBehaviour OnTouchInviteButton", "frames 30");
+		Assert.NotNull(Live<DialogAskFriendsBehaviour>());
+		Run("call DialogAskFriendsBehaviour OnTouchCloseButton", "frames 30");
+		Assert.Null(Live<DialogAskFriendsBehaviour>());
 	}
 
 	// Job 76
