@@ -178,6 +178,23 @@ public class Dialog : MonoBehaviour
 		});
 	}
 
+	/// <summary>
+	/// Clicks, closes and removes the dialog, then runs the end action, or else brings the garden's
+	/// UI back.
+	/// </summary>
+	protected void closeToEndActionOrGarden()
+	{
+		Singleton<SoundController>.Instance.playButtonSound();
+		hideWithAction(() =>
+		{
+			destroy();
+			if (mEndAction != null)
+				mEndAction();
+			else
+				MonoSingleton<SimulationInstanceBehaviour>.Instance.showUI(true);
+		});
+	}
+
 	public virtual void OnTouchCloseButton()
 	{
 		Singleton<SoundController>.Instance.playButtonSound();

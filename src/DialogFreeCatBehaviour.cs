@@ -41,17 +41,9 @@ public class DialogFreeCatBehaviour : Dialog
 		if (claimed)
 			return;
 		claimed = true;
-		Singleton<SoundController>.Instance.playButtonSound();
 		UnboxReward.SaveCatData(skin, 1);
 		PlayerData.Save();
-		hideWithAction(() =>
-		{
-			destroy();
-			if (mEndAction != null)
-				mEndAction();
-			else
-				MonoSingleton<SimulationInstanceBehaviour>.Instance.showUI(true);
-		});
+		closeToEndActionOrGarden();
 	}
 
 	public override void OnTouchCloseButton()

@@ -64,15 +64,7 @@ public class DialogOptionBehaviour : Dialog
 
 	public override void OnTouchCloseButton()
 	{
-		Singleton<SoundController>.Instance.playButtonSound();
-		hideWithAction(() =>
-		{
-			destroy();
-			if (mEndAction != null)
-				mEndAction();
-			else
-				MonoSingleton<SimulationInstanceBehaviour>.Instance.showUI(true);
-		});
+		closeToEndActionOrGarden();
 	}
 
 	public override void OnTouchBackKey()
