@@ -346,6 +346,7 @@ namespace Host
 				else if (c is Image i && i.sprite != null) parts.Add("Image " + i.sprite.name);
 				else if (c is Button bt) parts.Add(bt.IsInteractable() ? "Button" : "Button (not interactable)");
 				else if (c is Toggle tg) parts.Add("Toggle " + (tg.isOn ? "on" : "off"));
+				else if (c is MeowBehaviour m && m.meowProperties != null) parts.Add("Cat " + m.meowProperties.skin);
 			}
 			return string.Join(" | ", parts);
 		}
