@@ -74,11 +74,6 @@ public class DialogAskFriendsBehaviour : Dialog
 
 	public override void OnTouchCloseButton()
 	{
-		Singleton<SoundController>.Instance.playButtonSound();
-		hideWithAction(() =>
-		{
-			destroy();
-			MonoSingleton<SimulationInstanceBehaviour>.Instance.showUI();
-		});
+		closeWithAction(() => MonoSingleton<SimulationInstanceBehaviour>.Instance.showUI());
 	}
 }

@@ -10,15 +10,6 @@ public class EffectActive53Behaviour : EffectActive55Behaviour
 	[HideInInspector] public bool isFinishMove;
 	protected CandyBehaviour mTargetCandy;
 
-	public override void Awake()
-	{
-		Init();
-		materialArray = new Material[1];
-		trail = GetComponent<TrailRenderer>();
-		trail.sortingLayerName = "effect";
-		trail.sortingOrder = -1;
-	}
-
 	public virtual void InitNew(CandyBehaviour candy, int col, int row)
 	{
 		if (!isInited)
