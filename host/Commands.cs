@@ -37,14 +37,20 @@ namespace Host
 				"SimulationInstanceBehaviour.coinHUD=>HUD/Canvas/coinHUD", "SimulationInstanceBehaviour.MissionButton=>HUD/Canvas/MissionButton",
 				"panelMenu/Item0=", "panelMenu/Item1=", "panelMenu/Item2=", "panelMenu/Item3=",
 				"panelMenuBottom=HorizontalLayoutGroup", "panelMenuBottom/Button0=Button", "panelMenuBottom/Button1=Button", "panelMenuBottom/Button2=Button",
-				// The ground takes the taps and drags that reach no cat; the inventory bar below the gardens takes dropped cats.
+				// The ground takes the taps and drags that reach no cat; the inventory bar at the screen's foot takes dropped cats. The bar and
+				// the food bowl above it move with the camera.
 				"groundMove=GroundMove,BoxCollider2D", "groundMove:BoxCollider2D.size=200,10",
-				"warehouseUI=BoxCollider2D", "warehouseUI#tag=inventoryUI", "warehouseUI#pos=0,-4.5,0", "warehouseUI:BoxCollider2D.size=200,1.5" }
+				"/Main Camera/warehouseUI=BoxCollider2D", "/Main Camera/warehouseUI#tag=inventoryUI", "/Main Camera/warehouseUI#pos=0,-4.5,10", "/Main Camera/warehouseUI:BoxCollider2D.size=200,1.5",
+				"SimulationInstanceBehaviour.warehouseUI=>/Main Camera/warehouseUI", "/Main Camera/foodBowl#pos=0,-3,10", "SimulationInstanceBehaviour.foodBowl=>/Main Camera/foodBowl" }
 				.Concat(Enumerable.Range(0, gardens).Select(i => "gardenObjects" + i + "#pos=" + (6 * (i + 1)) + ",0,0"))),
 			"UI_SimulationDelegate", ShopManagerSpec(),
 			DressingRoomSpec(), CatInfoSpec(),
 			"PanelItemBehaviour", "BathRoomService", "TouchGardenBehaviour", "EffectPool", "TalkContentManager", "OfferButtonBehaviour", "LoadSpriteFromSpriteHelper",
-			"MissionHud,Canvas\tactive=true\tMissionHud.missionLayouts=3*\tBadge/Count=Text\tMissionHud.numberOfMissionComplete=>Badge/Count\tSpecialLayout#active=false",
+			// Each row's reward values stand in the reward holders the row shows or hides.
+			"MissionHud,Canvas\tactive=true" + string.Concat(new[] { "SpecialLayout", "missionLayouts0", "missionLayouts1", "missionLayouts2" }.Select(l => "\t" + l + "=LayoutControl" +
+				string.Concat(new[] { "Diamonds:Diamonds", "Fishes:Fish", "Coins:Coin", "Exp:Exp" }.Select(r => r.Split(':')).Select(r =>
+					"\t" + l + "/rect" + r[0] + "Reward/value" + r[1] + "Reward=Text\t" + l + ":LayoutControl.value" + r[1] + "Reward=>rect" + r[0] + "Reward/value" + r[1] + "Reward")))) +
+				"\tMissionHud.missionLayouts=>missionLayouts0,>missionLayouts1,>missionLayouts2\tBadge/Count=Text\tMissionHud.numberOfMissionComplete=>Badge/Count\tSpecialLayout#active=false",
 			// The special event's garden objects: the tree the player taps for the event's progress, and what claimed special missions change.
 			"ActionMission\tXmasTree=MissionInput,BoxCollider2D\tXmasTree#pos=6,1,0\tXmasTree/XmasStar#active=false\tXmasTree/XmasLights#active=false\tSnowPile=" +
 				"\tActionMission.targets=>XmasTree/XmasStar,>XmasTree/XmasLights,>SnowPile",
@@ -61,7 +67,7 @@ namespace Host
 			("State_Init", new[] { "InitInstanceBehaviour", "AppManager", "SoundController", "EventDispatcher", "AnalyticManager", "AndroidSync",
 				"MisionControl\tMisionControl.misionData=null",
 				"MissionData\tMissionData.datasFile=@MissionData/datasFile\tMissionData.actionFile=@MissionData/actionFile\tMissionData.SpecialDataFile=@MissionData/SpecialDataFile",
-				"NewLoadingScreenBehaviour\tNewLoadingScreenBehaviour.listSticker=4*\tNewLoadingScreenBehaviour.listColor=3*\tNewLoadingScreenBehaviour.numOfFunfact=30" +
+				"NewLoadingScreenBehaviour,CanvasGroup\tNewLoadingScreenBehaviour.canvasGroup=>\tNewLoadingScreenBehaviour.listSticker=4*\tNewLoadingScreenBehaviour.listColor=3*\tNewLoadingScreenBehaviour.numOfFunfact=30" +
 					"\ttutorialObj/Tip0=\ttutorialObj/Tip1=\ttutorialObj/Tip2=\tNewLoadingScreenBehaviour.tutorials=>tutorialObj/Tip0,>tutorialObj/Tip1,>tutorialObj/Tip2",
 				GlobalObjectPoolSpec(), "IAPController", "SocialController", "AdsManager", "AchievementController", "DeepLinkManager", "CheckUpdateAvailable", "CoroutineHelper", "LoadSprite", "FontManager", "RestAPIHelper" }),
 			// The login panel (a backdrop) holds the login HUD with its two buttons.
@@ -174,11 +180,12 @@ namespace Host
 			GameObject go = null;
 			if (name.Length > 0)
 			{
-				go = Engine.Live.LastOrDefault(g => g.name == name && g.activeInHierarchy && Handler(g) != null) ?? Engine.Live.LastOrDefault(g => g.name == name && g.activeInHierarchy);
+				go = Named(name, g => Handler(g) != null);
 				if (go == null) { Console.WriteLine("tap: no active object " + name); return; }
 			}
 			var screen = ScreenPoint(go);
 			var target = go != null ? Handler(go) : null;
+			if (target == null && OffScreen(go, screen)) { Console.WriteLine("tap: " + name + " is off screen"); return; }
 			// As Unity sends mouse messages to the collider under the pointer: an object with no handler of its own passes the tap to the
 			// nearest (lowest z) active collider there whose object has OnMouse* handlers (e.g. a bus to the ground behind it).
 			if (go != null && target == null && !HasMouse(go)) go = UnderPointer(screen) ?? go;
@@ -203,7 +210,7 @@ namespace Host
 		// moves, up, one frame each, with OnMouseDown/OnMouseDrag/OnMouseUp sent to the object, or OnBeginDrag/OnDrag/OnEndDrag to a UI object that takes drags.
 		static void Drag(string name, List<string> to)
 		{
-			GameObject go = name == "-" ? null : Engine.Live.LastOrDefault(g => g.name == name && g.activeInHierarchy);
+			GameObject go = name == "-" ? null : Named(name), drop = null;
 			if (go == null && name != "-") { Console.WriteLine("drag: no active object " + name); return; }
 			var start = ScreenPoint(go);
 			Vector3 move;
@@ -211,15 +218,16 @@ namespace Host
 				move = new Vector3(dx, to.Count > 1 ? float.Parse(to[1], CultureInfo.InvariantCulture) : 0, 0);
 			else
 			{
-				var target = Engine.Live.LastOrDefault(g => g.name == to[0] && g.activeInHierarchy);
-				if (target == null) { Console.WriteLine("drag: no active object " + to[0]); return; }
-				move = ScreenPoint(target) - start;
+				drop = Named(to[0]);
+				if (drop == null) { Console.WriteLine("drag: no active object " + to[0]); return; }
+				move = ScreenPoint(drop) - start;
 			}
 			// As the event system does, the drag goes to the nearest object up from the pointed one that takes drags, if any.
 			var dragged = go;
 			while (dragged != null && dragged.GetComponents<IBeginDragHandler>().Length == 0) dragged = dragged.transform.parent?.gameObject;
 			var ui = dragged != null;
 			if (ui) go = dragged;
+			else if (OffScreen(go, start) || OffScreen(drop, start + move)) { Console.WriteLine("drag: " + (OffScreen(go, start) ? name : to[0]) + " is off screen"); return; }
 			var ev = new PointerEventData(EventSystem.current) { position = start, pressPosition = start, pointerDrag = go };
 			Engine.SetMouse(start, true);
 			if (ui) foreach (var h in go.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(ev);
@@ -234,6 +242,9 @@ namespace Host
 				Engine.Frame();
 			}
 			Engine.SetMouse(start + move, false);
+			// A UI drag let go on TARGET drops there: OnDrop goes to the nearest object up from it that takes drops, before the drag ends.
+			for (var d = ui ? drop?.transform : null; d != null; d = d.parent)
+				if (d.GetComponents<IDropHandler>().Length > 0) { foreach (var h in d.GetComponents<IDropHandler>()) h.OnDrop(ev); break; }
 			if (ui) foreach (var h in go.GetComponents<IEndDragHandler>()) h.OnEndDrag(ev);
 			else Send(go, "OnMouseUp");
 			Engine.Frame();
@@ -242,7 +253,7 @@ namespace Host
 		// Typing into the active InputField on the object named NAME: focus, the text, focus left (onValueChanged, onEndEdit), one frame.
 		static void TypeText(string name, string text)
 		{
-			var f = Engine.Live.Where(g => g.name == name && g.activeInHierarchy).Select(g => g.GetComponent<InputField>()).LastOrDefault(c => c != null);
+			var f = Named(name, g => g.GetComponent<InputField>() != null)?.GetComponent<InputField>();
 			if (f == null) { Console.WriteLine("type: no active input field " + name); return; }
 			f.ActivateInputField();
 			f.text = text;
@@ -256,6 +267,29 @@ namespace Host
 			if (go == null || cam == null) return new Vector3(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f, 0);
 			var p = cam.WorldToScreenPoint(go.transform.position);
 			return new Vector3(p.x, p.y, 0);
+		}
+
+		// The active object named NAME (the last made, one that prefer accepts first); NAME[N]: the Nth, from 0, of the shown objects of
+		// that name in the order `screen` lists them.
+		static GameObject Named(string name, Func<GameObject, bool> prefer = null)
+		{
+			int b = name.EndsWith("]") ? name.LastIndexOf('[') : -1;
+			if (b > 0 && int.TryParse(name.Substring(b + 1, name.Length - b - 2), out int n))
+				return Engine.Roots.SelectMany(Shown).Where(g => g.name == name.Substring(0, b)).ElementAtOrDefault(n);
+			return Engine.Live.LastOrDefault(g => g.name == name && g.activeInHierarchy && (prefer?.Invoke(g) ?? true)) ?? Engine.Live.LastOrDefault(g => g.name == name && g.activeInHierarchy);
+		}
+
+		// The object and its children, depth first, that are active and not faded out (a CanvasGroup at alpha 0).
+		static IEnumerable<GameObject> Shown(GameObject go) => Hidden(go) ? new GameObject[0] : new[] { go }.Concat(go.transform.Cast<Transform>().SelectMany(t => Shown(t.gameObject)));
+
+		static bool Hidden(GameObject go) => !go.activeSelf || go.GetComponent<CanvasGroup>() is CanvasGroup g && g.enabled && g.alpha == 0;
+
+		// A world object (one reached through OnMouse* messages, not the event system) the main camera does not show: no finger reaches it.
+		// What stands on a canvas or in a UI element (the screen-space UI) is always on screen.
+		static bool OffScreen(GameObject go, Vector3 p)
+		{
+			for (var t = go?.transform; t != null; t = t.parent) if (t.GetComponents<Component>().Any(c => c is Canvas || c is UIBehaviour)) return false;
+			return go != null && (p.x < 0 || p.y < 0 || p.x > UnityEngine.Screen.width || p.y > UnityEngine.Screen.height);
 		}
 
 		static bool HasMouse(GameObject go) => go.GetComponents<MonoBehaviour>().Any(b => b != null && new[] { "OnMouseDown", "OnMouseUp", "OnMouseUpAsButton" }.Any(m => Engine.FindMethod(b.GetType(), m, 0) != null));
@@ -327,7 +361,7 @@ namespace Host
 
 		static void Print(GameObject go, int depth)
 		{
-			if (!go.activeSelf) return;
+			if (Hidden(go)) return;
 			var d = Describe(go);
 			if (d.Length > 0) Console.WriteLine(new string(' ', depth * 2) + go.name + ": " + d);
 			foreach (Transform c in go.transform) Print(c.gameObject, d.Length > 0 ? depth + 1 : depth);
@@ -340,6 +374,7 @@ namespace Host
 			{
 				if (c is Behaviour b && !b.enabled) continue;
 				if (IsA(c.GetType(), "Dialog")) parts.Add("Dialog " + c.GetType().Name);
+				else if (c is Graphic gr && gr.color.a == 0) continue;
 				else if (c is Text t && !string.IsNullOrEmpty(t.text)) parts.Add("Text \"" + Flat(t.text) + "\"");
 				else if (c is TextMesh tm && !string.IsNullOrEmpty(tm.text)) parts.Add("TextMesh \"" + Flat(tm.text) + "\"");
 				else if (c is InputField f) parts.Add("InputField \"" + Flat(f.text) + "\"");
@@ -347,6 +382,7 @@ namespace Host
 				else if (c is Button bt) parts.Add(bt.IsInteractable() ? "Button" : "Button (not interactable)");
 				else if (c is Toggle tg) parts.Add("Toggle " + (tg.isOn ? "on" : "off"));
 				else if (c is MeowBehaviour m && m.meowProperties != null) parts.Add("Cat " + m.meowProperties.skin);
+				else if (c is CandyBehaviour cd) parts.Add("Candy " + cd.getCurrentSkin() + (cd.isfish ? " fish" : "") + " at " + cd.mCol + "," + cd.mRow);
 			}
 			return string.Join(" | ", parts);
 		}

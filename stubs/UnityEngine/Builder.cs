@@ -4,7 +4,7 @@
 //
 // A spec is `Comp,Comp` (maybe empty) followed by TAB-separated items, applied in order:
 //   tag=NAME | layer=N | active=false | pos=X,Y,Z         the root object (pos: local position)
-//   child/path#tag=NAME (#layer, #active, #pos)           the same for a child
+//   child/path#tag=NAME (#layer, #active, #pos)           the same for a child (a path /Root/child starts at a scene root)
 //   child/path=CompA,CompB                                a child (missing parents made on the way, in order) with those components (maybe none)
 //   [child/path:]Type.field=VALUE                         a field (or settable property) of the Type component on the root or that child
 //                                                         (field.sub or field[i].sub reach into a class value or an element);
@@ -140,7 +140,7 @@ namespace UnityEngine
 			int hash = left.IndexOf('#');
 			if (hash >= 0 || left == "tag" || left == "layer" || left == "active" || left == "pos")
 			{
-				var o = Path(root, hash >= 0 ? left.Substring(0, hash) : "");
+				var o = Path(root, hash >= 0 ? left.Substring(0, hash) : "", ctx);
 				switch (hash >= 0 ? left.Substring(hash + 1) : left)
 				{
 					case "tag": o.tag = value; break;
@@ -156,7 +156,7 @@ namespace UnityEngine
 			int dot = rest.IndexOf('.');
 			if (colon < 0 && dot < 0)
 			{
-				var ch = Path(root, left);
+				var ch = Path(root, left, ctx);
 				foreach (var n in value.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
 				{
 					var t = CompType(n.Trim(), ctx.where);
@@ -167,7 +167,7 @@ namespace UnityEngine
 				return;
 			}
 			if (dot <= 0) throw new FormatException("expected Type.field");
-			var owner = Path(root, colon >= 0 ? left.Substring(0, colon) : "");
+			var owner = Path(root, colon >= 0 ? left.Substring(0, colon) : "", ctx);
 			var type = CompType(rest.Substring(0, dot), ctx.where);
 			if (type == null) return;
 			object target = owner.GetComponent(type) ?? throw new MissingMemberException("no " + type.Name + " on " + owner.name);
@@ -275,14 +275,7 @@ namespace UnityEngine
 
 		static object Ref(GameObject from, string path, Type t, Ctx ctx)
 		{
-			GameObject g;
-			if (path.StartsWith("/"))
-			{
-				var parts = path.Substring(1).Split(new[] { '/' }, 2);
-				var root = ctx.roots.FirstOrDefault(r => r.name == parts[0]) ?? throw new ArgumentException("no root object " + parts[0]);
-				g = parts.Length > 1 ? Path(root, parts[1]) : root;
-			}
-			else g = Path(from, path);
+			var g = Path(from, path, ctx);
 			if (t == typeof(GameObject) || t == typeof(Object)) return g;
 			if (typeof(Transform).IsAssignableFrom(t)) return g.tr;
 			return g.GetComponent(t) ?? (t.IsAbstract ? throw new ArgumentException("no " + t.Name + " on " + g.name) : Add(g, t, ctx));
@@ -303,9 +296,15 @@ namespace UnityEngine
 			return Convert.ChangeType(s, u, CultureInfo.InvariantCulture);
 		}
 
-		// The child at path (parts split by '/'), made where missing.
-		static GameObject Path(GameObject g, string path)
+		// The child at path (parts split by '/'), made where missing; /Root/path starts at a scene root.
+		static GameObject Path(GameObject g, string path, Ctx ctx)
 		{
+			if (path.StartsWith("/"))
+			{
+				var top = path.Split('/')[1];
+				g = ctx.roots.FirstOrDefault(r => r.name == top) ?? throw new ArgumentException("no root object " + top);
+				path = path.Substring(top.Length + 1);
+			}
 			foreach (var part in path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries)) g = Child(g, part.Trim());
 			return g;
 		}

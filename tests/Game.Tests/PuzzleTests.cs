@@ -231,6 +231,24 @@ public class PuzzleTests : GameTest
 		NoErrors();
 	}
 
+	// The candy at (c, r) as `tap`/`drag` name it: candy(Clone)[N], N its place among the candies `screen` lists.
+	string Candy(int c, int r) => "candy(Clone)[" + Run("screen").Split('\n').Where(l => l.Contains("candy(Clone): ")).ToList().FindIndex(l => l.EndsWith(" at " + c + "," + r)) + "]";
+
+	[Fact]
+	public void TheTutorialsLevelIsWonByDraggingCandies()
+	{
+		Play(GameMode.MODE_PLAY_GIFT, "T001");
+		Paint("3,4=0", "3,5=0", "4,6=0", "3,2=1", "3,3=1", "2,4=1");
+
+		// A finger drags a candy one cell across: two lines down column 3 clear the six candies under the box, which reaches the bottom.
+		Run("drag " + Candy(3, 6) + " 200 0", "frames 90");
+		Assert.Equal("19", Game.txtTurn.text);
+		Run("drag " + Candy(2, 4) + " 200 0");
+		RunUntil(() => PlayerData.Current.rewardAcquired != null);
+		Assert.Equal(new[] { 7 }, PlayerData.Current.rewardAcquired);
+		NoErrors();
+	}
+
 	// A special candy at (1,6) in a line across row 6 clears that row, its column or the 3 x 3 around it; a colour bomb swapped with a
 	// candy clears the candy's colour, two bombs the whole board.
 	[Theory]
