@@ -266,7 +266,9 @@ namespace Host
 			var cam = Camera.main;
 			if (go == null || cam == null) return new Vector3(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f, 0);
 			var p = cam.WorldToScreenPoint(go.transform.position);
-			return new Vector3(p.x, p.y, 0);
+			// A collider reaching into the view from off screen (the ground) is touched at the nearest point the screen shows.
+			var q = new Vector3(Mathf.Clamp(p.x, 0, UnityEngine.Screen.width), Mathf.Clamp(p.y, 0, UnityEngine.Screen.height), 0);
+			return go.GetComponent<Collider2D>() is Collider2D c && c.OverlapPoint(cam.ScreenToWorldPoint(q)) ? q : new Vector3(p.x, p.y, 0);
 		}
 
 		// The active object named NAME (the last made, one that prefer accepts first); NAME[N]: the Nth, from 0, of the shown objects of

@@ -185,9 +185,10 @@ public class AlbumTests : GameTest
 		var collected = new List<object>();
 		EventDispatcher.Instance.RegisterListener(EventID.OnCollect, (sender, param) => collected.Add(param));
 
-		Run("tap Card(Clone)", "frames 30");
+		Run("tap Card(Clone)[2]", "frames 30");     // the third card
 		eCardsShare board = Live<eCardsShare>();
 		Assert.True(board.gameObject.activeSelf);
+		Assert.Same(Cards()[2].transform, eCardsManager.Instance.UISelect.transform.parent);
 		Assert.Equal("iconButton0", board.UIIconButton.sprite.name);
 		board.TextInput.text = "Happy cat day";
 		string share = Run("call eCardsShare DOShare", "frames 60");

@@ -243,9 +243,9 @@ public class GardenTests : GameTest
 			PlayerPrefs.SetString("[BathRoom] IsOutOfService Earth", DateTime.Now.ToString());   // bathed just now
 		});
 		Vector3 youngScale = Meow(young).transform.localScale;
-		Run(SwipeLeft, "frames 30", "drag foodBowl 1152 0", "frames 10");   // a bowl of 10 fish into the first garden
+		Run(SwipeLeft, "frames 30", "drag foodBowl 0 576", "frames 10");   // a bowl of 10 fish into the first garden
 		Assert.Equal(110, P.fish);
-		Run("drag foodBowl 1152 -600", "frames 10");                      // dropped on the panel, not the ground: no bowl
+		Run("drag foodBowl 200 0", "frames 10");                          // dropped on the panel, not the ground: no bowl
 		Assert.Equal(110, P.fish);
 		Assert.Single(Object.FindObjectsOfType<FishBowlBehavior>());
 
@@ -452,7 +452,7 @@ public class GardenTests : GameTest
 	public void FishBowlsInTwoGardensAreSavedWhenTheSceneGoesAndPutBack()
 	{
 		ReturningGame(p => { p.gardens[1].isUnblock = true; p.gardens[1].catList = null; });   // no cat to eat from them
-		Run(SwipeLeft, "frames 30", "drag foodBowl 1152 0", "frames 10", SwipeLeft, "frames 30", "drag foodBowl 2304 0", "frames 10");
+		Run(SwipeLeft, "frames 30", "drag foodBowl 0 576", "frames 10", SwipeLeft, "frames 30", "drag foodBowl 0 576", "frames 10");
 		Assert.Equal(100, P.fish);
 		Run("call NewLoadingScreenBehaviour LoadScene State_Simulation", "frames 400");
 		var bowls = Object.FindObjectsOfType<FishBowlBehavior>().OrderBy(f => f.prop.GardenIndex).ToList();

@@ -242,10 +242,10 @@ public class ShopTests : GameTest
 		Assert.Equal((0, 1), (P.diamond, collected));
 		Assert.Equal(8, P.rewardAcquired.Single());
 
-		Run("tap UITabToys", "frames 30", "call Item_Slot BuyingTheItem", "frames 20");
-		Assert.Equal("Hot! The cat runs around.", Live<ShopDetails>().UIToyDescription.text);
+		Run("tap UITabToys", "frames 30", "tap UI_Buy[7]", "frames 20");   // the eighth slot's button, as screen lists them: the beach ball
+		Assert.Equal("Cats love to chase it.", Live<ShopDetails>().UIToyDescription.text);
 		BuyInDetail();
-		Assert.Equal((150, 1), (P.coin, P.effects["chili"]));
+		Assert.Equal((160, 1), (P.coin, P.effects["BeachBall"]));
 
 		P.coin = 5000;
 		P.diamond = 100;
