@@ -126,7 +126,8 @@ namespace Host
 				case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true)); break;
 				case "screen": Screen(); break;
 				case "prefs": foreach (var kv in PlayerPrefs.All) Console.WriteLine(kv.Key + " = " + Convert.ToString(kv.Value, CultureInfo.InvariantCulture)); break;
-				case "quit": Engine.SendToAll("OnApplicationQuit"); PlayerPrefs.Save(); Quit = true; break;
+				// As on a phone, the app is paused (where the game saves) before it closes.
+				case "quit": Engine.SendToAll("OnApplicationPause", true); Engine.SendToAll("OnApplicationQuit"); PlayerPrefs.Save(); Quit = true; break;
 				default: Console.WriteLine("unknown command: " + a[0]); break;
 			}
 		}

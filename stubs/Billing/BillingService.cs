@@ -19,10 +19,10 @@ namespace Billing
 	public static class BillingService
 	{
 		/// <summary>Test switch: when true, a purchase is answered as paid. Off by default.</summary>
-		public static bool TestPurchaseSucceeds;
+		internal static bool TestPurchaseSucceeds;
 
 		/// <summary>Test prices by product id; empty by default, as no store is reachable.</summary>
-		public static readonly Dictionary<string, string> TestPrices = new Dictionary<string, string>();
+		internal static readonly Dictionary<string, string> TestPrices = new Dictionary<string, string>();
 
 		/// <summary>
 		/// Localized prices of the products, in the order asked. Fails unless every product has a

@@ -40,8 +40,8 @@ public static class Branch
 
 	// Test hook: a link with these parameters (e.g. "+clicked_branch_link": true, "~id": "x")
 	// opened the app; values become metadata strings as Branch gives them.
-	// The same from a query text "key=value&key=value" (as the host's call command can pass it).
-	public static void TestLink(string query)
+	// The same from a query text "key=value&key=value".
+	internal static void TestLink(string query)
 	{
 		var parameters = new Dictionary<string, object>();
 		foreach (var pair in (query ?? "").Split('&'))
@@ -52,7 +52,7 @@ public static class Branch
 		TestLink(parameters);
 	}
 
-	public static void TestLink(Dictionary<string, object> parameters)
+	internal static void TestLink(Dictionary<string, object> parameters)
 	{
 		var link = new BranchUniversalObject();
 		foreach (var p in parameters) link.metadata[p.Key] = p.Value == null ? "" : p.Value.ToString();

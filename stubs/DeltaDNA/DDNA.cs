@@ -109,7 +109,7 @@ namespace DeltaDNA
 		static readonly Dictionary<string, string> responses = new Dictionary<string, string>();
 
 		// Test hook: later engagements at decisionPoint answer this JSON object (null: empty again).
-		public void SetEngagementResponse(string decisionPoint, string json)
+		internal void SetEngagementResponse(string decisionPoint, string json)
 		{
 			if (json == null) responses.Remove(decisionPoint); else responses[decisionPoint] = json;
 		}

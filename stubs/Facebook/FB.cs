@@ -58,7 +58,7 @@ namespace Facebook.Unity
 		public static bool IsInitialized { get; private set; }
 		public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
 
-		public static void TestLogIn(string userId, params string[] permissions) { AccessToken.CurrentAccessToken = new AccessToken(userId, permissions); }
+		internal static void TestLogIn(string userId, params string[] permissions) { AccessToken.CurrentAccessToken = new AccessToken(userId, permissions); }
 
 		public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
 		{

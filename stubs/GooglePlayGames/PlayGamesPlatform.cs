@@ -29,7 +29,7 @@ namespace GooglePlayGames
 	{
 		static PlayGamesPlatform instance;
 		public static bool DebugLogEnabled { get; set; }
-		public static bool SignInSucceeds;
+		internal static bool SignInSucceeds;
 		public static readonly Dictionary<string, double> Reported = new Dictionary<string, double>();
 		public static PlayGamesPlatform Instance { get { return instance ?? (instance = new PlayGamesPlatform()); } }
 

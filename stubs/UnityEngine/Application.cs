@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Application, Debug, SystemInfo, Handheld, Screen, JsonUtility and AndroidJavaObject/Class (engine stand-in): a headless Android-like player; what would reach the OS is printed.
+// Stand-in for Unity's UnityEngine.Application, Debug, SystemInfo, Handheld, Screen, JsonUtility and AndroidJavaObject/Class (engine stand-in): a headless Android-like player whose language is the machine's LANG; what would reach the OS is printed (the activity's moveTaskToBack also pauses the app).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -35,7 +35,21 @@ namespace UnityEngine
 		public static string version => "1.0";
 		public static string identifier => "com.company.game";
 		public static string bundleIdentifier => identifier;
-		public static SystemLanguage systemLanguage => SystemLanguage.English;
+		// The device's language is the machine's LANG: fr_FR.UTF-8 -> French, zh_TW -> ChineseTraditional; C, POSIX or none -> English.
+		static readonly string[] languageCodes = { "af", "ar", "eu", "be", "bg", "ca", "zh", "cs", "da", "nl", "en", "et", "fo", "fi", "fr", "de", "el", "he", "hu", "is",
+			"id", "it", "ja", "ko", "lv", "lt", "no", "pl", "pt", "ro", "ru", "sh", "sk", "sl", "es", "sv", "th", "tr", "uk", "vi" };
+		public static SystemLanguage systemLanguage
+		{
+			get
+			{
+				var lang = Environment.GetEnvironmentVariable("LANG") ?? "";
+				var code = lang.Split('_', '.', '@')[0].ToLowerInvariant();
+				if (code == "" || code == "c" || code == "posix") return SystemLanguage.English;
+				if (code == "zh") return lang.Contains("_TW") || lang.Contains("_HK") ? SystemLanguage.ChineseTraditional : SystemLanguage.ChineseSimplified;
+				int i = Array.IndexOf(languageCodes, code);
+				return i < 0 ? SystemLanguage.Unknown : (SystemLanguage)i;
+			}
+		}
 		public static NetworkReachability internetReachability => Engine.Reachability;
 		public static int targetFrameRate { get; set; } = -1;
 		public static void OpenURL(string url) => Console.WriteLine("OpenURL " + url);
@@ -111,7 +125,12 @@ namespace UnityEngine
 		protected readonly string className;
 		public AndroidJavaObject(string className, params object[] args) { this.className = className; }
 		static string Args(object[] a) => string.Join(", ", a.Select(x => x?.ToString() ?? "null"));
-		public void Call(string method, params object[] args) => Console.WriteLine("AndroidJava " + className + "." + method + "(" + Args(args) + ")");
+		public void Call(string method, params object[] args)
+		{
+			Console.WriteLine("AndroidJava " + className + "." + method + "(" + Args(args) + ")");
+			// The activity goes to the background: the player pauses the app, as on a phone.
+			if (method == "moveTaskToBack") Engine.SendToAll("OnApplicationPause", true);
+		}
 		public T Call<T>(string method, params object[] args) { Call(method, args); return New<T>(className + "." + method + "()"); }
 		public void CallStatic(string method, params object[] args) => Call(method, args);
 		public T CallStatic<T>(string method, params object[] args) => Call<T>(method, args);

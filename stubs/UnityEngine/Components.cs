@@ -1,4 +1,4 @@
-// Stand-in for Unity's rendering, animation, audio and 2D physics components (engine stand-in): they hold their values and draw/play/simulate nothing; Physics2D ray and point queries test the colliders' world boxes.
+// Stand-in for Unity's rendering, animation, audio and 2D physics components (engine stand-in): they hold their values and draw/play nothing; a Rigidbody2D moves by its velocity each frame (no gravity, no collisions); Physics2D ray and point queries test the colliders' world boxes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -109,7 +109,7 @@ namespace UnityEngine
 		public void Pause() => playing = false;
 	}
 
-	// ---- 2D physics: bodies hold their values; triggers and ray queries use the colliders' world boxes ----
+	// ---- 2D physics: bodies move by their velocity; triggers and ray queries use the colliders' world boxes ----
 	public enum RigidbodyType2D { Dynamic, Kinematic, Static }
 	[Flags] public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezePosition = 3, FreezeAll = 7 }
 	public class Rigidbody2D : Component
@@ -184,6 +184,13 @@ namespace UnityEngine
 		internal static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 		internal static void Step()
 		{
+			// Bodies that are not static move by their velocity along the axes not frozen.
+			foreach (Rigidbody2D rb in Engine.FindAll(typeof(Rigidbody2D), false))
+			{
+				if (rb.bodyType == RigidbodyType2D.Static || rb.velocity == Vector2.zero) continue;
+				Vector3 p = rb.transform.position; Vector2 d = rb.velocity * Time.deltaTime;
+				rb.transform.position = new Vector3((rb.constraints & RigidbodyConstraints2D.FreezePositionX) != 0 ? p.x : p.x + d.x, (rb.constraints & RigidbodyConstraints2D.FreezePositionY) != 0 ? p.y : p.y + d.y, p.z);
+			}
 			var cs = Engine.FindAll(typeof(Collider2D), false).Cast<Collider2D>().Where(c => c.enabled).Select(c => (c, b: c.bounds, rb: c.attachedRigidbody)).ToList();
 			var now = new HashSet<(Collider2D, Collider2D)>();
 			for (int i = 0; i < cs.Count; i++)

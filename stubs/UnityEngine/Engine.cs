@@ -7,6 +7,9 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine.SceneManagement;
 
+// The stand-ins' test switches (BillingService.TestPurchaseSucceeds, FB.TestLogIn, ...) are internal: only the tests reach them.
+[assembly: InternalsVisibleTo("Game.Tests")]
+
 namespace UnityEngine
 {
 	public static class Engine

@@ -226,6 +226,18 @@ public class AlbumTests : GameTest
 		Assert.Equal("State_Simulation_Sky", Scene);
 	}
 
+	// A first start takes the device's language when the game has it (French), else asks (Dutch).
+	[Theory]
+	[InlineData("fr_FR.UTF-8", "fr", false)]
+	[InlineData("nl_NL.UTF-8", "en", true)]
+	public void FirstStartFollowsTheDeviceLanguageOrAsks(string lang, string code, bool asks)
+	{
+		System.Environment.SetEnvironmentVariable("LANG", lang);
+		string screen = Run("frames 60", "tap newGame", "frames 120", "screen");
+		Assert.Equal(code, LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
+		Assert.Equal(asks, screen.Contains("Dialog DialogLanguageSelectBehaviour"));
+	}
+
 	// Job 67
 	[Fact]
 	public void ChosenLanguageChangesTheTextsAndIsKept()

@@ -1,4 +1,4 @@
-// Base of every test: a fresh engine, fresh static state and an empty temporary GAME_DATA_DIR, booted
+// Base of every test: a fresh engine, fresh static state, no LANG and an empty temporary GAME_DATA_DIR, booted
 // on State_Init through the host's own command code.
 using System;
 using System.Collections;
@@ -20,6 +20,7 @@ public abstract class GameTest : IDisposable
 		DataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(DataDir);
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+		Environment.SetEnvironmentVariable("LANG", null);   // an English device unless a test sets LANG
 		StaticState.Reset();
 		Host.Commands.Boot();
 	}

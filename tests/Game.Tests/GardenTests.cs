@@ -284,6 +284,9 @@ public class GardenTests : GameTest
 		Run("drag Toy.chili " + Meow(a).name, "frames 5", "drag Toy.BigPotion " + Meow(b).name, "frames 5");
 		Assert.True(Meow(a).underChiliEffect);
 		Assert.Equal(MeowState.ChiliRun, Meow(a).meowState);
+		Vector3 at = Meow(a).transform.position;
+		Run("frames 3");
+		Assert.NotEqual(at, Meow(a).transform.position);                  // its body runs with the chili's speed
 		Assert.Equal(1, Meow(b).bigScaleTimes);
 		Assert.True(Meow(b).transform.localScale.x > scale.x);
 		Assert.Empty(Object.FindObjectsOfType<PotionItem>());             // eaten

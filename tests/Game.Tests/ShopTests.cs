@@ -311,10 +311,13 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
-	public void SaleOffShowsThreeClothesAtTheDayDiscountAndBringsTheSameOfferBackAfterARelaunch()
+	public void SaleOffShowsThreeClothesAtTheDayDiscountAndARelaunchBringsTheSameOfferBackAndKeepsABoughtCat()
 	{
-		ReturningGame();
+		ReturningGame(p => p.coin = 1000);
 		OpenShop();
+		Run("tap BuyCommonCat", "frames 20");
+		BuyInDetail();
+		int cat = P.cats.Last().id;   // saved only when the app is paused on the way out
 		int off = PlayerPrefs.GetInt("[SALEOFF]Value");
 		Assert.Contains(off, new[] { 5, 10, 15 });
 		var items = new[] { SaleOFFShop.Instance.CommonItems, SaleOFFShop.Instance.RareItems, SaleOFFShop.Instance.LegendItems };
@@ -331,6 +334,7 @@ public class ShopTests : GameTest
 		}
 
 		Relaunch();
+		Assert.Contains(P.cats, c => c.id == cat);
 		OpenShop();
 		Assert.Contains(off + "%", Run("screen"));
 		SaleOFFShop.Instance.LegendItems.DoBuy();

@@ -183,7 +183,8 @@ public class SocialTests : GameTest
 		Assert.Equal("", PlayerPrefs.GetString("FBName", ""));
 		Assert.False(Live<SocialController>().isUserLoggedInFacebook() || Live<SocialController>().isUserLoggedInGetSocial());
 
-		// A Facebook user still cannot link GetSocial here, and Twitter never signs in.
+		// A Facebook user still cannot link GetSocial here, and Twitter never signs in. Only a test signs one in, no console line.
+		Assert.Contains("call: no public method FB.TestLogIn", Run("call FB TestLogIn 42"));
 		FB.TestLogIn("42");
 		int failed = 0;
 		Live<SocialController>().loginWithGetSocial(() => Assert.Fail("linked"), () => failed++);
@@ -343,16 +344,19 @@ public class SocialTests : GameTest
 	public void DeepLinkWithAnIdGivesOneFreeCatPerId()
 	{
 		// The link opened the app: the cat waits for the garden.
-		Run("call Branch TestLink \"+clicked_branch_link=true&~id=link7&cat=Bengal\"");
+		Branch.TestLink("+clicked_branch_link=true&~id=link7&cat=Bengal");
 		StartNewGame();
 		Assert.Contains("txtCatName: Text \"Bengal\"", Run("screen"));
 		Run("call DialogFreeCatBehaviour OnTouchClaimButton", "frames 30");
 		Assert.Null(Live<DialogFreeCatBehaviour>());
 		Assert.Single(PlayerData.Current.cats, c => c.skin == MeowSkin.Bengal);
 
-		Run("call Branch TestLink \"+clicked_branch_link=true&~id=link7&cat=Bengal\"", "call Branch TestLink \"+clicked_branch_link=false&~id=link9\"", "frames 10");
+		Branch.TestLink("+clicked_branch_link=true&~id=link7&cat=Bengal");
+		Branch.TestLink("+clicked_branch_link=false&~id=link9");
+		Run("frames 10");
 		Assert.Null(Live<DialogFreeCatBehaviour>());
-		Run("call Branch TestLink \"+clicked_branch_link=True&~id=link8\"", "frames 10");
+		Branch.TestLink("+clicked_branch_link=True&~id=link8");
+		Run("frames 10");
 		Assert.Contains("txtCatName: Text \"Munchkin\"", Run("screen"));
 		Assert.Equal(new List<string> { "link7", "link8" }, PlayerData.Current.listRewardIdFromDeepLink);
 	}

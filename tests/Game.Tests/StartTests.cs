@@ -130,7 +130,9 @@ public class StartTests : GameTest
 		Assert.Contains(English()["TEXT_DIALOG_QUIT_TITLE"], screen);
 		Run("key Escape", "frames 30");
 		Assert.Null(Engine.Find<DialogYesNo>());
-		Assert.Contains("moveTaskToBack", Run("key Escape", "frames 10", "tap btnYes", "frames 15"));
+		string yes = Run("key Escape", "frames 10", "tap btnYes", "frames 15");
+		Assert.Contains("moveTaskToBack", yes);
+		Assert.Contains("[LocalNotification] hungry in", yes);   // the app went to the background: paused, the game saved
 	}
 
 	[Fact]

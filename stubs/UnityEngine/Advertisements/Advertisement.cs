@@ -14,8 +14,8 @@ namespace UnityEngine.Advertisements
 
 	public static class Advertisement
 	{
-		public static bool TestReady;
-		public static ShowResult TestResult = ShowResult.Finished;
+		internal static bool TestReady;
+		internal static ShowResult TestResult = ShowResult.Finished;
 		public static bool isInitialized { get; private set; }
 
 		public static void Initialize(string gameId, bool testMode = false)

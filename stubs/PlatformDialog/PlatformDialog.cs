@@ -1,11 +1,9 @@
+// Stand-in for the phone's native alert box (PlatformDialog): headless there is nobody to answer it,
+// so the alert is printed ("[PlatformDialog] title: message [button]") and its first, positive button
+// counts as pressed at once: the submit callback runs; cancel runs only when there is no submit callback.
 using System;
 using UnityEngine;
 
-/// <summary>
-/// The phone's own alert box. Headless there is nobody to answer it: the alert is printed
-/// ("[PlatformDialog] title: message [button]") and its first, positive button counts as pressed
-/// at once, so the submit callback runs; cancel runs only when there is no submit callback.
-/// </summary>
 public static class PlatformDialog
 {
 	public enum Type

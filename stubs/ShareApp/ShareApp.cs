@@ -1,11 +1,10 @@
+// Stand-in for the device's share sheet and social apps (the native share plugin behind ShareApp): no
+// device here, every call prints what it would share or open. A social app counts as installed while
+// it is listed in InstalledApps (all three at start; only a test may remove one). The native share
+// sheet is always there.
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// The game's bridge to the device's share sheet and social apps. This build runs without a device:
-/// every call prints what it would share or open. A social app counts as installed while it is listed
-/// in InstalledApps (all three at start; a test may remove one). The native share sheet is always there.
-/// </summary>
 public static class ShareApp
 {
 	public enum ShareAppProvider
@@ -18,7 +17,7 @@ public static class ShareApp
 
 	public const string FACEBOOK_FANPAGE_URL = "http://www.game-site.example/facebook";
 
-	public static readonly List<ShareAppProvider> InstalledApps = new List<ShareAppProvider>
+	internal static readonly List<ShareAppProvider> InstalledApps = new List<ShareAppProvider>
 	{
 		ShareAppProvider.FACEBOOK,
 		ShareAppProvider.TWITTER,

@@ -1,10 +1,9 @@
+// Stand-in for the device's local notifications (LocalNotification): no phone here to schedule
+// them with, so each notification is kept in Scheduled (what and after how many seconds) and
+// printed; CancelPush empties the list.
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// Local push notifications. Headless nothing is scheduled with a phone: each notification is
-/// kept in Scheduled (what and after how many seconds) and printed; CancelPush empties the list.
-/// </summary>
 public static class LocalNotification
 {
 	public struct Notification
