@@ -36,10 +36,14 @@ public abstract class GameTest : IDisposable
 		Run("frames 300", "tap newGame", "frames 900");
 	}
 
-	// The app is closed and started again on the same data folder, as a new process would; then these lines run.
-	protected string Relaunch(params string[] lines)
+	// The app is closed (paused first: the game saves) and started again on the same data folder, as a new process would; then these lines run.
+	protected string Relaunch(params string[] lines) => Relaunch(null, lines);
+
+	// The same, with whileClosed changing the files (or GAME_DATA_DIR) between the close and the start.
+	protected string Relaunch(Action whileClosed, params string[] lines)
 	{
 		Run("quit");
+		whileClosed?.Invoke();
 		StaticState.Reset();
 		Host.Commands.Boot();
 		return Run(lines);

@@ -75,8 +75,7 @@ public class SocialTests : GameTest
 		{
 			Directory.CreateDirectory(Path.Combine(device, "firebase", bucket, code));
 			File.Copy(Cloud(DataDir, bucket, code), Cloud(device, bucket, code));
-			Environment.SetEnvironmentVariable("GAME_DATA_DIR", device);
-			Restart();
+			base.Relaunch(() => Environment.SetEnvironmentVariable("GAME_DATA_DIR", device));
 			StartNewGame();
 			Assert.Equal(500, PlayerData.Current.coin);
 			OpenTransfer();

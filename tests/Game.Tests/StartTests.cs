@@ -167,8 +167,7 @@ public class StartTests : GameTest
 		PlayedGame(coin: 4321, level: 20);
 		string cats = Cats();
 		Assert.NotEmpty(cats);
-		File.WriteAllText(SaveFile, "garbage");
-		string output = Relaunch("frames 2");
+		string output = Relaunch(() => File.WriteAllText(SaveFile, "garbage"), "frames 2");
 		Assert.Contains("[PlatformDialog] Oops: " + English()["DATA_RECOVERY_REVERT"], output);
 		Assert.Equal(4321, PlayerData.Current.coin);
 		Assert.Equal(cats, Cats());
@@ -176,9 +175,7 @@ public class StartTests : GameTest
 		Assert.NotEqual("garbage", File.ReadAllText(SaveFile));
 
 		// Save and backup both unreadable: the JSON copy in PlayerPrefs.
-		File.WriteAllText(SaveFile, "garbage");
-		File.WriteAllText(BackupFile, "garbage");
-		output = Relaunch("frames 2");
+		output = Relaunch(() => { File.WriteAllText(SaveFile, "garbage"); File.WriteAllText(BackupFile, "garbage"); }, "frames 2");
 		Assert.Contains("Oops", output);
 		Assert.Equal(4321, PlayerData.Current.coin);
 		Assert.Equal(cats, Cats());
@@ -200,10 +197,13 @@ public class StartTests : GameTest
 	public void EveryCopyLostGivesTheCompensation()
 	{
 		PlayedGame();
-		File.WriteAllText(SaveFile, "garbage");
-		File.Delete(BackupFile);
-		PlayerPrefs.SetString("SecondBackup", "{not json");
-		string output = Relaunch("frames 2");
+		string output = Relaunch(() =>
+		{
+			File.WriteAllText(SaveFile, "garbage");
+			File.Delete(BackupFile);
+			PlayerPrefs.SetString("SecondBackup", "{not json");
+			PlayerPrefs.Save();
+		}, "frames 2");
 		Assert.Contains("Oops: " + English()["DATA_RECOVERY_COMPENSATION"], output);
 		PlayerData p = PlayerData.Current;
 		Assert.True(p.HaveShowFirstTimesSimulationTutorial);
