@@ -1,4 +1,4 @@
-// Base of every test: a fresh engine, fresh static state and an empty temporary GAME_DATA_DIR, booted
+// Base of every test: a fresh engine, fresh static state, no LANG and an empty temporary GAME_DATA_DIR, booted
 // on State_Init through the host's own command code.
 using System;
 using System.Collections;
@@ -20,6 +20,7 @@ public abstract class GameTest : IDisposable
 		DataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(DataDir);
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+		Environment.SetEnvironmentVariable("LANG", null);   // an English device unless a test sets LANG
 		StaticState.Reset();
 		Host.Commands.Boot();
 	}
@@ -35,10 +36,14 @@ public abstract class GameTest : IDisposable
 		Run("frames 300", "tap newGame", "frames 900");
 	}
 
-	// The app is closed and started again on the same data folder, as a new process would; then these lines run.
-	protected string Relaunch(params string[] lines)
+	// The app is closed (paused first: the game saves) and started again on the same data folder, as a new process would; then these lines run.
+	protected string Relaunch(params string[] lines) => Relaunch(null, lines);
+
+	// The same, with whileClosed changing the files (or GAME_DATA_DIR) between the close and the start.
+	protected string Relaunch(Action whileClosed, params string[] lines)
 	{
 		Run("quit");
+		whileClosed?.Invoke();
 		StaticState.Reset();
 		Host.Commands.Boot();
 		return Run(lines);
