@@ -220,6 +220,7 @@ public class MapsEditor : MonoBehaviour
         UINumberOfFish.text = "0";
         UINumberOfCandyType.text = "0";
         UIPercentFish.text = "0";
+        ResetMode();
         rowMatch.value = 9;
         columnMatch.value = 9;
         NumberOfLocket.value = 0;
@@ -237,7 +238,6 @@ public class MapsEditor : MonoBehaviour
             Destroy(gridPrefabs[i].gameObject);
         }
         gridPrefabs.Clear();
-        ResetMode();
         DoCreate();
     }
 
