@@ -420,6 +420,7 @@ public class MissionData : MonoBehaviour
         specialMissionItems = new List<SpecialMissionItems>();
         if (IsLoadSpecialMission && SpecialDataFile)
         {
+            InvokeRepeating("InvokeTimeEnd", 0f, 1f);
             specialMissionLoad = new List<SpecialMissionLoad>();
             var value = JSONObject.Parse(SpecialDataFile.text);
             var sheet = value.GetArray("Sheet1");
