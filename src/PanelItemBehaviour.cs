@@ -27,9 +27,9 @@ public class PanelItemBehaviour : Panel
 	}
 
 	/// <summary>
-	/// One entry of the list. Tapping a cat puts it into the garden on screen, tapping any item
-	/// while the donate box is open gives it away (headless, the tap stands for dragging it there).
-	/// Dragged and let go, it goes where it was let go (Drop).
+	/// One entry of the list. Tapping a cat puts it into the garden on screen, unless the donate box
+	/// is open. Dragged and let go, it goes where it was let go (Drop): over the donate box, the box
+	/// takes it (DonateBehaviour.OnDrop).
 	/// </summary>
 	public class Item : MonoBehaviour, IPointerClickHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
 	{
@@ -57,13 +57,7 @@ public class PanelItemBehaviour : Panel
 
 		public void OnPointerClick(PointerEventData eventData)
 		{
-			// With the donate box open, the tap stands for dropping the item into it.
-			DonateBehaviour donateBox = MonoSingleton<SimulationInstanceBehaviour>.Instance.DonateBox;
-			if (donateBox != null)
-			{
-				donateBox.Donate(this);
-			}
-			else if (kind == Kind.Cat)
+			if (kind == Kind.Cat && MonoSingleton<SimulationInstanceBehaviour>.Instance.DonateBox == null)
 			{
 				Instance.PlaceCat(this);
 			}

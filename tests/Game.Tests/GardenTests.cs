@@ -336,7 +336,9 @@ public class GardenTests : GameTest
 		Run("call UI_SimulationDelegate OnTouchShowDonateBox", "frames 30");   // a second tap opens no second box
 		Run("call PanelItemBehaviour OnClickTabCat", "frames 5");
 		Assert.Single(Object.FindObjectsOfType<DonateBehaviour>());
-		Run("tap Cat." + bengal.id, "frames 30");
+		Run("tap Cat." + bengal.id, "frames 30");                        // a tap gives nothing
+		Assert.Contains(P.cats, cat => cat.id == bengal.id);
+		Run("drag Cat." + bengal.id + " DialogDonateBox(Clone)", "frames 30");
 		Assert.DoesNotContain(P.cats, cat => cat.id == bengal.id);
 		Assert.Null(Sim.DonateBox);
 		Assert.Equal(1, P.cloths["Head"]["Worker"]);
