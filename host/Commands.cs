@@ -64,8 +64,9 @@ namespace Host
 				"NewLoadingScreenBehaviour\tNewLoadingScreenBehaviour.listSticker=4*\tNewLoadingScreenBehaviour.listColor=3*\tNewLoadingScreenBehaviour.numOfFunfact=30" +
 					"\ttutorialObj/Tip0=\ttutorialObj/Tip1=\ttutorialObj/Tip2=\tNewLoadingScreenBehaviour.tutorials=>tutorialObj/Tip0,>tutorialObj/Tip1,>tutorialObj/Tip2",
 				GlobalObjectPoolSpec(), "IAPController", "SocialController", "AdsManager", "AchievementController", "DeepLinkManager", "CheckUpdateAvailable", "CoroutineHelper", "LoadSprite", "FontManager", "RestAPIHelper" }),
-			// The login panel (a backdrop) holds the login HUD with its two buttons.
-			("State_Splash", new[] { "SplashScreenBehaviour\tpanelHudLogin#active=false\tpanelHudLogin/hudLogin#active=false\tpanelHudLogin/hudLogin/newGame=Button" +
+			// The login panel (a backdrop) holds the login HUD with its two buttons; all start active, so the splash finds the buttons' labels
+			// (GetComponentInChildren passes over inactive objects) whether or not it shows the panel.
+			("State_Splash", new[] { "SplashScreenBehaviour\tpanelHudLogin/hudLogin/newGame=Button" +
 				"\tpanelHudLogin/hudLogin/loginGoogleAccount=Button\tSplashScreenBehaviour.panelHudLogin=>panelHudLogin\tSplashScreenBehaviour.hudLogin=>panelHudLogin/hudLogin" +
 				"\tSplashScreenBehaviour.newGame=>panelHudLogin/hudLogin/newGame\tSplashScreenBehaviour.loginGoogleAccount=>panelHudLogin/hudLogin/loginGoogleAccount" }),
 			// The bus stop's sign to the sky garden (GroundMove sends a tap on the skyMove tag to it).

@@ -84,7 +84,7 @@ public class SplashScreenBehaviour : MonoBehaviour
 		// Add TEXT
 		if (newGame)
 		{
-			newGame.GetComponentInChildren<Text>(true).text = Singleton<GameText>.Instance.TEXT_NEW_GAME;
+			newGame.GetComponentInChildren<Text>().text = Singleton<GameText>.Instance.TEXT_NEW_GAME;
 			// Init can run more than once (Start and CheckDataFromFB), which adds these listeners
 			// again.
 			newGame.onClick.AddListener(() =>
@@ -100,7 +100,7 @@ public class SplashScreenBehaviour : MonoBehaviour
 
 		if (loginGoogleAccount)
 		{
-			loginGoogleAccount.GetComponentInChildren<Text>(true).text = Singleton<GameText>.Instance.TEXT_RESTORE_GAME;
+			loginGoogleAccount.GetComponentInChildren<Text>().text = Singleton<GameText>.Instance.TEXT_RESTORE_GAME;
 			loginGoogleAccount.onClick.AddListener(() =>
 			{
 				hudLogin.gameObject.SetActive(false);

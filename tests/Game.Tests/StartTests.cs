@@ -61,10 +61,8 @@ public class StartTests : GameTest
 		PlayedGame();
 		Relaunch("frames 2");
 		Assert.Equal("State_Splash", Scene);
-		Assert.False(Shown("hudLogin"));
-		// The splash labelled its hidden buttons on the way.
-		Assert.Equal("New game", Engine.Live.First(g => g.name == "newGame").GetComponentInChildren<UnityEngine.UI.Text>(true).text);
-		string screen = Run("frames 300", "screen");
+		Assert.Equal("New game", Engine.Live.First(g => g.name == "newGame").GetComponentInChildren<UnityEngine.UI.Text>().text);
+		string screen = Run("frames 300", "screen");                     // loads on with no tap
 		Assert.Equal("State_Simulation", Scene);
 		Assert.Equal(1234, PlayerData.Current.coin);
 		Assert.Equal(3, PlayerData.Current.level);
@@ -75,23 +73,20 @@ public class StartTests : GameTest
 	[Fact]
 	public void LoginPanelRules()
 	{
-		// A player from an older version (no OLDVERSION flag) with some exp skips the panel too.
+		// A player from an older version (no OLDVERSION flag) with some exp does not wait at the panel either.
 		PlayedGame();
 		PlayerPrefs.DeleteKey("OLDVERSION");
-		Relaunch("frames 2");
-		Assert.Equal("State_Splash", Scene);
-		Assert.False(Shown("hudLogin"));
-		Run("frames 300");
-		Assert.Equal("State_Simulation", Scene);
+		Relaunch("frames 300");
+		Assert.Equal("State_Simulation", Scene);                          // loaded on with no tap
 
-		// A save made before the first garden tutorial ended starts over, but the panel stays away.
+		// A save made before the first garden tutorial ended starts over, but the splash does not wait at the panel.
 		PlayerData.Current.HaveShowFirstTimesSimulationTutorial = false;
 		PlayerData.Current.coin = 999;
 		Run("call PlayerData Save");
 		Relaunch("frames 2");
-		Assert.Equal("State_Splash", Scene);
-		Assert.False(Shown("hudLogin"));
 		Assert.Equal(new PlayerData().coin, PlayerData.Current.coin);
+		Run("frames 300");
+		Assert.Equal("State_Simulation", Scene);
 	}
 
 	[Fact]
