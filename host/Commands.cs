@@ -59,7 +59,7 @@ namespace Host
 		public static readonly (string Name, string[] Objects)[] Scenes =
 		{
 			("State_Init", new[] { "InitInstanceBehaviour", "AppManager", "SoundController", "EventDispatcher", "AnalyticManager", "AndroidSync",
-				"MisionControl\tMisionControl.misionData=null",
+				"MisionControl\ttag=DontDestroyOnload\tMisionControl.misionData=null",
 				"MissionData\tMissionData.datasFile=@MissionData/datasFile\tMissionData.actionFile=@MissionData/actionFile\tMissionData.SpecialDataFile=@MissionData/SpecialDataFile",
 				"NewLoadingScreenBehaviour\tNewLoadingScreenBehaviour.listSticker=4*\tNewLoadingScreenBehaviour.listColor=3*\tNewLoadingScreenBehaviour.numOfFunfact=30" +
 					"\ttutorialObj/Tip0=\ttutorialObj/Tip1=\ttutorialObj/Tip2=\tNewLoadingScreenBehaviour.tutorials=>tutorialObj/Tip0,>tutorialObj/Tip1,>tutorialObj/Tip2",
@@ -145,9 +145,10 @@ namespace Host
 			return r;
 		}
 
+		// The game's own types come first: the runtime has internal types of the same names (an EventDispatcher).
 		static Type FindType(string name)
 		{
-			foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+			foreach (var asm in AppDomain.CurrentDomain.GetAssemblies().OrderBy(a => a != typeof(PlayerData).Assembly))
 			{
 				Type[] ts;
 				try { ts = asm.GetTypes(); } catch (ReflectionTypeLoadException e) { ts = e.Types.Where(t => t != null).ToArray(); }

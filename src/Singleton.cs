@@ -39,7 +39,7 @@ public class Singleton<T> : MonoBehaviour where T : class
 	}
 
 	// Unity's null: a destroyed object compares equal to null.
-	private static bool IsAlive(T value)
+	protected static bool IsAlive(T value)
 	{
 		UnityEngine.Object obj = value as UnityEngine.Object;
 		return obj is null ? value != null : obj != null;

@@ -64,6 +64,9 @@ public class SocialTests : GameTest
 		StartNewGame();
 		PlayerData.Current.coin = 4321;
 		PlayerData.Current.HaveShowFirstTimesSimulationTutorial = true;
+		PlayerData.Current.CurrentMissionActive = new List<int> { 1, 2 };
+		PlayerData.Current.waitingForClaimMission = new List<int> { 3 };
+		string cats = string.Join(",", PlayerData.Current.cats.Select(c => c.id + ":" + c.skin));
 		string code = Regex.Match(OpenTransfer(), "CodeOutput: Text \"([0-9a-f]{12})\"").Groups[1].Value;
 		Assert.Equal(12, code.Length);
 		const string bucket = "your-project-id.appspot.com";
@@ -90,11 +93,16 @@ public class SocialTests : GameTest
 			}
 			Assert.True(File.Exists(Cloud(device, bucket, code)));
 
+			int errors = Engine.Errors.Count;
 			EnterCode(code);
 			Assert.False(File.Exists(Cloud(device, bucket, code)));
 			Run("frames 600");
 			Assert.Equal("State_Simulation", Scene);
 			Assert.Equal(4321, PlayerData.Current.coin);
+			Assert.Equal(cats, string.Join(",", PlayerData.Current.cats.Select(c => c.id + ":" + c.skin)));
+			Assert.Equal(new[] { 1, 2 }, PlayerData.Current.CurrentMissionActive);
+			Assert.Equal(new[] { 3 }, PlayerData.Current.waitingForClaimMission);
+			Assert.Empty(Engine.Errors.Skip(errors));
 			Assert.False(PlayerPrefs.HasKey("TransferData"));
 			Assert.Single(Object.FindObjectsOfType<AppManager>());
 
