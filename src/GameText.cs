@@ -17,6 +17,16 @@ public class GameText : Singleton<GameText>
 	private List<string>[] meowSpeech;
 	private Dictionary<string, string[]> meowEffectSpeech;
 
+	/// <summary>
+	/// The language the player chose (PlayerPrefs LANG_CODE) is loaded again at the start.
+	/// </summary>
+	protected override void Awake()
+	{
+		base.Awake();
+		if (PlayerPrefs.HasKey(GameConsts.LANG_CODE_KEY))
+			LanguageManager.Instance.ChangeLanguage(PlayerPrefs.GetString(GameConsts.LANG_CODE_KEY));
+	}
+
 	private static string T([CallerMemberName] string key = null)
 	{
 		return LanguageManager.Instance.GetTextValue(key) ?? string.Empty;

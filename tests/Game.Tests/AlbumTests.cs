@@ -254,6 +254,16 @@ public class AlbumTests : GameTest
 		dialog = Live<DialogLanguageSelectBehaviour>();
 		Assert.True(dialog.listButton[0].interactable);
 		Assert.False(dialog.listButton[1].interactable);
+		// Every text the game reads has its French.
+		Assert.Empty(typeof(GameText).GetProperties().Where(p => p.PropertyType == typeof(string))
+			.Where(p => string.IsNullOrEmpty((string)p.GetValue(Singleton<GameText>.Instance))).Select(p => p.Name));
+
+		// French is back after a relaunch.
+		PlayerData.Current.HaveShowFirstTimesSimulationTutorial = true;
+		Run("call PlayerData Save");
+		string relaunched = Relaunch("frames 600", "screen");
+		Assert.Equal("fr", LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
+		Assert.Contains("Label: Text \"Arrêt de bus\"", relaunched);
 	}
 
 	[Fact]
