@@ -430,7 +430,8 @@ public class GameModel
 	}
 
 	/// <summary>
-	/// Fills every empty stop with a playable bus and stops the refresh clock.
+	/// Brings every stop its bus now: an empty stop gets a playable bus, a bus on its way arrives,
+	/// and the refresh clock stops.
 	/// </summary>
 	public void refreshFullMode()
 	{
@@ -441,6 +442,7 @@ public class GameModel
 		{
 			if (p.buspro[i] == null)
 				p.buspro[i] = createNewMode(i, randomMode());
+			p.buspro[i].timeToRefresh = 0;
 		}
 		p.timerefreshbus = 0;
 	}

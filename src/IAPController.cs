@@ -18,7 +18,7 @@ public class IAPController : MonoSingleton<IAPController>
 	private bool pricesRequested;
 
 	/// <summary>
-	/// The store's localized price of each product, indexed by SHOP_ITEM; empty until the store has
+	/// The store's localized price of each product, indexed by SHOP_ITEM; "Buy" until the store has
 	/// answered.
 	/// </summary>
 	public List<string> localizedPrice
@@ -42,7 +42,10 @@ public class IAPController : MonoSingleton<IAPController>
 		SHOP_ITEM[] items = (SHOP_ITEM[])Enum.GetValues(typeof(SHOP_ITEM));
 		string[] ids = new string[items.Length];
 		for (int i = 0; i < items.Length; i++)
+		{
 			ids[i] = GetProductId(items[i]);
+			prices.Add(Singleton<GameText>.Instance.TEXT_DIALOG_BUY);
+		}
 		BillingService.QueryPrices(ids, result =>
 		{
 			prices.Clear();

@@ -163,7 +163,7 @@ public class ShopTests : GameTest
 	[Fact]
 	public void NewBusesCostTenDiamondsAndAShortPlayerIsOfferedTheDiamondShop()
 	{
-		ReturningGame(p => { p.diamond = 15; p.buspro[1] = p.buspro[3] = null; });
+		ReturningGame(p => { p.diamond = 15; p.buspro[1] = p.buspro[3] = null; p.buspro[2].timeToRefresh = GameUtils.getCurrentTimeSecond() + 600; });
 		var sim = SimulationInstanceBehaviour.Instance;
 		Assert.True(sim.busList.Count < 5);
 		Run("call UI_SimulationDelegate OnTouchReloadBusButton", "frames 10");
@@ -172,6 +172,8 @@ public class ShopTests : GameTest
 		Assert.Equal(5, P.diamond);
 		Assert.Equal(5, sim.busList.Count);
 		Assert.DoesNotContain(null, Saved().buspro);
+		Assert.Contains("Dialog BusInfo", Run("tap Bus2", "frames 30", "screen"));   // the bus that was on its way opens
+		Run("call BusInfo OnTouchCloseButton", "frames 30");
 
 		Run("call UI_SimulationDelegate OnTouchReloadBusButton", "frames 10", "call DialogMoreMissionBehaviour OnBuyClick", "frames 30");
 		Assert.Equal(5, P.diamond);
@@ -449,13 +451,15 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
-	public void WithoutStorePricesTheHalloweenPackStopsBeforeItsBonusIsReady()
+	public void WithoutStorePricesTheHalloweenPackOffersToBuyWithItsThreeBonusItems()
 	{
 		ReturningGame();
-		var output = Run(ShowDialog + "DialogHalloweenPack", "frames 10", "call DialogHalloweenPackBehaviour AddBonusItem", "frames 10");
+		var output = Run(ShowDialog + "DialogHalloweenPack", "frames 10", "screen");
 		Assert.Contains("store unavailable", output);
-		Assert.Equal(0, Owned("Head", "witch"));
-		Assert.Equal("", Live<DialogHalloweenPackBehaviour>().BuyText.text);
+		Assert.Contains("BuyText: Text \"Buy\"", output);
+		Assert.Contains("BonusText: Text \"Bonus costumes\"", output);
+		Run("call DialogHalloweenPackBehaviour AddBonusItem", "frames 10");
+		Assert.Equal((1, 1, 1), (Owned("Head", "witch"), Owned("Wings", "witch"), Owned("Face", "pumpkinhead")));
 	}
 
 	[Fact]
