@@ -57,6 +57,9 @@ public class SocialTests : GameTest
 	string EnterCode(string code) => Run("call DialogTransferDataBehaviour OnTouchCloseButton_FullFeature", "call DialogTransferDataBehaviour OnTouchNewDevice",
 		"type CodeInput1 " + code, "call DialogTransferDataBehaviour OnTouchApply", "frames 5", "screen");
 
+	// The cats of every garden, by id and breed.
+	static string Cats() => string.Join(",", PlayerData.Current.gardens.Where(g => g.catList != null).SelectMany(g => g.catList.Values).Select(c => c.id + ":" + c.skin));
+
 	// Job 69
 	[Fact]
 	public void TransferCodeMovesTheSaveToANewDeviceOnce()
@@ -66,7 +69,7 @@ public class SocialTests : GameTest
 		PlayerData.Current.HaveShowFirstTimesSimulationTutorial = true;
 		PlayerData.Current.CurrentMissionActive = new List<int> { 1, 2 };
 		PlayerData.Current.waitingForClaimMission = new List<int> { 3 };
-		string cats = string.Join(",", PlayerData.Current.cats.Select(c => c.id + ":" + c.skin));
+		string cats = Cats();
 		string code = Regex.Match(OpenTransfer(), "CodeOutput: Text \"([0-9a-f]{12})\"").Groups[1].Value;
 		Assert.Equal(12, code.Length);
 		const string bucket = "your-project-id.appspot.com";
@@ -99,7 +102,7 @@ public class SocialTests : GameTest
 			Run("frames 600");
 			Assert.Equal("State_Simulation", Scene);
 			Assert.Equal(4321, PlayerData.Current.coin);
-			Assert.Equal(cats, string.Join(",", PlayerData.Current.cats.Select(c => c.id + ":" + c.skin)));
+			Assert.Equal(cats, Cats());
 			Assert.Equal(new[] { 1, 2 }, PlayerData.Current.CurrentMissionActive);
 			Assert.Equal(new[] { 3 }, PlayerData.Current.waitingForClaimMission);
 			Assert.Empty(Engine.Errors.Skip(errors));
