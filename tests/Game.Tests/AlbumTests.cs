@@ -11,8 +11,6 @@ using Object = UnityEngine.Object;
 
 public class AlbumTests : GameTest
 {
-	static T Live<T>() where T : Object => Object.FindObjectOfType<T>();
-
 	static string SharePng(string dir) => Path.Combine(dir, "share0.png");
 
 	static void AssertPng(string path)

@@ -46,6 +46,37 @@ public abstract class GameTest : IDisposable
 
 	protected string Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 
+	protected static PlayerData P => PlayerData.Current;
+
+	// A new game whose first tutorial is over and today's daily reward taken, its save changed by setup, relaunched on the same data
+	// folder: the garden at the bus stop. atBoot runs on each launch before its first frame.
+	protected void ReturningGame(Action<PlayerData> setup = null, Action atBoot = null)
+	{
+		atBoot?.Invoke();
+		StartNewGame();
+		P.HaveShowFirstTimesSimulationTutorial = true;
+		P.DailyRewardTime = GameUtils.getTomorrowTimeSecond();
+		setup?.Invoke(P);
+		PlayerData.Save();
+		Relaunch();
+		atBoot?.Invoke();
+		Run("frames 600");
+		Assert.Equal("State_Simulation", Scene);
+	}
+
+	// A cat of the save: in the inventory, or in a garden.
+	protected static MeowProperties Cat(PlayerData p, MeowSkin skin, int garden = -1, int level = 1, int exp = 0)
+	{
+		var cat = new MeowProperties(skin) { gardenIndex = Math.Max(garden, 0), level = level, exp = exp };
+		if (garden < 0) p.cats.Add(cat);
+		else (p.gardens[garden].catList ??= new Dictionary<int, MeowProperties>())[cat.id] = cat;
+		return cat;
+	}
+
+	protected static MeowBehaviour Meow(MeowProperties cat) => UnityEngine.Object.FindObjectsOfType<MeowBehaviour>().Single(m => m.meowProperties.id == cat.id);
+
+	protected static T Live<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+
 	public void Dispose()
 	{
 		try { Directory.Delete(DataDir, true); } catch (IOException) { }

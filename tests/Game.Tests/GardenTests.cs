@@ -10,38 +10,11 @@ using Object = UnityEngine.Object;
 
 public class GardenTests : GameTest
 {
-	static PlayerData P => PlayerData.Current;
 	static SimulationInstanceBehaviour Sim => SimulationInstanceBehaviour.Instance;
 	static GardenBehaviour Garden(int i) => Sim.gardenObjects[i];
 
-	// A new game whose first tutorial is over, its save changed by setup, relaunched on the same data folder: the garden at the bus stop.
-	// Unless setup says otherwise, today's daily reward is taken.
-	void ReturningGame(Action<PlayerData> setup = null)
-	{
-		StartNewGame();
-		P.HaveShowFirstTimesSimulationTutorial = true;
-		P.DailyRewardTime = GameUtils.getTomorrowTimeSecond();
-		setup?.Invoke(P);
-		PlayerData.Save();
-		Run("quit");
-		StaticState.Reset();
-		Host.Commands.Boot();
-		Run("frames 600");
-		Assert.Equal("State_Simulation", Scene);
-	}
-
-	static MeowProperties Cat(PlayerData p, int garden, MeowSkin skin, int level = 1, int exp = 0)
-	{
-		var cat = new MeowProperties(skin) { level = level, exp = exp, gardenIndex = garden };
-		if (p.gardens[garden].catList == null) p.gardens[garden].catList = new System.Collections.Generic.Dictionary<int, MeowProperties>();
-		p.gardens[garden].catList[cat.id] = cat;
-		return cat;
-	}
-
 	// The relaunch reads the save again: a cat made in setup is found again by its id.
 	static MeowProperties Now(MeowProperties cat) => P.cats.Concat(P.gardens.Where(g => g.catList != null).SelectMany(g => g.catList.Values)).Single(c => c.id == cat.id);
-
-	static MeowBehaviour Meow(MeowProperties cat) => Object.FindObjectsOfType<MeowBehaviour>().Single(m => m.meowProperties.id == cat.id);
 
 	// A cat dragged down onto the inventory bar (y -4.5; 192 pixels a unit).
 	static string DragToInventory(MeowProperties cat) => "drag " + Meow(cat).name + " 20 " + (int)((-4.5f - Meow(cat).transform.position.y) * 192);
@@ -55,7 +28,7 @@ public class GardenTests : GameTest
 		ReturningGame(p =>
 		{
 			p.gardens[1].isUnblock = true;
-			a = Cat(p, 0, MeowSkin.Munchkin); b = Cat(p, 0, MeowSkin.Bombay); c = Cat(p, 1, MeowSkin.Balinese);
+			a = Cat(p, MeowSkin.Munchkin, 0); b = Cat(p, MeowSkin.Bombay, 0); c = Cat(p, MeowSkin.Balinese, 1);
 			p.fishBowls.Add(new FishBowlProp { NumOfFood = 50, PosX = 6, PosY = 1, GardenIndex = 0 });
 			p.fishBowls.Add(new FishBowlProp { NumOfFood = 50, PosX = 12, PosY = 1, GardenIndex = 4 });   // a bowl of a garden not open: goes to the last open one
 		});
@@ -208,7 +181,7 @@ public class GardenTests : GameTest
 	public void TappingACatShowsItsBarAndDraggingItDownPutsItInTheInventoryUnlessFull()
 	{
 		MeowProperties a = null, b = null, c = null;
-		ReturningGame(p => { a = Cat(p, 0, MeowSkin.Munchkin); b = Cat(p, 0, MeowSkin.Bombay); c = Cat(p, 0, MeowSkin.Balinese); });
+		ReturningGame(p => { a = Cat(p, MeowSkin.Munchkin, 0); b = Cat(p, MeowSkin.Bombay, 0); c = Cat(p, MeowSkin.Balinese, 0); });
 		Run(SwipeLeft, "frames 30");
 		int love = Now(a).loveMaster;
 		string shown = Run("tap " + Meow(a).name, "frames 5", "screen");
@@ -238,8 +211,8 @@ public class GardenTests : GameTest
 		MeowProperties young = null, grown = null;
 		ReturningGame(p =>
 		{
-			young = Cat(p, 0, MeowSkin.Munchkin, 1, 4); young.stomach = 0;
-			grown = Cat(p, 0, MeowSkin.Bombay, 4, 19); grown.stomach = 0;
+			young = Cat(p, MeowSkin.Munchkin, 0, 1, 4); young.stomach = 0;
+			grown = Cat(p, MeowSkin.Bombay, 0, 4, 19); grown.stomach = 0;
 			PlayerPrefs.SetString("[BathRoom] IsOutOfService Earth", DateTime.Now.ToString());   // bathed just now
 		});
 		Vector3 youngScale = Meow(young).transform.localScale;
@@ -265,7 +238,7 @@ public class GardenTests : GameTest
 		MeowProperties a = null, b = null;
 		ReturningGame(p =>
 		{
-			a = Cat(p, 0, MeowSkin.Munchkin); b = Cat(p, 0, MeowSkin.Bombay);
+			a = Cat(p, MeowSkin.Munchkin, 0); b = Cat(p, MeowSkin.Bombay, 0);
 			foreach (var toy in new[] { "Firework", "chili", "BigPotion", "MachineMouse" }) { p.effects[toy] = 1; p.effectsList.Add(toy); }
 		});
 		Run(SwipeLeft, "frames 30", "call UI_SimulationDelegate OnTouchWareButton", "frames 30");
@@ -295,7 +268,7 @@ public class GardenTests : GameTest
 	[Fact]
 	public void ACatInTheGardenOnScreenTalksEveryMinute()
 	{
-		ReturningGame(p => { Cat(p, 0, MeowSkin.Munchkin); Cat(p, 0, MeowSkin.Bombay); });
+		ReturningGame(p => { Cat(p, MeowSkin.Munchkin, 0); Cat(p, MeowSkin.Bombay, 0); });
 		Run("frames 1800");                                               // a minute at the bus stop: no garden, nobody talks
 		Assert.DoesNotContain("Bubble: TextMesh", Run("screen"));
 		Run(SwipeLeft, "frames 1800");
@@ -466,7 +439,7 @@ public class GardenTests : GameTest
 	public void AGrownCatGetsDirtyAfterTheBathIntervalAndIsWashed()
 	{
 		MeowProperties big = null, small = null;
-		ReturningGame(p => { big = Cat(p, 0, MeowSkin.Munchkin, 4); small = Cat(p, 0, MeowSkin.Bombay, 3); });
+		ReturningGame(p => { big = Cat(p, MeowSkin.Munchkin, 0, 4); small = Cat(p, MeowSkin.Bombay, 0, 3); });
 		Assert.Equal(new[] { big.id }, P.MewoInDirty.Keys);               // 48 h since the last bath: the cat above level 3
 		Assert.Equal((int)DirtyCat.Type.Soap, P.MewoInDirty[big.id]);
 		Assert.True(PlayerPrefs.HasKey("[BathRoom] IsOutOfService Earth"));
@@ -487,7 +460,7 @@ public class GardenTests : GameTest
 		MeowProperties big = null;
 		ReturningGame(p =>
 		{
-			big = Cat(p, 0, MeowSkin.Munchkin, 6);
+			big = Cat(p, MeowSkin.Munchkin, 0, 6);
 			PlayerPrefs.SetString("[BathRoom] IsOutOfService Earth", DateTime.Now.AddHours(-40).ToString());
 		});
 		Run("frames 60");

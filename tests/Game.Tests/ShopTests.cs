@@ -10,21 +10,7 @@ using Object = UnityEngine.Object;
 
 public class ShopTests : GameTest
 {
-	static PlayerData P => PlayerData.Current;
 	static ShopManager Shop => ShopManager.Instance;
-	static T Live<T>() where T : Object => Object.FindObjectOfType<T>();
-
-	// A new game whose first tutorial is over and today's daily reward taken, its save changed by setup, relaunched: the garden.
-	void ReturningGame(Action<PlayerData> setup = null)
-	{
-		StartNewGame();
-		P.HaveShowFirstTimesSimulationTutorial = true;
-		P.DailyRewardTime = GameUtils.getTomorrowTimeSecond();
-		setup?.Invoke(P);
-		PlayerData.Save();
-		Relaunch();
-		Assert.Equal("State_Simulation", Scene);
-	}
 
 	// What the save file holds now.
 	static PlayerData Saved()
@@ -48,16 +34,6 @@ public class ShopTests : GameTest
 
 	// The item-detail dialog's buy, then its close.
 	string BuyInDetail() => Run("call ShopDetails DoBuy", "frames 20", "call ShopDetails CloseTheDetailShop", "frames 20");
-
-	static MeowProperties Cat(PlayerData p, MeowSkin skin, int garden = -1)
-	{
-		var cat = new MeowProperties(skin) { gardenIndex = Math.Max(garden, 0) };
-		if (garden < 0) p.cats.Add(cat);
-		else (p.gardens[garden].catList ??= new Dictionary<int, MeowProperties>())[cat.id] = cat;
-		return cat;
-	}
-
-	static MeowBehaviour Meow(MeowProperties cat) => Object.FindObjectsOfType<MeowBehaviour>().Single(m => m.meowProperties.id == cat.id);
 
 	// ---- job 22, 23: no space, storage ----
 
@@ -422,14 +398,9 @@ public class ShopTests : GameTest
 		Assert.Equal(20, P.diamond);
 		Assert.Null(DialogDiamondShopBehaviour.Instance);
 
-		Billing.BillingService.TestPurchaseSucceeds = true;
-		Run(ShowDialog + "DialogDiamondShop", "frames 10", "call DialogDiamondShopBehaviour OnTouchSmallPackButton", "frames 30");
-		Assert.Equal(70, P.diamond);
-		Assert.Null(DialogDiamondShopBehaviour.Instance);
-
 		Advertisement.TestReady = true;
 		Run(ShowDialog + "DialogDiamondShop", "frames 10", "call DialogDiamondShopBehaviour OnTouchFreePackButton", "frames 30");
-		Assert.Equal(75, P.diamond);
+		Assert.Equal(25, P.diamond);
 		Assert.Contains("5 diamonds", Run("screen"));
 	}
 

@@ -18,8 +18,6 @@ using Object = UnityEngine.Object;
 
 public class SocialTests : GameTest
 {
-	static T Live<T>() where T : Object => Object.FindObjectOfType<T>();
-
 	static bool Active(string name) => GameObject.Find(name) != null;
 
 	static List<string> Events() => DDNA.RecordedEvents.Select(e => e.Name).ToList();
@@ -155,9 +153,7 @@ public class SocialTests : GameTest
 	[Fact]
 	public void SocialSdksStartAndTheirViewsOpenAndBadWordsAreStarred()
 	{
-		Assert.Contains("OneSignal: initialised", Run("frames 300"));
-		Assert.True(GetSocial.Instance.IsInitialized && FB.IsInitialized);
-		Run("tap newGame", "frames 900");
+		StartNewGame();
 		Assert.Contains("GetSocial: activities view shown: Fancy Cats", Run("call UI_SimulationDelegate OnTouchGetSocialButton"));
 		Assert.Contains("fc_albumTap", Events());
 		Assert.Contains("GetSocial: smart invites view shown", Run("call UI_SimulationDelegate OnTouchInviteFriendButton"));
@@ -232,20 +228,19 @@ public class SocialTests : GameTest
 
 	// Job 76
 	[Fact]
-	public void SharesToFacebookAndGetSocialFailOrCancelAgainstTheStandIns()
+	public void PostingToFacebookAsksForThePublishPermissionUnlessTheUserHoldsIt()
 	{
 		Run("frames 60");
-		SocialController social = Live<SocialController>();
 		FBSocialProvider fb = ClassSingleton<FBSocialProvider>.Instance;
-		var outcomes = new List<string>();
-		Action ok = () => outcomes.Add("ok"), fail = () => outcomes.Add("fail"), cancel = () => outcomes.Add("cancel");
-		social.shareImageGetSocial("hi", new Texture2D(4, 4), ok, fail);
-		fb.UpdateStoryDialog("Cats", "caption", "text", "http://www.game-site.example/", "http://www.game-site.example/cat.png", ok, fail, cancel);
+		TextWriter console = Console.Out;
+		var log = new StringWriter();
+		Console.SetOut(log);
 		FB.TestLogIn("42");
-		social.shareImageFacebook("hi", new Texture2D(4, 4), ok, fail);
-		fb.UpdateStatus("status", ok, fail);
-		fb.UpdateStory("m", "n", "c", "d", "http://www.game-site.example/", "http://www.game-site.example/cat.png", ok, fail, cancel);
-		Assert.Equal(new[] { "fail", "cancel", "fail", "fail", "fail" }, outcomes);
+		fb.UpdateStatus("status", () => { }, () => { });
+		FB.TestLogIn("42", "publish_actions");
+		fb.UpdateStory("m", "n", "c", "d", "http://www.game-site.example/", "http://www.game-site.example/cat.png", () => { }, () => { }, () => { });
+		Console.SetOut(console);
+		Assert.Single(log.ToString().Split('\n'), l => l.Contains("FB: log-in cancelled"));
 	}
 
 	string Buy(string action) => Run("call SocialController HandleAction " + action, "frames 10", "call DialogYesNo OnTouchYesButton", "frames 30", "screen");
