@@ -10,7 +10,6 @@ public delegate void BranchCallbackWithBranchUniversalObject(BranchUniversalObje
 
 public class BranchUniversalObject
 {
-	public string canonicalIdentifier = "", title = "", contentDescription = "", imageUrl = "";
 	public Dictionary<string, string> metadata = new Dictionary<string, string>();
 }
 
@@ -18,7 +17,6 @@ public class BranchLinkProperties
 {
 	public string feature = "", channel = "";
 	public List<string> tags = new List<string>();
-	public Dictionary<string, string> controlParams = new Dictionary<string, string>();
 }
 
 public static class Branch

@@ -30,7 +30,6 @@ namespace DG.Tweening
 		internal abstract void Apply(float eased);
 
 		public bool IsActive() { return !killed; }
-		public bool IsPlaying() { return playing && !killed && !complete; }
 		public bool IsComplete() { return complete; }
 		public float Duration(bool includeLoops = true) { return includeLoops && loops > 1 ? duration * loops : duration; }
 
@@ -153,6 +152,5 @@ namespace DG.Tweening
 			return n;
 		}
 
-		public static void KillAll(bool complete = false) { foreach (var t in active.ToArray()) t.Kill(complete); }
 	}
 }

@@ -53,8 +53,6 @@ namespace DG.Tweening
 			return tw;
 		}
 
-		public static Tweener DOAnchorPos(this RectTransform t, Vector2 endValue, float duration, bool snapping = false)
-		{ return DOTween.Make(t, () => t.anchoredPosition, v => t.anchoredPosition = v, endValue, duration, DOTween.Lerp); }
 		public static Tweener DOAnchorPosX(this RectTransform t, float endValue, float duration, bool snapping = false)
 		{ return DOTween.Make(t, () => t.anchoredPosition.x, v => t.anchoredPosition = new Vector2(v, t.anchoredPosition.y), endValue, duration, DOTween.Lerp); }
 		public static Tweener DOAnchorPosY(this RectTransform t, float endValue, float duration, bool snapping = false)
@@ -76,10 +74,6 @@ namespace DG.Tweening
 	public static class TweenSettingsExtensions
 	{
 		public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease == Ease.Unset ? Ease.OutQuad : ease; return t; }
-		public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
-		public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween { t.loops = loops == 0 ? 1 : loops; t.loopType = loopType; return t; }
-		public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { t.unscaled = isIndependentUpdate; return t; }
-		public static T SetId<T>(this T t, object id) where T : Tween { t.id = id; return t; }
 		public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
 		public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { t.onUpdate = action; return t; }
 	}

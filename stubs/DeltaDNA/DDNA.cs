@@ -16,7 +16,6 @@ namespace DeltaDNA
 		readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
 		public Params AddParam(string key, object value) { values[key] = value; return this; }
-		public object GetParam(string key) { object v; return values.TryGetValue(key, out v) ? v : null; }
 
 		// The values as plain dictionaries and lists, ready for JSON.
 		public Dictionary<string, object> AsDictionary()

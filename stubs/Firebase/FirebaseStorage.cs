@@ -54,8 +54,6 @@ namespace Firebase.Storage
 			return s;
 		}
 
-		public StorageReference RootReference { get { return new StorageReference(bucket, ""); } }
-
 		// gs://bucket/path (the bucket named in the URL is used).
 		public StorageReference GetReferenceFromUrl(string fullUrl)
 		{

@@ -51,8 +51,6 @@ namespace SmartLocalization
 		public ChangeLanguageEventHandler OnChangeLanguage;
 		public SmartCultureInfo CurrentlyLoadedCulture { get; private set; }
 
-		public static bool HasInstance { get { return instance != null; } }
-
 		public static LanguageManager Instance
 		{
 			get
@@ -67,8 +65,6 @@ namespace SmartLocalization
 				return instance;
 			}
 		}
-
-		public static void SetDontDestroyOnLoad() { var _ = Instance; }
 
 		void Load()
 		{
@@ -95,8 +91,6 @@ namespace SmartLocalization
 		}
 
 		public List<SmartCultureInfo> GetSupportedLanguages() { return new List<SmartCultureInfo>(supported); }
-
-		public bool IsLanguageSupported(string languageCode) { return supported.Exists(c => c.languageCode == languageCode); }
 
 		public void ChangeLanguage(SmartCultureInfo cultureInfo) { if (cultureInfo != null) ChangeLanguage(cultureInfo.languageCode); }
 

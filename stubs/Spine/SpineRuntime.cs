@@ -2,7 +2,7 @@
 // skeleton data. Any animation name plays and lasts 1 s; AnimationState fires Start, Complete
 // and End (and clears a finished non-looping track) as spine-csharp does, driven by Update;
 // user events (AnimationState.Event) never fire, as there is no animation data.
-// Skins, slots and attachments are recorded by name: FindSlot makes the slot on first use.
+// Skins and slots are recorded by name: FindSlot makes the slot on first use.
 // Atlases know the regions listed in their .atlas text (none without one).
 using System;
 using System.Collections.Generic;
@@ -71,8 +71,6 @@ namespace Spine
 			entry.delay = delay <= 0f ? delay + last.EndTime : delay;
 			return entry;
 		}
-
-		public void ClearTracks() { for (int i = 0; i < tracks.Count; i++) ClearTrack(i); }
 
 		public void ClearTrack(int trackIndex)
 		{
@@ -144,10 +142,7 @@ namespace Spine
 	public class Skin
 	{
 		public string Name { get; private set; }
-		readonly Dictionary<string, Attachment> attachments = new Dictionary<string, Attachment>();
 		public Skin(string name) { Name = name; }
-		public void AddAttachment(int slotIndex, string name, Attachment attachment) { attachments[slotIndex + ":" + name] = attachment; }
-		public Attachment GetAttachment(int slotIndex, string name) { Attachment a; return attachments.TryGetValue(slotIndex + ":" + name, out a) ? a : null; }
 		public override string ToString() { return Name; }
 	}
 
@@ -186,14 +181,6 @@ namespace Spine
 			var slot = Slots.Find(s => s.Data.Name == slotName);
 			if (slot == null) Slots.Add(slot = new Slot(new SlotData(Slots.Count, slotName)));
 			return slot;
-		}
-
-		// Puts the attachment named attachmentName (the skin's, else a new one) on the slot; null clears it.
-		public void SetAttachment(string slotName, string attachmentName)
-		{
-			var slot = FindSlot(slotName);
-			slot.Attachment = attachmentName == null ? null
-				: (Skin != null ? Skin.GetAttachment(slot.Data.Index, attachmentName) : null) ?? new Attachment(attachmentName);
 		}
 
 		// No bones are modelled; slot colours go back to white, recorded attachments stay.

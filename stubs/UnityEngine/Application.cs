@@ -11,7 +11,6 @@ using Newtonsoft.Json.Serialization;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 	public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = 18 }
 	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
@@ -28,10 +27,8 @@ namespace UnityEngine
 				return d;
 			}
 		}
-		public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
 		public static bool isEditor => false;
 		public static bool isPlaying => true;
-		public static RuntimePlatform platform => RuntimePlatform.Android;
 		public static string version => "1.0";
 		public static string identifier => "com.company.game";
 		public static string bundleIdentifier => identifier;
@@ -47,8 +44,6 @@ namespace UnityEngine
 		static string Line(object m) => (m == null ? "Null" : m.ToString()).Replace("\r\n", " | ").Replace('\n', ' ').Replace('\r', ' ');
 		public static void Log(object message) => Console.WriteLine(Line(message));
 		public static void Log(object message, Object context) => Log(message);
-		public static void LogWarning(object message) => Console.WriteLine("Warning: " + Line(message));
-		public static void LogWarning(object message, Object context) => LogWarning(message);
 		public static void LogError(object message) { var s = Line(message); Engine.Errors.Add(s); Console.WriteLine("Error: " + s); }
 		public static void LogError(object message, Object context) => LogError(message);
 		public static void LogException(Exception e)
@@ -74,14 +69,10 @@ namespace UnityEngine
 		public static void Vibrate() => Console.WriteLine("Vibrate");
 	}
 
-	public static class SleepTimeout { public const int NeverSleep = -1, SystemSetting = -2; }
-
 	public static class Screen
 	{
 		public static int width => 1080;
 		public static int height => 1920;
-		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
-		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 	}
 
 	public static class JsonUtility
@@ -100,8 +91,6 @@ namespace UnityEngine
 			protected override JsonProperty CreateProperty(MemberInfo m, MemberSerialization ms) { var p = base.CreateProperty(m, ms); p.Readable = p.Writable = true; return p; }
 		}
 		static readonly JsonSerializerSettings settings = new JsonSerializerSettings { ContractResolver = new Fields(), ReferenceLoopHandling = ReferenceLoopHandling.Ignore };
-		public static string ToJson(object obj) => ToJson(obj, false);
-		public static string ToJson(object obj, bool prettyPrint) => obj == null ? "" : JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, settings);
 		public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
 		public static object FromJson(string json, Type type) => string.IsNullOrEmpty(json) ? null : JsonConvert.DeserializeObject(json, type, settings);
 	}
@@ -113,8 +102,6 @@ namespace UnityEngine
 		static string Args(object[] a) => string.Join(", ", a.Select(x => x?.ToString() ?? "null"));
 		public void Call(string method, params object[] args) => Console.WriteLine("AndroidJava " + className + "." + method + "(" + Args(args) + ")");
 		public T Call<T>(string method, params object[] args) { Call(method, args); return New<T>(className + "." + method + "()"); }
-		public void CallStatic(string method, params object[] args) => Call(method, args);
-		public T CallStatic<T>(string method, params object[] args) => Call<T>(method, args);
 		public T Get<T>(string field) => New<T>(className + "." + field);
 		public T GetStatic<T>(string field) => New<T>(className + "." + field);
 		static T New<T>(string name) => typeof(AndroidJavaObject).IsAssignableFrom(typeof(T)) ? (T)Activator.CreateInstance(typeof(T), name, new object[0]) : default;

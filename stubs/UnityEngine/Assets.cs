@@ -143,8 +143,6 @@ namespace UnityEngine
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public void SetColor(string n, Color c) => props[n] = c;
 		public Color GetColor(string n) => props.TryGetValue(n, out var v) && v is Color c ? c : Color.white;
-		public void SetFloat(string n, float f) => props[n] = f;
-		public float GetFloat(string n) => props.TryGetValue(n, out var v) && v is float f ? f : 0;
 	}
 
 	public class Font : Object

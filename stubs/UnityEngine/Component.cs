@@ -16,7 +16,6 @@ namespace UnityEngine
 		public T GetComponent<T>() => go.GetComponent<T>();
 		public Component GetComponent(Type type) => go.GetComponent(type);
 		public Component GetComponent(string type) => go.GetComponent(type);
-		public bool TryGetComponent<T>(out T c) => go.TryGetComponent(out c);
 		public T[] GetComponents<T>() => go.GetComponents<T>();
 		public void GetComponents<T>(List<T> result) => go.GetComponents(result);
 		public Component[] GetComponents(Type type) => go.GetComponents(type);
@@ -31,7 +30,6 @@ namespace UnityEngine
 		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
 		public T GetComponentInParent<T>(bool includeInactive) => go.GetComponentInParent<T>(includeInactive);
 		public Component GetComponentInParent(Type type) => go.GetComponentInParent(type);
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) => go.GetComponentsInParent<T>(includeInactive);
 
 		public void SendMessage(string methodName) => go.SendMessage(methodName);
 		public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);

@@ -24,7 +24,6 @@ namespace UnityEngine
 	}
 	public class MeshRenderer : Renderer { }
 	public class TrailRenderer : Renderer { public float time { get; set; } = 5; public void Clear() { } }
-	public class LineRenderer : Renderer { public int positionCount { get; set; } = 2; }
 	public class CanvasRenderer : Component
 	{
 		Color color = Color.white;
@@ -50,8 +49,6 @@ namespace UnityEngine
 	public class RectOffset
 	{
 		public int left, right, top, bottom;
-		public RectOffset() { }
-		public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
 		public int horizontal => left + right;
 		public int vertical => top + bottom;
 	}
@@ -63,8 +60,6 @@ namespace UnityEngine
 		public string state { get; private set; }
 		public float speed { get; set; } = 1;
 		public void SetBool(string name, bool v) => parameters[name] = v;
-		public void SetFloat(string name, float v) => parameters[name] = v;
-		public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0;
 		public void SetTrigger(string name) => parameters[name] = true;
 		public void Play(string stateName, int layer = -1, float normalizedTime = 0) => state = stateName;
 	}

@@ -1,4 +1,4 @@
-// Stand-in for Unity's coroutine types (engine stand-in): YieldInstruction, WaitForSeconds(Realtime), WaitForEndOfFrame, WaitUntil/WaitWhile, CustomYieldInstruction, Coroutine, AsyncOperation; Coroutine also holds the stepping logic Engine runs each frame.
+// Stand-in for Unity's coroutine types (engine stand-in): YieldInstruction, WaitForSeconds, WaitForEndOfFrame, WaitUntil, CustomYieldInstruction, Coroutine, AsyncOperation; Coroutine also holds the stepping logic Engine runs each frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -8,7 +8,6 @@ namespace UnityEngine
 	public class YieldInstruction { }
 	public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
@@ -17,31 +16,17 @@ namespace UnityEngine
 		public bool MoveNext() => keepWaiting;
 		public virtual void Reset() { }
 	}
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		readonly float until;
-		public float waitTime { get; set; }
-		public WaitForSecondsRealtime(float time) { waitTime = time; until = Time.realtimeSinceStartup + time; }
-		public override bool keepWaiting => Time.realtimeSinceStartup < until - 1e-4f;
-	}
 	public sealed class WaitUntil : CustomYieldInstruction
 	{
 		readonly Func<bool> pred;
 		public WaitUntil(Func<bool> predicate) { pred = predicate; }
 		public override bool keepWaiting => !pred();
 	}
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> pred;
-		public WaitWhile(Func<bool> predicate) { pred = predicate; }
-		public override bool keepWaiting => pred();
-	}
 
 	public class AsyncOperation : YieldInstruction
 	{
 		internal bool done;
 		internal float prog;
-		internal Action onDone;
 		public virtual bool isDone => done;
 		public virtual float progress => done ? 1f : prog;
 		public bool allowSceneActivation { get; set; } = true;

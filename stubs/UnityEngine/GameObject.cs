@@ -59,7 +59,6 @@ namespace UnityEngine
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 		public Component GetComponent(Type type) { foreach (var c in comps) if (!c.destroyed && type.IsInstanceOfType(c)) return c; return null; }
 		public Component GetComponent(string type) { foreach (var c in comps) if (!c.destroyed && c.GetType().Name == type) return c; return null; }
-		public bool TryGetComponent<T>(out T c) { c = GetComponent<T>(); return c != null; }
 		public T[] GetComponents<T>() => Comps(typeof(T), false, false).Cast<T>().ToArray();
 		public void GetComponents<T>(List<T> result) { result.Clear(); result.AddRange(GetComponents<T>()); }
 		public Component[] GetComponents(Type type) => Comps(type, false, false).ToArray();
@@ -74,8 +73,6 @@ namespace UnityEngine
 		public T GetComponentInParent<T>() => (T)(object)Parents(typeof(T), false).FirstOrDefault();
 		public T GetComponentInParent<T>(bool includeInactive) => (T)(object)Parents(typeof(T), includeInactive).FirstOrDefault();
 		public Component GetComponentInParent(Type type) => Parents(type, false).FirstOrDefault();
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) => Parents(typeof(T), includeInactive).Cast<T>().ToArray();
-		public Component[] GetComponentsInParent(Type type, bool includeInactive = false) => Parents(type, includeInactive).ToArray();
 
 		internal IEnumerable<Component> Comps(Type type, bool children, bool inactive)
 		{

@@ -31,10 +31,8 @@ namespace UnityEngine
 		public static IEnumerable<KeyValuePair<string, object>> All => S.OrderBy(k => k.Key, StringComparer.Ordinal).ToList();
 
 		public static void SetInt(string key, int value) => S[key] = value;
-		public static void SetFloat(string key, float value) => S[key] = value;
 		public static void SetString(string key, string value) => S[key] = value ?? "";
 		public static int GetInt(string key, int defaultValue = 0) => S.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-		public static float GetFloat(string key, float defaultValue = 0) => S.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
 		public static string GetString(string key, string defaultValue = "") => S.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
 		public static bool HasKey(string key) => S.ContainsKey(key);
 		public static void DeleteKey(string key) => S.Remove(key);

@@ -54,21 +54,6 @@ namespace UnityEngine
 			return r;
 		}
 
-		public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
-		public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
-		public static Object[] LoadAll(string path, Type type)
-		{
-			path = (path ?? "").Replace('\\', '/').Trim('/');
-			var r = new List<Object>();
-			if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
-				r.AddRange(Prefabs().Keys.Where(k => path.Length == 0 || k.StartsWith(path + "/", StringComparison.OrdinalIgnoreCase)).Select(k => Load(k, type)).Where(o => o != null));
-			var dir = FindPath(path, true);
-			if ((type == typeof(Object) || type == typeof(TextAsset)) && dir != null)
-				foreach (var f in Directory.GetFiles(dir).OrderBy(f => f, StringComparer.Ordinal))
-					if (textExt.Contains(Path.GetExtension(f).ToLowerInvariant())) r.Add(Load((path.Length > 0 ? path + "/" : "") + Path.GetFileNameWithoutExtension(f), typeof(TextAsset)));
-			return r.ToArray();
-		}
-
 		public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Finish(); return op; }
 		public static void UnloadAsset(Object assetToUnload) { }
 

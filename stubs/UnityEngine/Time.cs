@@ -11,7 +11,6 @@ namespace UnityEngine
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float time => (float)Engine.time;
 		public static float unscaledTime => (float)Engine.unscaledTime;
-		public static float realtimeSinceStartup => (float)Engine.unscaledTime;
 		public static int frameCount => Engine.frameCount;
 	}
 }

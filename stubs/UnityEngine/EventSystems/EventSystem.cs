@@ -19,11 +19,7 @@ namespace UnityEngine.EventSystems
 			set { all.Remove(value); if (value != null) all.Add(value); }
 		}
 		public GameObject currentSelectedGameObject { get; private set; }
-		public GameObject firstSelectedGameObject;
 		public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
-		// No pointer is over any UI in a headless run.
-		public bool IsPointerOverGameObject() { return false; }
-		public bool IsPointerOverGameObject(int pointerId) { return false; }
 		void OnEnable() { current = this; }
 		void OnDisable() { all.Remove(this); }
 	}
@@ -45,11 +41,9 @@ namespace UnityEngine.EventSystems
 	{
 		public enum InputButton { Left = 0, Right = 1, Middle = 2 }
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-		public int pointerId;
 		public Vector2 position, delta, pressPosition, scrollDelta;
 		public InputButton button;
 		public int clickCount;
-		public float clickTime;
 		public bool dragging, eligibleForClick, useDragThreshold = true;
 		public GameObject pointerEnter, pointerPress, rawPointerPress, pointerDrag;
 	}
@@ -58,8 +52,6 @@ namespace UnityEngine.EventSystems
 	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
 	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
 	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-	public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-	public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
 	public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
 	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
 	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }

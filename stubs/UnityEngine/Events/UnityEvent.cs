@@ -18,7 +18,6 @@ namespace UnityEngine.Events
 		protected void Add(Delegate d) { if (d != null) listeners.Add(d); }
 		protected void Remove(Delegate d) { listeners.Remove(d); }
 		public void RemoveAllListeners() { listeners.Clear(); }
-		public int listenerCount { get { return listeners.Count; } }
 		protected Delegate[] Snapshot() { return listeners.ToArray(); }
 	}
 

@@ -22,6 +22,5 @@ namespace UnityEngine.UI
 {
 	public class GraphicRaycaster : UIBehaviour
 	{
-		public bool ignoreReversedGraphics = true;
 	}
 }

@@ -35,7 +35,6 @@ namespace UnityEngine.UI
 		public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
 		public Sprite overrideSprite { get; set; }
 		public Type type = Type.Simple;
-		public bool preserveAspect;
 		public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
 		// The sprite actually shown: the override when one is set.
 		public Sprite activeSprite { get { return overrideSprite != null ? overrideSprite : m_Sprite; } }
@@ -50,7 +49,6 @@ namespace UnityEngine.UI
 	{
 		[SerializeField] Texture m_Texture;
 		public Texture texture { get { return m_Texture; } set { m_Texture = value; } }
-		public Rect uvRect = new Rect(0, 0, 1, 1);
 		public override void SetNativeSize()
 		{
 			if (m_Texture != null && rectTransform != null) rectTransform.sizeDelta = new Vector2(m_Texture.width, m_Texture.height);

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.UI layout (engine stand-in): LayoutGroup, Horizontal/Vertical
+// Stand-in for Unity's UnityEngine.UI layout (engine stand-in): LayoutGroup, HorizontalLayoutGroup
 // and GridLayoutGroup (they place their active children's anchoredPosition each LateUpdate, top-left
 // first), ContentSizeFitter (holds its modes) and ScrollRect (holds content, position, velocity).
 using System.Collections.Generic;
@@ -40,7 +40,6 @@ namespace UnityEngine.UI
 	}
 
 	public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { public override void SetLayout() { Line(true); } }
-	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { public override void SetLayout() { Line(false); } }
 
 	public class GridLayoutGroup : LayoutGroup
 	{
@@ -87,8 +86,6 @@ namespace UnityEngine.UI
 			get { return m_NormalizedPosition; }
 			set { m_NormalizedPosition = new Vector2(Mathf.Clamp01(value.x), Mathf.Clamp01(value.y)); }
 		}
-		public float horizontalNormalizedPosition { get { return m_NormalizedPosition.x; } set { normalizedPosition = new Vector2(value, m_NormalizedPosition.y); } }
-		public float verticalNormalizedPosition { get { return m_NormalizedPosition.y; } set { normalizedPosition = new Vector2(m_NormalizedPosition.x, value); } }
 		public void StopMovement() { velocity = Vector2.zero; }
 	}
 }

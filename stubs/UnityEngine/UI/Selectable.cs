@@ -64,7 +64,6 @@ namespace UnityEngine.UI
 		[SerializeField] bool m_IsOn;
 		public ToggleEvent onValueChanged = new ToggleEvent();
 		public new bool isOn { get { return m_IsOn; } set { if (m_IsOn == value) return; m_IsOn = value; onValueChanged.Invoke(value); } }
-		public void SetIsOnWithoutNotify(bool value) { m_IsOn = value; }
 		public virtual void OnPointerClick(PointerEventData eventData)
 		{
 			if (IsActive() && IsInteractable()) isOn = !isOn;
@@ -86,7 +85,6 @@ namespace UnityEngine.UI
 			get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0 : Mathf.InverseLerp(m_MinValue, m_MaxValue, m_Value); }
 			set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
 		}
-		public void SetValueWithoutNotify(float input) { Set(input, false); }
 		void Set(float input, bool notify)
 		{
 			float v = Mathf.Clamp(input, Mathf.Min(m_MinValue, m_MaxValue), Mathf.Max(m_MinValue, m_MaxValue));
@@ -109,7 +107,6 @@ namespace UnityEngine.UI
 		public OnChangeEvent onValueChanged = new OnChangeEvent();
 		public Text textComponent { get { return Part(ref m_TextComponent, "Text"); } set { m_TextComponent = value; Show(); } }
 		public Graphic placeholder { get { return Part(ref m_Placeholder, "Placeholder"); } set { m_Placeholder = value as Text; Show(); } }
-		public int characterLimit { get { return m_CharacterLimit; } set { m_CharacterLimit = Math.Max(0, value); text = m_Text; } }
 		public bool isFocused { get; private set; }
 		public string text
 		{
@@ -155,7 +152,6 @@ namespace UnityEngine.UI
 		public Text captionText { get { return Part(ref m_CaptionText, "Label"); } set { m_CaptionText = value; RefreshShownValue(); } }
 		public List<OptionData> options { get { return m_Options; } set { m_Options = value ?? new List<OptionData>(); RefreshShownValue(); } }
 		public int value { get { return m_Value; } set { Set(value, true); } }
-		public void SetValueWithoutNotify(int input) { Set(input, false); }
 		void Set(int input, bool notify)
 		{
 			int v = Mathf.Clamp(input, 0, Math.Max(0, m_Options.Count - 1));
@@ -167,7 +163,6 @@ namespace UnityEngine.UI
 		public void AddOptions(List<OptionData> list) { m_Options.AddRange(list); RefreshShownValue(); }
 		public void AddOptions(List<string> list) { foreach (string s in list) m_Options.Add(new OptionData(s)); RefreshShownValue(); }
 		public void AddOptions(List<Sprite> list) { foreach (Sprite s in list) m_Options.Add(new OptionData(s)); RefreshShownValue(); }
-		public void ClearOptions() { m_Options.Clear(); m_Value = 0; RefreshShownValue(); }
 		void Awake() { RefreshShownValue(); }
 		public void RefreshShownValue() { captionText.text = m_Value < m_Options.Count ? (m_Options[m_Value].text ?? "") : ""; }
 	}
