@@ -15,7 +15,6 @@ public class BranchUniversalObject
 
 public class BranchLinkProperties
 {
-	public string feature = "", channel = "";
 	public List<string> tags = new List<string>();
 }
 

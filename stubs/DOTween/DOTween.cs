@@ -28,12 +28,7 @@ namespace DG.Tweening
 
 		internal abstract void Begin();
 		internal abstract void Apply(float eased);
-
-		public bool IsActive() { return !killed; }
 		public bool IsComplete() { return complete; }
-		public float Duration(bool includeLoops = true) { return includeLoops && loops > 1 ? duration * loops : duration; }
-
-		public void Pause() { playing = false; }
 		public void Play() { playing = true; }
 
 		public void Kill(bool complete = false)
@@ -131,7 +126,6 @@ namespace DG.Tweening
 		{ return Start(new ValueTweener<T>(get, set, end, duration, lerp), target); }
 
 		internal static float Lerp(float a, float b, float t) { return a + (b - a) * t; }
-		internal static Vector2 Lerp(Vector2 a, Vector2 b, float t) { return new Vector2(Lerp(a.x, b.x, t), Lerp(a.y, b.y, t)); }
 		internal static Vector3 Lerp(Vector3 a, Vector3 b, float t) { return new Vector3(Lerp(a.x, b.x, t), Lerp(a.y, b.y, t), Lerp(a.z, b.z, t)); }
 		internal static Color Lerp(Color a, Color b, float t) { return new Color(Lerp(a.r, b.r, t), Lerp(a.g, b.g, t), Lerp(a.b, b.b, t), Lerp(a.a, b.a, t)); }
 

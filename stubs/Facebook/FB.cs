@@ -23,10 +23,10 @@ namespace Facebook.Unity
 		string RawResult { get; }
 		bool Cancelled { get; }
 	}
-	public interface ILoginResult : IResult { AccessToken AccessToken { get; } }
+	public interface ILoginResult : IResult { }
 	public interface IGraphResult : IResult { Texture2D Texture { get; } }
-	public interface IShareResult : IResult { string PostId { get; } }
-	public interface IAppRequestResult : IResult { string RequestID { get; } IEnumerable<string> To { get; } }
+	public interface IShareResult : IResult { }
+	public interface IAppRequestResult : IResult { IEnumerable<string> To { get; } }
 
 	internal sealed class Result : ILoginResult, IGraphResult, IShareResult, IAppRequestResult
 	{
@@ -34,10 +34,7 @@ namespace Facebook.Unity
 		public string RawResult { get; private set; }
 		public bool Cancelled { get; private set; }
 		public IDictionary<string, object> ResultDictionary { get; private set; }
-		public AccessToken AccessToken { get { return null; } }
 		public Texture2D Texture { get { return null; } }
-		public string PostId { get { return null; } }
-		public string RequestID { get { return null; } }
 		public IEnumerable<string> To { get { return null; } }
 
 		public static Result Cancel() { return new Result { RawResult = "{\"cancelled\":true}", Cancelled = true, ResultDictionary = new Dictionary<string, object> { { "cancelled", true } } }; }

@@ -16,7 +16,6 @@ namespace GooglePlayGames
 	{
 		public bool authenticated { get; private set; }
 		public string id { get { return ""; } }
-		public string userName { get { return ""; } }
 		public void Authenticate(Action<bool> callback)
 		{
 			authenticated = PlayGamesPlatform.SignInSucceeds;
@@ -81,7 +80,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
 	public enum SavedGameRequestStatus { Success = 1, TimeoutError = -1, InternalError = -2, AuthenticationError = -3, BadInputError = -4 }
 	public enum ConflictResolutionStrategy { UseLongestPlaytime, UseOriginal, UseUnmerged }
 
-	public interface ISavedGameMetadata { string Filename { get; } }
+	public interface ISavedGameMetadata { }
 
 	public interface ISavedGameClient
 	{

@@ -92,8 +92,6 @@ namespace SmartLocalization
 
 		public List<SmartCultureInfo> GetSupportedLanguages() { return new List<SmartCultureInfo>(supported); }
 
-		public void ChangeLanguage(SmartCultureInfo cultureInfo) { if (cultureInfo != null) ChangeLanguage(cultureInfo.languageCode); }
-
 		public void ChangeLanguage(string languageCode)
 		{
 			if (!LoadLanguage(languageCode))
@@ -109,7 +107,5 @@ namespace SmartLocalization
 			string value;
 			return key != null && texts.TryGetValue(key, out value) ? value : null;
 		}
-
-		public bool HasKey(string key) { return key != null && texts.ContainsKey(key); }
 	}
 }

@@ -17,12 +17,11 @@ namespace Spine
 		public Animation(string name, float duration) { Name = name; Duration = duration; }
 	}
 
-	public class EventData { public string Name { get; private set; } public EventData(string name) { Name = name; } }
+	public class EventData { public string Name { get; private set; } }
 
 	public class Event
 	{
 		public EventData Data { get; private set; }
-		public Event(EventData data) { Data = data; }
 		public override string ToString() { return Data.Name; }
 	}
 
@@ -35,7 +34,6 @@ namespace Spine
 		public float Time { get; set; }
 		public float TimeScale { get; set; } = 1f;
 		public float EndTime { get { return Animation.Duration; } }
-		public TrackEntry Next { get { return next; } }
 		public override string ToString() { return Animation.Name; }
 	}
 

@@ -14,8 +14,6 @@ namespace Spine.Unity
 
 	public class SkeletonDataAsset : ScriptableObject
 	{
-		public AtlasAsset[] atlasAssets = new AtlasAsset[0];
-		public TextAsset skeletonJSON;
 		public float scale = 0.01f;
 		SkeletonData data;
 
@@ -73,7 +71,6 @@ namespace Spine.Unity
 		bool ticking;
 
 		public AnimationState state { get { Initialize(false); return st; } }
-		public AnimationState AnimationState { get { return state; } }
 
 		// The animation on track 0 (null when none); setting a new name plays it with loop.
 		public string AnimationName

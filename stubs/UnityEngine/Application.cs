@@ -13,7 +13,6 @@ namespace UnityEngine
 {
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 	public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = 18 }
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
 
 	public static class Application
 	{
@@ -28,7 +27,6 @@ namespace UnityEngine
 			}
 		}
 		public static bool isEditor => false;
-		public static bool isPlaying => true;
 		public static string version => "1.0";
 		public static string identifier => "com.company.game";
 		public static string bundleIdentifier => identifier;
@@ -45,7 +43,6 @@ namespace UnityEngine
 		public static void Log(object message) => Console.WriteLine(Line(message));
 		public static void Log(object message, Object context) => Log(message);
 		public static void LogError(object message) { var s = Line(message); Engine.Errors.Add(s); Console.WriteLine("Error: " + s); }
-		public static void LogError(object message, Object context) => LogError(message);
 		public static void LogException(Exception e)
 		{
 			// The first frame, and the first frame in game code when the first is in a stand-in.
@@ -55,7 +52,6 @@ namespace UnityEngine
 			Engine.Errors.Add(s);
 			Console.WriteLine("Exception: " + s);
 		}
-		public static void LogException(Exception e, Object context) => LogException(e);
 	}
 
 	public static class SystemInfo
@@ -102,12 +98,11 @@ namespace UnityEngine
 		static string Args(object[] a) => string.Join(", ", a.Select(x => x?.ToString() ?? "null"));
 		public void Call(string method, params object[] args) => Console.WriteLine("AndroidJava " + className + "." + method + "(" + Args(args) + ")");
 		public T Call<T>(string method, params object[] args) { Call(method, args); return New<T>(className + "." + method + "()"); }
-		public T Get<T>(string field) => New<T>(className + "." + field);
 		public T GetStatic<T>(string field) => New<T>(className + "." + field);
 		static T New<T>(string name) => typeof(AndroidJavaObject).IsAssignableFrom(typeof(T)) ? (T)Activator.CreateInstance(typeof(T), name, new object[0]) : default;
 		public void Dispose() { }
 	}
-	public class AndroidJavaClass : AndroidJavaObject { public AndroidJavaClass(string className) : base(className) { } public AndroidJavaClass(string className, object[] args) : base(className) { } }
+	public class AndroidJavaClass : AndroidJavaObject { public AndroidJavaClass(string className) : base(className) { } }
 }
 
 namespace UnityEngine.Rendering

@@ -28,11 +28,9 @@ namespace UnityEngine
 		public TextureFormat format { get; private set; }
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipChain) { base.width = Math.Max(1, width); base.height = Math.Max(1, height); this.format = format; }
-		public Texture2D(int width, int height, TextureFormat format, bool mipChain, bool linear) : this(width, height, format, mipChain) { }
 		Color32[] P => px ?? (px = Enumerable.Repeat(new Color32(255, 255, 255, 255), width * height).ToArray());
 
 		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) P[y * width + x] = c; }
-		public Color[] GetPixels() => P.Select(c => (Color)c).ToArray();
 		public Color[] GetPixels(int x, int y, int w, int h)
 		{
 			if (x < 0 || y < 0 || x + w > width || y + h > height) throw new ArgumentException("Texture rectangle is out of bounds");
@@ -139,7 +137,6 @@ namespace UnityEngine
 		readonly Dictionary<string, object> props = new Dictionary<string, object>();
 		public Shader shader { get; set; }
 		public Material(Shader shader) { this.shader = shader; name = shader?.name ?? ""; }
-		public Material(Material source) { shader = source.shader; name = source.name; foreach (var kv in source.props) props[kv.Key] = kv.Value; }
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public void SetColor(string n, Color c) => props[n] = c;
 		public Color GetColor(string n) => props.TryGetValue(n, out var v) && v is Color c ? c : Color.white;

@@ -29,8 +29,6 @@ namespace UnityEngine
 	{
 		internal readonly string[] names, items;
 		Type[] types;
-
-		internal Spec(Type[] components) { types = components.Where(t => t != null).ToArray(); names = types.Select(t => t.Name).ToArray(); items = new string[0]; }
 		internal Spec(string line)
 		{
 			var p = line.Split('\t').Select(s => s.Trim()).ToArray();

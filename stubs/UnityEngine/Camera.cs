@@ -14,8 +14,6 @@ namespace UnityEngine
 				return all.FirstOrDefault(c => c.CompareTag("MainCamera")) ?? all.FirstOrDefault();
 			}
 		}
-
-		public bool orthographic { get; set; } = true;
 		public float orthographicSize { get; set; } = 5;
 		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0);
 		public RenderTexture targetTexture { get; set; }

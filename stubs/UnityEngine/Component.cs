@@ -14,22 +14,12 @@ namespace UnityEngine
 		public bool CompareTag(string t) => go.CompareTag(t);
 
 		public T GetComponent<T>() => go.GetComponent<T>();
-		public Component GetComponent(Type type) => go.GetComponent(type);
-		public Component GetComponent(string type) => go.GetComponent(type);
 		public T[] GetComponents<T>() => go.GetComponents<T>();
-		public void GetComponents<T>(List<T> result) => go.GetComponents(result);
-		public Component[] GetComponents(Type type) => go.GetComponents(type);
 		public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
 		public T GetComponentInChildren<T>(bool includeInactive) => go.GetComponentInChildren<T>(includeInactive);
-		public Component GetComponentInChildren(Type type, bool includeInactive = false) => go.GetComponentInChildren(type, includeInactive);
 		public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) => go.GetComponentsInChildren(includeInactive, result);
-		public void GetComponentsInChildren<T>(List<T> result) => go.GetComponentsInChildren(result);
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => go.GetComponentsInChildren(type, includeInactive);
 		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-		public T GetComponentInParent<T>(bool includeInactive) => go.GetComponentInParent<T>(includeInactive);
-		public Component GetComponentInParent(Type type) => go.GetComponentInParent(type);
 
 		public void SendMessage(string methodName) => go.SendMessage(methodName);
 		public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);

@@ -19,7 +19,6 @@ namespace UnityEngine
 	{
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
-		public bool flipX { get; set; }
 		public override Bounds bounds => sprite == null ? new Bounds(transform.position, Vector3.zero) : new Bounds(transform.position, Vector3.Scale(sprite.bounds.size, transform.lossyScale));
 	}
 	public class MeshRenderer : Renderer { }
@@ -27,8 +26,6 @@ namespace UnityEngine
 	public class CanvasRenderer : Component
 	{
 		Color color = Color.white;
-		public void SetColor(Color c) => color = c;
-		public Color GetColor() => color;
 		public void SetAlpha(float a) => color.a = a;
 	}
 	public class Mesh : Object { public Bounds bounds { get; set; } = new Bounds(Vector3.zero, Vector3.one); }
@@ -41,16 +38,11 @@ namespace UnityEngine
 	{
 		public string text { get; set; } = "";
 		public Color color { get; set; } = Color.white;
-		public Font font { get; set; }
-		public TextAnchor anchor { get; set; }
-		public TextAlignment alignment { get; set; }
 	}
 	[Serializable]
 	public class RectOffset
 	{
 		public int left, right, top, bottom;
-		public int horizontal => left + right;
-		public int vertical => top + bottom;
 	}
 
 	// ---- animation: states are only named ----
@@ -58,7 +50,6 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 		public string state { get; private set; }
-		public float speed { get; set; } = 1;
 		public void SetBool(string name, bool v) => parameters[name] = v;
 		public void SetTrigger(string name) => parameters[name] = true;
 		public void Play(string stateName, int layer = -1, float normalizedTime = 0) => state = stateName;
@@ -68,7 +59,6 @@ namespace UnityEngine
 		string playing; float since;
 		public bool Play(string name) { playing = name; since = Time.time; return true; }
 		public void Stop() => playing = null;
-		public bool isPlaying => playing != null && Time.time - since < 1;
 	}
 
 	// ---- particles ----
@@ -76,7 +66,6 @@ namespace UnityEngine
 	{
 		internal bool playing;
 		internal Color startColorValue = Color.white;
-		public bool isPlaying => playing;
 		public void Play(bool withChildren = true) { playing = true; if (withChildren) foreach (var p in Kids()) p.playing = true; }
 		public void Stop(bool withChildren = true) { playing = false; if (withChildren) foreach (var p in Kids()) p.playing = false; }
 		public void Clear(bool withChildren = true) { }
@@ -101,7 +90,6 @@ namespace UnityEngine
 		public bool isPlaying => playing && (loop || clip == null || Time.unscaledTime - since < clip.length);
 		public void Play() { playing = true; since = Time.unscaledTime; }
 		public void Stop() => playing = false;
-		public void Pause() => playing = false;
 	}
 
 	// ---- 2D physics: bodies hold their values; triggers and ray queries use the colliders' world boxes ----
@@ -144,7 +132,6 @@ namespace UnityEngine
 		public Vector2 point { get; set; }
 		public float distance { get; set; }
 		public Transform transform => collider?.transform;
-		public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
 	}
 
 	public static class Physics2D
@@ -173,7 +160,6 @@ namespace UnityEngine
 			}
 			return hits.OrderBy(h => h.distance).ToArray();
 		}
-		public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers) => Colliders(layerMask).FirstOrDefault(c => c.OverlapPoint(point));
 
 		// Triggers: each frame, collider pairs whose world boxes overlap (one a trigger, one with a Rigidbody2D) get OnTriggerEnter2D/Stay2D/Exit2D.
 		internal static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();

@@ -30,7 +30,6 @@ namespace UnityEngine
 		public virtual bool isDone => done;
 		public virtual float progress => done ? 1f : prog;
 		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 		public event Action<AsyncOperation> completed;
 		internal void Finish() { if (done) return; done = true; prog = 1; completed?.Invoke(this); }
 	}

@@ -41,8 +41,6 @@ namespace UnityEngine
 			Reachability = NetworkReachability.ReachableViaLocalAreaNetwork; StartsInactive = null;
 			Random.InitState(12345); Input.Clear(); Physics2D.touching.Clear(); Resources.cache.Clear(); SceneManager.ClearEvents(); PlayerPrefs.Load();
 		}
-
-		public static void AddScene(string name, params Type[] behaviours) => scenes.Add((name, behaviours.Select(t => new Spec(new[] { t })).ToList()));
 		/// <summary>A scene whose objects are spec lines as in prefabs.txt without the path: `Comp,Comp` then TAB-separated items (see Builder.cs).</summary>
 		public static void AddScene(string name, IEnumerable<string> objects) => scenes.Add((name, objects.Select(o => new Spec(o)).ToList()));
 		internal static int SceneCount => scenes.Count;

@@ -58,21 +58,13 @@ namespace UnityEngine
 
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 		public Component GetComponent(Type type) { foreach (var c in comps) if (!c.destroyed && type.IsInstanceOfType(c)) return c; return null; }
-		public Component GetComponent(string type) { foreach (var c in comps) if (!c.destroyed && c.GetType().Name == type) return c; return null; }
 		public T[] GetComponents<T>() => Comps(typeof(T), false, false).Cast<T>().ToArray();
-		public void GetComponents<T>(List<T> result) { result.Clear(); result.AddRange(GetComponents<T>()); }
-		public Component[] GetComponents(Type type) => Comps(type, false, false).ToArray();
 		public T GetComponentInChildren<T>() => (T)(object)Comps(typeof(T), true, false).FirstOrDefault();
 		public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)Comps(typeof(T), true, includeInactive).FirstOrDefault();
 		public Component GetComponentInChildren(Type type, bool includeInactive = false) => Comps(type, true, includeInactive).FirstOrDefault();
 		public T[] GetComponentsInChildren<T>() => Comps(typeof(T), true, false).Cast<T>().ToArray();
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => Comps(typeof(T), true, includeInactive).Cast<T>().ToArray();
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { result.Clear(); result.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-		public void GetComponentsInChildren<T>(List<T> result) => GetComponentsInChildren(false, result);
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => Comps(type, true, includeInactive).ToArray();
 		public T GetComponentInParent<T>() => (T)(object)Parents(typeof(T), false).FirstOrDefault();
-		public T GetComponentInParent<T>(bool includeInactive) => (T)(object)Parents(typeof(T), includeInactive).FirstOrDefault();
-		public Component GetComponentInParent(Type type) => Parents(type, false).FirstOrDefault();
 
 		internal IEnumerable<Component> Comps(Type type, bool children, bool inactive)
 		{

@@ -48,7 +48,6 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int b) => b == 0 && buttonUp;
 
 		public static int touchCount => 0;
-		public static Touch[] touches => new Touch[0];
 		public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
 	}
 }

@@ -24,15 +24,9 @@ namespace UnityEngine
 		public static implicit operator bool(Object o) => !Dead(o);
 
 		public static Object Instantiate(Object original) => Engine.Instantiate(original, null, false, null, null);
-		public static Object Instantiate(Object original, Transform parent) => Engine.Instantiate(original, parent, false, null, null);
-		public static Object Instantiate(Object original, Transform parent, bool worldPositionStays) => Engine.Instantiate(original, parent, worldPositionStays, null, null);
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Engine.Instantiate(original, null, true, position, rotation);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Engine.Instantiate(original, parent, true, position, rotation);
 		public static T Instantiate<T>(T original) where T : Object => (T)Engine.Instantiate(original, null, false, null, null);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Instantiate(original, parent, false, null, null);
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Engine.Instantiate(original, parent, worldPositionStays, null, null);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Engine.Instantiate(original, null, true, position, rotation);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Engine.Instantiate(original, parent, true, position, rotation);
 
 		public static void Destroy(Object obj) => Engine.Destroy(obj, 0);
 		public static void Destroy(Object obj, float t) => Engine.Destroy(obj, t);
@@ -50,7 +44,7 @@ namespace UnityEngine
 		public static Object[] FindObjectsOfType(Type type) => Engine.FindAll(type, false).ToArray();
 	}
 
-	public class UnityException : Exception { public UnityException() { } public UnityException(string message) : base(message) { } }
+	public class UnityException : Exception { public UnityException() { } }
 
 	public class ScriptableObject : Object
 	{

@@ -15,8 +15,6 @@ namespace UnityEngine.SceneManagement
 		public int buildIndex => index;
 		public bool isLoaded => index == Engine.sceneIndex && index >= 0;
 		public GameObject[] GetRootGameObjects() => isLoaded ? Engine.Roots.Where(g => !g.dontDestroy).ToArray() : new GameObject[0];
-		public static bool operator ==(Scene a, Scene b) => a.index == b.index;
-		public static bool operator !=(Scene a, Scene b) => a.index != b.index;
 		public override bool Equals(object o) => o is Scene s && s.index == index;
 		public override int GetHashCode() => index;
 	}
@@ -28,7 +26,6 @@ namespace UnityEngine.SceneManagement
 		public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => Load(Engine.SceneIndex(sceneName), sceneName, mode, null);
 		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => Load(sceneBuildIndex, "#" + sceneBuildIndex, mode, null);
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => Load(Engine.SceneIndex(sceneName), sceneName, mode, new AsyncOperation());
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => Load(sceneBuildIndex, "#" + sceneBuildIndex, mode, new AsyncOperation());
 
 		static AsyncOperation Load(int index, string label, LoadSceneMode mode, AsyncOperation op)
 		{

@@ -15,7 +15,6 @@ namespace UnitySteer.Behaviors
 		public float ArrivalRadius = 0.25f;
 		public bool CanMove = true;
 		public float Speed { get; protected set; }
-		public Vector3 Position { get { return transform.position; } }
 	}
 
 	public class AutonomousVehicle : Vehicle
@@ -109,7 +108,7 @@ namespace UnitySteer.Behaviors
 		internal override void Arrived(Vehicle v, bool last) { if (!last) index++; else base.Arrived(v, last); }
 	}
 
-	public interface IPathway { IList<Vector3> Path { get; } float Radius { get; } }
+	public interface IPathway { IList<Vector3> Path { get; } }
 
 	public class Vector3Pathway : IPathway
 	{

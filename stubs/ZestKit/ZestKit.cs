@@ -13,11 +13,9 @@ namespace Prime31.ZestKit
 	public interface ITween<T> where T : struct
 	{
 		ITween<T> setEaseType(EaseType easeType);
-		ITween<T> setDelay(float delay);
 		ITween<T> setCompletionHandler(Action<ITween<T>> completionHandler);
 		void start();
 		void stop(bool bringToCompletion = false);
-		bool isRunning();
 	}
 
 	internal sealed class TransformVector3Tween : ITween<Vector3>
@@ -31,9 +29,7 @@ namespace Prime31.ZestKit
 		{ this.target = target; this.get = get; this.set = set; this.to = to; this.duration = duration; }
 
 		public ITween<Vector3> setEaseType(EaseType easeType) { ease = easeType; return this; }
-		public ITween<Vector3> setDelay(float delay) { this.delay = delay; return this; }
 		public ITween<Vector3> setCompletionHandler(Action<ITween<Vector3>> completionHandler) { done = completionHandler; return this; }
-		public bool isRunning() { return running; }
 
 		public void start()
 		{

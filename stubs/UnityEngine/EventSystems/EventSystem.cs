@@ -18,8 +18,6 @@ namespace UnityEngine.EventSystems
 			get { all.RemoveAll(e => e == null); return all.Count > 0 ? all[all.Count - 1] : null; }
 			set { all.Remove(value); if (value != null) all.Add(value); }
 		}
-		public GameObject currentSelectedGameObject { get; private set; }
-		public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
 		void OnEnable() { current = this; }
 		void OnDisable() { all.Remove(this); }
 	}
@@ -30,22 +28,17 @@ namespace UnityEngine.EventSystems
 		public readonly EventSystem eventSystem;
 		public bool used { get; private set; }
 		public void Use() { used = true; }
-		public GameObject selectedObject
-		{
-			get { return eventSystem != null ? eventSystem.currentSelectedGameObject : null; }
-			set { if (eventSystem != null) eventSystem.SetSelectedGameObject(value); }
-		}
 	}
 
 	public class PointerEventData : BaseEventData
 	{
 		public enum InputButton { Left = 0, Right = 1, Middle = 2 }
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-		public Vector2 position, delta, pressPosition, scrollDelta;
+		public Vector2 position, pressPosition;
 		public InputButton button;
 		public int clickCount;
-		public bool dragging, eligibleForClick, useDragThreshold = true;
-		public GameObject pointerEnter, pointerPress, rawPointerPress, pointerDrag;
+		public bool eligibleForClick;
+		public GameObject pointerPress, rawPointerPress, pointerDrag;
 	}
 
 	public interface IEventSystemHandler { }

@@ -106,7 +106,6 @@ namespace UnityEngine
 		public string error { get { return job.done ? job.error : null; } }
 		public byte[] bytes { get { return job.done ? job.body : new byte[0]; } }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
-		public Dictionary<string, string> responseHeaders { get { return job.done ? job.responseHeaders : new Dictionary<string, string>(); } }
 		// A new texture from the downloaded image, or a blank one when the bytes are no image.
 		public Texture2D texture
 		{
@@ -127,7 +126,6 @@ namespace UnityEngine
 		readonly List<Tuple<string, byte[], string, string>> files = new List<Tuple<string, byte[], string, string>>();
 		readonly string boundary = "form-" + Guid.NewGuid().ToString("N");
 		public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
-		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
 		public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null)
 		{
 			files.Add(Tuple.Create(fieldName, contents ?? new byte[0], fileName ?? fieldName + ".dat", mimeType ?? "application/octet-stream"));

@@ -9,15 +9,12 @@ namespace UnityEngine.SocialPlatforms
 	{
 		bool authenticated { get; }
 		string id { get; }
-		string userName { get; }
 		void Authenticate(Action<bool> callback);
 	}
 
 	public interface IAchievement
 	{
 		string id { get; set; }
-		double percentCompleted { get; set; }
-		bool completed { get; }
 		void ReportProgress(Action<bool> callback);
 	}
 
@@ -35,7 +32,6 @@ namespace UnityEngine.SocialPlatforms
 		{
 			public bool authenticated { get { return false; } }
 			public string id { get { return "local"; } }
-			public string userName { get { return "local"; } }
 			public void Authenticate(Action<bool> callback) { Debug.Log("Social: sign-in unavailable"); if (callback != null) callback(false); }
 		}
 		readonly User user = new User();

@@ -8,14 +8,12 @@ namespace UnityEngine.UI
 	{
 		[SerializeField] Color m_Color = Color.white;
 		public virtual Color color { get { return m_Color; } set { m_Color = value; } }
-		public bool raycastTarget = true;
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
 		public virtual void SetNativeSize() { }
 	}
 
 	public abstract class MaskableGraphic : Graphic
 	{
-		public bool maskable = true;
 	}
 
 	public class Text : MaskableGraphic

@@ -1,6 +1,6 @@
 // Stand-in for Unity's UnityEngine.UI layout (engine stand-in): LayoutGroup, HorizontalLayoutGroup
 // and GridLayoutGroup (they place their active children's anchoredPosition each LateUpdate, top-left
-// first), ContentSizeFitter (holds its modes) and ScrollRect (holds content, position, velocity).
+// first), ContentSizeFitter (does nothing) and ScrollRect (holds its velocity).
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
@@ -10,7 +10,6 @@ namespace UnityEngine.UI
 	{
 		[SerializeField] protected RectOffset m_Padding = new RectOffset();
 		public RectOffset padding { get { return m_Padding; } set { m_Padding = value; } }
-		public TextAnchor childAlignment = TextAnchor.UpperLeft;
 		protected List<RectTransform> Children()
 		{
 			var list = new List<RectTransform>();
@@ -69,23 +68,11 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class ContentSizeFitter : UIBehaviour
-	{
-		public enum FitMode { Unconstrained, MinSize, PreferredSize }
-		public FitMode horizontalFit, verticalFit;
-	}
+	public class ContentSizeFitter : UIBehaviour { }
 
 	public class ScrollRect : UIBehaviour
 	{
-		public RectTransform content;
-		public bool horizontal = true, vertical = true;
 		public Vector2 velocity;
-		[SerializeField] Vector2 m_NormalizedPosition = new Vector2(0, 1);
-		public Vector2 normalizedPosition
-		{
-			get { return m_NormalizedPosition; }
-			set { m_NormalizedPosition = new Vector2(Mathf.Clamp01(value.x), Mathf.Clamp01(value.y)); }
-		}
 		public void StopMovement() { velocity = Vector2.zero; }
 	}
 }

@@ -14,7 +14,6 @@ namespace UnityEngine.UI
 		[SerializeField] bool m_Interactable = true;
 		[SerializeField] Graphic m_TargetGraphic;
 		public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-		public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; } }
 		// Unity's default control carries its Image on its own object as target graphic.
 		public Image image
 		{
@@ -80,11 +79,6 @@ namespace UnityEngine.UI
 		public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, true); } }
 		public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value, true); } }
 		public float value { get { return m_Value; } set { Set(value, true); } }
-		public float normalizedValue
-		{
-			get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0 : Mathf.InverseLerp(m_MinValue, m_MaxValue, m_Value); }
-			set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
-		}
 		void Set(float input, bool notify)
 		{
 			float v = Mathf.Clamp(input, Mathf.Min(m_MinValue, m_MaxValue), Mathf.Max(m_MinValue, m_MaxValue));
@@ -142,7 +136,6 @@ namespace UnityEngine.UI
 			public Sprite image;
 			public OptionData() { }
 			public OptionData(string text) { this.text = text; }
-			public OptionData(Sprite image) { this.image = image; }
 			public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
 		}
 		[SerializeField] Text m_CaptionText;
@@ -162,7 +155,6 @@ namespace UnityEngine.UI
 		}
 		public void AddOptions(List<OptionData> list) { m_Options.AddRange(list); RefreshShownValue(); }
 		public void AddOptions(List<string> list) { foreach (string s in list) m_Options.Add(new OptionData(s)); RefreshShownValue(); }
-		public void AddOptions(List<Sprite> list) { foreach (Sprite s in list) m_Options.Add(new OptionData(s)); RefreshShownValue(); }
 		void Awake() { RefreshShownValue(); }
 		public void RefreshShownValue() { captionText.text = m_Value < m_Options.Count ? (m_Options[m_Value].text ?? "") : ""; }
 	}
