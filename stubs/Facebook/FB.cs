@@ -26,7 +26,7 @@ namespace Facebook.Unity
 	public interface ILoginResult : IResult { }
 	public interface IGraphResult : IResult { Texture2D Texture { get; } }
 	public interface IShareResult : IResult { }
-	public interface IAppRequestResult : IResult { IEnumerable<string> To { get; } }
+	public interface IAppRequestResult : IResult { }
 
 	internal sealed class Result : ILoginResult, IGraphResult, IShareResult, IAppRequestResult
 	{
@@ -35,7 +35,6 @@ namespace Facebook.Unity
 		public bool Cancelled { get; private set; }
 		public IDictionary<string, object> ResultDictionary { get; private set; }
 		public Texture2D Texture { get { return null; } }
-		public IEnumerable<string> To { get { return null; } }
 
 		public static Result Cancel() { return new Result { RawResult = "{\"cancelled\":true}", Cancelled = true, ResultDictionary = new Dictionary<string, object> { { "cancelled", true } } }; }
 		public static Result Fail(string error) { return new Result { Error = error, RawResult = "", ResultDictionary = new Dictionary<string, object>() }; }

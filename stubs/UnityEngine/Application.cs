@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Application, Debug, SystemInfo, Handheld, Screen, JsonUtility and AndroidJavaObject/Class (engine stand-in): a headless Android-like player; what would reach the OS is printed.
+// Stand-in for Unity's UnityEngine.Application, Debug, SystemInfo, Screen, JsonUtility and AndroidJavaObject/Class (engine stand-in): a headless Android-like player; what would reach the OS is printed.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -58,11 +58,6 @@ namespace UnityEngine
 	{
 		public static string deviceUniqueIdentifier => BitConverter.ToString(MD5.HashData(Encoding.UTF8.GetBytes(Application.persistentDataPath))).Replace("-", "").ToLowerInvariant();
 		public static UnityEngine.Rendering.GraphicsDeviceType graphicsDeviceType => UnityEngine.Rendering.GraphicsDeviceType.OpenGLES3;
-	}
-
-	public static class Handheld
-	{
-		public static void Vibrate() => Console.WriteLine("Vibrate");
 	}
 
 	public static class Screen

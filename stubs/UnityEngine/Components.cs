@@ -32,7 +32,6 @@ namespace UnityEngine
 	public class MeshFilter : Component { public Mesh mesh { get; set; } = new Mesh(); }
 
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum TextAlignment { Left, Center, Right }
 	public enum HorizontalWrapMode { Wrap, Overflow }
 	public class TextMesh : Component
 	{
@@ -53,12 +52,6 @@ namespace UnityEngine
 		public void SetBool(string name, bool v) => parameters[name] = v;
 		public void SetTrigger(string name) => parameters[name] = true;
 		public void Play(string stateName, int layer = -1, float normalizedTime = 0) => state = stateName;
-	}
-	public class Animation : Behaviour
-	{
-		string playing; float since;
-		public bool Play(string name) { playing = name; since = Time.time; return true; }
-		public void Stop() => playing = null;
 	}
 
 	// ---- particles ----
@@ -123,7 +116,6 @@ namespace UnityEngine
 	}
 	public class BoxCollider2D : Collider2D { public Vector2 size { get; set; } = Vector2.one; internal override Vector2 LocalSize => size; }
 	public class CircleCollider2D : Collider2D { public float radius { get; set; } = 0.5f; internal override Vector2 LocalSize => new Vector2(radius * 2, radius * 2); }
-	public class Collider : Component { public bool enabled { get; set; } = true; }
 	public struct Collision2D { public Collider2D collider { get; internal set; } public GameObject gameObject => collider?.gameObject; }
 
 	public struct RaycastHit2D

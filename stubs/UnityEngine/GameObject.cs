@@ -33,7 +33,6 @@ namespace UnityEngine
 		public int layer { get; set; }
 		public string tag { get { return _tag; } set { _tag = value ?? "Untagged"; } }
 		public bool CompareTag(string t) => _tag == t;
-		public UnityEngine.SceneManagement.Scene scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene();
 
 		public void SetActive(bool value)
 		{

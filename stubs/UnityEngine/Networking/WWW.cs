@@ -102,7 +102,6 @@ namespace UnityEngine
 		}
 		public override bool keepWaiting { get { return !job.done; } }
 		public bool isDone { get { return job.done; } }
-		public float progress { get { return job.done ? 1f : 0f; } }
 		public string error { get { return job.done ? job.error : null; } }
 		public byte[] bytes { get { return job.done ? job.body : new byte[0]; } }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }

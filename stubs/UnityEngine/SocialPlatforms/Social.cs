@@ -12,12 +12,6 @@ namespace UnityEngine.SocialPlatforms
 		void Authenticate(Action<bool> callback);
 	}
 
-	public interface IAchievement
-	{
-		string id { get; set; }
-		void ReportProgress(Action<bool> callback);
-	}
-
 	public interface ISocialPlatform
 	{
 		ILocalUser localUser { get; }
