@@ -22,7 +22,7 @@ namespace UnityEngine
 		public override Bounds bounds => sprite == null ? new Bounds(transform.position, Vector3.zero) : new Bounds(transform.position, Vector3.Scale(sprite.bounds.size, transform.lossyScale));
 	}
 	public class MeshRenderer : Renderer { }
-	public class TrailRenderer : Renderer { public float time { get; set; } = 5; public void Clear() { } }
+	public class TrailRenderer : Renderer { public float time { get; set; } = 5; }
 	public class CanvasRenderer : Component
 	{
 		Color color = Color.white;
@@ -61,7 +61,6 @@ namespace UnityEngine
 		internal Color startColorValue = Color.white;
 		public void Play(bool withChildren = true) { playing = true; if (withChildren) foreach (var p in Kids()) p.playing = true; }
 		public void Stop(bool withChildren = true) { playing = false; if (withChildren) foreach (var p in Kids()) p.playing = false; }
-		public void Clear(bool withChildren = true) { }
 		IEnumerable<ParticleSystem> Kids() => GetComponentsInChildren<ParticleSystem>(true).Where(p => p != this);
 		public MainModule main => new MainModule(this);
 		public struct MinMaxGradient { public Color color { get; set; } public MinMaxGradient(Color c) { color = c; } public static implicit operator MinMaxGradient(Color c) => new MinMaxGradient(c); }

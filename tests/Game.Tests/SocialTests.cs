@@ -508,7 +508,7 @@ public class SocialTests : GameTest
 
 			// A failed request never calls back and leaves the last reply in Results.
 			WWW failed = rest.GET("http://203.0.113.10:7778/fc", () => replies++);
-			Wait(() => failed.isDone);
+			Wait(() => !failed.keepWaiting);
 			Run("frames 2");
 			Assert.Equal(2, replies);
 			Assert.StartsWith("POST", rest.Results);

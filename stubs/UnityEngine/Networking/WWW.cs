@@ -101,7 +101,6 @@ namespace UnityEngine
 			job = new HttpJob(postData == null ? "GET" : "POST", url, postData, headers);
 		}
 		public override bool keepWaiting { get { return !job.done; } }
-		public bool isDone { get { return job.done; } }
 		public string error { get { return job.done ? job.error : null; } }
 		public byte[] bytes { get { return job.done ? job.body : new byte[0]; } }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
