@@ -51,8 +51,6 @@ namespace SmartLocalization
 		public ChangeLanguageEventHandler OnChangeLanguage;
 		public SmartCultureInfo CurrentlyLoadedCulture { get; private set; }
 
-		public static bool HasInstance { get { return instance != null; } }
-
 		public static LanguageManager Instance
 		{
 			get
@@ -67,8 +65,6 @@ namespace SmartLocalization
 				return instance;
 			}
 		}
-
-		public static void SetDontDestroyOnLoad() { var _ = Instance; }
 
 		void Load()
 		{
@@ -96,10 +92,6 @@ namespace SmartLocalization
 
 		public List<SmartCultureInfo> GetSupportedLanguages() { return new List<SmartCultureInfo>(supported); }
 
-		public bool IsLanguageSupported(string languageCode) { return supported.Exists(c => c.languageCode == languageCode); }
-
-		public void ChangeLanguage(SmartCultureInfo cultureInfo) { if (cultureInfo != null) ChangeLanguage(cultureInfo.languageCode); }
-
 		public void ChangeLanguage(string languageCode)
 		{
 			if (!LoadLanguage(languageCode))
@@ -115,7 +107,5 @@ namespace SmartLocalization
 			string value;
 			return key != null && texts.TryGetValue(key, out value) ? value : null;
 		}
-
-		public bool HasKey(string key) { return key != null && texts.ContainsKey(key); }
 	}
 }

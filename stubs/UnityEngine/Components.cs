@@ -19,41 +19,29 @@ namespace UnityEngine
 	{
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
-		public bool flipX { get; set; }
 		public override Bounds bounds => sprite == null ? new Bounds(transform.position, Vector3.zero) : new Bounds(transform.position, Vector3.Scale(sprite.bounds.size, transform.lossyScale));
 	}
 	public class MeshRenderer : Renderer { }
-	public class TrailRenderer : Renderer { public float time { get; set; } = 5; public void Clear() { } }
-	public class LineRenderer : Renderer { public int positionCount { get; set; } = 2; }
+	public class TrailRenderer : Renderer { public float time { get; set; } = 5; }
 	public class CanvasRenderer : Component
 	{
 		Color color = Color.white;
-		public void SetColor(Color c) => color = c;
-		public Color GetColor() => color;
 		public void SetAlpha(float a) => color.a = a;
 	}
 	public class Mesh : Object { public Bounds bounds { get; set; } = new Bounds(Vector3.zero, Vector3.one); }
 	public class MeshFilter : Component { public Mesh mesh { get; set; } = new Mesh(); }
 
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum TextAlignment { Left, Center, Right }
 	public enum HorizontalWrapMode { Wrap, Overflow }
 	public class TextMesh : Component
 	{
 		public string text { get; set; } = "";
 		public Color color { get; set; } = Color.white;
-		public Font font { get; set; }
-		public TextAnchor anchor { get; set; }
-		public TextAlignment alignment { get; set; }
 	}
 	[Serializable]
 	public class RectOffset
 	{
 		public int left, right, top, bottom;
-		public RectOffset() { }
-		public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
-		public int horizontal => left + right;
-		public int vertical => top + bottom;
 	}
 
 	// ---- animation: states are only named ----
@@ -61,19 +49,9 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 		public string state { get; private set; }
-		public float speed { get; set; } = 1;
 		public void SetBool(string name, bool v) => parameters[name] = v;
-		public void SetFloat(string name, float v) => parameters[name] = v;
-		public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0;
 		public void SetTrigger(string name) => parameters[name] = true;
 		public void Play(string stateName, int layer = -1, float normalizedTime = 0) => state = stateName;
-	}
-	public class Animation : Behaviour
-	{
-		string playing; float since;
-		public bool Play(string name) { playing = name; since = Time.time; return true; }
-		public void Stop() => playing = null;
-		public bool isPlaying => playing != null && Time.time - since < 1;
 	}
 
 	// ---- particles ----
@@ -81,10 +59,8 @@ namespace UnityEngine
 	{
 		internal bool playing;
 		internal Color startColorValue = Color.white;
-		public bool isPlaying => playing;
 		public void Play(bool withChildren = true) { playing = true; if (withChildren) foreach (var p in Kids()) p.playing = true; }
 		public void Stop(bool withChildren = true) { playing = false; if (withChildren) foreach (var p in Kids()) p.playing = false; }
-		public void Clear(bool withChildren = true) { }
 		IEnumerable<ParticleSystem> Kids() => GetComponentsInChildren<ParticleSystem>(true).Where(p => p != this);
 		public MainModule main => new MainModule(this);
 		public struct MinMaxGradient { public Color color { get; set; } public MinMaxGradient(Color c) { color = c; } public static implicit operator MinMaxGradient(Color c) => new MinMaxGradient(c); }
@@ -106,7 +82,6 @@ namespace UnityEngine
 		public bool isPlaying => playing && (loop || clip == null || Time.unscaledTime - since < clip.length);
 		public void Play() { playing = true; since = Time.unscaledTime; }
 		public void Stop() => playing = false;
-		public void Pause() => playing = false;
 	}
 
 	// ---- 2D physics: bodies move by their velocity; triggers and ray queries use the colliders' world boxes ----
@@ -140,7 +115,6 @@ namespace UnityEngine
 	}
 	public class BoxCollider2D : Collider2D { public Vector2 size { get; set; } = Vector2.one; internal override Vector2 LocalSize => size; }
 	public class CircleCollider2D : Collider2D { public float radius { get; set; } = 0.5f; internal override Vector2 LocalSize => new Vector2(radius * 2, radius * 2); }
-	public class Collider : Component { public bool enabled { get; set; } = true; }
 	public struct Collision2D { public Collider2D collider { get; internal set; } public GameObject gameObject => collider?.gameObject; }
 
 	public struct RaycastHit2D
@@ -149,7 +123,6 @@ namespace UnityEngine
 		public Vector2 point { get; set; }
 		public float distance { get; set; }
 		public Transform transform => collider?.transform;
-		public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
 	}
 
 	public static class Physics2D
@@ -178,7 +151,6 @@ namespace UnityEngine
 			}
 			return hits.OrderBy(h => h.distance).ToArray();
 		}
-		public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers) => Colliders(layerMask).FirstOrDefault(c => c.OverlapPoint(point));
 
 		// Triggers: each frame, collider pairs whose world boxes overlap (one a trigger, one with a Rigidbody2D) get OnTriggerEnter2D/Stay2D/Exit2D.
 		internal static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
@@ -187,7 +159,7 @@ namespace UnityEngine
 			// Bodies that are not static move by their velocity along the axes not frozen.
 			foreach (Rigidbody2D rb in Engine.FindAll(typeof(Rigidbody2D), false))
 			{
-				if (rb.bodyType == RigidbodyType2D.Static || rb.velocity == Vector2.zero) continue;
+				if (rb.bodyType == RigidbodyType2D.Static || (rb.velocity.x == 0 && rb.velocity.y == 0)) continue;
 				Vector3 p = rb.transform.position; Vector2 d = rb.velocity * Time.deltaTime;
 				rb.transform.position = new Vector3((rb.constraints & RigidbodyConstraints2D.FreezePositionX) != 0 ? p.x : p.x + d.x, (rb.constraints & RigidbodyConstraints2D.FreezePositionY) != 0 ? p.y : p.y + d.y, p.z);
 			}
