@@ -36,14 +36,15 @@ namespace Host
 				"SimulationInstanceBehaviour.lvlBarScale=>HUD/Canvas/lvlBarScale", "SimulationInstanceBehaviour.catbookStatus=>HUD/Canvas/catbookStatus",
 				"SimulationInstanceBehaviour.coinHUD=>HUD/Canvas/coinHUD", "SimulationInstanceBehaviour.MissionButton=>HUD/Canvas/MissionButton",
 				"panelMenu/Item0=", "panelMenu/Item1=", "panelMenu/Item2=", "panelMenu/Item3=",
-				"panelMenuBottom=HorizontalLayoutGroup", "panelMenuBottom/Button0=Button", "panelMenuBottom/Button1=Button", "panelMenuBottom/Button2=Button",
+				"panelMenuBottom=HorizontalLayoutGroup", "panelMenuBottom/Button0=Button", "panelMenuBottom/Button1=Button", "panelMenuBottom/Button2=Button", HudButtons(),
 				// The ground takes the taps and drags that reach no cat; the inventory bar below the gardens takes dropped cats.
 				"groundMove=GroundMove,BoxCollider2D", "groundMove:BoxCollider2D.size=200,10",
 				"warehouseUI=BoxCollider2D", "warehouseUI#tag=inventoryUI", "warehouseUI#pos=0,-4.5,0", "warehouseUI:BoxCollider2D.size=200,1.5" }
 				.Concat(Enumerable.Range(0, gardens).Select(i => "gardenObjects" + i + "#pos=" + (6 * (i + 1)) + ",0,0"))),
 			"UI_SimulationDelegate", ShopManagerSpec(),
 			DressingRoomSpec(), CatInfoSpec(),
-			"PanelItemBehaviour", "BathRoomService", "TouchGardenBehaviour", "EffectPool", "TalkContentManager", "OfferButtonBehaviour", "LoadSpriteFromSpriteHelper",
+			"PanelItemBehaviour\tbtnClosePanel=Button\tbtnClosePanel:Button.onClick+=UI_SimulationDelegate.OnTouchClosePanelItemButton" +
+				"\tTabCat=Button\tTabCat:Button.onClick+=PanelItemBehaviour.OnClickTabCat\tTabSuit=Button\tTabSuit:Button.onClick+=PanelItemBehaviour.OnClickTabSuit", "BathRoomService", "TouchGardenBehaviour", "EffectPool", "TalkContentManager", "OfferButtonBehaviour", "LoadSpriteFromSpriteHelper",
 			"MissionHud,Canvas\tactive=true\tMissionHud.missionLayouts=3*\tBadge/Count=Text\tMissionHud.numberOfMissionComplete=>Badge/Count\tSpecialLayout#active=false",
 			// The special event's garden objects: the tree the player taps for the event's progress, and what claimed special missions change.
 			"ActionMission\tXmasTree=MissionInput,BoxCollider2D\tXmasTree#pos=6,1,0\tXmasTree/XmasStar#active=false\tXmasTree/XmasLights#active=false\tSnowPile=" +

@@ -31,7 +31,11 @@ namespace Host
 			Refs("ShopManager.timeCoutDown", Content + "Cats/TimeLeft", Content + "SaleOff/TimeLeft"),
 			Refs("ShopManager.refreshIn", Content + "Cats/RefreshIn", Content + "SaleOff/RefreshIn"),
 			// One confirm dialog serves the coin packs and the "no ads" notice of both currency sections.
-			"MoreCoinDialog=DialogMoreCoin",
+			"MoreCoinDialog=DialogMoreCoin", "MoreCoinDialog/btnAccept=Button", "MoreCoinDialog/btnNotNow=Button",
+			"MoreCoinDialog/btnAccept:Button.onClick+=DialogMoreCoin.Accept", "MoreCoinDialog/btnNotNow:Button.onClick+=DialogMoreCoin.Close",
+			// The item detail the slots open, with its buy and close buttons.
+			"ShopConfig=ShopDetails", "ShopConfig/UIDialogDetail/btnBuyDetail=Button", "ShopConfig/UIDialogDetail/btnCloseDetail=Button",
+			"ShopConfig/UIDialogDetail/btnBuyDetail:Button.onClick+=ShopDetails.DoBuy", "ShopConfig/UIDialogDetail/btnCloseDetail:Button.onClick+=ShopDetails.CloseTheDetailShop",
 			"UIToysContents=Image", "UIToysContents/Toys=ToyShop", "UIToysContents/Toys:ToyShop.itemPrefab=@prefabs/simulation/shop/ToySlot" }
 			.Concat(Rarities.SelectMany(r => new[] {
 				Content + "Cats/" + r + "=CatSlot", Content + "Cats/" + r + ":CatSlot.typeCatSlot=" + (r == "Common" ? "common" : r == "Rare" ? "rare" : "legend"),
@@ -47,16 +51,27 @@ namespace Host
 			// a diamond button's overlay image greys it out while a purchase runs.
 			.Concat(new[] { "Diamonds", "Coins" }.SelectMany(s => Enumerable.Range(0, 4).SelectMany(i => new[] {
 				Content + s + "/Pack" + i + "=Button", Content + s + "/Pack" + i + "/Name=Text", Content + s + "/Pack" + i + "/Gain=Text",
-				Content + s + "/Pack" + i + "/Price=Text", Content + s + "/Pack" + i + "/Lock=Image", Content + s + "/Pack" + i + "/Lock#active=false" })))
+				Content + s + "/Pack" + i + "/Price=Text", Content + s + "/Pack" + i + "/Lock=Image", Content + s + "/Pack" + i + "/Lock#active=false",
+				Content + s + "/Pack" + i + ":Button.onClick+=" + (s == "Coins" ? "MoreCoins" : "MoreDiamonds") + ".OnTouch" + new[] { "Small", "Medium", "Big", "Free" }[i] + "PackButton" })))
 			.Concat(new[] {
 				Refs(Content + "Diamonds:MoreDiamonds.UIPackName", Enumerable.Range(0, 4).Select(i => "Pack" + i + "/Name").ToArray()),
 				Refs(Content + "Diamonds:MoreDiamonds.txtDiamondGains", Enumerable.Range(0, 4).Select(i => "Pack" + i + "/Gain").ToArray()),
 				Refs(Content + "Diamonds:MoreDiamonds.txtPrice", Enumerable.Range(0, 3).Select(i => "Pack" + i + "/Price").ToArray()),
 				Refs(Content + "Diamonds:MoreDiamonds.ButtonArr", Enumerable.Range(0, 4).Select(i => "Pack" + i + "/Lock").ToArray()),
-				Content + "Diamonds:MoreDiamonds.buttonReward=>Pack3", Content + "Diamonds/BtnNoAds=Button",
+				Content + "Diamonds:MoreDiamonds.buttonReward=>Pack3", Content + "Diamonds/BtnNoAds=Button", Content + "Diamonds/BtnNoAds:Button.onClick+=MoreDiamonds.OnTouchNoAds",
 				Refs(Content + "Coins:MoreCoins.UIPackName", Enumerable.Range(0, 4).Select(i => "Pack" + i + "/Name").ToArray()),
 				Refs(Content + "Coins:MoreCoins.txtCoinGains", Enumerable.Range(0, 4).Select(i => "Pack" + i + "/Gain").ToArray()),
-				Content + "Coins:MoreCoins.butonReward=>Pack3", Content + "Coins:MoreCoins.DisableButtonReward=>Pack3/Lock", Content + "Coins/BtnNoAds=Button" })
+				Content + "Coins:MoreCoins.butonReward=>Pack3", Content + "Coins:MoreCoins.DisableButtonReward=>Pack3/Lock", Content + "Coins/BtnNoAds=Button", Content + "Coins/BtnNoAds:Button.onClick+=MoreCoins.OnTouchNoAds" })
+			.ToArray());
+
+		// The bottom menu (eCards, the inventory the tutorial points at, the shop) and the HUD's buttons, with the listeners the scene saved.
+		static string HudButtons() => Items(new[] { "panelMenuBottom/Button0:Button.onClick+=UI_SimulationDelegate.OnTouchECards(>)",
+			"panelMenuBottom/Button1:Button.onClick+=UI_SimulationDelegate.OnTouchWareButton", "panelMenuBottom/Button2:Button.onClick+=UI_SimulationDelegate.OnTouchShowShopShortcutPanel" }
+			.Concat(new[] { "btnCoinShop:OnTouchCoinShopButton", "btnDiamondShop:OnTouchDiamondShopButton", "btnCatbook:OnTouchCatbook", "btnDailyReward:OnTouchShowDialogDailyReward",
+				"btnDonateBox:OnTouchShowDonateBox", "btnMoreFood:OnTouchShowDialogMoreFood", "btnGetSocial:OnTouchGetSocialButton", "btnInviteFriend:OnTouchInviteFriendButton",
+				"btnAchievement:OnTouchAchievementButton", "btnMail:OnTouchMailBoxButton", "btnFbRequest:OnTouchGetFBRequestButton", "btnSocialMail:OnTouchGetSocialMailButton",
+				"btnReloadBus:OnTouchReloadBusButton", "btnOption:OnTouchOptionButton", "btnMoreGame:OnTouchObvofenMoreGame", "btnMoreGame2:OnTouchVeltelioMoreGame" }
+				.SelectMany(b => new[] { "HUD/Canvas/" + b.Split(':')[0] + "=Button", "HUD/Canvas/" + b.Split(':')[0] + ":Button.onClick+=UI_SimulationDelegate." + b.Split(':')[1] }))
 			.ToArray());
 
 		// The older cat-info panel with its drag-and-drop cloth holders, waiting in the garden like the other dialogs (nothing opens it).
@@ -88,7 +103,10 @@ namespace Host
 			"DressingRoom/CoinBox/txtCoinCost=Text", "DressingRoom/DiamondBox/txtDiamondCost=Text",
 			"DressingRoom:DressingRoomBehaviour.txtCoinCost=>CoinBox/txtCoinCost", "DressingRoom:DressingRoomBehaviour.txtDiamondCost=>DiamondBox/txtDiamondCost",
 			"DressingRoom/btnBuy=Button", "DressingRoom/btnCancel=Button", "DressingRoom/btnClose=Button",
-			"DressingRoom/allButton/NextMeow=Button", "DressingRoom/allButton/PrevMeow=Button", "DressingRoom/allButton#active=false" }
+			"DressingRoom/allButton/NextMeow=Button", "DressingRoom/allButton/PrevMeow=Button", "DressingRoom/allButton#active=false",
+			"DressingRoom/btnBuy:Button.onClick+=DressingRoomBehaviour.OnTouchBuy", "DressingRoom/btnCancel:Button.onClick+=DressingRoomBehaviour.OnTouchCancel",
+			"DressingRoom/btnClose:Button.onClick+=DressingRoomBehaviour.OnTouchClose", "DressingRoom/allButton/NextMeow:Button.onClick+=DressingRoomBehaviour.OnTouchNextMeow",
+			"DressingRoom/allButton/PrevMeow:Button.onClick+=DressingRoomBehaviour.OnTouchPrevMeow" }
 			.Concat(new[] { "Head", "Face", "Neck", "Wings" }.SelectMany(t => new[] {
 				"DressingRoom/Slots/Slot" + t + "=Button,ButtonSlotBehaviour", "DressingRoom/Slots/Slot" + t + "/priceTag#active=false",
 				"DressingRoom/Slots/Slot" + t + "/priceTag/txtPrice=Text", "DressingRoom/Slots/Slot" + t + "/priceTag/imgCurrency=Image",
@@ -96,7 +114,8 @@ namespace Host
 				"DressingRoom/Panels/Panel" + t + "=ClothShopPanelLoader", "DressingRoom/Panels/Panel" + t + ":ClothShopPanelLoader.type=" + t,
 				// Each slot carries its panel's undress button (a panel's own children are hidden while another tab shows).
 				"DressingRoom/Slots/Slot" + t + "/Undress" + t + "=Button",
-				"DressingRoom/Panels/Panel" + t + ":ClothShopPanelLoader.btnUndress=>/Canvas/DressingRoom/Slots/Slot" + t + "/Undress" + t }))
+				"DressingRoom/Panels/Panel" + t + ":ClothShopPanelLoader.btnUndress=>/Canvas/DressingRoom/Slots/Slot" + t + "/Undress" + t,
+				"DressingRoom/Slots/Slot" + t + "/Undress" + t + ":Button.onClick+=>/Canvas/DressingRoom/Panels/Panel" + t + ":ClothShopPanelLoader.OnClickUnDress" }))
 			.Concat(new[] {
 				Refs("DressingRoom:DressingRoomBehaviour.slots", "Slots/SlotHead", "Slots/SlotFace", "Slots/SlotNeck", "Slots/SlotWings"),
 				Refs("DressingRoom:DressingRoomBehaviour.panels", "Panels/PanelHead", "Panels/PanelFace", "Panels/PanelNeck", "Panels/PanelWings") })

@@ -13,6 +13,9 @@
 //                                                         field's type), >child/path (the object, or its component of the field's type;
 //                                                         >/Root/path starts at a scene root; >a,>b fills an array/List), null (stays null),
 //                                                         or a literal (int, float, bool, string, enum, Vector2/3 as X,Y[,Z]).
+//   [child/path:]Type.event+=[>target/path:]Comp.Method[(ARG)]  a listener saved on that UnityEvent (e.g. Button.onClick): the public
+//                                                         Method of the Comp on the target (by default on the event's object or its
+//                                                         nearest parent, else the Comp a spec placed), with ARG (a literal or >path)
 // Then every null serialized field is filled: a GameObject/Transform/Component field takes the child named after it (made when missing);
 // a Component field first takes a game component of its type that a spec placed (or a prefab root's own, or the scene's Main Camera
 // for a field named like it). References the inspector hides ([HideInInspector]) stay null.
@@ -56,6 +59,7 @@ namespace UnityEngine
 			public readonly List<Component> made = new List<Component>();
 			public readonly List<GameObject> roots = new List<GameObject>();
 			public readonly HashSet<(object, string)> keepNull = new HashSet<(object, string)>();
+			public readonly List<(string item, Action add)> listeners = new List<(string, Action)>();
 		}
 
 		internal static Type CompType(string name, string where)
@@ -120,7 +124,16 @@ namespace UnityEngine
 
 		static void Shared(Component c, Ctx ctx) { if (c.GetType().Assembly != stubs) ctx.lookup.Add(c); }
 
-		static void FillAll(Ctx ctx) { foreach (var c in ctx.made.ToList()) if (!(c is Camera)) Fill(c, c.gameObject, 0, ctx); }
+		// Filled, then the saved listeners are resolved (their targets may be objects the filler made).
+		static void FillAll(Ctx ctx)
+		{
+			foreach (var c in ctx.made.ToList()) if (!(c is Camera)) Fill(c, c.gameObject, 0, ctx);
+			foreach (var (item, add) in ctx.listeners)
+			{
+				try { add(); }
+				catch (Exception e) { Debug.LogError(ctx.where + ": " + item + ": " + e.Message); }
+			}
+		}
 
 		// ---- spec items ----
 		static void Apply(GameObject root, Spec spec, Ctx ctx)
@@ -137,6 +150,7 @@ namespace UnityEngine
 			int eq = item.IndexOf('=');
 			if (eq <= 0) throw new FormatException("expected NAME=VALUE");
 			string left = item.Substring(0, eq).Trim(), value = item.Substring(eq + 1).Trim();
+			if (left.EndsWith("+")) { ctx.listeners.Add((item, () => Listen(root, left.TrimEnd('+'), value, ctx))); return; }
 			int hash = left.IndexOf('#');
 			if (hash >= 0 || left == "tag" || left == "layer" || left == "active" || left == "pos")
 			{
@@ -178,6 +192,30 @@ namespace UnityEngine
 			Set(target, steps[steps.Length - 1], value, owner, ctx);
 			// A struct value or element walked into is a boxed copy: put the changed copies back, innermost first.
 			for (int i = steps.Length - 2; i >= 0; i--) if (chain[i + 1].GetType().IsValueType) Put(chain[i], steps[i], chain[i + 1]);
+		}
+
+		// A listener saved on the event `[child/path:]Comp.event`: `[>target/path:]Type.Method[(ARG)]` calls the public Method of the Type
+		// component on the target, by default on the event's object or its nearest parent having one, else the one the specs placed.
+		static void Listen(GameObject root, string left, string value, Ctx ctx)
+		{
+			int colon = left.LastIndexOf(':'), paren = value.IndexOf('(');
+			var owner = Path(root, colon >= 0 ? left.Substring(0, colon) : "");
+			string rest = left.Substring(colon + 1), arg = paren >= 0 ? value.Substring(paren + 1).TrimEnd(')') : null;
+			var type = CompType(rest.Substring(0, Math.Max(0, rest.IndexOf('.'))), ctx.where);
+			var ev = Get(owner.GetComponent(type) ?? throw new MissingMemberException("no " + type?.Name + " on " + owner.name), rest.Substring(rest.IndexOf('.') + 1)) as Events.UnityEventBase
+				?? throw new ArgumentException(rest + " is not an event");
+			if (paren >= 0) value = value.Substring(0, paren);
+			GameObject at = null;
+			if (value.StartsWith(">")) { at = (GameObject)Ref(owner, value.Substring(1, value.LastIndexOf(':') - 1), typeof(GameObject), ctx); value = value.Substring(value.LastIndexOf(':') + 1); }
+			int dot = value.LastIndexOf('.');
+			var tt = CompType(value.Substring(0, Math.Max(0, dot)), ctx.where) ?? throw new ArgumentException("expected Type.Method");
+			Component target = at?.GetComponent(tt);
+			for (var t = owner.tr; at == null && target == null && t != null; t = t.parent) target = t.GetComponent(tt);
+			target = target ?? ctx.lookup.FirstOrDefault(tt.IsInstanceOfType) ?? throw new ArgumentException("no " + tt.Name + " to call");
+			var m = tt.GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(x => x.Name == value.Substring(dot + 1) && x.GetParameters().Length == (arg == null ? 0 : 1))
+				?? throw new MissingMethodException(tt.Name + " has no public " + value.Substring(dot + 1) + " taking " + (arg == null ? 0 : 1) + " argument(s)");
+			var pt = m.GetParameters().Select(p => p.ParameterType).FirstOrDefault();
+			ev.persistent.Add((target, m, arg == null ? new object[0] : new[] { arg.StartsWith(">") ? Ref(owner, arg.Substring(1), pt, ctx) : Literal(arg, pt) }));
 		}
 
 		static void Put(object target, string step, object value)

@@ -377,10 +377,19 @@ namespace UnityEngine
 		{
 			foreach (var f in CopyableFields(src.GetType()))
 			{
-				if (Builder.IsUnityEvent(f.FieldType)) { if (f.GetValue(dst) == null && !f.FieldType.IsAbstract) f.SetValue(dst, Activator.CreateInstance(f.FieldType, true)); continue; }
+				if (Builder.IsUnityEvent(f.FieldType))
+				{
+					if (f.GetValue(dst) == null && !f.FieldType.IsAbstract) f.SetValue(dst, Activator.CreateInstance(f.FieldType, true));
+					// The saved listeners go along, their targets and object arguments mapped onto the copy's objects.
+					if (f.GetValue(src) is Events.UnityEventBase se && f.GetValue(dst) is Events.UnityEventBase de)
+						foreach (var (t, m, args) in se.persistent) de.persistent.Add(((Object)Map(t, map), m, args.Select(x => Map(x, map)).ToArray()));
+					continue;
+				}
 				if (Convert(f.GetValue(src), map, depth, out var v)) f.SetValue(dst, v);
 			}
 		}
+
+		static object Map(object o, Dictionary<object, object> map) => o != null && map.TryGetValue(o, out var m) ? m : o;
 
 		static bool Convert(object v, Dictionary<object, object> map, int depth, out object r)
 		{

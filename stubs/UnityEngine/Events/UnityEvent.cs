@@ -1,8 +1,12 @@
 // Stand-in for Unity's UnityEngine.Events (engine stand-in): UnityAction delegates and UnityEvent
-// with run-time listeners (AddListener/RemoveListener/RemoveAllListeners/Invoke). Invoke runs a
+// with run-time listeners (AddListener/RemoveListener/RemoveAllListeners/Invoke), and the listeners
+// the editor saved (persistent calls: a target object's public method, with its argument if any),
+// which run first, stay through RemoveAllListeners and go along with Instantiate. Invoke runs a
 // snapshot of the listeners, so a listener may add or remove listeners while it runs.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
 
 namespace UnityEngine.Events
 {
@@ -19,7 +23,15 @@ namespace UnityEngine.Events
 		protected void Remove(Delegate d) { listeners.Remove(d); }
 		public void RemoveAllListeners() { listeners.Clear(); }
 		public int listenerCount { get { return listeners.Count; } }
+		internal readonly List<(Object target, MethodInfo method, object[] args)> persistent = new List<(Object, MethodInfo, object[])>();
 		protected Delegate[] Snapshot() { return listeners.ToArray(); }
+		protected void RunPersistent()
+		{
+			foreach (var (target, method, args) in persistent.ToArray())
+				if (target != null)
+					try { method.Invoke(target, args); }
+					catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+		}
 	}
 
 	[Serializable]
@@ -27,7 +39,7 @@ namespace UnityEngine.Events
 	{
 		public void AddListener(UnityAction call) { Add(call); }
 		public void RemoveListener(UnityAction call) { Remove(call); }
-		public void Invoke() { foreach (var d in Snapshot()) ((UnityAction)d)(); }
+		public void Invoke() { RunPersistent(); foreach (var d in Snapshot()) ((UnityAction)d)(); }
 	}
 
 	[Serializable]
@@ -35,7 +47,7 @@ namespace UnityEngine.Events
 	{
 		public void AddListener(UnityAction<T0> call) { Add(call); }
 		public void RemoveListener(UnityAction<T0> call) { Remove(call); }
-		public void Invoke(T0 arg0) { foreach (var d in Snapshot()) ((UnityAction<T0>)d)(arg0); }
+		public void Invoke(T0 arg0) { RunPersistent(); foreach (var d in Snapshot()) ((UnityAction<T0>)d)(arg0); }
 	}
 
 	[Serializable]
@@ -43,6 +55,6 @@ namespace UnityEngine.Events
 	{
 		public void AddListener(UnityAction<T0, T1> call) { Add(call); }
 		public void RemoveListener(UnityAction<T0, T1> call) { Remove(call); }
-		public void Invoke(T0 arg0, T1 arg1) { foreach (var d in Snapshot()) ((UnityAction<T0, T1>)d)(arg0, arg1); }
+		public void Invoke(T0 arg0, T1 arg1) { RunPersistent(); foreach (var d in Snapshot()) ((UnityAction<T0, T1>)d)(arg0, arg1); }
 	}
 }
