@@ -98,7 +98,7 @@ public class GardenTests : GameTest
 		Assert.Single(Sim.busList, bus => bus.gameObject.activeSelf);     // only the bus the hand points at
 		Run("tap Bus2", "frames 30");
 		Assert.Contains("txtTitle: Text \"Pick the gifts\"", Run("screen"));
-		Run("call BusInfo OnTouchPlayButton", "frames 300");
+		Run("tap PlayButton", "frames 300");
 		Assert.Equal("State_Game", Scene);
 		Assert.Equal(2, GameModel.Instance.FirstTimesTutorialPhaseNumber);
 		Assert.False(P.HaveShowFirstTimesSimulationTutorial);
@@ -117,7 +117,7 @@ public class GardenTests : GameTest
 		var cat = P.cats.Single();
 		Assert.Equal(MeowSkin.Bombay, cat.skin);
 		Assert.Contains("Swipe left\\nto the garden.", Run("screen"));
-		Run("drag - -600 0", "frames 60", "call UI_SimulationDelegate OnTouchWareButton", "frames 60");
+		Run("drag - -600 0", "frames 60", "tap Button1", "frames 60");
 		Assert.Contains("Drag your cat\\ninto the garden.", Run("screen"));
 		Run("tap Cat." + cat.id, "frames 60");
 		Assert.Equal(cat.id, Garden(0).meowList.Single().meowProperties.id);
@@ -224,7 +224,7 @@ public class GardenTests : GameTest
 		Assert.Equal(2, Garden(0).meowList.Count);
 		Assert.Equal(PanelItemBehaviour.Tab.Cat, PanelItemBehaviour.Instance.currentTab);
 
-		Run("call UI_SimulationDelegate OnTouchClosePanelItemButton", "frames 30");
+		Run("tap btnClosePanel", "frames 30");
 		P.capacity = PanelItemBehaviour.Instance.returnTotal();           // no room for one more
 		Run(DragToInventory(c), "frames 10");
 		Assert.True(P.gardens[0].catList.ContainsKey(c.id));
@@ -268,7 +268,7 @@ public class GardenTests : GameTest
 			a = Cat(p, 0, MeowSkin.Munchkin); b = Cat(p, 0, MeowSkin.Bombay);
 			foreach (var toy in new[] { "Firework", "chili", "BigPotion", "MachineMouse" }) { p.effects[toy] = 1; p.effectsList.Add(toy); }
 		});
-		Run(SwipeLeft, "frames 30", "call UI_SimulationDelegate OnTouchWareButton", "frames 30");
+		Run(SwipeLeft, "frames 30", "tap Button1", "frames 30");
 		Run("drag Toy.chili warehouseUI", "frames 5");                    // let go on the inventory bar: still in the list
 		Assert.Equal(1, P.effects["chili"]);
 
@@ -307,16 +307,16 @@ public class GardenTests : GameTest
 	{
 		ReturningGame();
 		P.listClothNotice["Head"] = new System.Collections.Generic.Dictionary<string, int> { { "Worker", 1 } };
-		Run(SwipeLeft, "frames 30", "call UI_SimulationDelegate OnTouchWareButton", "frames 30");
+		Run(SwipeLeft, "frames 30", "tap Button1", "frames 30");
 		Assert.Equal(Panel.State.APPEAR, PanelItemBehaviour.Instance.state);
 		Assert.Contains("label: Text \"Head Worker x1\"", Run("screen"));
 		Assert.False(Sim.panelMenuBottom.gameObject.activeSelf);
 		Assert.Equal(0, GameModel.GetNumOfNewItem());
-		Run("call UI_SimulationDelegate OnTouchClosePanelItemButton", "frames 30");
+		Run("tap btnClosePanel", "frames 30");
 		Assert.NotEqual(Panel.State.APPEAR, PanelItemBehaviour.Instance.state);
 		Assert.True(Sim.panelMenuBottom.gameObject.activeSelf);
 		Assert.Empty(P.listClothNotice);                                  // what it showed is no longer new
-		Run("call UI_SimulationDelegate OnTouchClosePanelItemButton", "frames 30");   // closed twice: still closed
+		Run("tap btnClosePanel", "frames 30");   // closed twice: still closed
 		Assert.NotEqual(Panel.State.APPEAR, PanelItemBehaviour.Instance.state);
 
 		Run("call UI_SimulationDelegate OnTouchOpenPanelClothButton", "frames 30");
@@ -332,9 +332,9 @@ public class GardenTests : GameTest
 	{
 		MeowProperties bengal = null;
 		ReturningGame(p => { bengal = new MeowProperties(MeowSkin.Bengal); p.cats.Add(bengal); });
-		Run(SwipeLeft, "frames 30", "call UI_SimulationDelegate OnTouchShowDonateBox", "frames 30");
+		Run(SwipeLeft, "frames 30", "tap btnDonateBox", "frames 30");
 		Run("call UI_SimulationDelegate OnTouchShowDonateBox", "frames 30");   // a second tap opens no second box
-		Run("call PanelItemBehaviour OnClickTabCat", "frames 5");
+		Run("tap TabCat", "frames 5");
 		Assert.Single(Object.FindObjectsOfType<DonateBehaviour>());
 		Run("tap Cat." + bengal.id, "frames 30");
 		Assert.DoesNotContain(P.cats, cat => cat.id == bengal.id);
@@ -342,7 +342,7 @@ public class GardenTests : GameTest
 		Assert.Equal(1, P.cloths["Head"]["Worker"]);
 		Assert.Empty(Garden(0).meowList);
 
-		Run("call UI_SimulationDelegate OnTouchShowDonateBox", "frames 30", "call UI_SimulationDelegate OnTouchClosePanelItemButton", "frames 30");
+		Run("call UI_SimulationDelegate OnTouchShowDonateBox", "frames 30", "tap btnClosePanel", "frames 30");
 		Assert.Null(Sim.DonateBox);                                       // closing the panel cancels the box: nothing given
 		Assert.Equal(1, P.cloths["Head"]["Worker"]);
 		Assert.True(Sim.foodBowl.gameObject.activeInHierarchy);            // the garden's menu is back
@@ -361,7 +361,7 @@ public class GardenTests : GameTest
 		Assert.Equal(GameUtils.getTomorrowTimeSecond(), P.DailyRewardTime);
 		Assert.InRange(P.DailyRewardTimeToPush - GameUtils.getCurrentTimeSecondLocalTime(), 86000, 86400);
 
-		Run("call UI_SimulationDelegate OnTouchShowDialogDailyReward", "frames 30");
+		Run("tap btnDailyReward", "frames 30");
 		Assert.Contains("txtDays0: Text \"v 100 coin\"", Run("screen"));
 		Run("tap btnClaim", "frames 30");                                 // tomorrow's is not due yet
 		Assert.Equal(600, P.coin);
@@ -369,7 +369,7 @@ public class GardenTests : GameTest
 
 		P.DailyRewardDay = 6;                                             // the week's last day: a cat in a box
 		P.DailyRewardTime = 0;
-		Run("call UI_SimulationDelegate OnTouchShowDialogDailyReward", "frames 30", "tap btnClaim", "frames 60", "tap", "frames 60", "tap", "frames 60");
+		Run("tap btnDailyReward", "frames 30", "tap btnClaim", "frames 60", "tap", "frames 60", "tap", "frames 60");
 		Assert.Equal(new[] { 1, 0 }, new[] { P.DailyRewardWeek, P.DailyRewardDay });
 		Assert.Contains(P.cats, cat => cat.skin == MeowSkin.SerkirkRex);
 	}
@@ -443,8 +443,8 @@ public class GardenTests : GameTest
 	public void MoreGamesAndTheTickerOpenTheirLinks()
 	{
 		ReturningGame();
-		Assert.Contains("OpenURL market://search?q=pub:Obvofen+Lab", Run("call UI_SimulationDelegate OnTouchObvofenMoreGame"));
-		Assert.Contains("OpenURL market://search?q=pub:Sample+Publisher", Run("call UI_SimulationDelegate OnTouchVeltelioMoreGame"));
+		Assert.Contains("OpenURL market://search?q=pub:Obvofen+Lab", Run("tap btnMoreGame"));
+		Assert.Contains("OpenURL market://search?q=pub:Sample+Publisher", Run("tap btnMoreGame2"));
 		Assert.Contains("OpenURL play.google.com", Run("tap TickerButton"));
 	}
 
@@ -522,7 +522,7 @@ public class GardenTests : GameTest
 		Run("tap Bus0", "frames 30");
 		string feed = Run("screen");
 		Assert.Contains("txtTitle: Text \"Catch the fish\"", feed);
-		Run("call BusInfo OnTouchCloseButton", "frames 30");
+		Run("tap btnQuit", "frames 30");
 		Run("tap Bus1", "frames 30");
 		Assert.Contains("txtTitle: Text \"Pick the gifts\"", Run("screen"));
 		var info = Object.FindObjectOfType<BusInfo>();
@@ -530,7 +530,7 @@ public class GardenTests : GameTest
 		Assert.Equal(gifts, info.PanelGiftObject.Count(slot => slot.gameObject.activeSelf));
 		Assert.Equal("=> 1", Run("call BusInfo FindMapModeWithID G7").Trim());
 
-		Run("call BusInfo OnTouchPlayButton", "frames 300");
+		Run("tap PlayButton", "frames 300");
 		Assert.Equal("State_Game", Scene);
 		Assert.Equal(1, P.timesLoadMatchThreeGame);
 		Assert.Null(P.buspro[1]);
