@@ -38,16 +38,16 @@ public class AlbumTests : GameTest
 		Assert.Equal(1, PlayerData.Current.numOfTimesToTakePhoto);
 
 		string path = SharePng(DataDir);
-		string fb = Run("call AlbumBehaviour OnTouchFacebookButton", "frames 60");
+		string fb = Run("tap FBButton", "frames 60");
 		Assert.Contains("[ShareApp] share to FACEBOOK", fb);
 		Assert.Contains("image \"" + path + "\"", fb);
 		Assert.DoesNotContain("http://www.game.example/", fb);
 		Assert.Equal(ShareSocial.True, GameConsts.shareSocial);
 		AssertPng(path);
-		Assert.Contains("[ShareApp] share to TWITTER", Run("call AlbumBehaviour OnTouchTwitterButton", "frames 60"));
-		Assert.Contains("[ShareApp] share to INSTAGRAM", Run("call AlbumBehaviour OnTouchInstagramButton", "frames 60"));
+		Assert.Contains("[ShareApp] share to TWITTER", Run("tap TWButton", "frames 60"));
+		Assert.Contains("[ShareApp] share to INSTAGRAM", Run("tap InstagramButton", "frames 60"));
 
-		string thrown = Run("call AlbumBehaviour OnTouchThrowButton", "frames 60");
+		string thrown = Run("tap ThrowButton", "frames 60");
 		Assert.Contains("\"sharePhotoAction\":\"DELETE\"", thrown);
 		Assert.Equal(ShareSocial.False, GameConsts.shareSocial);
 		Assert.DoesNotContain("Dialog AlbumBehaviour", Run("screen"));
@@ -58,12 +58,12 @@ public class AlbumTests : GameTest
 	{
 		OpenAlbum();
 		// A second tap before the first capture is saved is dropped: one share only.
-		string both = Run("call AlbumBehaviour OnTouchFacebookButton", "call AlbumBehaviour OnTouchTwitterButton", "frames 60");
+		string both = Run("tap FBButton", "tap TWButton", "frames 60");
 		Assert.Single(both.Split('\n'), l => l.StartsWith("[ShareApp]"));
 		Assert.Contains("share to FACEBOOK", both);
 
 		ShareApp.InstalledApps.Remove(ShareApp.ShareAppProvider.INSTAGRAM);
-		string missing = Run("call AlbumBehaviour OnTouchInstagramButton", "frames 30", "screen");
+		string missing = Run("tap InstagramButton", "frames 30", "screen");
 		Assert.DoesNotContain("[ShareApp]", missing);
 		Assert.Contains("Please install Instagram first.", missing);
 		Assert.DoesNotContain("Dialog AlbumBehaviour", missing);
@@ -75,7 +75,7 @@ public class AlbumTests : GameTest
 	public void SaveAsksForAFacebookLoginThatFailsAndNoDeletesThePhoto()
 	{
 		OpenAlbum();
-		string ask = Run("call AlbumBehaviour OnTouchYeahButton", "frames 30", "screen");
+		string ask = Run("tap YeahButton", "frames 30", "screen");
 		Assert.Contains("Dialog DialogYesNo", ask);
 		Assert.DoesNotContain("Dialog AlbumBehaviour", ask);
 
@@ -85,7 +85,7 @@ public class AlbumTests : GameTest
 		Assert.DoesNotContain("[ShareApp]", yes);
 		Assert.Equal(3, PlayerData.Current.battery);
 
-		Run("tap btnOk", "frames 60", "call AlbumBehaviour OnTouchYeahButton", "frames 30");
+		Run("tap btnOk", "frames 60", "tap YeahButton", "frames 30");
 		string no = Run("tap btnNo", "frames 30", "screen");
 		Assert.DoesNotContain("Dialog AlbumBehaviour", no);
 		Assert.DoesNotContain("Dialog DialogYesNo", no);
@@ -107,7 +107,7 @@ public class AlbumTests : GameTest
 		Assert.Equal(Color.white, book.catEntries[(int)MeowSkin.Bombay - 1].color);
 		Assert.Equal(Color.black, book.catEntries[(int)MeowSkin.Balinese - 1].color);
 
-		Run("call CatbookBehaviour OnTouchCloseButton", "frames 30");
+		Run("tap btnClose", "frames 30");
 		Assert.False(book.gameObject.activeSelf);
 	}
 
@@ -167,7 +167,7 @@ public class AlbumTests : GameTest
 	string OpenECards()
 	{
 		StartNewGame();
-		string r = Run("call UI_SimulationDelegate OnTouchECards Button0", "frames 300");
+		string r = Run("tap Button0", "frames 300");
 		Assert.Equal("State_eCards", Scene);
 		return r;
 	}
@@ -261,7 +261,7 @@ public class AlbumTests : GameTest
 	{
 		StartNewGame();
 		PlayerData.Current.HaveSelectLanguage = false;
-		Run("call UI_SimulationDelegate OnTouchOptionButton", "frames 30", "call DialogOptionBehaviour OnTouchLanguageButton", "frames 30");
+		Run("call UI_SimulationDelegate OnTouchOptionButton", "frames 30", "tap btnLanguage", "frames 30");
 		DialogLanguageSelectBehaviour dialog = Live<DialogLanguageSelectBehaviour>();
 		Assert.True(PlayerData.Current.HaveSelectLanguage);
 		Assert.False(dialog.close.activeSelf);
@@ -287,12 +287,12 @@ public class AlbumTests : GameTest
 		Assert.Contains("Made with love for cats everywhere.", credits);
 		Assert.DoesNotContain("Dialog DialogOptionBehaviour", credits);
 
-		Run("call CreditBehaviour OnClikAnyWhere", "frames 10", "call UI_SimulationDelegate OnTouchOptionButton", "frames 30");
+		Run("tap btnAnyWhere", "frames 10", "call UI_SimulationDelegate OnTouchOptionButton", "frames 30");
 		string transfer = Run("tap btnTransferData", "frames 30", "screen");
 		Assert.Contains("Dialog DialogTransferDataBehaviour", transfer);
 		Assert.Contains("Transfer data", transfer);
 
-		Run("call DialogTransferDataBehaviour OnTouchCloseButton", "frames 30", "call UI_SimulationDelegate OnTouchOptionButton", "frames 30");
+		Run("tap btnClose", "frames 30", "call UI_SimulationDelegate OnTouchOptionButton", "frames 30");
 		Assert.Contains("Dialog DialogLanguageSelectBehaviour", Run("tap btnLanguage", "frames 30", "screen"));
 		Run("call DialogLanguageSelectBehaviour OnTouchCloseButton", "frames 30");
 		Assert.DoesNotContain("Dialog DialogLanguageSelectBehaviour", Run("screen"));
