@@ -87,7 +87,7 @@ public class PuzzleTests : GameTest
 	{
 		StartNewGame();
 		gardenErrors = Engine.Errors.Count;
-		Run("call BusBehaviour enable", "frames 60", "call BusInfo OnTouchPlayButton", "frames 300");
+		Run("call BusBehaviour enable", "frames 60", "tap PlayButton", "frames 300");
 
 		Assert.Equal("State_Game", Scene);
 		// The first bus carries the tutorial's gift map: 7 x 7, one box in column 3, 20 turns; candies of its 4 colours fill the rest,
@@ -320,7 +320,7 @@ public class PuzzleTests : GameTest
 		Assert.Contains("Dialog DialogMoreTurnBehaviour", screen);
 		Assert.Contains("Num: TextMesh \"2\"", screen);  // fish still to catch: 5 - the 3 of the last line
 
-		Run("call DialogMoreTurnBehaviour OnTouchPlayButton", "frames 30");
+		Run("tap Buy", "frames 30");
 
 		Assert.Equal(15, PlayerData.Current.diamond);
 		Assert.Equal("15", Game.txtDiamond.text);
@@ -336,7 +336,7 @@ public class PuzzleTests : GameTest
 		RunOutOfMoves();
 		PlayerData.Current.diamond = 3;
 
-		Run("call DialogMoreTurnBehaviour OnTouchPlayButton", "frames 30");
+		Run("tap Buy", "frames 30");
 		Assert.Contains("Not enough diamonds", Run("screen"));
 		Run("tap btnYes", "frames 30");
 		Assert.True(Engine.Find<ShopManager>().gameObject.activeSelf);
@@ -359,7 +359,7 @@ public class PuzzleTests : GameTest
 		int fish = PlayerData.Current.fish, fishing = 0;
 		EventDispatcher.Instance.RegisterListener(EventID.OnFising, (sender, param) => fishing += (int)param);
 
-		Run("call DialogMoreTurnBehaviour OnTouchCloseButton");
+		Run("tap Close");
 		RunUntil(() => Scene == "State_Simulation");
 
 		Assert.Equal(fish + 3, PlayerData.Current.fish);
