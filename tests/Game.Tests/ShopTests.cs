@@ -44,10 +44,10 @@ public class ShopTests : GameTest
 
 	void Relaunch() => base.Relaunch("frames 600");
 
-	string OpenShop(string button = "OnTouchShowShopShortcutPanel") => Run("call UI_SimulationDelegate " + button, "frames 30");
+	string OpenShop(string button = "Button2") => Run("tap " + button, "frames 30");
 
 	// The item-detail dialog's buy, then its close.
-	string BuyInDetail() => Run("call ShopDetails DoBuy", "frames 20", "call ShopDetails CloseTheDetailShop", "frames 20");
+	string BuyInDetail() => Run("tap btnBuyDetail", "frames 20", "tap btnCloseDetail", "frames 20");
 
 	static MeowProperties Cat(PlayerData p, MeowSkin skin, int garden = -1)
 	{
@@ -74,9 +74,9 @@ public class ShopTests : GameTest
 		Assert.NotNull(Live<DialogNoSpaceBehaviour>());
 		Assert.Contains("Your inventory is full.", Run("screen"));
 
-		Run("call DialogNoSpaceBehaviour OnTouchUpgradeInventory", "frames 10");
+		Run("tap UpgradeInventory", "frames 10");
 		Assert.NotNull(DialogStorageOffer.Instance);
-		Run("call DialogStorageOffer OnTouchOk", "frames 30");
+		Run("tap Ok", "frames 30");
 		Assert.Equal(5, P.capacity);
 		Assert.NotNull(UnboxReward.Instance);   // the box comes back to be opened into the new room
 	}
@@ -87,16 +87,16 @@ public class ShopTests : GameTest
 		ReturningGame(p => p.diamond = 50);
 		Run(ShowDialog + "DialogStorageOffer", "frames 10");
 		Assert.Equal("20", DialogStorageOffer.Instance.price.text);
-		Run("call DialogStorageOffer OnTouchOk", "frames 30");
+		Run("tap Ok", "frames 30");
 		Assert.Equal((25, 30, 1), (P.capacity, P.diamond, P.numOfUpgradeStorage));
 		Assert.Equal(25, Saved().capacity);
 
 		Run(ShowDialog + "DialogStorageOffer", "frames 10");
 		Assert.Equal("30", DialogStorageOffer.Instance.price.text);
-		Run("call DialogStorageOffer OnTouchOk", "frames 30");
+		Run("tap Ok", "frames 30");
 		Assert.Equal((30, 0, 2), (P.capacity, P.diamond, P.numOfUpgradeStorage));
 
-		Run(ShowDialog + "DialogStorageOffer", "frames 10", "call DialogStorageOffer OnTouchOk", "frames 30");
+		Run(ShowDialog + "DialogStorageOffer", "frames 10", "tap Ok", "frames 30");
 		Assert.Equal((30, 2), (P.capacity, P.numOfUpgradeStorage));
 		Assert.Contains("Not enough diamonds", Run("screen"));
 		Run("call DialogYesNo OnTouchYesButton", "frames 30");
@@ -104,8 +104,8 @@ public class ShopTests : GameTest
 		Assert.Equal("EXTEND_GARDEN", IAPController.source);
 
 		P.diamond = 250;
-		Run("call DialogDiamondShopBehaviour OnTouchCloseButton", "frames 30",
-			ShowDialog + "DialogStorageOffer", "frames 10", "call DialogStorageOffer OnTouchUnlimit", "frames 30");
+		Run("tap Close", "frames 30",
+			ShowDialog + "DialogStorageOffer", "frames 10", "tap Unlimit", "frames 30");
 		Assert.Equal((true, 50), (P.HavePurchasedUnlimitStorage, P.diamond));
 		Assert.False(PanelItemBehaviour.Instance.IsMaxInventory(1000));
 		Assert.True(Saved().HavePurchasedUnlimitStorage);
@@ -122,7 +122,7 @@ public class ShopTests : GameTest
 			"call PanelItemBehaviour OpenTabCat", "frames 10", "tap Cat." + cat.id, "frames 30");
 		Assert.NotNull(Live<DialogExtendPopulation>());
 
-		Run("call DialogExtendPopulation OnBuyButtonClick", "frames 30");
+		Run("tap Buy", "frames 30");
 		Assert.Contains("Not enough diamonds", Run("screen"));
 		Run("call DialogYesNo OnTouchYesButton", "frames 30");
 		Assert.True(Shop.IsShopOpening);
@@ -131,7 +131,7 @@ public class ShopTests : GameTest
 		P.diamond = 100;
 		Run("tap UICloseShop", "frames 30");
 		Assert.NotNull(Live<DialogExtendPopulation>());   // back for another try
-		Run("call DialogExtendPopulation OnBuyButtonClick", "frames 30");
+		Run("tap Buy", "frames 30");
 		Assert.Equal(20, P.diamond);
 		Assert.Equal(1, SimulationInstanceBehaviour.Instance.currentGarden.Capacity);
 	}
@@ -143,16 +143,16 @@ public class ShopTests : GameTest
 	{
 		ReturningGame(p => p.diamond = 15);
 		int fish = P.fish;
-		Run("call UI_SimulationDelegate OnTouchShowDialogMoreFood", "frames 10");
+		Run("tap btnMoreFood", "frames 10");
 		Assert.True(!Live<DialogMoreFoodBehaviour>().btnWatchVideo.interactable && Live<DialogMoreFoodBehaviour>().btnNoAds.gameObject.activeSelf);
 		Run("call DialogMoreFoodBehaviour OnWatchVideoClick", "frames 10");
 		Assert.Equal(fish, P.fish);
 
-		Run("call DialogMoreFoodBehaviour OnBuyClick", "frames 30");
+		Run("tap btnBuy", "frames 30");
 		Assert.Equal((fish + 90, 5), (P.fish, P.diamond));
 		Assert.Equal(fish + 90, Saved().fish);
 
-		Run("call UI_SimulationDelegate OnTouchShowDialogMoreFood", "frames 10", "call DialogMoreFoodBehaviour OnBuyClick", "frames 30");
+		Run("tap btnMoreFood", "frames 10", "tap btnBuy", "frames 30");
 		Assert.Equal((fish + 90, 5), (P.fish, P.diamond));
 		Assert.Contains("Not enough diamonds", Run("screen"));
 		Run("call DialogAlert OnTouchOkButton", "frames 30");
@@ -166,14 +166,14 @@ public class ShopTests : GameTest
 		ReturningGame(p => { p.diamond = 15; p.buspro[1] = p.buspro[3] = null; });
 		var sim = SimulationInstanceBehaviour.Instance;
 		Assert.True(sim.busList.Count < 5);
-		Run("call UI_SimulationDelegate OnTouchReloadBusButton", "frames 10");
+		Run("tap btnReloadBus", "frames 10");
 		Assert.False(Live<DialogMoreMissionBehaviour>().buttonRewardAds.interactable);
 		Run("call DialogMoreMissionBehaviour OnBuyClick", "frames 30");
 		Assert.Equal(5, P.diamond);
 		Assert.Equal(5, sim.busList.Count);
 		Assert.DoesNotContain(null, Saved().buspro);
 
-		Run("call UI_SimulationDelegate OnTouchReloadBusButton", "frames 10", "call DialogMoreMissionBehaviour OnBuyClick", "frames 30");
+		Run("tap btnReloadBus", "frames 10", "call DialogMoreMissionBehaviour OnBuyClick", "frames 30");
 		Assert.Equal(5, P.diamond);
 		Run("call DialogYesNo OnTouchYesButton", "frames 30");
 		Assert.NotNull(DialogDiamondShopBehaviour.Instance);
@@ -187,7 +187,7 @@ public class ShopTests : GameTest
 	{
 		ReturningGame();
 		var sim = SimulationInstanceBehaviour.Instance;
-		OpenShop("OnTouchCoinShopButton");
+		OpenShop("btnCoinShop");
 		Assert.True(Shop.IsShopOpening && sim.ShopCamera.enabled && !sim.MainCamera.enabled);
 		Assert.Equal(DateTime.Now.Day, PlayerPrefs.GetInt("[Day]ShopReseting"));   // today's cats and sale are picked
 		Assert.False(Shop.OfferContent.gameObject.activeSelf);
@@ -227,13 +227,13 @@ public class ShopTests : GameTest
 		Assert.Equal(200, P.coin);
 		Assert.Equal(Enum.Parse<MeowSkin>(commonCat), P.cats.Last().skin);
 
-		Run("tap BuyCommonCat", "frames 20", "call ShopDetails DoBuy", "frames 20");
+		Run("tap BuyCommonCat", "frames 20", "tap btnBuyDetail", "frames 20");
 		Assert.Equal(200, P.coin);
 		Assert.Contains("Not enough coins", Run("screen"));
 		Run("call DialogYesNo OnTouchYesButton", "frames 30");
 		AtSection(5);   // at the coins
 
-		Run("tap BuyRareBox", "frames 20", "call ShopDetails DoBuy", "frames 20");
+		Run("tap BuyRareBox", "frames 20", "tap btnBuyDetail", "frames 20");
 		Assert.Contains("Not enough diamonds", Run("screen"));
 		Run("call DialogYesNo OnTouchNoButton", "frames 10");
 		P.diamond = 30;
@@ -327,7 +327,7 @@ public class ShopTests : GameTest
 			int cost = item.mUnlockLevel > P.Level ? GameModel.Instance.diamondCostByLevel[item.mUnlockLevel] + ((int)item.mRate - 1) * 10 : item.mCost;
 			Assert.Equal((cost - cost * off / 100).ToString(), slot.UIPrice.text);
 			Assert.Equal(cost.ToString(), Shop.ShopConfig.UISellOriginPrice.text);
-			Run("call ShopDetails CloseTheDetailShop", "frames 20");
+			Run("tap btnCloseDetail", "frames 20");
 		}
 
 		Relaunch();
@@ -343,24 +343,24 @@ public class ShopTests : GameTest
 	public void CoinPacksCostDiamondsAndTheFreePackNeedsAVideo()
 	{
 		ReturningGame(p => p.diamond = 20);
-		OpenShop("OnTouchCoinShopButton");
+		OpenShop("btnCoinShop");
 		Assert.True(!MoreCoins.Instance.butonReward.interactable && MoreCoins.Instance.BtnNoAds.gameObject.activeSelf);
-		Run("call MoreCoins OnTouchSmallPackButton", "frames 5");
+		Run("tap Pack0", "frames 5");
 		Assert.Contains("Buy Pile of coins for 10 diamonds?", Run("screen"));
-		Run("call DialogMoreCoin Accept", "frames 60");
+		Run("tap btnAccept", "frames 60");
 		int gain = GameModel.Instance.coinIAPList[0][P.Level];
 		Assert.Equal((500 + gain, 10), (P.coin, P.diamond));
 		Assert.Equal(500 + gain, Saved().coin);
 
-		Run("call MoreCoins OnTouchMediumPackButton", "call DialogMoreCoin Accept", "frames 10");
+		Run("tap Pack1", "tap btnAccept", "frames 10");
 		Assert.Equal((500 + gain, 10), (P.coin, P.diamond));
 		Assert.Contains("Not enough diamonds", Run("screen"));
 		Run("call DialogAlert OnTouchOkButton", "frames 30");
 		AtSection(4);
 
-		Run("call MoreCoins OnTouchNoAds", "frames 5");
+		Run("tap BtnNoAds", "frames 5");
 		Assert.Contains("No video", Run("screen"));
-		Run("call DialogMoreCoin Close", "call MoreCoins OnTouchFreePackButton", "frames 10");
+		Run("tap btnNotNow", "call MoreCoins OnTouchFreePackButton", "frames 10");
 		Assert.Equal(500 + gain, P.coin);
 
 		Advertisement.TestReady = true;
@@ -373,7 +373,7 @@ public class ShopTests : GameTest
 	public void DiamondPacksAreSoldForRealMoneyOnlyWhenTheStorePaysAndTheFreePackNeedsAVideo()
 	{
 		ReturningGame();
-		OpenShop("OnTouchDiamondShopButton");
+		OpenShop("btnDiamondShop");
 		Assert.Contains("Gain: Text \"50\"", Run("screen"));
 		Assert.Contains("not paid", Run("call MoreDiamonds OnTouchSmallPackButton", "frames 10"));
 		Assert.Equal(20, P.diamond);
@@ -401,11 +401,11 @@ public class ShopTests : GameTest
 		ReturningGame(p => p.diamond = 20);
 		Run("call SimulationInstanceBehaviour MoveToGarden 1", "frames 60", ShowDialog + "DialogCoinShop", "frames 10");
 		Assert.Contains("Pile of coins", Run("screen"));
-		Run("call DialogCoinShopBehaviour OnTouchSmallPackButton", "frames 30");
+		Run("tap Pack0", "frames 30");
 		Assert.Equal((500 + GameModel.Instance.coinIAPList[0][P.Level], 10), (P.coin, P.diamond));
 		Assert.Null(Live<DialogCoinShopBehaviour>());
 
-		Run(ShowDialog + "DialogCoinShop", "frames 10", "call DialogCoinShopBehaviour OnTouchBigPackButton", "frames 30");
+		Run(ShowDialog + "DialogCoinShop", "frames 10", "tap Pack2", "frames 30");
 		Assert.Equal(10, P.diamond);
 		Run("call DialogYesNo OnTouchYesButton", "frames 30");
 		Assert.Equal("MORE_COINS", IAPController.source);
@@ -418,12 +418,12 @@ public class ShopTests : GameTest
 		ReturningGame();
 		Run(ShowDialog + "DialogDiamondShop", "frames 10");
 		Assert.False(DialogDiamondShopBehaviour.Instance.buttonReward.interactable);
-		Run("call DialogDiamondShopBehaviour OnTouchBigPackButton", "frames 30");
+		Run("tap Pack2", "frames 30");
 		Assert.Equal(20, P.diamond);
 		Assert.Null(DialogDiamondShopBehaviour.Instance);
 
 		Billing.BillingService.TestPurchaseSucceeds = true;
-		Run(ShowDialog + "DialogDiamondShop", "frames 10", "call DialogDiamondShopBehaviour OnTouchSmallPackButton", "frames 30");
+		Run(ShowDialog + "DialogDiamondShop", "frames 10", "tap Pack0", "frames 30");
 		Assert.Equal(70, P.diamond);
 		Assert.Null(DialogDiamondShopBehaviour.Instance);
 
@@ -651,21 +651,21 @@ public class ShopTests : GameTest
 	{
 		ReturningGame();
 		Advertisement.TestReady = true;
-		OpenShop("OnTouchCoinShopButton");
+		OpenShop("btnCoinShop");
 		Assert.True(MoreCoins.Instance.butonReward.interactable);
 		Assert.Equal(GameUtils.getTomorrowTimeSecond(), PlayerPrefs.GetInt("NEXT_TIME_AVAILABLE"));
 		int coin = P.coin, free = GameModel.Instance.coinIAPList[3][P.Level];
-		for (int i = 0; i < 12; i++) Run("call MoreCoins OnTouchFreePackButton", "frames 2");
+		for (int i = 0; i < 12; i++) Run("tap Pack3", "frames 2");
 		Assert.Equal(coin + 12 * free, P.coin);
 		Assert.Equal(12, PlayerPrefs.GetInt("NUM_OF_TIME_SHOW_ADS_KEY"));
 		Run("tap UICloseShop", "frames 10");
-		OpenShop("OnTouchCoinShopButton");
+		OpenShop("btnCoinShop");
 		Assert.False(MoreCoins.Instance.butonReward.interactable);   // today's twelve are used
 
 		PlayerPrefs.SetInt("NEXT_TIME_AVAILABLE", GameUtils.getCurrentTimeSecondLocalTime() - 1);   // the next day, on the next launch
 		Relaunch();
 		Advertisement.TestReady = true;
-		OpenShop("OnTouchDiamondShopButton");
+		OpenShop("btnDiamondShop");
 		Assert.True(MoreDiamonds.Instance.buttonReward.interactable);
 		Assert.Equal(0, PlayerPrefs.GetInt("NUM_OF_TIME_SHOW_ADS_KEY"));
 
