@@ -464,7 +464,7 @@ public class ShopTests : GameTest
 		ReturningGame();
 		Run("call SimulationInstanceBehaviour hideUI", ShowDialog + "DialogThankYou", "frames 10");
 		Assert.Contains("Thank you!", Run("screen"));
-		Run("call DialogThankYouBehaviour OnTouchOkButton", "frames 20");
+		Run("tap Ok", "frames 20");
 		Assert.Null(Live<DialogThankYouBehaviour>());
 
 		Run("call SimulationInstanceBehaviour hideUI", "call AppManager ShowDialog prefabs/credit/Credits", "frames 10");
@@ -504,12 +504,12 @@ public class ShopTests : GameTest
 		int price = GameModel.Instance.diamondCostByLevel[2];
 		Assert.Equal(price, Room.diamondCost);
 		Assert.Contains("txtPrice: Text \"" + price + "\"", Run("screen"));
-		Run("call DressingRoomBehaviour OnTouchBuy", "frames 30");
+		Run("tap btnBuy", "frames 30");
 		Assert.Equal((20 - price, "Chef", 1, 0), (P.diamond, Meow(cat).meowProperties.clothHead, Owned("Head", "Worker"), Room.diamondCost));
 		Assert.Equal("Chef", Saved().gardens[0].catList[cat.id].clothHead);
 
 		TapCloth("Crown");
-		Run("call DressingRoomBehaviour OnTouchBuy", "frames 30");
+		Run("tap btnBuy", "frames 30");
 		Assert.Equal((20 - price, "Chef"), (P.diamond, Meow(cat).meowProperties.clothHead));
 		Assert.Contains("Not enough diamonds", Run("screen"));
 		Run("call DialogYesNo OnTouchYesButton", "frames 30");
@@ -538,7 +538,7 @@ public class ShopTests : GameTest
 
 		Run("tap SlotHead", "frames 30");
 		TapCloth("Worker");
-		Run("call ClothShopPanelLoader OnClickUnDress", "frames 10");
+		Run("tap UndressHead", "frames 10");
 		Assert.Equal(("", "", 1), (Meow(cat).meowProperties.clothHead, Room.slots[0].itemId, Owned("Head", "Worker")));
 	}
 
