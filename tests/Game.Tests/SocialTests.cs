@@ -52,10 +52,10 @@ public class SocialTests : GameTest
 		return start;
 	}
 
-	string OpenTransfer() => Run("call UI_SimulationDelegate OnTouchOptionButton", "frames 30", "call DialogOptionBehaviour OnTouchTransferDataButton", "frames 60", "screen");
+	string OpenTransfer() => Run("call UI_SimulationDelegate OnTouchOptionButton", "frames 30", "tap btnTransferData", "frames 60", "screen");
 
-	string EnterCode(string code) => Run("call DialogTransferDataBehaviour OnTouchCloseButton_FullFeature", "call DialogTransferDataBehaviour OnTouchNewDevice",
-		"type CodeInput1 " + code, "call DialogTransferDataBehaviour OnTouchApply", "frames 5", "screen");
+	string EnterCode(string code) => Run("tap btnClose", "tap BtnNewDevice",
+		"type CodeInput1 " + code, "tap BtnRestoreData", "frames 5", "screen");
 
 	// Job 69
 	[Fact]
@@ -204,7 +204,7 @@ public class SocialTests : GameTest
 		Assert.Contains("NoRequestText: Text \"" + GameText.Instance.TEXT_NO_FB_REQUEST + "\"", screen);
 		Assert.Null(Live<FBRequest>());
 		Assert.Equal(0, ClassSingleton<FBSocialProvider>.Instance.MessageCount);
-		Run("call DialogFBRequestsBehaviour OnTouchCloseButton", "frames 30");
+		Run("tap btnClose", "frames 30");
 		Assert.Null(Live<DialogFBRequestsBehaviour>());
 	}
 
@@ -213,7 +213,7 @@ public class SocialTests : GameTest
 	public void AskingFriendsForFishNeedsAFacebookUser()
 	{
 		StartNewGame();
-		Run("call UI_SimulationDelegate OnTouchShowDialogMoreFood", "frames 30", "call DialogMoreFoodBehaviour OnAskFriendsClick", "frames 30");
+		Run("call UI_SimulationDelegate OnTouchShowDialogMoreFood", "frames 30", "tap btnAskFriends", "frames 30");
 		Assert.Contains("Text \"" + GameText.Instance.TEXT_FACEBOOK_OFFER_LOGIN_TO_USE_MAILBOX + "\"", Run("screen"));
 		Run("call DialogYesNo OnTouchYesButton", "frames 30");
 		Assert.NotNull(Live<DialogAlert>());
@@ -221,12 +221,12 @@ public class SocialTests : GameTest
 
 		// A Facebook user gets the dialog; the stand-in lists no friends and cancels the invite, so it stays open until closed.
 		FB.TestLogIn("42");
-		Run("call DialogAlert OnTouchCloseButton", "call UI_SimulationDelegate OnTouchShowDialogMoreFood", "frames 30", "call DialogMoreFoodBehaviour OnAskFriendsClick", "frames 30");
+		Run("call DialogAlert OnTouchCloseButton", "call UI_SimulationDelegate OnTouchShowDialogMoreFood", "frames 30", "tap btnAskFriends", "frames 30");
 		Assert.Contains("Title: Text \"" + GameText.Instance.TEXT_BUTTON_ASK_FRIENDS + "\"", Run("screen"));
 		Assert.Null(Live<FBFriend>());
-		Run("call DialogAskFriendsBehaviour OnTouchSendButton", "call DialogAskFriendsBehaviour OnTouchInviteButton", "frames 30");
+		Run("tap btnSend", "tap btnInvite", "frames 30");
 		Assert.NotNull(Live<DialogAskFriendsBehaviour>());
-		Run("call DialogAskFriendsBehaviour OnTouchCloseButton", "frames 30");
+		Run("tap btnClose", "frames 30");
 		Assert.Null(Live<DialogAskFriendsBehaviour>());
 	}
 
@@ -301,18 +301,18 @@ public class SocialTests : GameTest
 	{
 		StartNewGame();
 		OpenFreeStuff();
-		Assert.Contains("OpenURL " + ShareApp.FACEBOOK_FANPAGE_URL, Run("call DialogFreeStuffBehaviour OnShareFacebookClick", "frames 90"));
+		Assert.Contains("OpenURL " + ShareApp.FACEBOOK_FANPAGE_URL, Run("tap btnFB", "frames 90"));
 		Run("call DialogAlert OnTouchCloseButton", "frames 60");
 		Assert.Equal(1000, PlayerData.Current.coin);
 		string again = OpenFreeStuff();
 		Assert.DoesNotContain("btnFB: Button", again);
 		Assert.Contains("btnTW: Button", again);
-		Assert.Contains("[ShareApp] share to TWITTER", Run("call DialogFreeStuffBehaviour OnShareTweetClick", "frames 90"));
+		Assert.Contains("[ShareApp] share to TWITTER", Run("tap btnTW", "frames 90"));
 		Run("call DialogAlert OnTouchOkButton", "frames 60");
 		Assert.Equal(1500, PlayerData.Current.coin);
 
 		OpenFreeStuff();
-		Assert.Contains("OpenURL market://details?id=com.example.pawsgame", Run("call DialogFreeStuffBehaviour OnRateClick", "frames 90"));
+		Assert.Contains("OpenURL market://details?id=com.example.pawsgame", Run("tap btnRate", "frames 90"));
 		Assert.Contains(PlayerData.Current.cats, c => c.skin == MeowSkin.Balinese);
 		Assert.Equal(new[] { "FACEBOOK", "TWITTER", "RATING" }, DDNA.RecordedEvents.Where(e => e.Name == "fc_freeStuff").Select(e => Regex.Match(e.Json, ":\"(\\w+)\"").Groups[1].Value));
 		Run("call DialogAlert OnTouchCloseButton", "frames 30");
@@ -327,7 +327,7 @@ public class SocialTests : GameTest
 		StartNewGame();
 		ShareApp.InstalledApps.Remove(ShareApp.ShareAppProvider.FACEBOOK);
 		OpenFreeStuff();
-		Run("call DialogFreeStuffBehaviour OnShareFacebookClick", "frames 90");
+		Run("tap btnFB", "frames 90");
 		Assert.Contains("Text \"" + GameText.Instance.TEXT_ALERT_FACEBOOK_APP_INSTALL + "\"", Run("screen"));
 		Run("call DialogAlert OnTouchCloseButton", "frames 60");
 		Assert.Equal(500, PlayerData.Current.coin);
