@@ -76,7 +76,9 @@ namespace Host
 			("State_Empty", new string[0]),
 			("State_Game", new[] { "GameInstanceBehaviour", "BoardBehaviours", "PowerUpManager", "EffectController", "PoolController", ShopManagerSpec() }),
 			("State_eCards", new[] { "eCardsManager\tBlur=Image\teCardsManager.Blur=>Blur\teCardsManager.Blur.enabled=false\tCard#active=false\tCard=eCardsTem,Animator\tcardShare#active=false\tcardShare=eCardsShare\tcardShare:eCardsShare.iconButton=2*" +
-				"\tcardShare/Origin#pos=-2,-1.5,0\tcardShare/Right#pos=2,-1.5,0\tcardShare/Top#pos=-2,1.5,0\teCardsManager.eCardsImage=6*\teCardsManager.color=6*\teCardsManager.DefaultText=6*" +
+				"\tcardShare/Origin#pos=-2,-1.5,0\tcardShare/Right#pos=2,-1.5,0\tcardShare/Top#pos=-2,1.5,0" +
+				"\tcardShare/btnShare=Button\tcardShare/btnShare:Button.onClick+=eCardsShare.DOShare\tcardShare/btnCloseCard=Button\tcardShare/btnCloseCard:Button.onClick+=eCardsShare.DoClose" +
+				"\tbtnBack=Button\tbtnBack:Button.onClick+=eCardsManager.BackToMenu\teCardsManager.eCardsImage=6*\teCardsManager.color=6*\teCardsManager.DefaultText=6*" +
 				string.Concat(Enumerable.Range(0, 6).Select(i => "\teCardsManager.eCardsImage[" + i + "].name=" + (i + 1))) }),
 			("State_Editor", new[] { "MapsEditor\tMapsEditor.GridPrefab=@prefabs/editor/Grid\tMapsEditor.itemCreate=4*" +
 				"\trowMatch=Slider\trowMatch:Slider.minValue=3\trowMatch:Slider.maxValue=10\trowMatch:Slider.wholeNumbers=true\tcolumnMatch=Slider\tcolumnMatch:Slider.minValue=3\tcolumnMatch:Slider.maxValue=10\tcolumnMatch:Slider.wholeNumbers=true" +

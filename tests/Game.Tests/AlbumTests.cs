@@ -190,7 +190,7 @@ public class AlbumTests : GameTest
 		Assert.True(board.gameObject.activeSelf);
 		Assert.Equal("iconButton0", board.UIIconButton.sprite.name);
 		board.TextInput.text = "Happy cat day";
-		string share = Run("call eCardsShare DOShare", "frames 60");
+		string share = Run("tap btnShare", "frames 60");
 		Assert.Contains("fc_eCardSent", share);
 		Assert.Contains("[ShareApp] share to NATIVE (chooser)", share);
 		Assert.Contains("image \"" + SharePng(DataDir) + "\"", share);
@@ -217,12 +217,12 @@ public class AlbumTests : GameTest
 		eCardsManager.Instance.DoSelectCard(cards[1]);
 		Assert.Same(cards[0].transform, eCardsManager.Instance.UISelect.transform.parent);
 		Assert.Equal("iconButton1", Live<eCardsShare>().UIIconButton.sprite.name);
-		Assert.Contains("[ShareApp]", Run("call eCardsShare DOShare", "frames 60"));
+		Assert.Contains("[ShareApp]", Run("tap btnShare", "frames 60"));
 		Assert.Empty(collected);
 		Assert.Equal(cards[0].DefaultText, eCardsManager.Instance.UIShowText.text);
 
 		PlayerData.Current.GardenTypeId = 1;
-		Run("call eCardsManager BackToMenu", "frames 300");
+		Run("tap btnBack", "frames 300");
 		Assert.Equal("State_Simulation_Sky", Scene);
 	}
 
