@@ -44,13 +44,15 @@ namespace Host
 			"UI_SimulationDelegate", ShopManagerSpec(),
 			DressingRoomSpec(), CatInfoSpec(),
 			"PanelItemBehaviour\tbtnClosePanel=Button\tbtnClosePanel:Button.onClick+=UI_SimulationDelegate.OnTouchClosePanelItemButton" +
-				"\tTabCat=Button\tTabCat:Button.onClick+=PanelItemBehaviour.OnClickTabCat\tTabSuit=Button\tTabSuit:Button.onClick+=PanelItemBehaviour.OnClickTabSuit", "BathRoomService", "TouchGardenBehaviour", "EffectPool", "TalkContentManager", "OfferButtonBehaviour", "LoadSpriteFromSpriteHelper",
+				"\tTabCat=Button\tTabCat:Button.onClick+=PanelItemBehaviour.OnClickTabCat\tTabSuit=Button\tTabSuit:Button.onClick+=PanelItemBehaviour.OnClickTabSuit" +
+				"\tbtnClosePanelCloth=Button\tbtnClosePanelCloth:Button.onClick+=UI_SimulationDelegate.OnTouchClosePanelClothButton", "BathRoomService", "TouchGardenBehaviour", "EffectPool", "TalkContentManager", "OfferButtonBehaviour", "LoadSpriteFromSpriteHelper",
 			"MissionHud,Canvas\tactive=true\tMissionHud.missionLayouts=3*\tBadge/Count=Text\tMissionHud.numberOfMissionComplete=>Badge/Count\tSpecialLayout#active=false",
 			// The special event's garden objects: the tree the player taps for the event's progress, and what claimed special missions change.
 			"ActionMission\tXmasTree=MissionInput,BoxCollider2D\tXmasTree#pos=6,1,0\tXmasTree/XmasStar#active=false\tXmasTree/XmasLights#active=false\tSnowPile=" +
 				"\tActionMission.targets=>XmasTree/XmasStar,>XmasTree/XmasLights,>SnowPile",
 			"XmasPopup,Canvas\tCanvasPanel#active=false\tCanvasPanel/Board=Image\tCanvasPanel/Board/Title=Text\tCanvasPanel/Board/Bar=Image\tCanvasPanel/Board/Progress=Text" +
 				"\tCanvasPanel/Board/RewardTitle=Text\tCanvasPanel/Board/TimeLeft=Text\tCanvasPanel/Board/Reward0=\tCanvasPanel/Board/Reward1=\tXmasPopup.boardTransform=>CanvasPanel/Board" +
+				"\tCanvasPanel/Board/btnXmasClose=Button\tCanvasPanel/Board/btnXmasClose:Button.onClick+=XmasPopup.Close" +
 				"\tXmasPopup.boardTitle=>CanvasPanel/Board/Title\tXmasPopup.barProcess=>CanvasPanel/Board/Bar\tXmasPopup.barTextProcess=>CanvasPanel/Board/Progress" +
 				"\tXmasPopup.rewardTitle=>CanvasPanel/Board/RewardTitle\tXmasPopup.timeLeftTile=>CanvasPanel/Board/TimeLeft\tXmasPopup.rewardContent=>CanvasPanel/Board/Reward0,>CanvasPanel/Board/Reward1",
 		};

@@ -70,7 +70,8 @@ namespace Host
 			.Concat(new[] { "btnCoinShop:OnTouchCoinShopButton", "btnDiamondShop:OnTouchDiamondShopButton", "btnCatbook:OnTouchCatbook", "btnDailyReward:OnTouchShowDialogDailyReward",
 				"btnDonateBox:OnTouchShowDonateBox", "btnMoreFood:OnTouchShowDialogMoreFood", "btnGetSocial:OnTouchGetSocialButton", "btnInviteFriend:OnTouchInviteFriendButton",
 				"btnAchievement:OnTouchAchievementButton", "btnMail:OnTouchMailBoxButton", "btnFbRequest:OnTouchGetFBRequestButton", "btnSocialMail:OnTouchGetSocialMailButton",
-				"btnReloadBus:OnTouchReloadBusButton", "btnOption:OnTouchOptionButton", "btnMoreGame:OnTouchObvofenMoreGame", "btnMoreGame2:OnTouchVeltelioMoreGame" }
+				"btnReloadBus:OnTouchReloadBusButton", "btnOption:OnTouchOptionButton", "btnMoreGame:OnTouchObvofenMoreGame", "btnMoreGame2:OnTouchVeltelioMoreGame",
+				"btnOpenPanelCloth:OnTouchOpenPanelClothButton" }
 				.SelectMany(b => new[] { "HUD/Canvas/" + b.Split(':')[0] + "=Button", "HUD/Canvas/" + b.Split(':')[0] + ":Button.onClick+=UI_SimulationDelegate." + b.Split(':')[1] }))
 			.ToArray());
 

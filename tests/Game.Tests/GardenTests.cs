@@ -319,10 +319,10 @@ public class GardenTests : GameTest
 		Run("tap btnClosePanel", "frames 30");   // closed twice: still closed
 		Assert.NotEqual(Panel.State.APPEAR, PanelItemBehaviour.Instance.state);
 
-		Run("call UI_SimulationDelegate OnTouchOpenPanelClothButton", "frames 30");
+		Run("tap btnOpenPanelCloth", "frames 30");
 		Assert.Equal(Panel.State.APPEAR, PanelItemBehaviour.Instance.state);
 		Assert.False(Sim.panelMenu.activeSelf);
-		Run("call UI_SimulationDelegate OnTouchClosePanelClothButton", "frames 30");
+		Run("tap btnClosePanelCloth", "frames 30");
 		Assert.NotEqual(Panel.State.APPEAR, PanelItemBehaviour.Instance.state);
 		Assert.True(Sim.panelMenu.activeSelf);
 	}
@@ -418,7 +418,7 @@ public class GardenTests : GameTest
 		string shown = Run("tap NewGardenChange", "frames 30", "screen");
 		Assert.Contains("Dialog DialogGarden", shown);
 		Assert.Equal("true", PlayerPrefs.GetString("[NewGarden]IsTap"));
-		Run("call DialogGarden OnTouchCloseButton", "frames 30");
+		Run("tap btnClose", "frames 30");
 		Assert.DoesNotContain("Dialog DialogGarden", Run("screen"));
 		Assert.Equal("State_Simulation", Scene);
 	}
@@ -474,7 +474,7 @@ public class GardenTests : GameTest
 
 		Run(SwipeLeft, "frames 30", "tap " + Meow(big).name, "frames 5");
 		Assert.True(Object.FindObjectOfType<DirtyCat>().optionPanel.activeSelf);
-		Run("call DirtyCat OnTouchWash", "frames 10");
+		Run("tap btnWash", "frames 10");
 		Assert.Equal(MeowState.Shower, Meow(big).meowState);
 		Run("frames 40");
 		Assert.Empty(P.MewoInDirty);
