@@ -167,7 +167,7 @@ public class GardenTests : GameTest
 		Run("tap btnUnlock", "frames 10");                                // 900 of 1000 coins: asked to buy coins instead
 		Assert.False(P.gardens[1].isUnblock);
 		Assert.Contains("Dialog DialogYesNo", Run("screen"));
-		Run("call DialogYesNo OnTouchCloseButton", "frames 30");
+		Run("tap btnClose", "frames 30");
 		P.coin = 1200;
 		Run(SwipeRight, "frames 30", SwipeLeft, "frames 30", "tap btnUnlock", "frames 10");   // the board again
 		Assert.True(P.gardens[1].isUnblock);

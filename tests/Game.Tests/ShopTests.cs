@@ -99,7 +99,7 @@ public class ShopTests : GameTest
 		Run(ShowDialog + "DialogStorageOffer", "frames 10", "tap Ok", "frames 30");
 		Assert.Equal((30, 2), (P.capacity, P.numOfUpgradeStorage));
 		Assert.Contains("Not enough diamonds", Run("screen"));
-		Run("call DialogYesNo OnTouchYesButton", "frames 30");
+		Run("tap btnYes", "frames 30");
 		Assert.NotNull(DialogDiamondShopBehaviour.Instance);
 		Assert.Equal("EXTEND_GARDEN", IAPController.source);
 
@@ -124,7 +124,7 @@ public class ShopTests : GameTest
 
 		Run("tap Buy", "frames 30");
 		Assert.Contains("Not enough diamonds", Run("screen"));
-		Run("call DialogYesNo OnTouchYesButton", "frames 30");
+		Run("tap btnYes", "frames 30");
 		Assert.True(Shop.IsShopOpening);
 		AtSection(4);   // at the diamonds
 
@@ -155,7 +155,7 @@ public class ShopTests : GameTest
 		Run("tap btnMoreFood", "frames 10", "tap btnBuy", "frames 30");
 		Assert.Equal((fish + 90, 5), (P.fish, P.diamond));
 		Assert.Contains("Not enough diamonds", Run("screen"));
-		Run("call DialogAlert OnTouchOkButton", "frames 30");
+		Run("tap btnOk", "frames 30");
 		Assert.True(Shop.IsShopOpening);
 		Assert.Equal("FISH", IAPController.source);
 	}
@@ -175,7 +175,7 @@ public class ShopTests : GameTest
 
 		Run("tap btnReloadBus", "frames 10", "call DialogMoreMissionBehaviour OnBuyClick", "frames 30");
 		Assert.Equal(5, P.diamond);
-		Run("call DialogYesNo OnTouchYesButton", "frames 30");
+		Run("tap btnYes", "frames 30");
 		Assert.NotNull(DialogDiamondShopBehaviour.Instance);
 		Assert.Equal("RECHARGE_MISSION", IAPController.source);
 	}
@@ -230,12 +230,12 @@ public class ShopTests : GameTest
 		Run("tap BuyCommonCat", "frames 20", "tap btnBuyDetail", "frames 20");
 		Assert.Equal(200, P.coin);
 		Assert.Contains("Not enough coins", Run("screen"));
-		Run("call DialogYesNo OnTouchYesButton", "frames 30");
+		Run("tap btnYes", "frames 30");
 		AtSection(5);   // at the coins
 
 		Run("tap BuyRareBox", "frames 20", "tap btnBuyDetail", "frames 20");
 		Assert.Contains("Not enough diamonds", Run("screen"));
-		Run("call DialogYesNo OnTouchNoButton", "frames 10");
+		Run("tap btnNo", "frames 10");
 		P.diamond = 30;
 		Run("tap BuyRareBox", "frames 20");
 		BuyInDetail();
@@ -355,7 +355,7 @@ public class ShopTests : GameTest
 		Run("tap Pack1", "tap btnAccept", "frames 10");
 		Assert.Equal((500 + gain, 10), (P.coin, P.diamond));
 		Assert.Contains("Not enough diamonds", Run("screen"));
-		Run("call DialogAlert OnTouchOkButton", "frames 30");
+		Run("tap btnOk", "frames 30");
 		AtSection(4);
 
 		Run("tap BtnNoAds", "frames 5");
@@ -407,7 +407,7 @@ public class ShopTests : GameTest
 
 		Run(ShowDialog + "DialogCoinShop", "frames 10", "tap Pack2", "frames 30");
 		Assert.Equal(10, P.diamond);
-		Run("call DialogYesNo OnTouchYesButton", "frames 30");
+		Run("tap btnYes", "frames 30");
 		Assert.Equal("MORE_COINS", IAPController.source);
 		Assert.NotNull(DialogDiamondShopBehaviour.Instance);
 	}
@@ -512,7 +512,7 @@ public class ShopTests : GameTest
 		Run("tap btnBuy", "frames 30");
 		Assert.Equal((20 - price, "Chef"), (P.diamond, Meow(cat).meowProperties.clothHead));
 		Assert.Contains("Not enough diamonds", Run("screen"));
-		Run("call DialogYesNo OnTouchYesButton", "frames 30");
+		Run("tap btnYes", "frames 30");
 		Assert.True(Shop.IsShopOpening);
 		Run("tap UICloseShop", "frames 30", "call DressingRoomBehaviour OnTouchCancel", "frames 10");
 		Assert.Equal((0, "Chef"), (Room.diamondCost, Meow(cat).meowProperties.clothHead));
@@ -593,7 +593,7 @@ public class ShopTests : GameTest
 		Run("call ClothShopPreview OnTouchButtonUnlock", "frames 30");   // above the level: unlock for diamonds, none left
 		Assert.Equal(0, Owned("Head", "Chef"));
 		Assert.Contains("Not enough diamonds", Run("screen"));
-		Run("call DialogYesNo OnTouchNoButton", "frames 30");
+		Run("tap btnNo", "frames 30");
 		Assert.True(ClothShopPreview.isShowing);   // back to the same cloth
 
 		P.level = 2;
@@ -606,7 +606,7 @@ public class ShopTests : GameTest
 		Run("call UI_ShopDelegate OnTouchCoinShopButton", "frames 10");
 		Assert.NotNull(Live<DialogCoinShopBehaviour>());
 		Assert.False(shop.btnCoin.enabled);
-		Run("call DialogCoinShopBehaviour OnTouchCloseButton", "frames 20");
+		Run("tap Close", "frames 20");
 		Assert.True(shop.btnCoin.enabled);
 
 		Run("call DialogClothShopBehaviour OnTouchCloseButton", "frames 200");
@@ -673,9 +673,9 @@ public class ShopTests : GameTest
 		Advertisement.TestResult = ShowResult.Skipped;
 		Run("call MoreDiamonds OnTouchFreePackButton", "frames 5");
 		Assert.Contains("No reward", Run("screen"));
-		Run("call DialogAlert OnTouchOkButton", "frames 10");
+		Run("tap btnOk", "frames 10");
 		Advertisement.TestResult = ShowResult.Failed;
-		Run("call MoreDiamonds OnTouchFreePackButton", "frames 5", "call DialogAlert OnTouchOkButton", "frames 10");
+		Run("call MoreDiamonds OnTouchFreePackButton", "frames 5", "tap btnOk", "frames 10");
 		Assert.Equal(diamond, P.diamond);
 		Assert.Equal(1, PlayerPrefs.GetInt("NUM_OF_TIME_SHOW_ADS_KEY"));   // a skipped video counts, a failed one does not
 	}

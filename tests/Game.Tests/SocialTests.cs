@@ -38,7 +38,7 @@ public class SocialTests : GameTest
 		Run("call PlayerData Save");
 		string start = Relaunch(answers);
 		// The day's reward comes first; what waits for a free screen shows once it is closed.
-		return start + Run("call DialogDailyReward OnTouchCloseButton", "frames 60");
+		return start + Run("tap btnClose", "frames 60");
 	}
 
 	// Started again into the garden of a finished tutorial, with these engagement answers.
@@ -176,7 +176,7 @@ public class SocialTests : GameTest
 		StartNewGame();
 		Run("call UI_SimulationDelegate OnTouchMailBoxButton", "frames 30");
 		Assert.Contains("Text \"" + GameText.Instance.TEXT_FACEBOOK_LOGIN_REQUIRE + "\"", Run("screen"));
-		string login = Run("call DialogYesNo OnTouchYesButton", "frames 30");
+		string login = Run("tap btnYes", "frames 30");
 		Assert.Contains("FB: log-in cancelled", login);
 		Assert.Contains("fc_facebookSignUp", Events());
 		Assert.Contains("Text \"" + GameText.Instance.TEXT_LOGIN_ERROR_TITLE + "\"", Run("screen"));
@@ -215,13 +215,13 @@ public class SocialTests : GameTest
 		StartNewGame();
 		Run("call UI_SimulationDelegate OnTouchShowDialogMoreFood", "frames 30", "tap btnAskFriends", "frames 30");
 		Assert.Contains("Text \"" + GameText.Instance.TEXT_FACEBOOK_OFFER_LOGIN_TO_USE_MAILBOX + "\"", Run("screen"));
-		Run("call DialogYesNo OnTouchYesButton", "frames 30");
+		Run("tap btnYes", "frames 30");
 		Assert.NotNull(Live<DialogAlert>());
 		Assert.Null(Live<DialogMoreFoodBehaviour>());
 
 		// A Facebook user gets the dialog; the stand-in lists no friends and cancels the invite, so it stays open until closed.
 		FB.TestLogIn("42");
-		Run("call DialogAlert OnTouchCloseButton", "call UI_SimulationDelegate OnTouchShowDialogMoreFood", "frames 30", "tap btnAskFriends", "frames 30");
+		Run("tap btnClose", "call UI_SimulationDelegate OnTouchShowDialogMoreFood", "frames 30", "tap btnAskFriends", "frames 30");
 		Assert.Contains("Title: Text \"" + GameText.Instance.TEXT_BUTTON_ASK_FRIENDS + "\"", Run("screen"));
 		Assert.Null(Live<FBFriend>());
 		Run("tap btnSend", "tap btnInvite", "frames 30");
@@ -248,7 +248,7 @@ public class SocialTests : GameTest
 		Assert.Equal(new[] { "fail", "cancel", "fail", "fail", "fail" }, outcomes);
 	}
 
-	string Buy(string action) => Run("call SocialController HandleAction " + action, "frames 10", "call DialogYesNo OnTouchYesButton", "frames 30", "screen");
+	string Buy(string action) => Run("call SocialController HandleAction " + action, "frames 10", "tap btnYes", "frames 30", "screen");
 
 	// Job 77
 	[Fact]
@@ -259,20 +259,20 @@ public class SocialTests : GameTest
 		Assert.Contains("Text \"" + GameText.Instance.BUY_SUCCESS_TITLE + "\"", Buy("CLOTH_COIN_100_Head_Worker"));
 		Assert.Equal(400, p.coin);
 		Assert.Equal(2, p.cloths["Head"]["Worker"]);
-		Run("call DialogAlert OnTouchCloseButton", "frames 30");
+		Run("tap btnClose", "frames 30");
 		Buy("CAT_DIAMOND_5_Bengal");
 		Assert.Equal(15, p.diamond);
 		Assert.Contains(p.cats, c => c.skin == MeowSkin.Bengal);
-		Run("call DialogAlert OnTouchCloseButton", "frames 30");
+		Run("tap btnClose", "frames 30");
 		Buy("TOY_COIN_50_chili");
 		Assert.Equal(350, p.coin);
 		Assert.Equal(1, p.effects["chili"]);
-		Run("call DialogAlert OnTouchCloseButton", "frames 30");
+		Run("tap btnClose", "frames 30");
 		Buy("BOX_DIAMOND_10_RARE");
 		Assert.Equal(5, p.diamond);
 		Assert.Equal(new List<int> { 8 }, p.rewardAcquired);
 		Assert.Equal(new[] { "fc_coinUse", "fc_diamondUsed", "fc_coinUse", "fc_diamondUsed" }, Events().Where(e => e.EndsWith("Use") || e.EndsWith("Used")));
-		Run("call DialogAlert OnTouchCloseButton", "frames 60");
+		Run("tap btnClose", "frames 60");
 		Assert.NotNull(Live<UnboxReward>());
 	}
 
@@ -283,9 +283,9 @@ public class SocialTests : GameTest
 		PlayerData p = PlayerData.Current;
 		int cats = p.cats.Count;
 		Assert.Contains("Text \"" + GameText.Instance.TEXT_DIALOG_NOT_ENOUGH_DIAMOND_TITLE + "\"", Buy("CAT_DIAMOND_21_Bengal"));
-		Run("call DialogAlert OnTouchCloseButton", "frames 30");
+		Run("tap btnClose", "frames 30");
 		Assert.Contains("Text \"" + GameText.Instance.TEXT_DIALOG_NOT_ENOUGH_COIN_TITLE + "\"", Buy("TOY_COIN_501_chili"));
-		Run("call DialogAlert OnTouchCloseButton", "frames 30", "call SocialController HandleAction CAT_COIN_5_Bengal", "frames 10", "call DialogYesNo OnTouchNoButton", "frames 30");
+		Run("tap btnClose", "frames 30", "call SocialController HandleAction CAT_COIN_5_Bengal", "frames 10", "tap btnNo", "frames 30");
 		foreach (string bad in new[] { "CAT_COIN_-5_Bengal", "CAT_COIN_x_Bengal", "CLOTH_COIN_5_Head", "TOY" })
 			Run("call SocialController HandleAction " + bad, "frames 10");
 		Assert.Null(Live<DialogYesNo>());
@@ -302,20 +302,20 @@ public class SocialTests : GameTest
 		StartNewGame();
 		OpenFreeStuff();
 		Assert.Contains("OpenURL " + ShareApp.FACEBOOK_FANPAGE_URL, Run("tap btnFB", "frames 90"));
-		Run("call DialogAlert OnTouchCloseButton", "frames 60");
+		Run("tap btnClose", "frames 60");
 		Assert.Equal(1000, PlayerData.Current.coin);
 		string again = OpenFreeStuff();
 		Assert.DoesNotContain("btnFB: Button", again);
 		Assert.Contains("btnTW: Button", again);
 		Assert.Contains("[ShareApp] share to TWITTER", Run("tap btnTW", "frames 90"));
-		Run("call DialogAlert OnTouchOkButton", "frames 60");
+		Run("tap btnOk", "frames 60");
 		Assert.Equal(1500, PlayerData.Current.coin);
 
 		OpenFreeStuff();
 		Assert.Contains("OpenURL market://details?id=com.example.pawsgame", Run("tap btnRate", "frames 90"));
 		Assert.Contains(PlayerData.Current.cats, c => c.skin == MeowSkin.Balinese);
 		Assert.Equal(new[] { "FACEBOOK", "TWITTER", "RATING" }, DDNA.RecordedEvents.Where(e => e.Name == "fc_freeStuff").Select(e => Regex.Match(e.Json, ":\"(\\w+)\"").Groups[1].Value));
-		Run("call DialogAlert OnTouchCloseButton", "frames 30");
+		Run("tap btnClose", "frames 30");
 		string used = OpenFreeStuff();
 		Assert.DoesNotContain("btnTW: Button", used);
 		Assert.DoesNotContain("btnRate: Button", used);
@@ -329,7 +329,7 @@ public class SocialTests : GameTest
 		OpenFreeStuff();
 		Run("tap btnFB", "frames 90");
 		Assert.Contains("Text \"" + GameText.Instance.TEXT_ALERT_FACEBOOK_APP_INSTALL + "\"", Run("screen"));
-		Run("call DialogAlert OnTouchCloseButton", "frames 60");
+		Run("tap btnClose", "frames 60");
 		Assert.Equal(500, PlayerData.Current.coin);
 		Assert.Contains("btnFB: Button", OpenFreeStuff());
 
@@ -346,7 +346,7 @@ public class SocialTests : GameTest
 		Run("call Branch TestLink \"+clicked_branch_link=true&~id=link7&cat=Bengal\"");
 		StartNewGame();
 		Assert.Contains("txtCatName: Text \"Bengal\"", Run("screen"));
-		Run("call DialogFreeCatBehaviour OnTouchClaimButton", "frames 30");
+		Run("tap btnClaim", "frames 30");
 		Assert.Null(Live<DialogFreeCatBehaviour>());
 		Assert.Single(PlayerData.Current.cats, c => c.skin == MeowSkin.Bengal);
 
@@ -368,11 +368,11 @@ public class SocialTests : GameTest
 		Run("call AppManager OnApplicationPause true", "call AppManager OnApplicationPause true");
 		Assert.Equal(2, PlayerData.Current.sessionCounter);
 		Assert.Contains("\"sessionAccountSessionCount\":2", DDNA.RecordedEvents.Last(e => e.Name == "fc_sessionAccount").Json);
-		Run("call UI_SimulationDelegate OnTouchMailBoxButton", "frames 10", "call DialogYesNo OnTouchNoButton", "frames 30");
+		Run("call UI_SimulationDelegate OnTouchMailBoxButton", "frames 10", "tap btnNo", "frames 30");
 		Assert.Contains("fc_tapMail", Events());
 
 		DDNA.RecordedEvents.Clear();
-		Run("call GameSetting set_AllowTrack false", "call UI_SimulationDelegate OnTouchMailBoxButton", "frames 10", "call DialogYesNo OnTouchNoButton", "frames 30",
+		Run("call GameSetting set_AllowTrack false", "call UI_SimulationDelegate OnTouchMailBoxButton", "frames 10", "tap btnNo", "frames 30",
 			"call AppManager OnApplicationPause true");
 		Assert.Empty(Events());
 		Assert.Equal(2, PlayerData.Current.sessionCounter);
@@ -413,7 +413,7 @@ public class SocialTests : GameTest
 		string dialog = Run("tap OfferButtonBehaviour", "frames 30", "screen");
 		Assert.Contains("txtName: Text \"Starter\"", dialog);
 		Assert.Matches("txtTime: Text \"01:5\\d:\\d\\d\"", dialog);
-		Run("call DialogDDNAOffer OnTouchCloseButton", "frames 30");
+		Run("tap btnClose", "frames 30");
 
 		// At its end the local offer is stored as used and the button goes.
 		GameConsts.TimeOffer.EndDate = DateTime.UtcNow.AddSeconds(-1);
@@ -430,14 +430,14 @@ public class SocialTests : GameTest
 		Assert.Contains("txtTitle: Text \"News\"", Run("screen"));
 		Assert.True(Live<DialogForceUpdate>().btnClose.gameObject.activeSelf);
 		Assert.Equal(1, PlayerPrefs.GetInt("OnLaunch"));
-		Assert.Contains("OpenURL http://www.game-site.example/news", Run("call DialogForceUpdate OnTouchUpdateButton", "frames 30"));
+		Assert.Contains("OpenURL http://www.game-site.example/news", Run("tap btnUpdate", "frames 30"));
 		Assert.Null(Live<DialogForceUpdate>());
 
 		DDNA.Instance.SetEngagementResponse("checkForNewAnnouncementOnGameResume", "{'heading':'Update','message':'Please update','parameters':{'announcementType':'FORCE_UPDATE','url':''}}");
 		Run("call AnalyticManager CheckUpdateOnResume", "frames 30");
 		Assert.Contains("txtTitle: Text \"Update\"", Run("screen"));
 		Assert.False(Live<DialogForceUpdate>().btnClose.gameObject.activeSelf);
-		Assert.Contains("OpenURL market://details?id=", Run("call DialogForceUpdate OnTouchUpdateButton", "key Escape", "call DialogForceUpdate OnTouchCloseButton", "frames 30"));
+		Assert.Contains("OpenURL market://details?id=", Run("tap btnUpdate", "key Escape", "tap btnClose", "frames 30"));
 		Assert.NotNull(Live<DialogForceUpdate>());
 	}
 
@@ -448,10 +448,10 @@ public class SocialTests : GameTest
 		PlayedGameRelaunched(("showSwitchingGameOnLaunch", "{'heading':'Moving','message':'Our new game','parameters':{'url':'http://www.game-site.example/new'}}"));
 		Assert.Contains("txtMessage: Text \"Our new game\"", Run("screen"));
 		Engine.Reachability = NetworkReachability.NotReachable;
-		Assert.Contains("txtStatus: Text \"" + GameText.Instance.TEXT_TRANSFER_UP_FAILED + "\"", Run("call DialogUploadData OnTouchUploadButton", "frames 5", "screen"));
+		Assert.Contains("txtStatus: Text \"" + GameText.Instance.TEXT_TRANSFER_UP_FAILED + "\"", Run("tap btnUpload", "frames 5", "screen"));
 
 		Engine.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		Assert.Contains("OpenURL http://www.game-site.example/new", Run("call DialogUploadData OnTouchUploadButton", "frames 30"));
+		Assert.Contains("OpenURL http://www.game-site.example/new", Run("tap btnUpload", "frames 30"));
 		Assert.Null(Live<DialogUploadData>());
 		Assert.True(File.Exists(Cloud(DataDir, "YOUR_FIREBASE_BUCKET", Live<AppManager>().GetDeviceID())));
 
