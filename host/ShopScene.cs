@@ -64,9 +64,10 @@ namespace Host
 				Content + "Coins:MoreCoins.butonReward=>Pack3", Content + "Coins:MoreCoins.DisableButtonReward=>Pack3/Lock", Content + "Coins/BtnNoAds=Button", Content + "Coins/BtnNoAds:Button.onClick+=MoreCoins.OnTouchNoAds" })
 			.ToArray());
 
-		// The bottom menu (eCards, the inventory the tutorial points at, the shop) and the HUD's buttons, with the listeners the scene saved.
+		// The bottom menu (eCards, the inventory the tutorial points at, the shop), the camera and the HUD's buttons, with the listeners the scene saved.
 		static string HudButtons() => Items(new[] { "panelMenuBottom/Button0:Button.onClick+=UI_SimulationDelegate.OnTouchECards(>)",
-			"panelMenuBottom/Button1:Button.onClick+=UI_SimulationDelegate.OnTouchWareButton", "panelMenuBottom/Button2:Button.onClick+=UI_SimulationDelegate.OnTouchShowShopShortcutPanel" }
+			"panelMenuBottom/Button1:Button.onClick+=UI_SimulationDelegate.OnTouchWareButton", "panelMenuBottom/Button2:Button.onClick+=UI_SimulationDelegate.OnTouchShowShopShortcutPanel",
+			"panelMenuCamera/btnCamera=Button", "panelMenuCamera/btnCamera:Button.onClick+=>/SimulationInstanceBehaviour/cameraBehaviour:CameraBehaviour.TakePhoto" }
 			.Concat(new[] { "btnCoinShop:OnTouchCoinShopButton", "btnDiamondShop:OnTouchDiamondShopButton", "btnCatbook:OnTouchCatbook", "btnDailyReward:OnTouchShowDialogDailyReward",
 				"btnDonateBox:OnTouchShowDonateBox", "btnMoreFood:OnTouchShowDialogMoreFood", "btnGetSocial:OnTouchGetSocialButton", "btnInviteFriend:OnTouchInviteFriendButton",
 				"btnAchievement:OnTouchAchievementButton", "btnMail:OnTouchMailBoxButton", "btnFbRequest:OnTouchGetFBRequestButton", "btnSocialMail:OnTouchGetSocialMailButton",

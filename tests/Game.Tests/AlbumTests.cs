@@ -25,7 +25,7 @@ public class AlbumTests : GameTest
 	string OpenAlbum()
 	{
 		StartNewGame();
-		return Run("call CameraBehaviour TakePhoto", "frames 120", "screen");
+		return Run("tap btnCamera", "frames 120", "screen");
 	}
 
 	// Job 63

@@ -128,7 +128,7 @@ public class GardenTests : GameTest
 		Run("drag " + hat.name + " " + Meow(cat).name, "frames 60");
 		Assert.Equal(hat.id, Now(cat).clothHead);
 		Assert.Contains("Take a picture\\nof your cats.", Run("screen"));
-		Run("call CameraBehaviour TakePhoto", "frames 100");
+		Run("tap btnCamera", "frames 100");
 		Assert.True(P.HaveShowFirstTimesSimulationTutorial);
 		Assert.False(Sim.IsInFirstTimesTutorial);
 		Assert.Equal(1, P.numOfTimesToTakePhoto);
