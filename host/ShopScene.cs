@@ -40,7 +40,7 @@ namespace Host
 			.Concat(Rarities.SelectMany(r => new[] {
 				Content + "Cats/" + r + "=CatSlot", Content + "Cats/" + r + ":CatSlot.typeCatSlot=" + (r == "Common" ? "common" : r == "Rare" ? "rare" : "legend"),
 				Content + "Cats/" + r + "/Buy" + r + "Cat=Button", Content + "Cats/" + r + ":CatSlot.buy=>Buy" + r + "Cat",
-				Content + "SaleOff/" + r + "=SaleOFFItems",
+				Content + "SaleOff/" + r + "=SaleOFFItems", Content + "SaleOff/" + r + "/Buy" + r + "Sale=Button", Content + "SaleOff/" + r + "/Buy" + r + "Sale:Button.onClick+=SaleOFFItems.DoBuy",
 				Content + "Gifts/" + r + "=GiftSlot", Content + "Gifts/" + r + ":GiftSlot.giftType=" + r,
 				Content + "Gifts/" + r + "/Buy" + r + "Box=Button", Content + "Gifts/" + r + ":GiftSlot.buy=>Buy" + r + "Box" }))
 			.Concat(new[] {

@@ -118,8 +118,8 @@ public class ShopTests : GameTest
 	{
 		MeowProperties cat = null;
 		ReturningGame(p => { p.gardens[0].capacity = 0; cat = Cat(p, MeowSkin.Bombay); });
-		Run("call SimulationInstanceBehaviour MoveToGarden 1", "frames 60", "call UI_SimulationDelegate OnTouchWareButton", "frames 10",
-			"call PanelItemBehaviour OpenTabCat", "frames 10", "tap Cat." + cat.id, "frames 30");
+		Run("call SimulationInstanceBehaviour MoveToGarden 1", "frames 60", "tap Button1", "frames 10",
+			"tap TabCat", "frames 10", "tap Cat." + cat.id, "frames 30");
 		Assert.NotNull(Live<DialogExtendPopulation>());
 
 		Run("tap Buy", "frames 30");
@@ -207,7 +207,7 @@ public class ShopTests : GameTest
 		Assert.True(sim.MainCamera.enabled && !sim.ShopCamera.enabled);
 		Assert.Contains("txtCoin: Text", Run("screen"));   // the garden's HUD is back
 
-		Run("call UI_SimulationDelegate OnTouchDiamondShopButton", "frames 30", "key Escape", "frames 10");
+		Run("tap btnDiamondShop", "frames 30", "key Escape", "frames 10");
 		Assert.False(Shop.gameObject.activeSelf);
 	}
 
@@ -249,7 +249,7 @@ public class ShopTests : GameTest
 
 		P.coin = 5000;
 		P.diamond = 100;
-		Run("tap UITabFeature", "frames 30", "call SaleOFFItems DoBuy", "frames 20");
+		Run("tap UITabFeature", "frames 30", "tap BuyCommonSale", "frames 20");
 		var sale = Shop.ShopConfig;
 		var item = Shop.itemsClothes;
 		Assert.Equal(item.mUnlockLevel > P.Level ? sale.UIIconDiamonds : sale.UIIconCoin, sale.UIIconCurrency.sprite);
