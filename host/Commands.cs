@@ -85,7 +85,7 @@ namespace Host
 			("State_Editor", new[] { "MapsEditor\tMapsEditor.GridPrefab=@prefabs/editor/Grid\tMapsEditor.itemCreate=4*" +
 				"\trowMatch=Slider\trowMatch:Slider.minValue=3\trowMatch:Slider.maxValue=10\trowMatch:Slider.wholeNumbers=true\tcolumnMatch=Slider\tcolumnMatch:Slider.minValue=3\tcolumnMatch:Slider.maxValue=10\tcolumnMatch:Slider.wholeNumbers=true" +
 				string.Concat(new[] { 1, 13, 14, 20 }.Select((id, i) => "\tMapsEditor.itemCreate[" + i + "].IdItem=" + id)) +
-				string.Concat(new[] { "DoNew", "DoAdd", "DoSub", "DoEdit", "DoPlay", "Save", "Merge" }.Select(m => "\tbtn" + m.Replace("Do", "") + "=Button\tbtn" + m.Replace("Do", "") + ":Button.onClick+=MapsEditor." + m)) }),
+				string.Concat(new[] { "DoNew", "DoAdd", "DoSub", "DoEdit", "DoPlay", "Save", "Merge", "ChangeArray" }.Select(m => "\tbtn" + m.Replace("Do", "") + "=Button\tbtn" + m.Replace("Do", "") + ":Button.onClick+=MapsEditor." + m)) }),
 		};
 
 		/// <summary>Set by the quit command.</summary>

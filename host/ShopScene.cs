@@ -81,7 +81,8 @@ namespace Host
 			"Info/TypeLabel=Text", "Info/RateLabel=Text", "Info/LiveLabel=Text", "Info/BellyLabel=Text",
 			"Info/txtType=Text", "Info/txtRate=Text", "Info/txtLive=Text", "Info/txtBelly=Text",
 			"CatInfo.txtType=>Info/txtType", "CatInfo.txtRate=>Info/txtRate", "CatInfo.txtLive=>Info/txtLive", "CatInfo.txtBelly=>Info/txtBelly",
-			"expBar/Fill=", "AvatarCat=SkeletonAnimation,MeshRenderer", "AvatarCat/meowAttachHelper=MeowAttachHelper", "CatInfo.meowAttachHelper=>AvatarCat/meowAttachHelper" }
+			"expBar/Fill=", "AvatarCat=SkeletonAnimation,MeshRenderer", "AvatarCat/meowAttachHelper=MeowAttachHelper", "CatInfo.meowAttachHelper=>AvatarCat/meowAttachHelper",
+			"txtName:InputField.onEndEdit+=CatInfo.OnEditDone" }
 			.Concat(new[] { "Hat:Head", "Face:Face", "Necklace:Neck", "Wing:Wings" }.SelectMany(h => new[] {
 				h.Split(':')[0] + "Holder=ClothHolder", h.Split(':')[0] + "Holder:ClothHolder.mType=" + h.Split(':')[1],
 				"CatInfo." + h.Split(':')[0] + "Holder=>" + h.Split(':')[0] + "Holder" }))
@@ -108,7 +109,7 @@ namespace Host
 			"DressingRoom/allButton/NextMeow=Button", "DressingRoom/allButton/PrevMeow=Button", "DressingRoom/allButton#active=false",
 			"DressingRoom/btnBuy:Button.onClick+=DressingRoomBehaviour.OnTouchBuy", "DressingRoom/btnCancel:Button.onClick+=DressingRoomBehaviour.OnTouchCancel",
 			"DressingRoom/btnClose:Button.onClick+=DressingRoomBehaviour.OnTouchClose", "DressingRoom/allButton/NextMeow:Button.onClick+=DressingRoomBehaviour.OnTouchNextMeow",
-			"DressingRoom/allButton/PrevMeow:Button.onClick+=DressingRoomBehaviour.OnTouchPrevMeow" }
+			"DressingRoom/allButton/PrevMeow:Button.onClick+=DressingRoomBehaviour.OnTouchPrevMeow", "DressingRoom/txtCatName:InputField.onEndEdit+=DressingRoomBehaviour.OnRenameDone" }
 			.Concat(new[] { "Head", "Face", "Neck", "Wings" }.SelectMany(t => new[] {
 				"DressingRoom/Slots/Slot" + t + "=Button,ButtonSlotBehaviour", "DressingRoom/Slots/Slot" + t + "/priceTag#active=false",
 				"DressingRoom/Slots/Slot" + t + "/priceTag/txtPrice=Text", "DressingRoom/Slots/Slot" + t + "/priceTag/imgCurrency=Image",

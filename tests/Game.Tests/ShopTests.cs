@@ -639,8 +639,7 @@ public class ShopTests : GameTest
 		Assert.Equal("", meow.meowProperties.cloth["Head"]);
 		Assert.Equal("", info.HatHolder.mChildID);
 
-		info.txtName.text = "Tiger";
-		Run("call CatInfo OnEditDone");
+		Run("type txtName Tiger");
 		Assert.Equal("Tiger", P.gardens[0].catList[cat.id].name);
 	}
 
