@@ -194,7 +194,7 @@ namespace UnityEngine
 			for (int i = steps.Length - 2; i >= 0; i--) if (chain[i + 1].GetType().IsValueType) Put(chain[i], steps[i], chain[i + 1]);
 		}
 
-		// A listener saved on the event `[child/path:]Comp.event`: `[>target/path:]Type.Method[(ARG)]` calls the public Method of the Type
+		// A listener saved on the event `[child/path:]Type.event`: `[>target/path:]Comp.Method[(ARG)]` calls the public Method of the Comp
 		// component on the target, by default on the event's object or its nearest parent having one, else the one the specs placed.
 		static void Listen(GameObject root, string left, string value, Ctx ctx)
 		{
@@ -209,8 +209,8 @@ namespace UnityEngine
 			if (value.StartsWith(">")) { at = (GameObject)Ref(owner, value.Substring(1, value.LastIndexOf(':') - 1), typeof(GameObject), ctx); value = value.Substring(value.LastIndexOf(':') + 1); }
 			int dot = value.LastIndexOf('.');
 			var tt = CompType(value.Substring(0, Math.Max(0, dot)), ctx.where) ?? throw new ArgumentException("expected Type.Method");
-			Component target = at?.GetComponent(tt);
-			for (var t = owner.tr; at == null && target == null && t != null; t = t.parent) target = t.GetComponent(tt);
+			Component target = at == null ? null : at.GetComponent(tt) ?? throw new ArgumentException("no " + tt.Name + " on " + at.name);
+			for (var t = owner.tr; target == null && t != null; t = t.parent) target = t.GetComponent(tt);
 			target = target ?? ctx.lookup.FirstOrDefault(tt.IsInstanceOfType) ?? throw new ArgumentException("no " + tt.Name + " to call");
 			var m = tt.GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(x => x.Name == value.Substring(dot + 1) && x.GetParameters().Length == (arg == null ? 0 : 1))
 				?? throw new MissingMethodException(tt.Name + " has no public " + value.Substring(dot + 1) + " taking " + (arg == null ? 0 : 1) + " argument(s)");
