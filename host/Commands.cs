@@ -36,7 +36,7 @@ namespace Host
 				"SimulationInstanceBehaviour.lvlBarScale=>HUD/Canvas/lvlBarScale", "SimulationInstanceBehaviour.catbookStatus=>HUD/Canvas/catbookStatus",
 				"SimulationInstanceBehaviour.coinHUD=>HUD/Canvas/coinHUD", "SimulationInstanceBehaviour.MissionButton=>HUD/Canvas/MissionButton",
 				"panelMenu/Item0=", "panelMenu/Item1=", "panelMenu/Item2=", "panelMenu/Item3=",
-				"panelMenuBottom=HorizontalLayoutGroup", "panelMenuBottom/Button0=Button", "panelMenuBottom/Button1=Button", "panelMenuBottom/Button2=Button",
+				"panelMenuBottom=HorizontalLayoutGroup", "panelMenuBottom/Button0=Button", "panelMenuBottom/Button1=Button", "panelMenuBottom/Button2=Button", HudButtons(),
 				// The ground takes the taps and drags that reach no cat; the inventory bar at the screen's foot takes dropped cats. The bar and
 				// the food bowl above it move with the camera.
 				"groundMove=GroundMove,BoxCollider2D", "groundMove:BoxCollider2D.size=200,10",
@@ -45,17 +45,21 @@ namespace Host
 				.Concat(Enumerable.Range(0, gardens).Select(i => "gardenObjects" + i + "#pos=" + (6 * (i + 1)) + ",0,0"))),
 			"UI_SimulationDelegate", ShopManagerSpec(),
 			DressingRoomSpec(), CatInfoSpec(),
-			"PanelItemBehaviour", "BathRoomService", "TouchGardenBehaviour", "EffectPool", "TalkContentManager", "OfferButtonBehaviour", "LoadSpriteFromSpriteHelper",
-			// Each row's reward values stand in the reward holders the row shows or hides.
+			"PanelItemBehaviour\tbtnClosePanel=Button\tbtnClosePanel:Button.onClick+=UI_SimulationDelegate.OnTouchClosePanelItemButton" +
+				"\tTabCat=Button\tTabCat:Button.onClick+=PanelItemBehaviour.OnClickTabCat\tTabSuit=Button\tTabSuit:Button.onClick+=PanelItemBehaviour.OnClickTabSuit" +
+				"\tbtnClosePanelCloth=Button\tbtnClosePanelCloth:Button.onClick+=UI_SimulationDelegate.OnTouchClosePanelClothButton", "BathRoomService", "TouchGardenBehaviour", "EffectPool", "TalkContentManager", "OfferButtonBehaviour", "LoadSpriteFromSpriteHelper",
+			// Each row's reward values stand in the reward holders the row shows or hides; its skip and like buttons and the board's cancel carry their saved listeners.
 			"MissionHud,Canvas\tactive=true" + string.Concat(new[] { "SpecialLayout", "missionLayouts0", "missionLayouts1", "missionLayouts2" }.Select(l => "\t" + l + "=LayoutControl" +
 				string.Concat(new[] { "Diamonds:Diamonds", "Fishes:Fish", "Coins:Coin", "Exp:Exp" }.Select(r => r.Split(':')).Select(r =>
-					"\t" + l + "/rect" + r[0] + "Reward/value" + r[1] + "Reward=Text\t" + l + ":LayoutControl.value" + r[1] + "Reward=>rect" + r[0] + "Reward/value" + r[1] + "Reward")))) +
-				"\tMissionHud.missionLayouts=>missionLayouts0,>missionLayouts1,>missionLayouts2\tBadge/Count=Text\tMissionHud.numberOfMissionComplete=>Badge/Count\tSpecialLayout#active=false",
+					"\t" + l + "/rect" + r[0] + "Reward/value" + r[1] + "Reward=Text\t" + l + ":LayoutControl.value" + r[1] + "Reward=>rect" + r[0] + "Reward/value" + r[1] + "Reward")) +
+				"\t" + l + "/SkipMission:Button.onClick+=LayoutControl.DoSkipMission\t" + l + "/Like:Button.onClick+=LayoutControl.DoLike")) +
+				"\tbtnCancel:Button.onClick+=MissionHud.OnCancel\tMissionHud.missionLayouts=>missionLayouts0,>missionLayouts1,>missionLayouts2\tBadge/Count=Text\tMissionHud.numberOfMissionComplete=>Badge/Count\tSpecialLayout#active=false",
 			// The special event's garden objects: the tree the player taps for the event's progress, and what claimed special missions change.
 			"ActionMission\tXmasTree=MissionInput,BoxCollider2D\tXmasTree#pos=6,1,0\tXmasTree/XmasStar#active=false\tXmasTree/XmasLights#active=false\tSnowPile=" +
 				"\tActionMission.targets=>XmasTree/XmasStar,>XmasTree/XmasLights,>SnowPile",
 			"XmasPopup,Canvas\tCanvasPanel#active=false\tCanvasPanel/Board=Image\tCanvasPanel/Board/Title=Text\tCanvasPanel/Board/Bar=Image\tCanvasPanel/Board/Progress=Text" +
 				"\tCanvasPanel/Board/RewardTitle=Text\tCanvasPanel/Board/TimeLeft=Text\tCanvasPanel/Board/Reward0=\tCanvasPanel/Board/Reward1=\tXmasPopup.boardTransform=>CanvasPanel/Board" +
+				"\tCanvasPanel/Board/btnXmasClose=Button\tCanvasPanel/Board/btnXmasClose:Button.onClick+=XmasPopup.Close" +
 				"\tXmasPopup.boardTitle=>CanvasPanel/Board/Title\tXmasPopup.barProcess=>CanvasPanel/Board/Bar\tXmasPopup.barTextProcess=>CanvasPanel/Board/Progress" +
 				"\tXmasPopup.rewardTitle=>CanvasPanel/Board/RewardTitle\tXmasPopup.timeLeftTile=>CanvasPanel/Board/TimeLeft\tXmasPopup.rewardContent=>CanvasPanel/Board/Reward0,>CanvasPanel/Board/Reward1",
 		};
@@ -82,11 +86,14 @@ namespace Host
 			("State_Empty", new string[0]),
 			("State_Game", new[] { "GameInstanceBehaviour", "BoardBehaviours", "PowerUpManager", "EffectController", "PoolController", ShopManagerSpec() }),
 			("State_eCards", new[] { "eCardsManager\tBlur=Image\teCardsManager.Blur=>Blur\teCardsManager.Blur.enabled=false\tCard#active=false\tCard=eCardsTem,Animator\tcardShare#active=false\tcardShare=eCardsShare\tcardShare:eCardsShare.iconButton=2*" +
-				"\tcardShare/Origin#pos=-2,-1.5,0\tcardShare/Right#pos=2,-1.5,0\tcardShare/Top#pos=-2,1.5,0\teCardsManager.eCardsImage=6*\teCardsManager.color=6*\teCardsManager.DefaultText=6*" +
+				"\tcardShare/Origin#pos=-2,-1.5,0\tcardShare/Right#pos=2,-1.5,0\tcardShare/Top#pos=-2,1.5,0" +
+				"\tcardShare/btnShare=Button\tcardShare/btnShare:Button.onClick+=eCardsShare.DOShare\tcardShare/btnCloseCard=Button\tcardShare/btnCloseCard:Button.onClick+=eCardsShare.DoClose" +
+				"\tbtnBack=Button\tbtnBack:Button.onClick+=eCardsManager.BackToMenu\teCardsManager.eCardsImage=6*\teCardsManager.color=6*\teCardsManager.DefaultText=6*" +
 				string.Concat(Enumerable.Range(0, 6).Select(i => "\teCardsManager.eCardsImage[" + i + "].name=" + (i + 1))) }),
 			("State_Editor", new[] { "MapsEditor\tMapsEditor.GridPrefab=@prefabs/editor/Grid\tMapsEditor.itemCreate=4*" +
 				"\trowMatch=Slider\trowMatch:Slider.minValue=3\trowMatch:Slider.maxValue=10\trowMatch:Slider.wholeNumbers=true\tcolumnMatch=Slider\tcolumnMatch:Slider.minValue=3\tcolumnMatch:Slider.maxValue=10\tcolumnMatch:Slider.wholeNumbers=true" +
-				string.Concat(new[] { 1, 13, 14, 20 }.Select((id, i) => "\tMapsEditor.itemCreate[" + i + "].IdItem=" + id)) }),
+				string.Concat(new[] { 1, 13, 14, 20 }.Select((id, i) => "\tMapsEditor.itemCreate[" + i + "].IdItem=" + id)) +
+				string.Concat(new[] { "DoNew", "DoAdd", "DoSub", "DoEdit", "DoPlay", "Save", "Merge", "ChangeArray" }.Select(m => "\tbtn" + m.Replace("Do", "") + "=Button\tbtn" + m.Replace("Do", "") + ":Button.onClick+=MapsEditor." + m)) }),
 		};
 
 		/// <summary>Set by the quit command.</summary>

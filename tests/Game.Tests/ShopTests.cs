@@ -30,10 +30,10 @@ public class ShopTests : GameTest
 
 	void Relaunch() => base.Relaunch("frames 600");
 
-	string OpenShop(string button = "OnTouchShowShopShortcutPanel") => Run("call UI_SimulationDelegate " + button, "frames 30");
+	string OpenShop(string button = "Button2") => Run("tap " + button, "frames 30");
 
 	// The item-detail dialog's buy, then its close.
-	string BuyInDetail() => Run("call ShopDetails DoBuy", "frames 20", "call ShopDetails CloseTheDetailShop", "frames 20");
+	string BuyInDetail() => Run("tap btnBuyDetail", "frames 20", "tap btnCloseDetail", "frames 20");
 
 	// ---- job 22, 23: no space, storage ----
 
@@ -50,9 +50,9 @@ public class ShopTests : GameTest
 		Assert.NotNull(Live<DialogNoSpaceBehaviour>());
 		Assert.Contains("Your inventory is full.", Run("screen"));
 
-		Run("call DialogNoSpaceBehaviour OnTouchUpgradeInventory", "frames 10");
+		Run("tap UpgradeInventory", "frames 10");
 		Assert.NotNull(DialogStorageOffer.Instance);
-		Run("call DialogStorageOffer OnTouchOk", "frames 30");
+		Run("tap Ok", "frames 30");
 		Assert.Equal(5, P.capacity);
 		Assert.NotNull(UnboxReward.Instance);   // the box comes back to be opened into the new room
 	}
@@ -63,25 +63,25 @@ public class ShopTests : GameTest
 		ReturningGame(p => p.diamond = 50);
 		Run(ShowDialog + "DialogStorageOffer", "frames 10");
 		Assert.Equal("20", DialogStorageOffer.Instance.price.text);
-		Run("call DialogStorageOffer OnTouchOk", "frames 30");
+		Run("tap Ok", "frames 30");
 		Assert.Equal((25, 30, 1), (P.capacity, P.diamond, P.numOfUpgradeStorage));
 		Assert.Equal(25, Saved().capacity);
 
 		Run(ShowDialog + "DialogStorageOffer", "frames 10");
 		Assert.Equal("30", DialogStorageOffer.Instance.price.text);
-		Run("call DialogStorageOffer OnTouchOk", "frames 30");
+		Run("tap Ok", "frames 30");
 		Assert.Equal((30, 0, 2), (P.capacity, P.diamond, P.numOfUpgradeStorage));
 
-		Run(ShowDialog + "DialogStorageOffer", "frames 10", "call DialogStorageOffer OnTouchOk", "frames 30");
+		Run(ShowDialog + "DialogStorageOffer", "frames 10", "tap Ok", "frames 30");
 		Assert.Equal((30, 2), (P.capacity, P.numOfUpgradeStorage));
 		Assert.Contains("Not enough diamonds", Run("screen"));
-		Run("call DialogYesNo OnTouchYesButton", "frames 30");
+		Run("tap btnYes", "frames 30");
 		Assert.NotNull(DialogDiamondShopBehaviour.Instance);
 		Assert.Equal("EXTEND_GARDEN", IAPController.source);
 
 		P.diamond = 250;
-		Run("call DialogDiamondShopBehaviour OnTouchCloseButton", "frames 30",
-			ShowDialog + "DialogStorageOffer", "frames 10", "call DialogStorageOffer OnTouchUnlimit", "frames 30");
+		Run("tap Close", "frames 30",
+			ShowDialog + "DialogStorageOffer", "frames 10", "tap Unlimit", "frames 30");
 		Assert.Equal((true, 50), (P.HavePurchasedUnlimitStorage, P.diamond));
 		Assert.False(PanelItemBehaviour.Instance.IsMaxInventory(1000));
 		Assert.True(Saved().HavePurchasedUnlimitStorage);
@@ -94,20 +94,20 @@ public class ShopTests : GameTest
 	{
 		MeowProperties cat = null;
 		ReturningGame(p => { p.gardens[0].capacity = 0; cat = Cat(p, MeowSkin.Bombay); });
-		Run("call SimulationInstanceBehaviour MoveToGarden 1", "frames 60", "call UI_SimulationDelegate OnTouchWareButton", "frames 10",
-			"call PanelItemBehaviour OpenTabCat", "frames 10", "tap Cat." + cat.id, "frames 30");
+		Run("call SimulationInstanceBehaviour MoveToGarden 1", "frames 60", "tap Button1", "frames 10",
+			"tap TabCat", "frames 10", "tap Cat." + cat.id, "frames 30");
 		Assert.NotNull(Live<DialogExtendPopulation>());
 
-		Run("call DialogExtendPopulation OnBuyButtonClick", "frames 30");
+		Run("tap Buy", "frames 30");
 		Assert.Contains("Not enough diamonds", Run("screen"));
-		Run("call DialogYesNo OnTouchYesButton", "frames 30");
+		Run("tap btnYes", "frames 30");
 		Assert.True(Shop.IsShopOpening);
 		AtSection(4);   // at the diamonds
 
 		P.diamond = 100;
 		Run("tap UICloseShop", "frames 30");
 		Assert.NotNull(Live<DialogExtendPopulation>());   // back for another try
-		Run("call DialogExtendPopulation OnBuyButtonClick", "frames 30");
+		Run("tap Buy", "frames 30");
 		Assert.Equal(20, P.diamond);
 		Assert.Equal(1, SimulationInstanceBehaviour.Instance.currentGarden.Capacity);
 	}
@@ -119,19 +119,19 @@ public class ShopTests : GameTest
 	{
 		ReturningGame(p => p.diamond = 15);
 		int fish = P.fish;
-		Run("call UI_SimulationDelegate OnTouchShowDialogMoreFood", "frames 10");
+		Run("tap btnMoreFood", "frames 10");
 		Assert.True(!Live<DialogMoreFoodBehaviour>().btnWatchVideo.interactable && Live<DialogMoreFoodBehaviour>().btnNoAds.gameObject.activeSelf);
 		Run("call DialogMoreFoodBehaviour OnWatchVideoClick", "frames 10");
 		Assert.Equal(fish, P.fish);
 
-		Run("call DialogMoreFoodBehaviour OnBuyClick", "frames 30");
+		Run("tap btnBuy", "frames 30");
 		Assert.Equal((fish + 90, 5), (P.fish, P.diamond));
 		Assert.Equal(fish + 90, Saved().fish);
 
-		Run("call UI_SimulationDelegate OnTouchShowDialogMoreFood", "frames 10", "call DialogMoreFoodBehaviour OnBuyClick", "frames 30");
+		Run("tap btnMoreFood", "frames 10", "tap btnBuy", "frames 30");
 		Assert.Equal((fish + 90, 5), (P.fish, P.diamond));
 		Assert.Contains("Not enough diamonds", Run("screen"));
-		Run("call DialogAlert OnTouchOkButton", "frames 30");
+		Run("tap btnOk", "frames 30");
 		Assert.True(Shop.IsShopOpening);
 		Assert.Equal("FISH", IAPController.source);
 	}
@@ -142,7 +142,7 @@ public class ShopTests : GameTest
 		ReturningGame(p => { p.diamond = 15; p.buspro[1] = p.buspro[3] = null; p.buspro[2].timeToRefresh = GameUtils.getCurrentTimeSecond() + 600; });
 		var sim = SimulationInstanceBehaviour.Instance;
 		Assert.True(sim.busList.Count < 5);
-		Run("call UI_SimulationDelegate OnTouchReloadBusButton", "frames 10");
+		Run("tap btnReloadBus", "frames 10");
 		Assert.False(Live<DialogMoreMissionBehaviour>().buttonRewardAds.interactable);
 		Run("call DialogMoreMissionBehaviour OnBuyClick", "frames 30");
 		Assert.Equal(5, P.diamond);
@@ -151,9 +151,9 @@ public class ShopTests : GameTest
 		Assert.Contains("Dialog BusInfo", Run("tap Bus2", "frames 30", "screen"));   // the bus that was on its way opens
 		Run("call BusInfo OnTouchCloseButton", "frames 30");
 
-		Run("call UI_SimulationDelegate OnTouchReloadBusButton", "frames 10", "call DialogMoreMissionBehaviour OnBuyClick", "frames 30");
+		Run("tap btnReloadBus", "frames 10", "call DialogMoreMissionBehaviour OnBuyClick", "frames 30");
 		Assert.Equal(5, P.diamond);
-		Run("call DialogYesNo OnTouchYesButton", "frames 30");
+		Run("tap btnYes", "frames 30");
 		Assert.NotNull(DialogDiamondShopBehaviour.Instance);
 		Assert.Equal("RECHARGE_MISSION", IAPController.source);
 	}
@@ -165,7 +165,7 @@ public class ShopTests : GameTest
 	{
 		ReturningGame();
 		var sim = SimulationInstanceBehaviour.Instance;
-		OpenShop("OnTouchCoinShopButton");
+		OpenShop("btnCoinShop");
 		Assert.True(Shop.IsShopOpening && sim.ShopCamera.enabled && !sim.MainCamera.enabled);
 		Assert.Equal(DateTime.Now.Day, PlayerPrefs.GetInt("[Day]ShopReseting"));   // today's cats and sale are picked
 		Assert.False(Shop.OfferContent.gameObject.activeSelf);
@@ -185,7 +185,7 @@ public class ShopTests : GameTest
 		Assert.True(sim.MainCamera.enabled && !sim.ShopCamera.enabled);
 		Assert.Contains("txtCoin: Text", Run("screen"));   // the garden's HUD is back
 
-		Run("call UI_SimulationDelegate OnTouchDiamondShopButton", "frames 30", "key Escape", "frames 10");
+		Run("tap btnDiamondShop", "frames 30", "key Escape", "frames 10");
 		Assert.False(Shop.gameObject.activeSelf);
 	}
 
@@ -205,15 +205,15 @@ public class ShopTests : GameTest
 		Assert.Equal(200, P.coin);
 		Assert.Equal(Enum.Parse<MeowSkin>(commonCat), P.cats.Last().skin);
 
-		Run("tap BuyCommonCat", "frames 20", "call ShopDetails DoBuy", "frames 20");
+		Run("tap BuyCommonCat", "frames 20", "tap btnBuyDetail", "frames 20");
 		Assert.Equal(200, P.coin);
 		Assert.Contains("Not enough coins", Run("screen"));
-		Run("call DialogYesNo OnTouchYesButton", "frames 30");
+		Run("tap btnYes", "frames 30");
 		AtSection(5);   // at the coins
 
-		Run("tap BuyRareBox", "frames 20", "call ShopDetails DoBuy", "frames 20");
+		Run("tap BuyRareBox", "frames 20", "tap btnBuyDetail", "frames 20");
 		Assert.Contains("Not enough diamonds", Run("screen"));
-		Run("call DialogYesNo OnTouchNoButton", "frames 10");
+		Run("tap btnNo", "frames 10");
 		P.diamond = 30;
 		Run("tap BuyRareBox", "frames 20");
 		BuyInDetail();
@@ -227,7 +227,7 @@ public class ShopTests : GameTest
 
 		P.coin = 5000;
 		P.diamond = 100;
-		Run("tap UITabFeature", "frames 30", "call SaleOFFItems DoBuy", "frames 20");
+		Run("tap UITabFeature", "frames 30", "tap BuyCommonSale", "frames 20");
 		var sale = Shop.ShopConfig;
 		var item = Shop.itemsClothes;
 		Assert.Equal(item.mUnlockLevel > P.Level ? sale.UIIconDiamonds : sale.UIIconCoin, sale.UIIconCurrency.sprite);
@@ -308,7 +308,7 @@ public class ShopTests : GameTest
 			int cost = item.mUnlockLevel > P.Level ? GameModel.Instance.diamondCostByLevel[item.mUnlockLevel] + ((int)item.mRate - 1) * 10 : item.mCost;
 			Assert.Equal((cost - cost * off / 100).ToString(), slot.UIPrice.text);
 			Assert.Equal(cost.ToString(), Shop.ShopConfig.UISellOriginPrice.text);
-			Run("call ShopDetails CloseTheDetailShop", "frames 20");
+			Run("tap btnCloseDetail", "frames 20");
 		}
 
 		Relaunch();
@@ -325,24 +325,24 @@ public class ShopTests : GameTest
 	public void CoinPacksCostDiamondsAndTheFreePackNeedsAVideo()
 	{
 		ReturningGame(p => p.diamond = 20);
-		OpenShop("OnTouchCoinShopButton");
+		OpenShop("btnCoinShop");
 		Assert.True(!MoreCoins.Instance.butonReward.interactable && MoreCoins.Instance.BtnNoAds.gameObject.activeSelf);
-		Run("call MoreCoins OnTouchSmallPackButton", "frames 5");
+		Run("tap Pack0", "frames 5");
 		Assert.Contains("Buy Pile of coins for 10 diamonds?", Run("screen"));
-		Run("call DialogMoreCoin Accept", "frames 60");
+		Run("tap btnAccept", "frames 60");
 		int gain = GameModel.Instance.coinIAPList[0][P.Level];
 		Assert.Equal((500 + gain, 10), (P.coin, P.diamond));
 		Assert.Equal(500 + gain, Saved().coin);
 
-		Run("call MoreCoins OnTouchMediumPackButton", "call DialogMoreCoin Accept", "frames 10");
+		Run("tap Pack1", "tap btnAccept", "frames 10");
 		Assert.Equal((500 + gain, 10), (P.coin, P.diamond));
 		Assert.Contains("Not enough diamonds", Run("screen"));
-		Run("call DialogAlert OnTouchOkButton", "frames 30");
+		Run("tap btnOk", "frames 30");
 		AtSection(4);
 
-		Run("call MoreCoins OnTouchNoAds", "frames 5");
+		Run("tap BtnNoAds", "frames 5");
 		Assert.Contains("No video", Run("screen"));
-		Run("call DialogMoreCoin Close", "call MoreCoins OnTouchFreePackButton", "frames 10");
+		Run("tap btnNotNow", "call MoreCoins OnTouchFreePackButton", "frames 10");
 		Assert.Equal(500 + gain, P.coin);
 
 		Advertisement.TestReady = true;
@@ -355,7 +355,7 @@ public class ShopTests : GameTest
 	public void DiamondPacksAreSoldForRealMoneyOnlyWhenTheStorePaysAndTheFreePackNeedsAVideo()
 	{
 		ReturningGame();
-		OpenShop("OnTouchDiamondShopButton");
+		OpenShop("btnDiamondShop");
 		Assert.Contains("Gain: Text \"50\"", Run("screen"));
 		Assert.Contains("not paid", Run("call MoreDiamonds OnTouchSmallPackButton", "frames 10"));
 		Assert.Equal(20, P.diamond);
@@ -383,13 +383,13 @@ public class ShopTests : GameTest
 		ReturningGame(p => p.diamond = 20);
 		Run("call SimulationInstanceBehaviour MoveToGarden 1", "frames 60", ShowDialog + "DialogCoinShop", "frames 10");
 		Assert.Contains("Pile of coins", Run("screen"));
-		Run("call DialogCoinShopBehaviour OnTouchSmallPackButton", "frames 30");
+		Run("tap Pack0", "frames 30");
 		Assert.Equal((500 + GameModel.Instance.coinIAPList[0][P.Level], 10), (P.coin, P.diamond));
 		Assert.Null(Live<DialogCoinShopBehaviour>());
 
-		Run(ShowDialog + "DialogCoinShop", "frames 10", "call DialogCoinShopBehaviour OnTouchBigPackButton", "frames 30");
+		Run(ShowDialog + "DialogCoinShop", "frames 10", "tap Pack2", "frames 30");
 		Assert.Equal(10, P.diamond);
-		Run("call DialogYesNo OnTouchYesButton", "frames 30");
+		Run("tap btnYes", "frames 30");
 		Assert.Equal("MORE_COINS", IAPController.source);
 		Assert.NotNull(DialogDiamondShopBehaviour.Instance);
 	}
@@ -400,7 +400,7 @@ public class ShopTests : GameTest
 		ReturningGame();
 		Run(ShowDialog + "DialogDiamondShop", "frames 10");
 		Assert.False(DialogDiamondShopBehaviour.Instance.buttonReward.interactable);
-		Run("call DialogDiamondShopBehaviour OnTouchBigPackButton", "frames 30");
+		Run("tap Pack2", "frames 30");
 		Assert.Equal(20, P.diamond);
 		Assert.Null(DialogDiamondShopBehaviour.Instance);
 
@@ -443,7 +443,7 @@ public class ShopTests : GameTest
 		ReturningGame();
 		Run("call SimulationInstanceBehaviour hideUI", ShowDialog + "DialogThankYou", "frames 10");
 		Assert.Contains("Thank you!", Run("screen"));
-		Run("call DialogThankYouBehaviour OnTouchOkButton", "frames 20");
+		Run("tap Ok", "frames 20");
 		Assert.Null(Live<DialogThankYouBehaviour>());
 
 		Run("call SimulationInstanceBehaviour hideUI", "call AppManager ShowDialog prefabs/credit/Credits", "frames 10");
@@ -483,15 +483,15 @@ public class ShopTests : GameTest
 		int price = GameModel.Instance.diamondCostByLevel[2];
 		Assert.Equal(price, Room.diamondCost);
 		Assert.Contains("txtPrice: Text \"" + price + "\"", Run("screen"));
-		Run("call DressingRoomBehaviour OnTouchBuy", "frames 30");
+		Run("tap btnBuy", "frames 30");
 		Assert.Equal((20 - price, "Chef", 1, 0), (P.diamond, Meow(cat).meowProperties.clothHead, Owned("Head", "Worker"), Room.diamondCost));
 		Assert.Equal("Chef", Saved().gardens[0].catList[cat.id].clothHead);
 
 		TapCloth("Crown");
-		Run("call DressingRoomBehaviour OnTouchBuy", "frames 30");
+		Run("tap btnBuy", "frames 30");
 		Assert.Equal((20 - price, "Chef"), (P.diamond, Meow(cat).meowProperties.clothHead));
 		Assert.Contains("Not enough diamonds", Run("screen"));
-		Run("call DialogYesNo OnTouchYesButton", "frames 30");
+		Run("tap btnYes", "frames 30");
 		Assert.True(Shop.IsShopOpening);
 		Run("tap UICloseShop", "frames 30", "call DressingRoomBehaviour OnTouchCancel", "frames 10");
 		Assert.Equal((0, "Chef"), (Room.diamondCost, Meow(cat).meowProperties.clothHead));
@@ -517,7 +517,7 @@ public class ShopTests : GameTest
 
 		Run("tap SlotHead", "frames 30");
 		TapCloth("Worker");
-		Run("call ClothShopPanelLoader OnClickUnDress", "frames 10");
+		Run("tap UndressHead", "frames 10");
 		Assert.Equal(("", "", 1), (Meow(cat).meowProperties.clothHead, Room.slots[0].itemId, Owned("Head", "Worker")));
 	}
 
@@ -572,7 +572,7 @@ public class ShopTests : GameTest
 		Run("call ClothShopPreview OnTouchButtonUnlock", "frames 30");   // above the level: unlock for diamonds, none left
 		Assert.Equal(0, Owned("Head", "Chef"));
 		Assert.Contains("Not enough diamonds", Run("screen"));
-		Run("call DialogYesNo OnTouchNoButton", "frames 30");
+		Run("tap btnNo", "frames 30");
 		Assert.True(ClothShopPreview.isShowing);   // back to the same cloth
 
 		P.level = 2;
@@ -585,7 +585,7 @@ public class ShopTests : GameTest
 		Run("call UI_ShopDelegate OnTouchCoinShopButton", "frames 10");
 		Assert.NotNull(Live<DialogCoinShopBehaviour>());
 		Assert.False(shop.btnCoin.enabled);
-		Run("call DialogCoinShopBehaviour OnTouchCloseButton", "frames 20");
+		Run("tap Close", "frames 20");
 		Assert.True(shop.btnCoin.enabled);
 
 		Run("call DialogClothShopBehaviour OnTouchCloseButton", "frames 200");
@@ -618,8 +618,7 @@ public class ShopTests : GameTest
 		Assert.Equal("", meow.meowProperties.cloth["Head"]);
 		Assert.Equal("", info.HatHolder.mChildID);
 
-		info.txtName.text = "Tiger";
-		Run("call CatInfo OnEditDone");
+		Run("type txtName Tiger");
 		Assert.Equal("Tiger", P.gardens[0].catList[cat.id].name);
 	}
 
@@ -630,21 +629,21 @@ public class ShopTests : GameTest
 	{
 		ReturningGame();
 		Advertisement.TestReady = true;
-		OpenShop("OnTouchCoinShopButton");
+		OpenShop("btnCoinShop");
 		Assert.True(MoreCoins.Instance.butonReward.interactable);
 		Assert.Equal(GameUtils.getTomorrowTimeSecond(), PlayerPrefs.GetInt("NEXT_TIME_AVAILABLE"));
 		int coin = P.coin, free = GameModel.Instance.coinIAPList[3][P.Level];
-		for (int i = 0; i < 12; i++) Run("call MoreCoins OnTouchFreePackButton", "frames 2");
+		for (int i = 0; i < 12; i++) Run("tap Pack3", "frames 2");
 		Assert.Equal(coin + 12 * free, P.coin);
 		Assert.Equal(12, PlayerPrefs.GetInt("NUM_OF_TIME_SHOW_ADS_KEY"));
 		Run("tap UICloseShop", "frames 10");
-		OpenShop("OnTouchCoinShopButton");
+		OpenShop("btnCoinShop");
 		Assert.False(MoreCoins.Instance.butonReward.interactable);   // today's twelve are used
 
 		PlayerPrefs.SetInt("NEXT_TIME_AVAILABLE", GameUtils.getCurrentTimeSecondLocalTime() - 1);   // the next day, on the next launch
 		Relaunch();
 		Advertisement.TestReady = true;
-		OpenShop("OnTouchDiamondShopButton");
+		OpenShop("btnDiamondShop");
 		Assert.True(MoreDiamonds.Instance.buttonReward.interactable);
 		Assert.Equal(0, PlayerPrefs.GetInt("NUM_OF_TIME_SHOW_ADS_KEY"));
 
@@ -652,9 +651,9 @@ public class ShopTests : GameTest
 		Advertisement.TestResult = ShowResult.Skipped;
 		Run("call MoreDiamonds OnTouchFreePackButton", "frames 5");
 		Assert.Contains("No reward", Run("screen"));
-		Run("call DialogAlert OnTouchOkButton", "frames 10");
+		Run("tap btnOk", "frames 10");
 		Advertisement.TestResult = ShowResult.Failed;
-		Run("call MoreDiamonds OnTouchFreePackButton", "frames 5", "call DialogAlert OnTouchOkButton", "frames 10");
+		Run("call MoreDiamonds OnTouchFreePackButton", "frames 5", "tap btnOk", "frames 10");
 		Assert.Equal(diamond, P.diamond);
 		Assert.Equal(1, PlayerPrefs.GetInt("NUM_OF_TIME_SHOW_ADS_KEY"));   // a skipped video counts, a failed one does not
 	}
