@@ -23,7 +23,7 @@ namespace Host
 			string.Join("\t", new[] { "SimulationInstanceBehaviour",
 				"SimulationInstanceBehaviour.gardenObjects=" + gardens + "*",
 				"SimulationInstanceBehaviour.busPos=5*", "SimulationInstanceBehaviour.offsetLeft=-2.8125", "busPos0#pos=-2,-1,0", "busPos1#pos=-1,-1,0", "busPos2#pos=0,-1,0", "busPos3#pos=1,-1,0", "busPos4#pos=2,-1,0",
-				"SimulationInstanceBehaviour.cameraHolder=>/Main Camera", "SimulationInstanceBehaviour.offerButton=>/OfferButtonBehaviour",
+				"SimulationInstanceBehaviour.cameraHolder=>/CameraHolder", "SimulationInstanceBehaviour.offerButton=>/OfferButtonBehaviour",
 				"InventoryBadge/Count=Text", "SimulationInstanceBehaviour.inventoryNewItemText=>InventoryBadge/Count",
 				"MailBadge/Count=Text", "SimulationInstanceBehaviour.txtMail=>MailBadge/Count",
 				"FbRequestBadge/Count=Text", "SimulationInstanceBehaviour.txtFbRequest=>FbRequestBadge/Count",
@@ -40,8 +40,8 @@ namespace Host
 				// The ground takes the taps and drags that reach no cat; the inventory bar at the screen's foot takes dropped cats. The bar and
 				// the food bowl above it move with the camera.
 				"groundMove=GroundMove,BoxCollider2D", "groundMove:BoxCollider2D.size=200,10",
-				"/Main Camera/warehouseUI=BoxCollider2D", "/Main Camera/warehouseUI#tag=inventoryUI", "/Main Camera/warehouseUI#pos=0,-4.5,10", "/Main Camera/warehouseUI:BoxCollider2D.size=200,1.5",
-				"SimulationInstanceBehaviour.warehouseUI=>/Main Camera/warehouseUI", "/Main Camera/foodBowl#pos=0,-3,10", "SimulationInstanceBehaviour.foodBowl=>/Main Camera/foodBowl" }
+				"/CameraHolder/Main Camera/warehouseUI=BoxCollider2D", "/CameraHolder/Main Camera/warehouseUI#tag=inventoryUI", "/CameraHolder/Main Camera/warehouseUI#pos=0,-4.5,10", "/CameraHolder/Main Camera/warehouseUI:BoxCollider2D.size=200,1.5",
+				"SimulationInstanceBehaviour.warehouseUI=>/CameraHolder/Main Camera/warehouseUI", "/CameraHolder/Main Camera/foodBowl#pos=0,-3,10", "SimulationInstanceBehaviour.foodBowl=>/CameraHolder/Main Camera/foodBowl" }
 				.Concat(Enumerable.Range(0, gardens).Select(i => "gardenObjects" + i + "#pos=" + (6 * (i + 1)) + ",0,0"))),
 			"UI_SimulationDelegate", ShopManagerSpec(),
 			DressingRoomSpec(), CatInfoSpec(),
@@ -111,7 +111,7 @@ namespace Host
 			SceneManager.sceneLoaded += (scene, mode) =>
 			{
 				if (scene.buildIndex == 0)
-					foreach (var g in scene.GetRootGameObjects()) if (g.GetComponent<Camera>() == null) { g.tag = "DontDestroyOnload"; Object.DontDestroyOnLoad(g); }
+					foreach (var g in scene.GetRootGameObjects()) if (g.GetComponentInChildren<Camera>() == null) { g.tag = "DontDestroyOnload"; Object.DontDestroyOnLoad(g); }
 			};
 			Engine.Start("State_Init");
 		}

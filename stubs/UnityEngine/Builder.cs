@@ -83,17 +83,20 @@ namespace UnityEngine
 			finally { Engine.building--; Engine.assetMode--; }
 		}
 
-		// A scene: the Main Camera, then one root per spec named after its first component (a component that requires a Camera goes on the camera).
+		// A scene: the Main Camera under its holder, then one root per spec named after its first component (a component that requires a Camera goes on the camera).
 		internal static List<GameObject> Scene(string name, List<Spec> specs)
 		{
 			var ctx = new Ctx { where = "scene " + name };
 			Engine.building++;
 			try
 			{
+				// The camera stands at the origin of the holder that moves it (a shake moves the camera itself, then puts it back there).
+				var holder = new GameObject("CameraHolder");
+				holder.transform.position = new Vector3(0, 0, -10);
 				var cam = new GameObject("Main Camera") { tag = "MainCamera" };
-				cam.transform.position = new Vector3(0, 0, -10);
+				cam.transform.SetParent(holder.transform, false);
 				ctx.lookup.Add(cam.AddComponent<Camera>());
-				ctx.roots.Add(cam);
+				ctx.roots.Add(holder);
 				var owners = new List<GameObject>();
 				foreach (var s in specs)
 				{

@@ -156,9 +156,10 @@ namespace UnityEngine
 		internal static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 		internal static void Step()
 		{
-			// Bodies that are not static move by their velocity along the axes not frozen.
+			// Bodies that are not static move by their velocity along the axes not frozen; dynamic ones fall by Unity's default gravity.
 			foreach (Rigidbody2D rb in Engine.FindAll(typeof(Rigidbody2D), false))
 			{
+				if (rb.bodyType == RigidbodyType2D.Dynamic) rb.velocity += new Vector2(0, -9.81f) * Time.deltaTime;
 				if (rb.bodyType == RigidbodyType2D.Static || (rb.velocity.x == 0 && rb.velocity.y == 0)) continue;
 				Vector3 p = rb.transform.position; Vector2 d = rb.velocity * Time.deltaTime;
 				rb.transform.position = new Vector3((rb.constraints & RigidbodyConstraints2D.FreezePositionX) != 0 ? p.x : p.x + d.x, (rb.constraints & RigidbodyConstraints2D.FreezePositionY) != 0 ? p.y : p.y + d.y, p.z);

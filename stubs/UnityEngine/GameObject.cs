@@ -38,6 +38,8 @@ namespace UnityEngine
 		{
 			if (active == value || destroyed) return;
 			active = value;
+			// A body whose object goes inactive leaves the physics world, and its velocity with it.
+			if (!value) foreach (var rb in GetComponentsInChildren<Rigidbody2D>(true)) rb.velocity = Vector2.zero;
 			Engine.Refresh(this);
 		}
 

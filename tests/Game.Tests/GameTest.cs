@@ -49,6 +49,12 @@ public abstract class GameTest : IDisposable
 		return Run(lines);
 	}
 
+	protected void RunUntil(Func<bool> done, int max = 600)
+	{
+		for (int i = 0; i < max && !done(); i++) Run("frames 1");
+		Assert.True(done());
+	}
+
 	protected string Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 
 	protected static PlayerData P => PlayerData.Current;

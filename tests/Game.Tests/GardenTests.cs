@@ -49,7 +49,7 @@ public class GardenTests : GameTest
 	}
 
 	[Fact]
-	public void FirstLaunchPicksTheLanguageAndLeadsThroughTheTutorialToTheFirstBus()
+	public void ANewPlayerPlaysTheFirstTutorialFromTheWelcomeThroughItsPuzzleToThePhoto()
 	{
 		StartNewGame();
 		Assert.Equal("en", PlayerPrefs.GetString("LANG_CODE"));           // English system language: no language dialog
@@ -75,17 +75,15 @@ public class GardenTests : GameTest
 		Assert.Equal("State_Game", Scene);
 		Assert.Equal(2, GameModel.Instance.FirstTimesTutorialPhaseNumber);
 		Assert.False(P.HaveShowFirstTimesSimulationTutorial);
-		Run("call GameInstanceBehaviour BackToGarden 0", "frames 400");   // the tutorial's level over: its third part
-		Assert.Equal("State_Simulation", Scene);
-		Assert.Equal(3, GameModel.Instance.FirstTimesTutorialPhaseNumber);
-	}
 
-	[Fact]
-	public void TheTutorialsThirdPartUnboxesACatPlacesItAndEndsWithAPhoto()
-	{
-		StartNewGame();
-		GameModel.Instance.FirstTimesTutorialPhaseNumber = 3;             // as the match-3 tutorial leaves it
-		Run("call NewLoadingScreenBehaviour LoadScene State_Simulation", "frames 400");
+		// The level, played by dragging candies as the board shows them, until the gift reaches the bottom.
+		for (int turn = 0; turn < 20 && Object.FindObjectOfType<Gift11Behaviour>() != null; turn++) { Run(Move()); Run("frames 10"); RunUntil(() => Object.FindObjectsOfType<CandyBehaviour>().All(c => c.IsInNormalState()), 300); }
+		RunUntil(() => P.rewardAcquired != null);
+		Assert.Equal(new[] { 7 }, P.rewardAcquired);                     // the gift the tutorial's third part unboxes
+		RunUntil(() => Scene == "State_Simulation", 900);
+		Run("frames 400");
+		Assert.Equal(3, GameModel.Instance.FirstTimesTutorialPhaseNumber);   // the tutorial's third part
+
 		Run("tap", "frames 60", "tap", "frames 60");                      // open the gift, take the cat
 		var cat = P.cats.Single();
 		Assert.Equal(MeowSkin.Bombay, cat.skin);
@@ -105,6 +103,29 @@ public class GardenTests : GameTest
 		Assert.True(P.HaveShowFirstTimesSimulationTutorial);
 		Assert.False(Sim.IsInFirstTimesTutorial);
 		Assert.Equal(1, P.numOfTimesToTakePhoto);
+		Assert.Contains("Have fun with your cats!", Run("tap ThrowButton", "frames 60", "screen"));   // the photo thrown away: the last message
+	}
+
+	// A finger's move as a player picks it from the board `screen` lists: a swap of two neighbours that lines up three of a colour,
+	// the one that clears most cells under the gift first.
+	string Move()
+	{
+		var cells = Run("screen").Split('\n').Where(l => l.Contains("candy(Clone): ")).Select(l => System.Text.RegularExpressions.Regex.Match(l, @"Candy (\S+).* at (\d+),(\d+)$")).ToList();
+		var board = cells.ToDictionary(m => (int.Parse(m.Groups[2].Value), int.Parse(m.Groups[3].Value)), m => m.Groups[1].Value);
+		var gift = Object.FindObjectOfType<Gift11Behaviour>();
+		string best = null; int bestScore = 0;
+		foreach (var (c, r) in board.Keys)
+			foreach (var (dc, dr) in new[] { (1, 0), (0, 1) })
+			{
+				if (!board.ContainsKey((c + dc, r + dr))) continue;
+				var b = new System.Collections.Generic.Dictionary<(int, int), string>(board) { [(c, r)] = board[(c + dc, r + dr)], [(c + dc, r + dr)] = board[(c, r)] };
+				var lined = b.Keys.Where(k => new[] { (1, 0), (0, 1) }.Any(d => Enumerable.Range(-2, 3).Any(s => Enumerable.Range(s, 3).All(i =>
+					b.TryGetValue((k.Item1 + d.Item1 * i, k.Item2 + d.Item2 * i), out var v) && v == b[k])))).ToList();
+				int score = lined.Count == 0 ? 0 : 1 + lined.Count(k => gift != null && k.Item1 == gift.mCol && k.Item2 > gift.mRow);
+				if (score > bestScore) { bestScore = score; best = "drag candy(Clone)[" + cells.FindIndex(m => m.Groups[2].Value == c + "" && m.Groups[3].Value == r + "") + "] " + 200 * dc + " " + -200 * dr; }
+			}
+		Assert.True(best != null, "no move: " + Scene + " gift " + gift?.mCol + "," + gift?.mRow + " " + string.Join(";", board.Select(kv => kv.Key + kv.Value)));
+		return best;
 	}
 
 	[Fact]
@@ -254,7 +275,7 @@ public class GardenTests : GameTest
 		Assert.Null(GameObject.Find("Firework"));
 
 		Vector3 scale = Meow(b).transform.localScale;
-		Run("drag Toy.chili " + Meow(a).name, "frames 5", "drag Toy.BigPotion " + Meow(b).name, "frames 5");
+		Run("drag Toy.BigPotion " + Meow(b).name, "frames 5", "drag Toy.chili " + Meow(a).name, "frames 5");
 		Assert.True(Meow(a).underChiliEffect);
 		Assert.Equal(MeowState.ChiliRun, Meow(a).meowState);
 		Vector3 at = Meow(a).transform.position;

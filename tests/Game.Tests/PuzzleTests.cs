@@ -71,12 +71,6 @@ public class PuzzleTests : GameTest
 		if (pow > 0) { candy.setPowerCandy(pow); candy.reveal(pow); }
 	}
 
-	void RunUntil(Func<bool> done, int max = 600)
-	{
-		for (int i = 0; i < max && !done(); i++) Run("frames 1");
-		Assert.True(done());
-	}
-
 	static string Goals => Game.txtReward.text;
 
 	// Nothing the puzzle ran (pieces, effects, dialogs) threw or logged an error.
@@ -231,24 +225,6 @@ public class PuzzleTests : GameTest
 		NoErrors();
 	}
 
-	// The candy at (c, r) as `tap`/`drag` name it: candy(Clone)[N], N its place among the candies `screen` lists.
-	string Candy(int c, int r) => "candy(Clone)[" + Run("screen").Split('\n').Where(l => l.Contains("candy(Clone): ")).ToList().FindIndex(l => l.EndsWith(" at " + c + "," + r)) + "]";
-
-	[Fact]
-	public void TheTutorialsLevelIsWonByDraggingCandies()
-	{
-		Play(GameMode.MODE_PLAY_GIFT, "T001");
-		Paint("3,4=0", "3,5=0", "4,6=0", "3,2=1", "3,3=1", "2,4=1");
-
-		// A finger drags a candy one cell across: two lines down column 3 clear the six candies under the box, which reaches the bottom.
-		Run("drag " + Candy(3, 6) + " 200 0", "frames 90");
-		Assert.Equal("19", Game.txtTurn.text);
-		Run("drag " + Candy(2, 4) + " 200 0");
-		RunUntil(() => PlayerData.Current.rewardAcquired != null);
-		Assert.Equal(new[] { 7 }, PlayerData.Current.rewardAcquired);
-		NoErrors();
-	}
-
 	// A special candy at (1,6) in a line across row 6 clears that row, its column or the 3 x 3 around it; a colour bomb swapped with a
 	// candy clears the candy's colour, two bombs the whole board.
 	[Theory]
@@ -270,16 +246,23 @@ public class PuzzleTests : GameTest
 		before.Remove(At(s[0], s[1]));
 		before.Remove(At(s[2], s[3]));
 
+		// A cleared candy leaves the board (and may come back to it from the pool as a new one).
+		var left = new HashSet<CandyBehaviour>();
+		bool Settled()
+		{
+			left.UnionWith(before.Keys.Where(k => !OnBoard(k)));
+			return Game.IsRunState() && Object.FindObjectsOfType<EffectBehaviour>().Length == 0 && Board.turnsLeft == 19;
+		}
 		Run("call BoardBehaviours swapObjects " + swap.Replace(',', ' '));
-		RunUntil(() => Game.IsRunState() && Object.FindObjectsOfType<EffectBehaviour>().Length == 0 && Board.turnsLeft == 19);
-		Run("frames 60");
+		RunUntil(Settled);
+		for (int i = 0; i < 60; i++) { Run("frames 1"); Settled(); }
 
 		foreach (var (candy, (c, r, id)) in before)
 		{
 			bool cleared = reach == "row" ? r == 6 : reach == "column" ? c == 1 || (r == 6 && c <= 2) : reach == "area" ? c <= 2 && r >= 5
 				: reach == "colour" ? id == colour : true;
-			if (cleared) Assert.False(OnBoard(candy), $"({c},{r}) should be cleared");
-			else if (reach != "colour") Assert.True(OnBoard(candy), $"({c},{r}) should stay");
+			if (cleared) Assert.True(left.Contains(candy), $"({c},{r}) should be cleared");
+			else if (reach != "colour") Assert.False(left.Contains(candy), $"({c},{r}) should stay");
 		}
 		NoErrors();
 	}
