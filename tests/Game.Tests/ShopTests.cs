@@ -144,14 +144,14 @@ public class ShopTests : GameTest
 		Assert.True(sim.busList.Count < 5);
 		Run("tap btnReloadBus", "frames 10");
 		Assert.False(Live<DialogMoreMissionBehaviour>().buttonRewardAds.interactable);
-		Run("call DialogMoreMissionBehaviour OnBuyClick", "frames 30");
+		Run("tap Button[1]", "frames 30");                              // the dialog's buy (after the video's)
 		Assert.Equal(5, P.diamond);
 		Assert.Equal(5, sim.busList.Count);
 		Assert.DoesNotContain(null, Saved().buspro);
 		Assert.Contains("Dialog BusInfo", Run("tap Bus2", "frames 30", "screen"));   // the bus that was on its way opens
-		Run("call BusInfo OnTouchCloseButton", "frames 30");
+		Run("tap btnQuit", "frames 30");
 
-		Run("tap btnReloadBus", "frames 10", "call DialogMoreMissionBehaviour OnBuyClick", "frames 30");
+		Run("tap btnReloadBus", "frames 10", "tap Button[1]", "frames 30");
 		Assert.Equal(5, P.diamond);
 		Run("tap btnYes", "frames 30");
 		Assert.NotNull(DialogDiamondShopBehaviour.Instance);
@@ -357,13 +357,13 @@ public class ShopTests : GameTest
 		ReturningGame();
 		OpenShop("btnDiamondShop");
 		Assert.Contains("Gain: Text \"50\"", Run("screen"));
-		Assert.Contains("not paid", Run("call MoreDiamonds OnTouchSmallPackButton", "frames 10"));
+		Assert.Contains("not paid", Run("tap Pack0[0]", "frames 10"));
 		Assert.Equal(20, P.diamond);
 		Assert.True(MoreDiamonds.Instance.ButtonArr[0].GetComponentInParent<Button>().interactable);   // buttons back after the answer
 		Assert.False(MoreDiamonds.Instance.ButtonArr[0].gameObject.activeSelf);
 
 		Billing.BillingService.TestPurchaseSucceeds = true;
-		Run("call MoreDiamonds OnTouchMediumPackButton", "frames 30");
+		Run("tap Pack1[0]", "frames 30");                              // the diamonds' packs stand before the coins' ones
 		Assert.Equal(300, P.diamond);
 		Assert.Equal(300, Saved().diamond);
 
@@ -493,7 +493,7 @@ public class ShopTests : GameTest
 		Assert.Contains("Not enough diamonds", Run("screen"));
 		Run("tap btnYes", "frames 30");
 		Assert.True(Shop.IsShopOpening);
-		Run("tap UICloseShop", "frames 30", "call DressingRoomBehaviour OnTouchCancel", "frames 10");
+		Run("tap UICloseShop", "frames 30", "tap btnCancel[0]", "frames 10");
 		Assert.Equal((0, "Chef"), (Room.diamondCost, Meow(cat).meowProperties.clothHead));
 	}
 
