@@ -88,7 +88,10 @@ namespace Host
 			("State_eCards", new[] { "eCardsManager\tBlur=Image\teCardsManager.Blur=>Blur\teCardsManager.Blur.enabled=false\tCard#active=false\tCard=eCardsTem,Animator\tcardShare#active=false\tcardShare=eCardsShare\tcardShare:eCardsShare.iconButton=2*" +
 				"\tcardShare/Origin#pos=-2,-1.5,0\tcardShare/Right#pos=2,-1.5,0\tcardShare/Top#pos=-2,1.5,0" +
 				"\tcardShare/btnShare=Button\tcardShare/btnShare:Button.onClick+=eCardsShare.DOShare\tcardShare/btnCloseCard=Button\tcardShare/btnCloseCard:Button.onClick+=eCardsShare.DoClose" +
-				"\tbtnBack=Button\tbtnBack:Button.onClick+=eCardsManager.BackToMenu\teCardsManager.eCardsImage=6*\teCardsManager.color=6*\teCardsManager.DefaultText=6*" +
+				"\tbtnBack=Button\tbtnBack:Button.onClick+=eCardsManager.BackToMenu\teCardsManager.eCardsImage=6*" +
+				// Each card's caption colour and the caption it carries when none is typed.
+				"\teCardsManager.color=1,0.45,0.6|0.25,0.5,0.9|0.3,0.7,0.35|0.95,0.55,0.2|0.6,0.4,0.85|0.85,0.2,0.25" +
+				"\teCardsManager.DefaultText=Happy birthday!|Thank you!|Miss you!|Get well soon!|Congratulations!|Have a purr-fect day!" +
 				string.Concat(Enumerable.Range(0, 6).Select(i => "\teCardsManager.eCardsImage[" + i + "].name=" + (i + 1))) }),
 			("State_Editor", new[] { "MapsEditor\tMapsEditor.GridPrefab=@prefabs/editor/Grid\tMapsEditor.itemCreate=4*" +
 				"\trowMatch=Slider\trowMatch:Slider.minValue=3\trowMatch:Slider.maxValue=10\trowMatch:Slider.wholeNumbers=true\tcolumnMatch=Slider\tcolumnMatch:Slider.minValue=3\tcolumnMatch:Slider.maxValue=10\tcolumnMatch:Slider.wholeNumbers=true" +
@@ -261,10 +264,12 @@ namespace Host
 		}
 
 		// Typing into the active InputField on the object named NAME: focus, the text, focus left (onValueChanged, onEndEdit), one frame.
+		// A field switched off (disabled or not interactable) takes no typing.
 		static void TypeText(string name, string text)
 		{
 			var f = Named(name, g => g.GetComponent<InputField>() != null)?.GetComponent<InputField>();
 			if (f == null) { Console.WriteLine("type: no active input field " + name); return; }
+			if (!f.enabled || !f.IsInteractable()) { Console.WriteLine("type: " + name + " is off"); return; }
 			f.ActivateInputField();
 			f.text = text;
 			f.DeactivateInputField();
@@ -281,13 +286,13 @@ namespace Host
 			return go.GetComponent<Collider2D>() is Collider2D c && c.OverlapPoint(cam.ScreenToWorldPoint(q)) ? q : new Vector3(p.x, p.y, 0);
 		}
 
-		// The active object named NAME (the last made, one that prefer accepts first); NAME[N]: the Nth, from 0, of the shown objects of
-		// that name in the order `screen` lists them.
+		// The active object named NAME (the last made, one that prefer accepts first); NAME[N]: the Nth, from 0, of the objects of that
+		// name that show something (themselves or below them) in the order `screen` lists them.
 		static GameObject Named(string name, Func<GameObject, bool> prefer = null)
 		{
 			int b = name.EndsWith("]") ? name.LastIndexOf('[') : -1;
 			if (b > 0 && int.TryParse(name.Substring(b + 1, name.Length - b - 2), out int n))
-				return Engine.Roots.SelectMany(Shown).Where(g => g.name == name.Substring(0, b)).ElementAtOrDefault(n);
+				return Engine.Roots.SelectMany(Shown).Where(g => g.name == name.Substring(0, b) && Shown(g).Any(x => Describe(x).Length > 0)).ElementAtOrDefault(n);
 			return Engine.Live.LastOrDefault(g => g.name == name && g.activeInHierarchy && (prefer?.Invoke(g) ?? true)) ?? Engine.Live.LastOrDefault(g => g.name == name && g.activeInHierarchy);
 		}
 
@@ -394,7 +399,8 @@ namespace Host
 				else if (c is Button bt) parts.Add(bt.IsInteractable() ? "Button" : "Button (not interactable)");
 				else if (c is Toggle tg) parts.Add("Toggle " + (tg.isOn ? "on" : "off"));
 				else if (c is MeowBehaviour m && m.meowProperties != null) parts.Add("Cat " + m.meowProperties.skin);
-				else if (c is CandyBehaviour cd) parts.Add("Candy " + cd.getCurrentSkin() + (cd.isfish ? " fish" : "") + " at " + cd.mCol + "," + cd.mRow);
+				// A candy as the board holds it in its cell (not one knocked out on its way off the board).
+				else if (c is CandyBehaviour cd && BoardBehaviours.Instance?.getCandyScriptWithColRow(cd.mCol, cd.mRow) == cd) parts.Add("Candy " + cd.getCurrentSkin() + (cd.isfish ? " fish" : "") + " at " + cd.mCol + "," + cd.mRow);
 			}
 			return string.Join(" | ", parts);
 		}

@@ -1,9 +1,7 @@
-// The host program: boots the game's first scene, then runs commands (one a line) from the file named
-// as argument or from standard input; with none it runs 300 frames and prints the screen.
+// The host program: boots the game's first scene, then runs commands (one a line, each as it is read, its output printed before the
+// next is read) from the file named as argument or from standard input; with none at all it runs 300 frames and prints the screen.
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 
 namespace Host
 {
@@ -11,21 +9,25 @@ namespace Host
 	{
 		public static int Main(string[] args)
 		{
-			List<string> lines;
-			if (args.Length > 0) lines = File.ReadAllLines(args[0]).ToList();
-			else if (Console.IsInputRedirected) lines = Console.In.ReadToEnd().Split('\n').Select(l => l.TrimEnd('\r')).ToList();
-			else lines = new List<string>();
-			if (!lines.Any(l => l.Trim().Length > 0 && !l.TrimStart().StartsWith("#"))) lines = new List<string> { "frames 300", "screen" };
-
+			TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
 			Commands.Boot();
-			foreach (var line in lines)
+			bool any = false;
+			for (string line; (line = input.ReadLine()) != null;)
 			{
 				if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#")) continue;
-				Console.WriteLine("> " + line.Trim());
-				Console.Write(Commands.Run(line));
-				if (Commands.Quit || UnityEngine.Engine.QuitRequested) break;
+				any = true;
+				if (!Run(line)) return 0;
 			}
+			if (!any) { Run("frames 300"); Run("screen"); }
 			return 0;
+		}
+
+		// Runs one command and prints it with its output; false once the game has quit.
+		static bool Run(string line)
+		{
+			Console.WriteLine("> " + line.Trim());
+			Console.Write(Commands.Run(line));
+			return !Commands.Quit && !UnityEngine.Engine.QuitRequested;
 		}
 	}
 }

@@ -141,11 +141,11 @@ public class Dialog : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Removes the dialog with its prefab's root.
+	/// Removes the dialog with its prefab's root (the dialog alone once it was moved out from under that root).
 	/// </summary>
 	public void destroy()
 	{
-		Destroy(mRoot != null ? mRoot : gameObject);
+		Destroy(mRoot != null && transform.IsChildOf(mRoot.transform) ? mRoot : gameObject);
 	}
 
 	/// <summary>

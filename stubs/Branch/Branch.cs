@@ -1,6 +1,6 @@
 // Stand-in for the Branch deep-link SDK (global Branch, BranchUniversalObject,
 // BranchLinkProperties): plain. initSession answers at once with no link (empty metadata, no
-// error). Test hook: Branch.TestLink(parameters) hands a deep link's parameters in: it becomes
+// error). Branch.TestLink(query) hands a deep link's parameters in (the host's `call`, as the phone would): it becomes
 // the latest referring object and is answered to the registered initSession callback, or to the
 // next initSession when none is registered yet (or its owner was destroyed).
 using System.Collections.Generic;
@@ -35,10 +35,10 @@ public static class Branch
 
 	public static BranchUniversalObject getLatestReferringBranchUniversalObject() { return latest; }
 
-	// Test hook: a link with these parameters (e.g. "+clicked_branch_link": true, "~id": "x")
+	// A link with these parameters (e.g. "+clicked_branch_link": true, "~id": "x")
 	// opened the app; values become metadata strings as Branch gives them.
 	// The same from a query text "key=value&key=value".
-	internal static void TestLink(string query)
+	public static void TestLink(string query)
 	{
 		var parameters = new Dictionary<string, object>();
 		foreach (var pair in (query ?? "").Split('&'))

@@ -1,7 +1,7 @@
 // Stand-in for the deltaDNA analytics SDK (namespace DeltaDNA): plain, no network. RecordEvent
 // prints `DDNA event <name> <json params>` and keeps (name, json) in DDNA.RecordedEvents (tests
 // may read and clear it). RequestEngagement prints `DDNA engagement <decision point> <json params>`
-// and answers at once with an empty response (no "parameters"); test hook: SetEngagementResponse
+// and answers at once with an empty response (no "parameters"); SetEngagementResponse (the host's `call`, as the campaign server would)
 // gives a decision point the response its later engagements get (JSON text, as the service sends
 // it). StartSDK keeps a user id (PlayerPrefs "DDSDK_USER_ID", a new GUID at first).
 using System;
@@ -107,8 +107,8 @@ namespace DeltaDNA
 
 		static readonly Dictionary<string, string> responses = new Dictionary<string, string>();
 
-		// Test hook: later engagements at decisionPoint answer this JSON object (null: empty again).
-		internal void SetEngagementResponse(string decisionPoint, string json)
+		// Later engagements at decisionPoint answer this JSON object (null: empty again).
+		public void SetEngagementResponse(string decisionPoint, string json)
 		{
 			if (json == null) responses.Remove(decisionPoint); else responses[decisionPoint] = json;
 		}

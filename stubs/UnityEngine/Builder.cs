@@ -12,7 +12,8 @@
 //                                                         components become children named <field><i>), @res/path (Resources.Load of the
 //                                                         field's type), >child/path (the object, or its component of the field's type;
 //                                                         >/Root/path starts at a scene root; >a,>b fills an array/List), null (stays null),
-//                                                         or a literal (int, float, bool, string, enum, Vector2/3 as X,Y[,Z]).
+//                                                         or a literal (int, float, bool, string, enum, Vector2/3 as X,Y[,Z], Color as
+//                                                         R,G,B[,A]); A|B|C fills an array/List with those literals.
 //   [child/path:]Type.event+=[>target/path:]Comp.Method[(ARG)]  a listener saved on that UnityEvent (e.g. Button.onClick): the public
 //                                                         Method of the Comp on the target (by default on the event's object or its
 //                                                         nearest parent, else the Comp a spec placed), with ARG (a literal or >path)
@@ -277,6 +278,7 @@ namespace UnityEngine
 				if (et != null && refs.All(r => r.StartsWith(">"))) v = Fill(ft, refs.Select(r => Ref(owner, r.Substring(1), et, ctx)).ToList());
 				else v = Ref(owner, value.Substring(1), ft, ctx);
 			}
+			else if (value.Contains('|') && Element(ft) is Type lt) v = Fill(ft, value.Split('|').Select(x => Literal(x, lt)).ToList());
 			else v = Literal(value, ft);
 			if (f != null) f.SetValue(target, v); else p.SetValue(target, v);
 		}
@@ -326,9 +328,10 @@ namespace UnityEngine
 			if (u == typeof(string)) return s;
 			if (u == typeof(bool)) return s == "1" || bool.Parse(s);
 			if (u.IsEnum) return Enum.Parse(u, s, true);
-			if (u == typeof(Vector3) || u == typeof(Vector2))
+			if (u == typeof(Vector3) || u == typeof(Vector2) || u == typeof(Color))
 			{
 				var f = s.Split(',').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
+				if (u == typeof(Color)) return new Color(f[0], f[1], f[2], f.Length > 3 ? f[3] : 1);
 				var v = new Vector3(f[0], f.Length > 1 ? f[1] : 0, f.Length > 2 ? f[2] : 0);
 				return u == typeof(Vector2) ? (object)(Vector2)v : v;
 			}

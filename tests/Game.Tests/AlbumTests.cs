@@ -188,14 +188,13 @@ public class AlbumTests : GameTest
 		Assert.True(board.gameObject.activeSelf);
 		Assert.Same(Cards()[2].transform, eCardsManager.Instance.UISelect.transform.parent);
 		Assert.Equal("iconButton0", board.UIIconButton.sprite.name);
-		board.TextInput.text = "Happy cat day";
-		string share = Run("tap btnShare", "frames 60");
+		string share = Run("type TextInput \"Happy cat day\"", "tap btnShare", "frames 60");
 		Assert.Contains("fc_eCardSent", share);
 		Assert.Contains("[ShareApp] share to NATIVE (chooser)", share);
 		Assert.Contains("image \"" + SharePng(DataDir) + "\"", share);
 		AssertPng(SharePng(DataDir));
 		Assert.Equal(new object[] { "12.0" }, collected);
-		Assert.Equal("Happy cat day", eCardsManager.Instance.UIShowText.text);
+		Assert.Contains("UIShowText: Text \"Happy cat day\"", Run("screen"));   // written on the card in its colour
 
 		Run("key Escape", "frames 30");
 		Assert.False(board.gameObject.activeSelf);
@@ -218,23 +217,27 @@ public class AlbumTests : GameTest
 		Assert.Equal("iconButton1", Live<eCardsShare>().UIIconButton.sprite.name);
 		Assert.Contains("[ShareApp]", Run("tap btnShare", "frames 60"));
 		Assert.Empty(collected);
-		Assert.Equal(cards[0].DefaultText, eCardsManager.Instance.UIShowText.text);
+		Assert.Contains("UIShowText: Text \"" + cards[0].DefaultText + "\"", Run("screen"));   // no caption typed: the card's own
+		Assert.NotEmpty(cards[0].DefaultText);
 
 		PlayerData.Current.GardenTypeId = 1;
 		Run("tap btnBack", "frames 300");
 		Assert.Equal("State_Simulation_Sky", Scene);
 	}
 
-	// A first start takes the device's language when the game has it (French), else asks (Dutch).
+	// A first start takes the device's language when the game has it: the tutorial's welcome shows in it (Arabic shaped by ArabicFixer).
 	[Theory]
-	[InlineData("fr_FR.UTF-8", "fr", false)]
-	[InlineData("nl_NL.UTF-8", "en", true)]
-	public void FirstStartFollowsTheDeviceLanguageOrAsks(string lang, string code, bool asks)
+	[InlineData("ja_JP.UTF-8", "ja")]
+	[InlineData("ar_EG.UTF-8", "ar")]
+	[InlineData("zh_TW.UTF-8", "zh-CHT")]
+	public void FirstStartFollowsTheDeviceLanguage(string lang, string code)
 	{
 		System.Environment.SetEnvironmentVariable("LANG", lang);
-		string screen = Run("frames 60", "tap newGame", "frames 120", "screen");
+		string screen = Run("frames 60", "tap newGame", "frames 300", "screen");
 		Assert.Equal(code, LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
-		Assert.Equal(asks, screen.Contains("Dialog DialogLanguageSelectBehaviour"));
+		string welcome = Texts(code)["SIMULATION_TUTORIAL_FIRST_GIFT_1"];
+		Assert.Contains("Detail: Text \"" + (code == "ar" ? ArabicSupport.ArabicFixer.Fix(welcome) : welcome) + "\"", screen);
+		Assert.Empty(Engine.Errors);
 	}
 
 	// Job 67
@@ -246,13 +249,14 @@ public class AlbumTests : GameTest
 		string list = Run("call UI_SimulationDelegate OnTouchOptionButton", "frames 30", "tap btnLanguage", "frames 30", "screen");
 		Assert.Contains("Choose your language", list);
 		DialogLanguageSelectBehaviour dialog = Live<DialogLanguageSelectBehaviour>();
-		Button english = dialog.listButton[0], french = dialog.listButton[1];
+		Assert.Equal(14, dialog.listButton.Count(b => b.GetComponentInChildren<Text>().text.Length > 0));   // every language the game names
+		Button english = dialog.listButton[2], french = dialog.listButton[4];
 		Assert.Equal("English", english.GetComponentInChildren<Text>().text);
 		Assert.Equal("Français", french.GetComponentInChildren<Text>().text);
 		Assert.False(english.interactable);
 		Assert.True(dialog.close.activeSelf);
 
-		string back = Run("tap listButton1", "frames 30", "screen");
+		string back = Run("tap listButton4", "frames 30", "screen");
 		Assert.Equal("fr", LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
 		Assert.Equal("fr", PlayerPrefs.GetString(GameConsts.LANG_CODE_KEY));
 		Assert.Contains("Dialog DialogOptionBehaviour", back);
@@ -263,8 +267,8 @@ public class AlbumTests : GameTest
 		Assert.Contains("Choisissez votre langue", again);
 		Assert.Contains("Text: Text \"Langue\"", again);
 		dialog = Live<DialogLanguageSelectBehaviour>();
-		Assert.True(dialog.listButton[0].interactable);
-		Assert.False(dialog.listButton[1].interactable);
+		Assert.True(dialog.listButton[2].interactable);
+		Assert.False(dialog.listButton[4].interactable);
 		// Every text the game reads has its French.
 		Assert.Empty(typeof(GameText).GetProperties().Where(p => p.PropertyType == typeof(string))
 			.Where(p => string.IsNullOrEmpty((string)p.GetValue(Singleton<GameText>.Instance))).Select(p => p.Name));
@@ -277,24 +281,24 @@ public class AlbumTests : GameTest
 		Assert.Contains("Label: Text \"Arrêt de bus\"", relaunched);
 	}
 
+	// A first start in a language the game lacks (Dutch) asks, with no close: the tapped language closes the dialog and starts the
+	// tutorial in it, and is kept after a relaunch.
 	[Fact]
-	public void FirstTimeLanguageChoiceHasNoCloseRecordsTheChoiceAndDoesNotReopenOptions()
+	public void AFirstStartInALanguageTheGameLacksAsksAndTheTappedOneStartsTheTutorial()
 	{
-		StartNewGame();
-		PlayerData.Current.HaveSelectLanguage = false;
-		Run("call UI_SimulationDelegate OnTouchOptionButton", "frames 30", "tap btnLanguage", "frames 30");
+		System.Environment.SetEnvironmentVariable("LANG", "nl_NL.UTF-8");
+		Run("frames 60", "tap newGame", "frames 120");
 		DialogLanguageSelectBehaviour dialog = Live<DialogLanguageSelectBehaviour>();
-		Assert.True(PlayerData.Current.HaveSelectLanguage);
 		Assert.False(dialog.close.activeSelf);
-		Assert.False(dialog.title.activeSelf);
 		Assert.True(dialog.title2.activeSelf);
-		Assert.True(dialog.listButton[0].interactable);
+		Assert.True(PlayerData.Current.HaveSelectLanguage);
 
-		string after = Run("tap listButton1", "frames 30", "screen");
+		string after = Run("tap listButton4", "frames 300", "screen");   // Français
 		Assert.DoesNotContain("Dialog DialogLanguageSelectBehaviour", after);
 		Assert.DoesNotContain("Dialog DialogOptionBehaviour", after);
-		Assert.Equal("fr", LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
+		Assert.Contains("Detail: Text \"Bienvenue dans votre jardin !\"", after);
 		Assert.Equal("fr", PlayerPrefs.GetString(GameConsts.LANG_CODE_KEY));
+		Assert.Contains("Label: Text \"Arrêt de bus\"", Relaunch("frames 300", "screen"));
 	}
 
 	// Job 68

@@ -84,6 +84,10 @@ public abstract class GameTest : IDisposable
 		return cat;
 	}
 
+	// A language file's texts by key.
+	protected static Dictionary<string, string> Texts(string code) => Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(
+		File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "Localization", code + ".txt")));
+
 	protected static MeowBehaviour Meow(MeowProperties cat) => UnityEngine.Object.FindObjectsOfType<MeowBehaviour>().Single(m => m.meowProperties.id == cat.id);
 
 	protected static T Live<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();

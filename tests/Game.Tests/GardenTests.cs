@@ -423,18 +423,11 @@ public class GardenTests : GameTest
 	}
 
 	[Fact]
-	public void TheGardensNameIsTypedAndKept()
+	public void TheGardensNameFieldIsSwitchedOffAndTakesNoTyping()
 	{
-		ReturningGame();
-		Run("type GardenName \"Whisker Park\"");
+		ReturningGame(p => p.gardenname = "Whisker Park");
+		Assert.Contains("type: GardenName is off", Run("type GardenName Other"));
 		Assert.Equal("Whisker Park", P.gardenname);
-		Assert.False(Sim.GardenName.enabled);
-		PlayerData.Save();
-		Run("quit");
-		StaticState.Reset();
-		Host.Commands.Boot();
-		Run("frames 600");
-		Assert.Equal("Whisker Park", Sim.GardenName.text);
 		Assert.Contains("Text: Text \"Whisker Park\"", Run("screen"));
 	}
 

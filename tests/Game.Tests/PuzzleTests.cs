@@ -110,7 +110,11 @@ public class PuzzleTests : GameTest
 		var top = At(3, 0);
 
 		// A drag from the centre cell (3,3) to the right moves the 4 into column 3, under the other two.
-		Run("drag - 200 0", "frames 60");
+		Run("drag - 200 0", "frames 10");
+		// On its way off the board a knocked-out candy is not listed: one candy a cell.
+		var cells = Run("screen").Split('\n').Where(l => l.Contains("Candy ")).Select(l => l.Substring(l.LastIndexOf(" at ") + 4)).ToList();
+		Assert.Equal(cells.Distinct().Count(), cells.Count);
+		Run("frames 50");
 
 		Assert.All(line, c => Assert.False(OnBoard(c)));
 		Assert.Same(top, At(3, 3));

@@ -43,12 +43,15 @@ public class SocialTests : GameTest
 	string Relaunch(params (string Point, string Json)[] answers)
 	{
 		Restart();
-		foreach (var a in answers) DDNA.Instance.SetEngagementResponse(a.Point, a.Json);
+		foreach (var a in answers) Run(Engage(a.Point, a.Json));
 		string start = Run("frames 200");
 		for (int i = 0; i < 6 && Scene != "State_Simulation"; i++) start += Run("frames 100");
 		Assert.Equal("State_Simulation", Scene);
 		return start;
 	}
+
+	// The campaign server's answer to later engagements at a decision point, as the console hands it in.
+	static string Engage(string point, string json) => "call DDNA SetEngagementResponse " + point + " \"" + json + "\"";
 
 	string OpenTransfer() => Run("call UI_SimulationDelegate OnTouchOptionButton", "frames 30", "tap btnTransferData", "frames 60", "screen");
 
@@ -349,18 +352,18 @@ public class SocialTests : GameTest
 	public void DeepLinkWithAnIdGivesOneFreeCatPerId()
 	{
 		// The link opened the app: the cat waits for the garden.
-		Branch.TestLink("+clicked_branch_link=true&~id=link7&cat=Bengal");
+		Run("call Branch TestLink +clicked_branch_link=true&~id=link7&cat=Bengal");
 		StartNewGame();
 		Assert.Contains("txtCatName: Text \"Bengal\"", Run("screen"));
 		Run("tap btnClaim", "frames 30");
 		Assert.Null(Live<DialogFreeCatBehaviour>());
 		Assert.Single(PlayerData.Current.cats, c => c.skin == MeowSkin.Bengal);
 
-		Branch.TestLink("+clicked_branch_link=true&~id=link7&cat=Bengal");
-		Branch.TestLink("+clicked_branch_link=false&~id=link9");
+		Run("call Branch TestLink +clicked_branch_link=true&~id=link7&cat=Bengal");
+		Run("call Branch TestLink +clicked_branch_link=false&~id=link9");
 		Run("frames 10");
 		Assert.Null(Live<DialogFreeCatBehaviour>());
-		Branch.TestLink("+clicked_branch_link=True&~id=link8");
+		Run("call Branch TestLink +clicked_branch_link=True&~id=link8");
 		Run("frames 10");
 		Assert.Contains("txtCatName: Text \"Munchkin\"", Run("screen"));
 		Assert.Equal(new List<string> { "link7", "link8" }, PlayerData.Current.listRewardIdFromDeepLink);
@@ -431,6 +434,24 @@ public class SocialTests : GameTest
 		Assert.Contains("Starter|5|01/01/2030|2|COIN:100", PlayerPrefs.GetString("UsedLocalOffer"));
 	}
 
+	// Job 83: a one-time offer the campaign server answers, its picture loaded from the server
+	[Fact]
+	public void AnOfferTheCampaignServerAnswersOpensAndItsBuyTakesItsDiamonds()
+	{
+		var http = Serve(new List<string>(), out int port);
+		try
+		{
+			PlayedGameRelaunched(("OfferDecisionPoint", "{'image':{'url':'http://127.0.0.1:" + port + "/offer.png'},'parameters':{'offerString':'Starter|5|01/01/2030|0|COIN:100'}}"));
+			Run("frames 60");
+			Assert.Contains("txtName: Text \"Starter\"", Run("screen"));
+			int diamond = P.diamond, coin = P.coin;
+			Run("tap btnBuy", "frames 30");
+			Assert.Equal((diamond - 5, coin + 100), (P.diamond, P.coin));
+			Assert.Contains("Starter|5|01/01/2030|0|COIN:100", PlayerPrefs.GetString("UsedLocalOffer"));
+		}
+		finally { http.Close(); }
+	}
+
 	// Job 84
 	[Fact]
 	public void AnnouncementOpensItsLinkAndAForcedUpdateCannotBeClosed()
@@ -442,7 +463,7 @@ public class SocialTests : GameTest
 		Assert.Contains("OpenURL http://www.game-site.example/news", Run("tap btnUpdate", "frames 30"));
 		Assert.Null(Live<DialogForceUpdate>());
 
-		DDNA.Instance.SetEngagementResponse("checkForNewAnnouncementOnGameResume", "{'heading':'Update','message':'Please update','parameters':{'announcementType':'FORCE_UPDATE','url':''}}");
+		Run(Engage("checkForNewAnnouncementOnGameResume", "{'heading':'Update','message':'Please update','parameters':{'announcementType':'FORCE_UPDATE','url':''}}"));
 		Run("call AnalyticManager CheckUpdateOnResume", "frames 30");
 		Assert.Contains("txtTitle: Text \"Update\"", Run("screen"));
 		Assert.False(Live<DialogForceUpdate>().btnClose.gameObject.activeSelf);
@@ -465,7 +486,7 @@ public class SocialTests : GameTest
 		Assert.True(File.Exists(Cloud(DataDir, "YOUR_FIREBASE_BUCKET", Live<AppManager>().GetDeviceID())));
 
 		// A cached answer is not a notice.
-		DDNA.Instance.SetEngagementResponse("showSwitchingGameOnResume", "{'isCachedResponse':true,'parameters':{'url':'http://www.game-site.example/new'}}");
+		Run(Engage("showSwitchingGameOnResume", "{'isCachedResponse':true,'parameters':{'url':'http://www.game-site.example/new'}}"));
 		Run("call AnalyticManager EngageTransferData showSwitchingGameOnResume", "frames 30");
 		Assert.Null(Live<DialogUploadData>());
 	}
@@ -481,32 +502,8 @@ public class SocialTests : GameTest
 	[Fact]
 	public void RestHelperGetsAndPostsThroughTheMappedAddress()
 	{
-		int port;
-		var free = new TcpListener(IPAddress.Loopback, 0);
-		free.Start();
-		port = ((IPEndPoint)free.LocalEndpoint).Port;
-		free.Stop();
 		var seen = new List<string>();
-		var http = new HttpListener();
-		http.Prefixes.Add("http://127.0.0.1:" + port + "/");
-		http.Start();
-		var server = new Thread(() =>
-		{
-			try
-			{
-				while (true)
-				{
-					HttpListenerContext c = http.GetContext();
-					string body = new StreamReader(c.Request.InputStream).ReadToEnd(), line = c.Request.HttpMethod + " " + c.Request.RawUrl;
-					lock (seen) seen.Add(line);
-					byte[] reply = Encoding.UTF8.GetBytes(line + " " + body);
-					c.Response.OutputStream.Write(reply, 0, reply.Length);
-					c.Response.Close();
-				}
-			}
-			catch (Exception) { }
-		}) { IsBackground = true };
-		server.Start();
+		var http = Serve(seen, out int port);
 		Environment.SetEnvironmentVariable("GAME_HOSTS", "203.0.113.10:7777=127.0.0.1:" + port);
 		try
 		{
@@ -536,5 +533,34 @@ public class SocialTests : GameTest
 			Environment.SetEnvironmentVariable("GAME_HOSTS", null);
 			http.Close();
 		}
+	}
+
+	// A web server on this machine answering each request with its method, path and body; what it saw goes to seen.
+	static HttpListener Serve(List<string> seen, out int port)
+	{
+		var free = new TcpListener(IPAddress.Loopback, 0);
+		free.Start();
+		port = ((IPEndPoint)free.LocalEndpoint).Port;
+		free.Stop();
+		var http = new HttpListener();
+		http.Prefixes.Add("http://127.0.0.1:" + port + "/");
+		http.Start();
+		new Thread(() =>
+		{
+			try
+			{
+				while (true)
+				{
+					HttpListenerContext c = http.GetContext();
+					string body = new StreamReader(c.Request.InputStream).ReadToEnd(), line = c.Request.HttpMethod + " " + c.Request.RawUrl;
+					lock (seen) seen.Add(line);
+					byte[] reply = Encoding.UTF8.GetBytes(line + " " + body);
+					c.Response.OutputStream.Write(reply, 0, reply.Length);
+					c.Response.Close();
+				}
+			}
+			catch (Exception) { }
+		}) { IsBackground = true }.Start();
+		return http;
 	}
 }

@@ -32,9 +32,6 @@ public class StartTests : GameTest
 	static string Cats() => string.Join(";", PlayerData.Current.gardens.Where(g => g.catList != null).SelectMany(g => g.catList.Values)
 		.Select(c => c.id + "," + c.skin + "," + c.level + "," + c.gardenIndex));
 
-	static Dictionary<string, string> English() => JsonConvert.DeserializeObject<Dictionary<string, string>>(
-		File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "Localization", "en.txt")));
-
 	[Fact]
 	public void FirstLaunchShowsTheLoginPanelAndNewGameLoadsTheGardenAndWritesTheSave()
 	{
@@ -122,7 +119,7 @@ public class StartTests : GameTest
 		Assert.Equal(0, SimulationInstanceBehaviour.currentScreenIndex);
 		string screen = Run("key Escape", "frames 10", "screen");
 		Assert.Contains("Dialog DialogYesNo", screen);
-		Assert.Contains(English()["TEXT_DIALOG_QUIT_TITLE"], screen);
+		Assert.Contains(Texts("en")["TEXT_DIALOG_QUIT_TITLE"], screen);
 		Run("key Escape", "frames 30");
 		Assert.Null(Engine.Find<DialogYesNo>());
 		string yes = Run("key Escape", "frames 10", "tap btnYes", "frames 15");
@@ -133,7 +130,7 @@ public class StartTests : GameTest
 	[Fact]
 	public void StartTextsComeFromTheEnglishLanguageData()
 	{
-		var en = English();
+		var en = Texts("en");
 		string screen = Run("frames 300", "screen");
 		Assert.Equal("en", SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
 		Assert.Contains("\"" + en["TEXT_NEW_GAME"] + "\"", screen);
@@ -163,7 +160,7 @@ public class StartTests : GameTest
 		string cats = Cats();
 		Assert.NotEmpty(cats);
 		string output = Relaunch(() => File.WriteAllText(SaveFile, "garbage"), "frames 2");
-		Assert.Contains("[PlatformDialog] Oops: " + English()["DATA_RECOVERY_REVERT"], output);
+		Assert.Contains("[PlatformDialog] Oops: " + Texts("en")["DATA_RECOVERY_REVERT"], output);
 		Assert.Equal(4321, PlayerData.Current.coin);
 		Assert.Equal(cats, Cats());
 		Assert.Equal(15, PlayerData.Current.level);
@@ -199,7 +196,7 @@ public class StartTests : GameTest
 			PlayerPrefs.SetString("SecondBackup", "{not json");
 			PlayerPrefs.Save();
 		}, "frames 2");
-		Assert.Contains("Oops: " + English()["DATA_RECOVERY_COMPENSATION"], output);
+		Assert.Contains("Oops: " + Texts("en")["DATA_RECOVERY_COMPENSATION"], output);
 		PlayerData p = PlayerData.Current;
 		Assert.True(p.HaveShowFirstTimesSimulationTutorial);
 		Assert.Equal((300, 4, 3), (p.diamond, p.level, p.cats.Count));
@@ -231,7 +228,7 @@ public class StartTests : GameTest
 		Run("call NewLoadingScreenBehaviour LoadScene State_eCards 100", "frames 10");
 		Assert.Equal(1f, loading.canvasGroup.alpha, 2);
 		Assert.True(loading.txtFunfact.gameObject.activeSelf && loading.sticker.gameObject.activeSelf);
-		Assert.Contains(loading.txtFunfact.text, English().Where(kv => kv.Key.StartsWith("CATS_FUN_FACT_")).Select(kv => kv.Value));
+		Assert.Contains(loading.txtFunfact.text, Texts("en").Where(kv => kv.Key.StartsWith("CATS_FUN_FACT_")).Select(kv => kv.Value));
 		Run("frames 60");
 		Assert.Equal(new[] { "State_Empty", "State_eCards" }, scenes);
 		Assert.Equal(0f, loading.canvasGroup.alpha, 2);
@@ -269,7 +266,7 @@ public class StartTests : GameTest
 	[Fact]
 	public void AlertsAndQuestionsOpenWithDefaultLabelsAndCloseOnTheirButtons()
 	{
-		var en = English();
+		var en = Texts("en");
 		StartNewGame();
 		string screen = Run("call AppManager ShowAlert Hello World", "frames 2", "screen");
 		Assert.Contains("txtTitle: Text \"Hello\"", screen);

@@ -115,8 +115,9 @@ namespace UnityEngine.UI
 				onValueChanged.Invoke(v);
 			}
 		}
-		// Focus for typing; deactivating ends the edit and raises onEndEdit, as Unity does.
-		public void ActivateInputField() { isFocused = true; }
+		// Focus for typing (not while the field is inactive, disabled or not interactable); deactivating ends the edit and raises
+		// onEndEdit, as Unity does.
+		public void ActivateInputField() { if (IsActive() && IsInteractable()) isFocused = true; }
 		public void DeactivateInputField() { if (!isFocused) return; isFocused = false; onEndEdit.Invoke(m_Text); }
 		void Awake() { Show(); }
 		void Show()
