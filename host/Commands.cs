@@ -91,7 +91,9 @@ namespace Host
 				"\tbtnBack=Button\tbtnBack:Button.onClick+=eCardsManager.BackToMenu\teCardsManager.eCardsImage=6*\teCardsManager.color=6*\teCardsManager.DefaultText=6*" +
 				string.Concat(Enumerable.Range(0, 6).Select(i => "\teCardsManager.eCardsImage[" + i + "].name=" + (i + 1))) }),
 			("State_Editor", new[] { "MapsEditor\tMapsEditor.GridPrefab=@prefabs/editor/Grid\tMapsEditor.itemCreate=4*" +
+				// The size sliders are 700 wide: a drag of 100 pixels is one row or column more.
 				"\trowMatch=Slider\trowMatch:Slider.minValue=3\trowMatch:Slider.maxValue=10\trowMatch:Slider.wholeNumbers=true\tcolumnMatch=Slider\tcolumnMatch:Slider.minValue=3\tcolumnMatch:Slider.maxValue=10\tcolumnMatch:Slider.wholeNumbers=true" +
+				"\trowMatch:RectTransform.sizeDelta=700,60\tcolumnMatch:RectTransform.sizeDelta=700,60" +
 				string.Concat(new[] { 1, 13, 14, 20 }.Select((id, i) => "\tMapsEditor.itemCreate[" + i + "].IdItem=" + id)) +
 				string.Concat(new[] { "DoNew", "DoAdd", "DoSub", "DoEdit", "DoPlay", "Save", "Merge", "ChangeArray" }.Select(m => "\tbtn" + m.Replace("Do", "") + "=Button\tbtn" + m.Replace("Do", "") + ":Button.onClick+=MapsEditor." + m)) }),
 		};
@@ -217,7 +219,8 @@ namespace Host
 		}
 
 		// A drag by (dx, dy) screen pixels, or onto the object named TARGET, from the object named NAME ("-": from the screen's centre): down, five
-		// moves, up, one frame each, with OnMouseDown/OnMouseDrag/OnMouseUp sent to the object, or OnBeginDrag/OnDrag/OnEndDrag to a UI object that takes drags.
+		// moves, up, one frame each, with OnMouseDown/OnMouseDrag/OnMouseUp sent to the object, or OnPointerDown/OnBeginDrag/OnDrag/OnEndDrag to a UI
+		// object that takes drags (a Slider too).
 		static void Drag(string name, List<string> to)
 		{
 			GameObject go = name == "-" ? null : Named(name), drop = null;
@@ -234,13 +237,17 @@ namespace Host
 			}
 			// As the event system does, the drag goes to the nearest object up from the pointed one that takes drags, if any.
 			var dragged = go;
-			while (dragged != null && dragged.GetComponents<IBeginDragHandler>().Length == 0) dragged = dragged.transform.parent?.gameObject;
+			while (dragged != null && dragged.GetComponents<IDragHandler>().Length == 0) dragged = dragged.transform.parent?.gameObject;
 			var ui = dragged != null;
 			if (ui) go = dragged;
 			else if (OffScreen(go, start) || OffScreen(drop, start + move)) { Console.WriteLine("drag: " + (OffScreen(go, start) ? name : to[0]) + " is off screen"); return; }
 			var ev = new PointerEventData(EventSystem.current) { position = start, pressPosition = start, pointerDrag = go };
 			Engine.SetMouse(start, true);
-			if (ui) foreach (var h in go.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(ev);
+			if (ui)
+			{
+				foreach (var h in go.GetComponents<IPointerDownHandler>()) h.OnPointerDown(ev);
+				foreach (var h in go.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(ev);
+			}
 			else Send(go, "OnMouseDown");
 			Engine.Frame();
 			for (int i = 1; i <= 5; i++)
@@ -393,6 +400,8 @@ namespace Host
 				else if (c is Image i && i.sprite != null) parts.Add("Image " + i.sprite.name);
 				else if (c is Button bt) parts.Add(bt.IsInteractable() ? "Button" : "Button (not interactable)");
 				else if (c is Toggle tg) parts.Add("Toggle " + (tg.isOn ? "on" : "off"));
+				else if (c is Slider sl) parts.Add("Slider " + sl.value.ToString(CultureInfo.InvariantCulture) + " (" + sl.minValue.ToString(CultureInfo.InvariantCulture) + " to " + sl.maxValue.ToString(CultureInfo.InvariantCulture) + ")");
+				else if (c is Dropdown) parts.Add("Dropdown");
 				else if (c is MeowBehaviour m && m.meowProperties != null) parts.Add("Cat " + m.meowProperties.skin);
 				else if (c is CandyBehaviour cd) parts.Add("Candy " + cd.getCurrentSkin() + (cd.isfish ? " fish" : "") + " at " + cd.mCol + "," + cd.mRow);
 			}

@@ -1,7 +1,8 @@
 // Stand-in for Unity's UnityEngine.UI controls (engine stand-in): Selectable, Button, Toggle,
 // Slider, InputField and Dropdown. They hold their values and raise their UnityEvents as Unity
 // does (a tap on an active, interactable Button runs onClick; a changed value runs
-// onValueChanged); nothing is drawn.
+// onValueChanged; a drag moves a Slider; a tap opens a Dropdown's list of options, a tap on an
+// option picks it); nothing is drawn.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -69,7 +70,7 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Slider : Selectable
+	public class Slider : Selectable, IPointerDownHandler, IDragHandler
 	{
 		[Serializable] public class SliderEvent : UnityEvent<float> { }
 		[SerializeField] float m_MinValue, m_MaxValue = 1f, m_Value;
@@ -79,6 +80,13 @@ namespace UnityEngine.UI
 		public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, true); } }
 		public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value, true); } }
 		public float value { get { return m_Value; } set { Set(value, true); } }
+		float m_PressValue;
+		// The handle is dragged from where it was pressed: the value moves with the pointer's x, the slider's width (rect.width) spanning minValue to maxValue.
+		public virtual void OnPointerDown(PointerEventData eventData) { m_PressValue = m_Value; }
+		public virtual void OnDrag(PointerEventData eventData)
+		{
+			if (IsActive() && IsInteractable()) Set(m_PressValue + (eventData.position.x - eventData.pressPosition.x) / ((RectTransform)transform).rect.width * (m_MaxValue - m_MinValue), true);
+		}
 		void Set(float input, bool notify)
 		{
 			float v = Mathf.Clamp(input, Mathf.Min(m_MinValue, m_MaxValue), Mathf.Max(m_MinValue, m_MaxValue));
@@ -126,7 +134,7 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Dropdown : Selectable
+	public class Dropdown : Selectable, IPointerClickHandler
 	{
 		[Serializable] public class DropdownEvent : UnityEvent<int> { }
 		[Serializable]
@@ -156,6 +164,30 @@ namespace UnityEngine.UI
 		public void AddOptions(List<OptionData> list) { m_Options.AddRange(list); RefreshShownValue(); }
 		public void AddOptions(List<string> list) { foreach (string s in list) m_Options.Add(new OptionData(s)); RefreshShownValue(); }
 		void Awake() { RefreshShownValue(); }
+		GameObject m_List;
+		// A tap opens the list; a tap on it while the list is open closes it, as the blocker Unity lays over the screen does.
+		public virtual void OnPointerClick(PointerEventData eventData) { if (m_List != null) Hide(); else Show(); }
+		// The list as Unity builds it: a "Dropdown List" child holding a Toggle "Item N: TEXT" (with its "Item Label") per option, the
+		// current one on; a tap on an option picks it and hides the list.
+		public void Show()
+		{
+			if (!IsActive() || !IsInteractable() || m_List != null) return;
+			m_List = new GameObject("Dropdown List");
+			m_List.transform.SetParent(transform, false);
+			for (int i = 0; i < m_Options.Count; i++)
+			{
+				var item = new GameObject("Item " + i + (m_Options[i].text != null ? ": " + m_Options[i].text : ""));
+				item.transform.SetParent(m_List.transform, false);
+				var label = new GameObject("Item Label").AddComponent<Text>();
+				label.transform.SetParent(item.transform, false);
+				label.text = m_Options[i].text;
+				var toggle = item.AddComponent<Toggle>();
+				toggle.isOn = i == m_Value;
+				int k = i;
+				toggle.onValueChanged.AddListener(on => { value = k; Hide(); });
+			}
+		}
+		public void Hide() { if (m_List != null) Destroy(m_List); m_List = null; }
 		public void RefreshShownValue() { captionText.text = m_Value < m_Options.Count ? (m_Options[m_Value].text ?? "") : ""; }
 	}
 }
