@@ -195,7 +195,7 @@ namespace Host
 			}
 			var screen = ScreenPoint(go);
 			var target = go != null ? Handler(go) : null;
-			if (target == null && OffScreen(go, screen)) { Console.WriteLine("tap: " + name + " is off screen"); return; }
+			if (OffScreen(go, screen, target != null)) { Console.WriteLine("tap: " + name + " is off screen"); return; }
 			// As Unity sends mouse messages to the collider under the pointer: an object with no handler of its own passes the tap to the
 			// nearest (lowest z) active collider there whose object has OnMouse* handlers (e.g. a bus to the ground behind it).
 			if (go != null && target == null && !HasMouse(go)) go = UnderPointer(screen) ?? go;
@@ -236,8 +236,8 @@ namespace Host
 			var dragged = go;
 			while (dragged != null && dragged.GetComponents<IBeginDragHandler>().Length == 0) dragged = dragged.transform.parent?.gameObject;
 			var ui = dragged != null;
+			if (OffScreen(go, start, ui) || OffScreen(drop, start + move, ui)) { Console.WriteLine("drag: " + (OffScreen(go, start, ui) ? name : to[0]) + " is off screen"); return; }
 			if (ui) go = dragged;
-			else if (OffScreen(go, start) || OffScreen(drop, start + move)) { Console.WriteLine("drag: " + (OffScreen(go, start) ? name : to[0]) + " is off screen"); return; }
 			var ev = new PointerEventData(EventSystem.current) { position = start, pressPosition = start, pointerDrag = go };
 			Engine.SetMouse(start, true);
 			if (ui) foreach (var h in go.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(ev);
@@ -265,6 +265,7 @@ namespace Host
 		{
 			var f = Named(name, g => g.GetComponent<InputField>() != null)?.GetComponent<InputField>();
 			if (f == null) { Console.WriteLine("type: no active input field " + name); return; }
+			if (OffScreen(f.gameObject, Vector3.zero, true)) { Console.WriteLine("type: " + name + " is off screen"); return; }
 			f.ActivateInputField();
 			f.text = text;
 			f.DeactivateInputField();
@@ -291,17 +292,35 @@ namespace Host
 			return Engine.Live.LastOrDefault(g => g.name == name && g.activeInHierarchy && (prefer?.Invoke(g) ?? true)) ?? Engine.Live.LastOrDefault(g => g.name == name && g.activeInHierarchy);
 		}
 
-		// The object and its children, depth first, that are active and not faded out (a CanvasGroup at alpha 0).
+		// The object and its children, depth first, that are active, not faded out (a CanvasGroup at alpha 0) and not UI off screen.
 		static IEnumerable<GameObject> Shown(GameObject go) => Hidden(go) ? new GameObject[0] : new[] { go }.Concat(go.transform.Cast<Transform>().SelectMany(t => Shown(t.gameObject)));
 
-		static bool Hidden(GameObject go) => !go.activeSelf || go.GetComponent<CanvasGroup>() is CanvasGroup g && g.enabled && g.alpha == 0;
+		static bool Hidden(GameObject go) => !go.activeSelf || go.GetComponent<CanvasGroup>() is CanvasGroup g && g.enabled && g.alpha == 0 || Outside(go.transform);
 
-		// A world object (one reached through OnMouse* messages, not the event system) the main camera does not show: no finger reaches it.
-		// What stands on a canvas or in a UI element (the screen-space UI) is always on screen.
-		static bool OffScreen(GameObject go, Vector3 p)
+		// The screen rectangle of a UI element under a canvas (the canvas covers the screen), as Unity lays it out: the pivot sits at the
+		// anchors' reference point in the parent's rect plus anchoredPosition; the size is the parent's times the anchors' span plus
+		// sizeDelta. Null with no canvas above.
+		static Rect? Place(Transform t)
 		{
-			for (var t = go?.transform; t != null; t = t.parent) if (t.GetComponents<Component>().Any(c => c is Canvas || c is UIBehaviour)) return false;
-			return go != null && (p.x < 0 || p.y < 0 || p.x > UnityEngine.Screen.width || p.y > UnityEngine.Screen.height);
+			if (t == null) return null;
+			if (t.GetComponent<Canvas>() != null) return new Rect(0, 0, UnityEngine.Screen.width, UnityEngine.Screen.height);
+			if (!(Place(t.parent) is Rect p) || !(t is RectTransform r)) return null;
+			var size = Vector2.Scale(p.size, r.anchorMax - r.anchorMin) + r.sizeDelta;
+			var pivot = p.position + Vector2.Scale(p.size, r.anchorMin + Vector2.Scale(r.anchorMax - r.anchorMin, r.pivot)) + r.anchoredPosition;
+			return new Rect(pivot - Vector2.Scale(size, r.pivot), size);
+		}
+
+		// A UI element whose place lies wholly outside the screen.
+		static bool Outside(Transform t) => Place(t) is Rect r && (r.x + r.width <= 0 || r.y + r.height <= 0 || r.x >= UnityEngine.Screen.width || r.y >= UnityEngine.Screen.height);
+
+		// No finger reaches it: a UI element under a canvas whose place, or a parent's, lies outside the screen, or a world object (reached
+		// through OnMouse* messages, not the event system: ui false, no canvas or UI element above) the main camera does not show.
+		static bool OffScreen(GameObject go, Vector3 p, bool ui = false)
+		{
+			for (var t = go?.transform; t != null; t = t.parent)
+				if (Outside(t)) return true;
+				else ui |= t.GetComponents<Component>().Any(c => c is Canvas || c is UIBehaviour);
+			return go != null && !ui && (p.x < 0 || p.y < 0 || p.x > UnityEngine.Screen.width || p.y > UnityEngine.Screen.height);
 		}
 
 		static bool HasMouse(GameObject go) => go.GetComponents<MonoBehaviour>().Any(b => b != null && new[] { "OnMouseDown", "OnMouseUp", "OnMouseUpAsButton" }.Any(m => Engine.FindMethod(b.GetType(), m, 0) != null));

@@ -17,6 +17,11 @@ namespace Host
 
 		static string Refs(string field, params string[] paths) => field + "=" + string.Join(",", paths.Select(p => ">" + p));
 
+		// The anchors, pivot and size (null: as they are) of the object at path.
+		static string Layout(string path, string anchorMin, string anchorMax, string pivot = null, string sizeDelta = null) =>
+			Items(new[] { ("anchorMin", anchorMin), ("anchorMax", anchorMax), ("pivot", pivot), ("sizeDelta", sizeDelta) }
+				.Where(v => v.Item2 != null).Select(v => path + ":RectTransform." + v.Item1 + "=" + v.Item2).ToArray());
+
 		// A section at the shop's scroll content: sized, with the label the shop lines up when it scrolls there.
 		static string Section(string name, string component) => Items(Content + name + "=" + component, Content + name + ":RectTransform.sizeDelta=1080,800",
 			Content + name + "/Label=Text", Content + name + "/Label#pos=0,380,0");
@@ -102,6 +107,9 @@ namespace Host
 
 		// The dressing room under its canvas: the cloth slots (head, face, neck, wings: the ShopType order), the clothes panel of each,
 		// the price boxes the buy bar shows, the labelled buy, cancel and close buttons, and the next/previous cat buttons the shop view shows.
+		// The room stands on the screen's foot, 1890 high: at anchored Y -1890 (where it starts) it is below the screen, at -1180 its top
+		// part shows (the slot bar and the cat's name), at 0 the whole room: the buy bar mid-way (buy and cancel start beside the screen:
+		// nothing to pay; close under the slot bar), the clothes panels below it.
 		static string DressingRoomSpec() => Items(new[] { "Canvas,GraphicRaycaster", "DressingRoom=DressingRoomBehaviour", "DressingRoom:DressingRoomBehaviour.currentMeow=null",
 			"DressingRoom/CoinBox/txtCoinCost=Text", "DressingRoom/DiamondBox/txtDiamondCost=Text",
 			"DressingRoom:DressingRoomBehaviour.txtCoinCost=>CoinBox/txtCoinCost", "DressingRoom:DressingRoomBehaviour.txtDiamondCost=>DiamondBox/txtDiamondCost",
@@ -115,13 +123,20 @@ namespace Host
 				"DressingRoom/Slots/Slot" + t + "/priceTag/txtPrice=Text", "DressingRoom/Slots/Slot" + t + "/priceTag/imgCurrency=Image",
 				"DressingRoom/Slots/Slot" + t + ":ButtonSlotBehaviour.txtPrice=>priceTag/txtPrice", "DressingRoom/Slots/Slot" + t + ":ButtonSlotBehaviour.imgCurrency=>priceTag/imgCurrency",
 				"DressingRoom/Panels/Panel" + t + "=ClothShopPanelLoader", "DressingRoom/Panels/Panel" + t + ":ClothShopPanelLoader.type=" + t,
+				// The panel's clothes in two rows of 318 wide cells from its left edge; the row runs on past the screen's right edge.
+				Layout("DressingRoom/Panels/Panel" + t, "0,0", "1,1", null, "0,0"), "DressingRoom/Panels/Panel" + t + "/content=GridLayoutGroup",
+				Layout("DressingRoom/Panels/Panel" + t + "/content", "0,0", "0,1", "0,1"),
+				"DressingRoom/Panels/Panel" + t + "/content:GridLayoutGroup.cellSize=318,350", "DressingRoom/Panels/Panel" + t + "/content:GridLayoutGroup.constraint=FixedRowCount",
 				// Each slot carries its panel's undress button (a panel's own children are hidden while another tab shows).
 				"DressingRoom/Slots/Slot" + t + "/Undress" + t + "=Button",
 				"DressingRoom/Panels/Panel" + t + ":ClothShopPanelLoader.btnUndress=>/Canvas/DressingRoom/Slots/Slot" + t + "/Undress" + t,
 				"DressingRoom/Slots/Slot" + t + "/Undress" + t + ":Button.onClick+=>/Canvas/DressingRoom/Panels/Panel" + t + ":ClothShopPanelLoader.OnClickUnDress" }))
 			.Concat(new[] {
 				Refs("DressingRoom:DressingRoomBehaviour.slots", "Slots/SlotHead", "Slots/SlotFace", "Slots/SlotNeck", "Slots/SlotWings"),
-				Refs("DressingRoom:DressingRoomBehaviour.panels", "Panels/PanelHead", "Panels/PanelFace", "Panels/PanelNeck", "Panels/PanelWings") })
+				Refs("DressingRoom:DressingRoomBehaviour.panels", "Panels/PanelHead", "Panels/PanelFace", "Panels/PanelNeck", "Panels/PanelWings"),
+				Layout("DressingRoom", "0,0", "1,0", "0.5,0", "0,1890"), "DressingRoom#pos=0,-1890,0", Layout("DressingRoom/Slots", "0,1", "1,1", "0.5,1", "0,300"),
+				Layout("DressingRoom/txtCatName", "0.5,1", "0.5,1"), "DressingRoom/txtCatName#pos=0,-400,0", Layout("DressingRoom/btnClose", "0.5,1", "0.5,1"),
+				"DressingRoom/btnClose#pos=0,-1138,0", "DressingRoom/btnBuy#pos=1180,0,0", "DressingRoom/btnCancel#pos=-1110,0,0", Layout("DressingRoom/Panels", "0,0", "1,0", "0.5,0", "0,700") })
 			.ToArray());
 	}
 }

@@ -460,14 +460,21 @@ public class ShopTests : GameTest
 	// A tap on the slot of that cloth in the open clothes list.
 	static void TapCloth(string id) => Object.FindObjectsOfType<ClothShopSlot>().Single(x => x.mChild.mID == id).GetComponent<Button>().onClick.Invoke();
 
+	// Which of the dressing room's head slot, its undress, close and buy buttons `screen` lists.
+	string RoomShows() { var s = Run("screen"); return string.Join(" ", new[] { "SlotHead", "UndressHead", "btnClose", "btnBuy" }.Where(b => s.Contains(b + ": Button"))); }
+
+	// No cat chosen: the room is below the screen; a tapped cat: its slot bar; a slot: the whole room (buy and cancel wait beside it).
 	MeowProperties DressingRoomOnHead(int diamond)
 	{
 		MeowProperties cat = null;
 		ReturningGame(p => { cat = Cat(p, MeowSkin.Munchkin, 0); p.diamond = diamond; p.cloths["Head"]["Worker"] = 1; });
-		Run("call SimulationInstanceBehaviour MoveToGarden 1", "frames 60", "tap " + Meow(cat).name, "frames 30");
-		Assert.Equal(DressingRoomBehaviour.DressingRoomState.AppearPanel, Room.state);
+		Run("call SimulationInstanceBehaviour MoveToGarden 1", "frames 60");
+		Assert.Equal("", RoomShows());
+		Assert.Equal("tap: UndressHead is off screen", Run("tap UndressHead").Trim());
+		Run("tap " + Meow(cat).name, "frames 30");
+		Assert.Equal((DressingRoomBehaviour.DressingRoomState.AppearPanel, "SlotHead UndressHead"), (Room.state, RoomShows()));
 		Run("tap SlotHead", "frames 60");
-		Assert.Equal(DressingRoomBehaviour.DressingRoomState.ShowShop, Room.state);
+		Assert.Equal((DressingRoomBehaviour.DressingRoomState.ShowShop, "SlotHead UndressHead btnClose"), (Room.state, RoomShows()));
 		return cat;
 	}
 
@@ -483,12 +490,12 @@ public class ShopTests : GameTest
 		int price = GameModel.Instance.diamondCostByLevel[2];
 		Assert.Equal(price, Room.diamondCost);
 		Assert.Contains("txtPrice: Text \"" + price + "\"", Run("screen"));
-		Run("tap btnBuy", "frames 30");
+		Run("frames 15", "tap btnBuy", "frames 30");   // once buy and cancel have slid in
 		Assert.Equal((20 - price, "Chef", 1, 0), (P.diamond, Meow(cat).meowProperties.clothHead, Owned("Head", "Worker"), Room.diamondCost));
 		Assert.Equal("Chef", Saved().gardens[0].catList[cat.id].clothHead);
 
 		TapCloth("Crown");
-		Run("tap btnBuy", "frames 30");
+		Run("frames 15", "tap btnBuy", "frames 30");
 		Assert.Equal((20 - price, "Chef"), (P.diamond, Meow(cat).meowProperties.clothHead));
 		Assert.Contains("Not enough diamonds", Run("screen"));
 		Run("tap btnYes", "frames 30");
