@@ -693,7 +693,7 @@ public class AnalyticManager : Singleton<AnalyticManager>
                     // heading, message and announcementType must all be present before the popup
                     // is shown.
                     if (heading != null && message != null && announcementType != null)
-                        Singleton<CheckUpdateAvailable>.Instance.ShowUpdatePopUp(heading.ToString(), message.ToString(), announcementType.ToString(), url.ToString());
+                        Singleton<CheckUpdateAvailable>.Instance.ShowUpdatePopUp(heading.ToString(), message.ToString(), announcementType.ToString(), url != null ? url.ToString() : string.Empty);
                 }
                 catch { }
             });

@@ -463,6 +463,11 @@ public class SocialTests : GameTest
 		Assert.Contains("OpenURL http://www.game-site.example/news", Run("tap btnUpdate", "frames 30"));
 		Assert.Null(Live<DialogForceUpdate>());
 
+		// A notice without a link opens too; its button goes to the store.
+		Run(Engage("checkForNewAnnouncementOnGameResume", "{'heading':'Hello','message':'New hats','parameters':{'announcementType':'URL'}}"));
+		Assert.Contains("txtTitle: Text \"Hello\"", Run("call AnalyticManager CheckUpdateOnResume", "frames 30", "screen"));
+		Assert.Contains("OpenURL market://details?id=", Run("tap btnUpdate", "frames 30"));
+
 		Run(Engage("checkForNewAnnouncementOnGameResume", "{'heading':'Update','message':'Please update','parameters':{'announcementType':'FORCE_UPDATE','url':''}}"));
 		Run("call AnalyticManager CheckUpdateOnResume", "frames 30");
 		Assert.Contains("txtTitle: Text \"Update\"", Run("screen"));
