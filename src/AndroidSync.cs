@@ -149,12 +149,12 @@ public class AndroidSync : MonoBehaviour
         if (PlayGamesPlatform.Instance.localUser.authenticated)
         {
             dataSave = data;
-            // This must be set before the open call, because OnSavedGameOpened uses it to choose
-            // between commit and read. A load started before the callback runs resets it to false.
+            // OnSavedGameOpened uses this to choose between commit and read. The open callback
+            // sets it again before the call, so a load started meanwhile does not change it.
             IsSaving = true;
             message = "[Cloud] Saving";
             (Social.Active as PlayGamesPlatform).SavedGame.OpenWithAutomaticConflictResolution(fileName, DataSource.ReadCacheOrNetwork
-                , ConflictResolutionStrategy.UseLongestPlaytime, OnSavedGameOpened);
+                , ConflictResolutionStrategy.UseLongestPlaytime, (status, game) => { IsSaving = true; OnSavedGameOpened(status, game); });
         }
         else
         {
@@ -170,7 +170,7 @@ public class AndroidSync : MonoBehaviour
             IsSaving = false;
             message = "[Cloud] Loading";
             (Social.Active as PlayGamesPlatform).SavedGame.OpenWithAutomaticConflictResolution(fileName, DataSource.ReadCacheOrNetwork
-                , ConflictResolutionStrategy.UseLongestPlaytime, OnSavedGameOpened);
+                , ConflictResolutionStrategy.UseLongestPlaytime, (status, game) => { IsSaving = false; OnSavedGameOpened(status, game); });
         }
         else
         {
