@@ -204,7 +204,7 @@ public class AppManager : MonoSingleton<AppManager>
 		TakeScreenshotWithReadPixel((result) => {
 			FadeTexture.gameObject.SetActive(true);
 			FadeTexture.sprite = createSprite(result);
-			Destroy(result);
+			fadeTexture = result;
 			SceneManager.LoadScene(mCurrentState);
 		}, 1f);
 	}
@@ -1097,7 +1097,7 @@ public class AppManager : MonoSingleton<AppManager>
             var FBLink = FBStorage.GetReferenceFromUrl("gs://YOUR_FIREBASE_BUCKET/" + deviceID);
             var dataRef = FBLink.Child("data.dat");
 
-            byte[] data = Encoding.ASCII.GetBytes(Newtonsoft.Json.JsonConvert.SerializeObject(PlayerData.Current));
+            byte[] data = Encoding.UTF8.GetBytes(Newtonsoft.Json.JsonConvert.SerializeObject(PlayerData.Current));
 
             // The continuation is not tied to Unity's main thread. That is why it only sets fields
             // and runs the given callbacks.
@@ -1145,7 +1145,7 @@ public class AppManager : MonoSingleton<AppManager>
                     byte[] bytes = task.Result;
 
                     IsLoadingDataFromeFireBase = false;
-                    FireBaseData = Encoding.ASCII.GetString(bytes);
+                    FireBaseData = Encoding.UTF8.GetString(bytes);
                     // The remote copy is deleted after a successful read, so each upload can be
                     // fetched only once.
                     dataRef.DeleteAsync();

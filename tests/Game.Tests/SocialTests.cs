@@ -128,12 +128,14 @@ public class SocialTests : GameTest
 		AppManager app = Live<AppManager>();
 		string id = app.GetDeviceID(), file = Cloud(DataDir, "YOUR_FIREBASE_BUCKET", id);
 		PlayerData.Current.coin = 777;
+		PlayerData.Current.gardenname = "Café";
 		Run("call AppManager SendDataToFBHost " + id);
 		Assert.True(File.Exists(file));
 
 		Run("call AppManager GetDataFromFBHost");
 		Assert.False(app.IsLoadingDataFromeFireBase);
-		Assert.Equal(777, Newtonsoft.Json.JsonConvert.DeserializeObject<PlayerData>(app.FireBaseData).coin);
+		var downloaded = Newtonsoft.Json.JsonConvert.DeserializeObject<PlayerData>(app.FireBaseData);
+		Assert.Equal((777, "Café"), (downloaded.coin, downloaded.gardenname));
 		Assert.False(File.Exists(file));
 		Run("call AppManager GetDataFromFBHost");
 		Assert.Equal("", app.FireBaseData);
