@@ -379,19 +379,19 @@ public class ClothShopItemBasedComparer : IComparer<ClothShopItem>
 {
 	public int Compare(ClothShopItem a, ClothShopItem b )
 	{
-		if( a.IsOwned )
+		if( a.IsOwned && !b.IsOwned )
 		{
 			return -1;
 		}
-		else if( b.IsOwned )
+		else if( b.IsOwned && !a.IsOwned )
 		{
 			return 1;
 		}
-        if (a.Featured)
+        if (a.Featured && !b.Featured)
         {
             return -1;
         }
-        if (b.Featured)
+        if (b.Featured && !a.Featured)
         {
             return 1;
         }
