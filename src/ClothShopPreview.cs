@@ -180,7 +180,17 @@ public class ClothShopPreview : Dialog
 		if(currentSlot == null){
 			return;
 		}
+		ClothShopItem item = CurrentItemlist [currentIndex];
 		show (currentIndex, CurrentItemlist, currentSlot);
+		if (item != currentSlot.mChild) {
+			resetClothAnim ();
+			ResetFeaturedItem ();
+			updatePosition (item.transform.position, Camera.main.transform.position, false);
+			updateBoardSprite (item.mRate.ToString().ToLower());
+			updatePreviewItem (item);
+			updatePrice (item);
+			updateLevelItem (item);
+		}
 	}
 
 	void OnShowDone(ITween<Vector3> obj){
