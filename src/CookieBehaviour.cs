@@ -247,6 +247,7 @@ public class CookieBehaviour : CupcakeBehaviour, ICrossable, IDownable, ISwapabl
     }
 
     private bool _isPlayingDropAnim;
+    private Tween _dropTween;
     /// <summary>
     /// The flag stops a new coroutine from starting each frame while the 0.8 s jump is already
     /// running.
@@ -261,7 +262,7 @@ public class CookieBehaviour : CupcakeBehaviour, ICrossable, IDownable, ISwapabl
     {
         _isPlayingDropAnim = true;
         // A jump in place of height 0.2 with 2 hops. The wait below matches its 0.8 s duration.
-        transform.DOJump(transform.position, 0.2f, 2, 0.8f);
+        _dropTween = transform.DOJump(transform.position, 0.2f, 2, 0.8f);
 
         yield return new WaitForSeconds(0.8f);
         _isPlayingDropAnim = false;
@@ -364,6 +365,8 @@ public class CookieBehaviour : CupcakeBehaviour, ICrossable, IDownable, ISwapabl
         mCol = col;
         mRow = row;
         mDestinationPosition = swapposition;
+        if (_dropTween != null && _dropTween.IsActive())
+            _dropTween.Kill();
         _state = State.SWAP;
     }
 
@@ -385,6 +388,8 @@ public class CookieBehaviour : CupcakeBehaviour, ICrossable, IDownable, ISwapabl
         mCol = col;
         mRow = row;
         mDestinationPosition = crossposition;
+        if (_dropTween != null && _dropTween.IsActive())
+            _dropTween.Kill();
         SwitchState(State.CROSS);
     }
 

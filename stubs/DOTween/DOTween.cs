@@ -1,7 +1,8 @@
 // Stand-in for DOTween (DG.Tweening): a small working tween engine. Tweens move their value over
 // the engine's frames (driven by SdkSupport.FrameRunner), start from the value found when they
-// begin, fire OnUpdate each step and OnComplete at the end; Kill(complete) works. A tween whose
-// Unity target is destroyed is dropped silently (DOTween's safe mode). Only what src/ calls.
+// begin, fire OnUpdate each step and OnComplete at the end; Kill(complete) works, and IsActive holds
+// until then. A tween whose Unity target is destroyed is dropped silently (DOTween's safe mode).
+// Only what src/ calls.
 using System;
 using System.Collections.Generic;
 using SdkSupport;
@@ -29,6 +30,7 @@ namespace DG.Tweening
 		internal abstract void Begin();
 		internal abstract void Apply(float eased);
 		public bool IsComplete() { return complete; }
+		public bool IsActive() { return !killed; }
 		public void Play() { playing = true; }
 
 		public void Kill(bool complete = false)
