@@ -293,9 +293,9 @@ public class DDNAOfferManager
         // 12, day 25. Fewer than three parts or non-numeric parts throw.
         string[] timeInfo = dateString.Split('/');
         DateTime startDate = new DateTime(Int32.Parse(timeInfo[2]), Int32.Parse(timeInfo[1]), Int32.Parse(timeInfo[0]));
-        // The end date is the start date minus duration hours. For example, start 25/12 with 48
-        // gives 23/12 00:00.
-        DateTime endDate = startDate.Subtract(new TimeSpan(duration, 0, 0));
+        // The end date is the start date plus duration hours. For example, start 25/12 with 48
+        // gives 27/12 00:00.
+        DateTime endDate = startDate.Add(new TimeSpan(duration, 0, 0));
 
         // When the service returns the offer already stored, the stored EndDate and IsBought
         // decide the result, not the newly parsed dates.

@@ -450,6 +450,10 @@ public class SocialTests : GameTest
 			Run("tap btnBuy", "frames 30");
 			Assert.Equal((diamond - 5, coin + 100), (P.diamond, P.coin));
 			Assert.Contains("Starter|5|01/01/2030|0|COIN:100", PlayerPrefs.GetString("UsedLocalOffer"));
+
+			// An offer running two days from today opens as the mission board closes.
+			Run(Engage("OfferMissionDecisionPoint", "{'image':{'url':'http://127.0.0.1:" + port + "/offer.png'},'parameters':{'offerString':'Weekend|3|" + DateTime.Now.ToString("dd'/'MM'/'yyyy") + "|48|COIN:50'}}"));
+			Assert.Contains("txtName: Text \"Weekend\"", Run("tap btnMission", "frames 30", "tap btnCancel", "frames 60", "screen"));
 		}
 		finally { http.Close(); }
 	}
