@@ -104,6 +104,10 @@ public class DialogMoreMissionBehaviour : Dialog
             AnalyticManager.Instance.SetReloadMissionEvent("VIDEOS_ADS", source);
             AnalyticManager.Instance.SetRewardAdsPlayEvent("RECHARGE_MISSION");
             
+            GameModel.Instance.refreshFullMode();
+            SimulationInstanceBehaviour.Instance.refreshBus();
+            PlayerData.Save ();
+            
             closeDialog(() =>
             {
                 SimulationInstanceBehaviour.Instance.hideUI(false, true);

@@ -156,6 +156,13 @@ public class ShopTests : GameTest
 		Run("tap btnYes", "frames 30");
 		Assert.NotNull(DialogDiamondShopBehaviour.Instance);
 		Assert.Equal("RECHARGE_MISSION", IAPController.source);
+
+		// A watched video brings the new buses as the diamonds do.
+		P.buspro[1] = null;
+		Advertisement.TestReady = true;
+		Run("tap Pack2", "frames 30", "tap btnReloadBus", "frames 10", "tap Button[0]", "frames 30");
+		Assert.NotNull(P.buspro[1]);
+		Assert.NotNull(Saved().buspro[1]);
 	}
 
 	// ---- job 34: the shop ----
