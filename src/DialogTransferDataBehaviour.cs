@@ -154,9 +154,9 @@ public class DialogTransferDataBehaviour : Dialog {
         // Each upload sits in its own folder named by the code, with the save in data.dat.
         StorageReference defaultRef = _storage.GetReferenceFromUrl("gs://your-project-id.appspot.com/" + hash);
         StorageReference newRef = defaultRef.Child("data.dat");
-        // Player data is serialized to JSON and sent as ASCII bytes; the download decodes it the
+        // Player data is serialized to JSON and sent as UTF-8 bytes; the download decodes it the
         // same way.
-        byte[] twinChaleEncode = Encoding.ASCII.GetBytes(JsonConvert.SerializeObject(PlayerData.Current));
+        byte[] twinChaleEncode = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(PlayerData.Current));
         // The continuation updates panels from the task's thread, not explicitly marshalled to the
         // main thread.
         newRef.PutBytesAsync(twinChaleEncode).ContinueWith(task => {
@@ -214,7 +214,7 @@ public class DialogTransferDataBehaviour : Dialog {
             }
             else {
                 byte[] fileContents = task.Result;
-                string playerData = Encoding.ASCII.GetString(fileContents);
+                string playerData = Encoding.UTF8.GetString(fileContents);
                 // Downloaded save is only parked in PlayerPrefs under TransferData; loading it is
                 // left to the scene reload.
                 PlayerPrefs.SetString("TransferData", playerData);

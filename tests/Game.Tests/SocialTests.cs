@@ -67,6 +67,7 @@ public class SocialTests : GameTest
 	{
 		StartNewGame();
 		PlayerData.Current.coin = 4321;
+		PlayerData.Current.gardenname = "Jardín Nº 1";
 		PlayerData.Current.HaveShowFirstTimesSimulationTutorial = true;
 		PlayerData.Current.CurrentMissionActive = new List<int> { 1, 2 };
 		PlayerData.Current.waitingForClaimMission = new List<int> { 3 };
@@ -102,6 +103,7 @@ public class SocialTests : GameTest
 			Run("frames 600");
 			Assert.Equal("State_Simulation", Scene);
 			Assert.Equal(4321, PlayerData.Current.coin);
+			Assert.Equal("Jardín Nº 1", PlayerData.Current.gardenname);
 			Assert.Equal(cats, Cats());
 			Assert.Equal(new[] { 1, 2 }, PlayerData.Current.CurrentMissionActive);
 			Assert.Equal(new[] { 3 }, PlayerData.Current.waitingForClaimMission);
