@@ -119,7 +119,7 @@ public class FBRequest : MonoBehaviour
 
     void SendRequestCallback(IAppRequestResult result)
     {
-        if (result.Error != null)
+        if (result.Error != null || result.Cancelled)
         {
             return;
         }
