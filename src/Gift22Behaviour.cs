@@ -145,6 +145,7 @@ public class Gift22Behaviour : GiftBehaviour {
 			return;
 		}
 		for (int i = 0; i < giftParts.Count; i++) {
+			BoardInstance.setObjectInList (null, giftParts [i].mCol, giftParts [i].mRow);
 			UnityEngine.Object.Destroy (giftParts [i].gameObject);
 		}
 		giftParts.Clear ();
