@@ -35,6 +35,7 @@ public class GiftShop : MonoBehaviour
     private void Init()
     {
         this.currentSlot = 0;
+        var filled = new bool[this.gitfSlots.Length];
 
         var count = GameModel.Instance.GetFeaturedShopConfig().Length;
         for (int i = 0; i < count; i++)
@@ -54,26 +55,26 @@ public class GiftShop : MonoBehaviour
                             if (this.gitfSlots[j].IsThisMyBox(GiftSlot.GiftType.Common))
                             {
                                 this.gitfSlots[j].Init(item.Cost, currency);
+                                if (!filled[j]) { filled[j] = true; currentSlot++; }
                                 // Setting j to the slot count ends the inner loop after the first
                                 // match.
                                 j = this.gitfSlots.Length;
-                                currentSlot++;
                             }
                             continue;
                         case 2:
                             if (this.gitfSlots[j].IsThisMyBox(GiftSlot.GiftType.Rare))
                             {
                                 this.gitfSlots[j].Init(item.Cost, currency);
+                                if (!filled[j]) { filled[j] = true; currentSlot++; }
                                 j = this.gitfSlots.Length;
-                                currentSlot++;
                             }
                             continue;
                         case 3:
                             if (this.gitfSlots[j].IsThisMyBox(GiftSlot.GiftType.Legend))
                             {
                                 this.gitfSlots[j].Init(item.Cost, currency);
+                                if (!filled[j]) { filled[j] = true; currentSlot++; }
                                 j = this.gitfSlots.Length;
-                                currentSlot++;
                             }
                             continue;
                         default:
@@ -81,8 +82,8 @@ public class GiftShop : MonoBehaviour
                     }
                 }
 
-                // Stops once as many boxes have been placed as there are slots; duplicate rarities
-                // still count toward this.
+                // Stops once as many boxes have been placed as there are slots; a slot filled again
+                // by a duplicate rarity counts only once.
                 if (this.currentSlot >= this.gitfSlots.Length)
                 {
                     break;
