@@ -89,7 +89,7 @@ public class GroundMove : MonoBehaviour
         {
             var point = MonoSingleton<AppManager>.Instance.GetMouseWorldPosition(Camera.main);
             var origin = new Vector3(point.x, point.y, 0f);
-            var hits = Physics2D.RaycastAll(origin, point);
+            var hits = Physics2D.RaycastAll(origin, Vector2.zero);
             foreach (var hitInfo in hits)
                 if (hitInfo.transform.tag == "bus")
                 {

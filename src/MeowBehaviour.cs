@@ -434,7 +434,7 @@ public class MeowBehaviour : MonoBehaviour
 		Vector3 mousePosition =
 			MonoSingleton<AppManager>.Instance.GetMouseWorldPosition(Camera.main);
 		Vector3 startPosition = new Vector3(mousePosition.x, mousePosition.y, 0f);
-		RaycastHit2D[] hits = Physics2D.RaycastAll(startPosition, mousePosition);
+		RaycastHit2D[] hits = Physics2D.RaycastAll(startPosition, Vector2.zero);
 		foreach (var hit in hits)
 		{
 			// Only a drop below the bottom bound, over the inventory or panel, returns the cat to
