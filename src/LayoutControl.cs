@@ -475,6 +475,8 @@ public class LayoutControl : MonoBehaviour
             btnClaimReady.GetComponentInChildren<Text>(true).text = Singleton<GameText>.Instance.MISSION_BUTTON_CLAIM;
         if (btnClaimWaiting)
             btnClaimWaiting.GetComponentInChildren<Text>(true).text = Singleton<GameText>.Instance.MISSION_BUTTON_CLAIM;
+        if (btnClaimWaiting)
+            btnClaimWaiting.onClick.RemoveAllListeners();
         if (Items != null)
             AddDescription(Items, string.Empty);
         if (ItemsSpecial != null)
