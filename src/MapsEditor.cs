@@ -503,14 +503,14 @@ public class MapsEditor : MonoBehaviour
     }
 
     /// <summary>
-    /// Starts a blank level at the current slider size. It resets the mode first, then allocates
-    /// both layers through DoCreate(true).
+    /// Starts a blank level at the current slider size. It allocates both layers through
+    /// DoCreate(true) first, then resets the mode.
     /// </summary>
     public void DoNew()
     {
         actionEditor = stateAction.New;
-        ResetMode();
         DoActionEditor();
+        ResetMode();
     }
 
     public void DoAdd()
@@ -673,7 +673,7 @@ public class MapsEditor : MonoBehaviour
                     value += "\"Col\" : " + EditRange[i].Col.textComponent.text + ",";
                     value += "\"Row\" : " + EditRange[i].Row.textComponent.text + ",";
                     value += "\"HP\" : " + EditRange[i].HP.textComponent.text + "}";
-                    if (i > 0 && i < NumberOfLocket.value)
+                    if (i < NumberOfLocket.value)
                     {
                         value += ",";
                     }
@@ -710,7 +710,7 @@ public class MapsEditor : MonoBehaviour
                         // Direction is the only text value that gets quoted, because its option
                         // text is a word.
                         value += "\"Direction\" : \"" + JellyEditMode[i].Direction.options[JellyEditMode[i].Direction.value].text + "\"}";
-                        if (i > 0 && i < JellyEditMode.Count - 1)
+                        if (i < JellyEditMode.Count - 1)
                         {
                             value += ",";
                         }
@@ -729,7 +729,7 @@ public class MapsEditor : MonoBehaviour
                 {
                     value += "\"Cream\" :{";
                     value += "\"SpawnNum\": " + SpawnNumCream.text + ",";
-                    value += "\"SpawnRate\": " + SpawnRateCream.text + ",},";
+                    value += "\"SpawnRate\": " + SpawnRateCream.text + "},";
                 }
                 if (IsHaveCupCake.isOn)
                 {
@@ -1430,6 +1430,7 @@ public class MapsEditor : MonoBehaviour
         AppManager.ShowAlert("Thông báo", "Hãy chắc chắn rằng bạn đã bấm Save trước khi merge? Bấm OK Khi bạn Saved!", () =>
         {
             pack = PlayerPrefs.GetString("[ModeGameSave]");
+            mode = PlayerPrefs.GetInt("[ModeGame]");
             SaveMapConfig();
         }, null);
     }
