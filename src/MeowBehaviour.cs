@@ -148,6 +148,10 @@ public class MeowBehaviour : MonoBehaviour
 		else
 		{
 			mainRenderer.GetComponent<MeshRenderer>().enabled = false;
+			if (pug != null)
+			{
+				Destroy(pug);
+			}
 			GameObject renderer = Instantiate(Resources.Load("prefabs/ai/meowrenderer/" + skin)) as GameObject;
 			renderer.transform.SetParent(transform);
 			renderer.transform.localScale = Vector3.one;
