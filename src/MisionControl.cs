@@ -729,8 +729,8 @@ public class MisionControl : MonoBehaviour
                 {
                     // Each matching pickup adds 1, clamped to the mission total. The special
                     // mission completes when the clamped value reaches that total exactly.
-                    PlayerData.Current.currentItemProcess["COLLECT"] = Mathf.Clamp(PlayerData.Current.currentItemProcess["COLLECT"] + 1, 0, totalValue.Collect);
-                    if (PlayerData.Current.currentItemProcess["COLLECT"] == totalValue.Collect)
+                    PlayerData.Current.currentItemProcess["COLLECT"] = Mathf.Clamp(PlayerData.Current.currentItemProcess["COLLECT"] + 1, 0, MissionValue.currentSpecialMissionActive[i].TotalProcess);
+                    if (PlayerData.Current.currentItemProcess["COLLECT"] == MissionValue.currentSpecialMissionActive[i].TotalProcess)
                     {
                         RemoveListener(MissionsType.Collect, true);
                         MissionValue.waitingForSpecialClaim.Add(MissionValue.currentSpecialMissionActive[i]);
@@ -994,20 +994,21 @@ public class MisionControl : MonoBehaviour
     }
     /// <summary>
     /// Polls the share state every 0.2 seconds until it leaves Other. Only True completes the
-    /// mission at the index captured when the wait began.
+    /// mission that stood at the index when the wait began, if it is still active.
     /// </summary>
     private IEnumerator WaitingForSharePhoto(int Index)
     {
+        var mission = MissionValue.currentMisionActive[Index];
         while (GameConsts.shareSocial == ShareSocial.Other)
         {
             yield return new WaitForSeconds(0.2f);
         }
-        if (GameConsts.shareSocial == ShareSocial.True)
+        if (GameConsts.shareSocial == ShareSocial.True && MissionValue.currentMisionActive.Contains(mission))
         {
-            MissionValue.waitingForClaim.Add(MissionValue.currentMisionActive[Index]);
-            PlayerData.Current.waitingForClaimMission.Add(MissionValue.currentMisionActive[Index].id);
-            PlayerData.Current.CurrentMissionActive.Remove(MissionValue.currentMisionActive[Index].id);
-            MissionValue.currentMisionActive.Remove(MissionValue.currentMisionActive[Index]);
+            MissionValue.waitingForClaim.Add(mission);
+            PlayerData.Current.waitingForClaimMission.Add(mission.id);
+            PlayerData.Current.CurrentMissionActive.Remove(mission.id);
+            MissionValue.currentMisionActive.Remove(mission);
             GameConsts.NumberOfMissionFinish++;
             PlayerData.Save();
             UpdateHud();
@@ -1301,13 +1302,13 @@ public class MisionControl : MonoBehaviour
     {
         if (SpecialMission)
         {
-            var item = MissionValue.currentSpecialMission.Find(mission => mission.id == missionID);
+            var item = MissionValue.currentSpecialMissionActive.Find(mission => mission.id == missionID);
             try
             {
                 if (item != null)
                 {
                     PlayerData.Current.MissionSpecialComplete.Add(item.id);
-                    MissionValue.currentSpecialMission.Remove(item);
+                    MissionValue.currentSpecialMissionActive.Remove(item);
                     PlayerData.Current.CurrentSpecialMissionActive.Remove(item.id);
                 }
             }
