@@ -648,9 +648,9 @@ public class MissionHud : Dialog
         GameConsts.WaitingForClaim = false;
         GameConsts.IsBoardMissionActive = false;
         waitingForActiveMissionBoard = false;
-        waitingForCancel = false;
-        // The flags are cleared first, so this back-key close runs without waiting for the cancel
-        // gate. It only animates if the board was active.
+        waitingForCancel = true;
+        // The flags are reset first, the cancel gate open again, so this back-key close finds the
+        // board inactive and does not animate.
         OnTouchBackKey();
     }
 }
