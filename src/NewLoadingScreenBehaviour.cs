@@ -106,6 +106,7 @@ public class NewLoadingScreenBehaviour : Singleton<NewLoadingScreenBehaviour>
 	IEnumerator _LoadScene(string nextScene)
 	{
 		// Loading the empty scene first frees the previous scene before the next one loads.
+		string prevSceneName = SceneManager.GetActiveScene().name;
 		async = SceneManager.LoadSceneAsync ("State_Empty");
         while (!async.isDone)
         {
@@ -114,7 +115,7 @@ public class NewLoadingScreenBehaviour : Singleton<NewLoadingScreenBehaviour>
 
 		// Coming from either simulation scene, pooled data is kept unless the target is
 		// State_Game; from any other scene it is always cleared.
-		if (SceneManager.GetActiveScene().name == "State_Simulation" || SceneManager.GetActiveScene().name == "State_Simulation_Sky") {
+		if (prevSceneName == "State_Simulation" || prevSceneName == "State_Simulation_Sky") {
                         if (nextScene == "State_Game")
                         {
 						GlobalObjectPool.Instance.RemoveDataJsonCalled ();
@@ -141,13 +142,14 @@ public class NewLoadingScreenBehaviour : Singleton<NewLoadingScreenBehaviour>
 	}
 	IEnumerator _Load (string nextScene)
 	{
+        string prevSceneName = SceneManager.GetActiveScene().name;
         async = SceneManager.LoadSceneAsync("State_Empty");
         while (!async.isDone)
         {
             yield return null;
         }
         
-		if (SceneManager.GetActiveScene().name == "State_Simulation" || SceneManager.GetActiveScene().name == "State_Simulation_Sky") {
+		if (prevSceneName == "State_Simulation" || prevSceneName == "State_Simulation_Sky") {
                         if (nextScene == "State_Game")
                         {
 						GlobalObjectPool.Instance.RemoveDataJsonCalled ();
