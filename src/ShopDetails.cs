@@ -120,6 +120,7 @@ public class ShopDetails : Dialog
 
             UISellOriginPrice.text = originPrice.ToString();
             UISellPrices.text = sellPrice.ToString();
+            UIToyPrice.text = sellPrice.ToString();
             UILine.fillAmount = 0;
             // The strike line widens by 40 units for each digit of the original price, e.g. 1500
             // gives a width of 160. The line starts empty and fills when the open animation
