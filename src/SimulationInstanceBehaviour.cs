@@ -930,7 +930,7 @@ public class SimulationInstanceBehaviour : MonoSingleton<SimulationInstanceBehav
                     bus = at.GetComponent<BusBehaviour>();
                     bus.Init(mode);
                     bus.ReloadAnim();
-                    busList.Insert(i, bus);
+                    busList.Insert(Mathf.Min(i, busList.Count), bus);
                 }
             }
         }
@@ -986,12 +986,13 @@ public class SimulationInstanceBehaviour : MonoSingleton<SimulationInstanceBehav
                     }
                 }break;
         }
-        if (infolist.Count < listName.Count)
+        if (infolist.Contains(null))
         {
-            for (int i = infolist.Count; i < listName.Count; i++)
+            for (int i = 0; i < listName.Count; i++)
             {
                 // Padded infos take the local index i as their id, not the global saved index.
-                infolist.Add(new GardenInfo(i, gardenconfig: listName[i], pos: null, unblock: false));
+                if (infolist[i] == null)
+                    infolist[i] = new GardenInfo(i, gardenconfig: listName[i], pos: null, unblock: false);
             }
             switch (PlayerData.Current.GardenTypeId)
             {
