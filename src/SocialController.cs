@@ -416,7 +416,7 @@ public class SocialController : MonoSingleton<SocialController>
 			{
 				loginWithFacebook(delegate
 				{
-					_loginWithGetSocial(success, null);
+					_loginWithGetSocial(success, fail);
 				}, delegate
 				{
 					fail();
