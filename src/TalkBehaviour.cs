@@ -60,6 +60,7 @@ public class TalkBehaviour : MonoBehaviour {
         lockTalkRotation.inverse = true;
 
         chatContentRenderer.gameObject.SetActive(true);
+        chatContentRenderer.enabled = true;
         text.gameObject.SetActive(false);
 	}
 
