@@ -34,6 +34,7 @@ public class XmasPopup : MonoBehaviour {
     private Text rewardTitle;  
     [SerializeField]
     private Text timeLeftTile;
+    private Coroutine outBoardRoutine;
     #endregion
 
     /// <summary>
@@ -48,10 +49,9 @@ public class XmasPopup : MonoBehaviour {
 
     public void Close()
     {
-        // StopCoroutine with a new enumerator does not match the running one, so an earlier
-        // OutBoard keeps running alongside this one.
-        StopCoroutine(OutBoard(0));
-        StartCoroutine(OutBoard(0));
+        // An earlier OutBoard is stopped before this one starts.
+        if (outBoardRoutine != null) StopCoroutine(outBoardRoutine);
+        outBoardRoutine = StartCoroutine(OutBoard(0));
     }
 
     #region Main Popup
@@ -79,8 +79,8 @@ public class XmasPopup : MonoBehaviour {
         }
         else
         {
-            StopCoroutine(OutBoard(timeOut));
-            StartCoroutine(OutBoard(timeOut));
+            if (outBoardRoutine != null) StopCoroutine(outBoardRoutine);
+            outBoardRoutine = StartCoroutine(OutBoard(timeOut));
         }
     }
 
@@ -107,7 +107,7 @@ public class XmasPopup : MonoBehaviour {
             rewardContent[i].transform.DOScale(Vector3.one * 1.3f, 0.4f);
             yield return new WaitForSeconds(1f);
         }
-        StopCoroutine(OutBoard(0));
+        if (outBoardRoutine != null) StopCoroutine(outBoardRoutine);
         StartCoroutine(OutBoard());
         yield return new WaitForSeconds(0.5f);
         // Holds the firework until the unbox reward sequence reports done; with no UnboxReward
@@ -167,9 +167,9 @@ public class XmasPopup : MonoBehaviour {
             return;
         }
 
-        // Clamping to 0 means MonthLeft is never negative, so only the month-equal path reaches
-        // the day check in a later month.
-        float MonthLeft = Mathf.Clamp((Month - DateTime.Now.Month), 0, 13);
+        // MonthLeft is negative once the end month has passed, which expires the event; only the
+        // month-equal path reaches the day check.
+        float MonthLeft = Mathf.Clamp((Month - DateTime.Now.Month), -13, 13);
         if (MonthLeft > 0)
         {
             // Example: end on the 25th at hour 10 gives a target of 09:01:01 that day, and Days is
@@ -186,6 +186,7 @@ public class XmasPopup : MonoBehaviour {
 
             CompletedPopUp();
             OnExpried();
+            return;
         }
 
         float DayLeft = Day - DateTime.Now.Day;
