@@ -1,4 +1,4 @@
-// Album, catbook, achievements, eCards, language and options (issue 9, jobs 63-68), driven from the garden.
+// Album, catbook, achievements, eCards, language and options, driven from the garden.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -26,7 +26,6 @@ public class AlbumTests : GameTest
 		return Run("tap btnCamera", "frames 120", "screen");
 	}
 
-	// Job 63
 	[Fact]
 	public void PhotoGoesToTheAlbumIsSharedAsPngToEachAppAndThrowCloses()
 	{
@@ -89,7 +88,6 @@ public class AlbumTests : GameTest
 		Assert.DoesNotContain("Dialog DialogYesNo", no);
 	}
 
-	// Job 64
 	[Fact]
 	public void CatbookShowsDistinctOwnedBreedsOutOf39()
 	{
@@ -122,7 +120,6 @@ public class AlbumTests : GameTest
 		Assert.Equal(sim.GetNumberOfCatTypeOwned() + "/39", sim.catbookStatus.text);
 	}
 
-	// Job 65
 	[Fact]
 	public void AchievementsReportProgressFromPlayerDataOnlyWhenSignedIn()
 	{
@@ -161,7 +158,6 @@ public class AlbumTests : GameTest
 		Assert.Contains("achievements UI shown", Run("call UI_SimulationDelegate OnTouchAchievementButton"));
 	}
 
-	// Job 66
 	string OpenECards()
 	{
 		StartNewGame();
@@ -240,7 +236,6 @@ public class AlbumTests : GameTest
 		Assert.Empty(Engine.Errors);
 	}
 
-	// Job 67
 	[Fact]
 	public void ChosenLanguageChangesTheTextsAndIsKept()
 	{
@@ -301,7 +296,6 @@ public class AlbumTests : GameTest
 		Assert.Contains("Label: Text \"Arrêt de bus\"", Relaunch("frames 300", "screen"));
 	}
 
-	// Job 68
 	[Fact]
 	public void OptionsLeadToLanguageCreditsAndDataTransferAndClose()
 	{

@@ -1,4 +1,4 @@
-// The garden scene and its cats (issue 5): entering the garden, the first-time tutorial, swiping, the HUD, cats (tap, drag, eat,
+// The garden scene and its cats: entering the garden, the first-time tutorial, swiping, the HUD, cats (tap, drag, eat,
 // grow, groom, potions, talk), the inventory and cloth panels, the donate box, daily rewards, gift boxes, the sky-garden sign, the
 // garden's name, links, fish bowls, baths and the bus stop.
 using System;

@@ -1,4 +1,4 @@
-// The match-3 scene State_Game (jobs 58-62): a level started from a bus, swaps and matches, the pieces' goals, special combos,
+// The match-3 scene State_Game: a level started from a bus, swaps and matches, the pieces' goals, special combos,
 // baking goals and running out of moves. Levels come from src/Resources/datasA/map.json; boards are painted with known colours.
 using System;
 using System.Collections.Generic;

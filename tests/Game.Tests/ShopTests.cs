@@ -1,4 +1,4 @@
-// Shops, purchases, ads and the dressing room (issue 6). Billing answers unpaid and no ad is ready unless a test says otherwise.
+// Shops, purchases, ads and the dressing room. Billing answers unpaid and no ad is ready unless a test says otherwise.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -35,7 +35,7 @@ public class ShopTests : GameTest
 	// The item-detail dialog's buy, then its close.
 	string BuyInDetail() => Run("tap btnBuyDetail", "frames 20", "tap btnCloseDetail", "frames 20");
 
-	// ---- job 22, 23: no space, storage ----
+	// ---- no space, storage ----
 
 	[Fact]
 	public void UnboxingIntoAFullInventoryOffersStorageAndBuyingRoomReopensTheBox()
@@ -87,7 +87,7 @@ public class ShopTests : GameTest
 		Assert.True(Saved().HavePurchasedUnlimitStorage);
 	}
 
-	// ---- job 24: more room in a garden ----
+	// ---- more room in a garden ----
 
 	[Fact]
 	public void AFullGardenOffersOneMoreRoomForEightyDiamondsAndOpensTheDiamondShopWhenShort()
@@ -112,7 +112,7 @@ public class ShopTests : GameTest
 		Assert.Equal(1, SimulationInstanceBehaviour.Instance.currentGarden.Capacity);
 	}
 
-	// ---- job 29, 33: more fish, more buses ----
+	// ---- more fish, more buses ----
 
 	[Fact]
 	public void MoreFishCostsTenDiamondsForNinetyAndTheVideoGivesNothingWithoutAnAd()
@@ -165,7 +165,7 @@ public class ShopTests : GameTest
 		Assert.NotNull(Saved().buspro[1]);
 	}
 
-	// ---- job 34: the shop ----
+	// ---- the shop ----
 
 	[Fact]
 	public void TheShopOpensAtEachSectionScrollsBetweenThemAndClosesBackToTheGarden()
@@ -196,7 +196,7 @@ public class ShopTests : GameTest
 		Assert.False(Shop.gameObject.activeSelf);
 	}
 
-	// ---- job 35-39: buying in the shop ----
+	// ---- buying in the shop ----
 
 	[Fact]
 	public void TheItemDetailTakesTheMoneyAndDeliversACatAGiftBoxAToyOrClothesOrWarnsWhenShort()
@@ -326,7 +326,7 @@ public class ShopTests : GameTest
 		Assert.Equal("Dragon", Shop.itemsClothes.mID);
 	}
 
-	// ---- job 40, 41: coin and diamond packs ----
+	// ---- coin and diamond packs ----
 
 	[Fact]
 	public void CoinPacksCostDiamondsAndTheFreePackNeedsAVideo()
@@ -382,7 +382,7 @@ public class ShopTests : GameTest
 		Assert.Equal(305, Saved().diamond);
 	}
 
-	// ---- job 42, 43: the older coin and diamond dialogs ----
+	// ---- the older coin and diamond dialogs ----
 
 	[Fact]
 	public void TheOldCoinShopDialogSellsTheSamePacksAndSendsShortPlayersToTheOldDiamondShop()
@@ -417,7 +417,7 @@ public class ShopTests : GameTest
 		Assert.Contains("5 diamonds", Run("screen"));
 	}
 
-	// ---- job 44, 45 ----
+	// ---- the Halloween pack, thank-you and credits ----
 
 	[Fact]
 	public void TheHalloweenPackShowsTheStorePriceAndGivesItsBonusClothes()
@@ -460,7 +460,7 @@ public class ShopTests : GameTest
 		Assert.Contains("txtCoin: Text", Run("screen"));
 	}
 
-	// ---- job 46, 47: the dressing room ----
+	// ---- the dressing room ----
 
 	static DressingRoomBehaviour Room => Singleton<DressingRoomBehaviour>.Instance;
 
@@ -544,7 +544,7 @@ public class ShopTests : GameTest
 		return w.ToString();
 	}
 
-	// ---- job 48, 49: the older cloth-shop scene and cat-info panel (nothing opens them; the tests call them as their buttons would) ----
+	// ---- the older cloth-shop scene and cat-info panel (nothing opens them; the tests call them as their buttons would) ----
 
 	// The old cloth-shop scene as its behaviours describe it: the shop HUD, the clothes dialog (boards by type, tabs, the cashier, its
 	// close label at child 1/2/1/0), the preview dialog under its own canvas, and the shop's button delegate.
@@ -636,7 +636,7 @@ public class ShopTests : GameTest
 		Assert.Equal("Tiger", P.gardens[0].catList[cat.id].name);
 	}
 
-	// ---- job 80: rewarded videos ----
+	// ---- rewarded videos ----
 
 	[Fact]
 	public void RewardedVideosAreCappedPerDayResetAtTheNextDayAndReportFailures()

@@ -1,5 +1,5 @@
 // Cloud transfer, social SDKs, free stuff, deep links, analytics, A/B tests, offers, update check and HTTP
-// helpers (issue 10, jobs 69-79, 81-85, 87), driven from the garden.
+// helpers, driven from the garden.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -61,7 +61,6 @@ public class SocialTests : GameTest
 	// The cats of every garden, by id and breed.
 	static string Cats() => string.Join(",", PlayerData.Current.gardens.Where(g => g.catList != null).SelectMany(g => g.catList.Values).Select(c => c.id + ":" + c.skin));
 
-	// Job 69
 	[Fact]
 	public void TransferCodeMovesTheSaveToANewDeviceOnce()
 	{
@@ -122,7 +121,6 @@ public class SocialTests : GameTest
 		}
 	}
 
-	// Job 70
 	[Fact]
 	public void SaveUploadedUnderTheDeviceIdComesBackOnce()
 	{
@@ -148,7 +146,6 @@ public class SocialTests : GameTest
 		Assert.False(File.Exists(file));
 	}
 
-	// Job 71
 	[Fact]
 	public void ICloudRestoreTakesTheBase64SaveAndIgnoresUnreadableData()
 	{
@@ -166,7 +163,6 @@ public class SocialTests : GameTest
 		Assert.DoesNotContain("error", Run("call AppManager OnFetchICloudDataSucces {}"));
 	}
 
-	// Job 72
 	[Fact]
 	public void SocialSdksStartAndTheirViewsOpenAndBadWordsAreStarred()
 	{
@@ -182,7 +178,6 @@ public class SocialTests : GameTest
 		Assert.Equal("You are *** and ***, not stupidity", Live<SocialController>().FilterBadWord("You are stupid and IDIOTS, not stupidity"));
 	}
 
-	// Job 73
 	[Fact]
 	public void FacebookLoginAnswersNotLoggedInSoTheMailboxShowsTheLoginError()
 	{
@@ -205,7 +200,6 @@ public class SocialTests : GameTest
 		Assert.Equal(2, failed);
 	}
 
-	// Job 74
 	[Fact]
 	public void MailboxWithoutRequestsShowsTheEmptyState()
 	{
@@ -222,7 +216,6 @@ public class SocialTests : GameTest
 		Assert.Null(Live<DialogFBRequestsBehaviour>());
 	}
 
-	// Job 75
 	[Fact]
 	public void AskingFriendsForFishNeedsAFacebookUser()
 	{
@@ -244,7 +237,6 @@ public class SocialTests : GameTest
 		Assert.Null(Live<DialogAskFriendsBehaviour>());
 	}
 
-	// Job 76
 	[Fact]
 	public void PostingToFacebookAsksForThePublishPermissionUnlessTheUserHoldsIt()
 	{
@@ -263,7 +255,6 @@ public class SocialTests : GameTest
 
 	string Buy(string action) => Run("call SocialController HandleAction " + action, "frames 10", "tap btnYes", "frames 30", "screen");
 
-	// Job 77
 	[Fact]
 	public void GetSocialActionsBuyClothCatToyAndBoxWithCoinsOrDiamonds()
 	{
@@ -308,7 +299,6 @@ public class SocialTests : GameTest
 
 	string OpenFreeStuff() => Run("call AppManager ShowDialog prefabs/simulation/DialogFreeStuff", "frames 10", "screen");
 
-	// Job 78
 	[Fact]
 	public void FreeStuffLikeAndTweetPayOnceAndRatingGivesTheCat()
 	{
@@ -351,7 +341,6 @@ public class SocialTests : GameTest
 		Assert.Equal(0, PlayerPrefs.GetInt("record_free_stuff_twABC"));
 	}
 
-	// Job 79
 	[Fact]
 	public void DeepLinkWithAnIdGivesOneFreeCatPerId()
 	{
@@ -373,7 +362,6 @@ public class SocialTests : GameTest
 		Assert.Equal(new List<string> { "link7", "link8" }, PlayerData.Current.listRewardIdFromDeepLink);
 	}
 
-	// Job 81
 	[Fact]
 	public void AnalyticsEventsAreRecordedUnlessTrackingIsOff()
 	{
@@ -394,7 +382,6 @@ public class SocialTests : GameTest
 		Assert.Equal(2, PlayerData.Current.sessionCounter);
 	}
 
-	// Job 82
 	[Fact]
 	public void ABTestsTakeTheABranchUnlessTheEngagementAnswersB()
 	{
@@ -413,7 +400,6 @@ public class SocialTests : GameTest
 		Assert.Equal(1, PlayerPrefs.GetInt("Level2UserUnbox"));
 	}
 
-	// Job 83
 	[Fact]
 	public void NoOfferWithoutAnEngagementAndACachedLocalOfferCountsDown()
 	{
@@ -438,7 +424,7 @@ public class SocialTests : GameTest
 		Assert.Contains("Starter|5|01/01/2030|2|COIN:100", PlayerPrefs.GetString("UsedLocalOffer"));
 	}
 
-	// Job 83: a one-time offer the campaign server answers, its picture loaded from the server
+	// A one-time offer the campaign server answers, its picture loaded from the server
 	[Fact]
 	public void AnOfferTheCampaignServerAnswersOpensAndItsBuyTakesItsDiamonds()
 	{
@@ -460,7 +446,6 @@ public class SocialTests : GameTest
 		finally { http.Close(); }
 	}
 
-	// Job 84
 	[Fact]
 	public void AnnouncementOpensItsLinkAndAForcedUpdateCannotBeClosed()
 	{
@@ -484,7 +469,6 @@ public class SocialTests : GameTest
 		Assert.NotNull(Live<DialogForceUpdate>());
 	}
 
-	// Job 85
 	[Fact]
 	public void SwitchGameNoticeUploadsTheSaveThenOpensTheNewGame()
 	{
@@ -511,7 +495,6 @@ public class SocialTests : GameTest
 		Assert.True(done());
 	}
 
-	// Job 87
 	[Fact]
 	public void RestHelperGetsAndPostsThroughTheMappedAddress()
 	{

@@ -1,4 +1,4 @@
-// The start chain (issue 4): splash, new game or restore, loading, the save file and its backups, texts,
+// The start chain: splash, new game or restore, loading, the save file and its backups, texts,
 // the back key, the generic dialogs, screenshots and the pause bookkeeping.
 using System;
 using System.Collections.Generic;
