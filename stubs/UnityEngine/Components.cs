@@ -1,4 +1,4 @@
-// Stand-in for Unity's rendering, animation, audio and 2D physics components (engine stand-in): they hold their values and draw/play nothing; a Rigidbody2D moves by its velocity each frame (no gravity, no collisions); Physics2D ray and point queries test the colliders' world boxes.
+// Stand-in for Unity's rendering, animation, audio and 2D physics components (engine stand-in): they hold their values and draw/play nothing; a Rigidbody2D moves by its velocity each frame (a dynamic one falls by gravity; no collisions); Physics2D ray and point queries test the colliders' world boxes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
