@@ -107,7 +107,7 @@ public class AppManager : MonoSingleton<AppManager>
 
 		if (FadeTexture.gameObject.activeInHierarchy)
 		{
-			StartCoroutine(FadeTextProcess());
+			StartCoroutine(FadeTextureProcess());
 		}
 	}
 
@@ -252,7 +252,7 @@ public class AppManager : MonoSingleton<AppManager>
 		BlackTexture.gameObject.SetActive(false);
 	}
 
-	private IEnumerator FadeTextProcess()
+	private IEnumerator FadeTextureProcess()
 	{
 		float alpha = 1;
 		while (alpha > 0)
@@ -281,7 +281,7 @@ public class AppManager : MonoSingleton<AppManager>
 	{
 		if (FadeTexture.gameObject.activeInHierarchy)
 		{
-			StartCoroutine(FadeTextProcess());
+			StartCoroutine(FadeTextureProcess());
 		}
 	}
 
@@ -626,9 +626,7 @@ public class AppManager : MonoSingleton<AppManager>
 	/// </summary>
 	public static float GetFitScale(float sourcex, float sourcey, float objx, float objy)
 	{
-		float scale = 0; 
-		scale = Math.Min(sourcex / objx, sourcey / objy);
-		return scale;
+		return Math.Min(sourcex / objx, sourcey / objy);
 	}
 
 	//		-----------------------------------------------------------------------------
@@ -640,9 +638,7 @@ public class AppManager : MonoSingleton<AppManager>
 			return null;
 		}
 
-		GameObject obj = Instantiate(prefabs) as GameObject;
-
-		return obj;
+		return Instantiate(prefabs) as GameObject;
 	}
 
 	public static T SafeInstantiate<T>(string resourcepath)
@@ -994,25 +990,24 @@ public class AppManager : MonoSingleton<AppManager>
 					LocalNotification.SendHungryNotification (4 * 3600);
 				}
 
-				long timnotibus = 0;
+				long busNotificationDelay = 0;
 
 				if (PlayerData.Current.buspro != null) {
 					// Counts empty bus slots. The first one refills at timerefreshbus, and each
 					// further one adds one refresh period. For example, 3 empty slots, 100 s left
 					// and a 600 s period give 100 + 2 * 600 = 1300 s.
-					int numcountfull = 0;
+					int emptyBusSlots = 0;
 					for (int i = 0; i < PlayerData.Current.buspro.Length; i++) {
 						if (PlayerData.Current.buspro [i] == null) {
-							numcountfull++;
+							emptyBusSlots++;
 						}
 					}
-					if (numcountfull != 0) {
-						int currenttimebus = PlayerData.Current.timerefreshbus - GameUtils.getCurrentTimeSecond();
-						timnotibus = currenttimebus;
-						if (numcountfull > 1) {
-							timnotibus = timnotibus + ((numcountfull - 1) * GameModel.Instance.TIME_REFRESH_MODE);
+					if (emptyBusSlots != 0) {
+						busNotificationDelay = PlayerData.Current.timerefreshbus - GameUtils.getCurrentTimeSecond();
+						if (emptyBusSlots > 1) {
+							busNotificationDelay = busNotificationDelay + ((emptyBusSlots - 1) * GameModel.Instance.TIME_REFRESH_MODE);
 						}
-						LocalNotification.SendBusNotification(timnotibus);
+						LocalNotification.SendBusNotification(busNotificationDelay);
 					}
 				}
 
@@ -1021,14 +1016,14 @@ public class AppManager : MonoSingleton<AppManager>
 
 				// Measured against local time. A reward due in under a minute, or already past, is
 				// pushed 5 minutes out.
-				long timeRewardNotData = PlayerData.Current.DailyRewardTimeToPush - GameUtils.getCurrentTimeSecondLocalTime ();
-				if (timeRewardNotData < 60) {
-					timeRewardNotData = 5 * 60;
+				long dailyRewardDelay = PlayerData.Current.DailyRewardTimeToPush - GameUtils.getCurrentTimeSecondLocalTime ();
+				if (dailyRewardDelay < 60) {
+					dailyRewardDelay = 5 * 60;
 				}
 
 				// Daily reminders are sent only while the week is below 12.
 				if (currentweek < 12) {
-					LocalNotification.SendDailyNotification(currentweek, currentday, timeRewardNotData);
+					LocalNotification.SendDailyNotification(currentweek, currentday, dailyRewardDelay);
 
 				}
 
@@ -1083,7 +1078,7 @@ public class AppManager : MonoSingleton<AppManager>
         MonoSingleton<SimulationInstanceBehaviour>.Instance.hideUI(false, true);
         
         var dialog = ShowDialog<DialogUploadData>("prefabs/simulation/DialogUploadData");
-        dialog.Init(url.ToString(), title, message);
+        dialog.Init(url, title, message);
         dialog.transform.parent.SetParent(Camera.main.transform);
     }
 
