@@ -178,19 +178,19 @@ public class ClothShopPanelLoader : MonoBehaviour
 	void UpdateContentSize()
 	{
 		float slotWidth = 318;
-		int cols = 2;
+		int slotsPerColumn = 2;
 		// The grid has two slots per column and each column is 318 wide. For example, 10 loaded
 		// with 1 hidden gives 9 / 2 = 4 columns, so the width is 1272.
-		int rows = (currentIndexItemLoaded - listClothSlotMatchThree.Count) / cols;
+		int columns = (currentIndexItemLoaded - listClothSlotMatchThree.Count) / slotsPerColumn;
 		if (currentIndexItemLoaded % 2 != 0) 
 		{
-			rows ++;
+			columns ++;
 		}
 		if (type == ShopType.Neck)
-			rows += 1;
+			columns += 1;
 		if(type == ShopType.Wings)
-			rows -= 1;
-		content.sizeDelta = new Vector2 (rows * slotWidth, 0);
+			columns -= 1;
+		content.sizeDelta = new Vector2 (columns * slotWidth, 0);
 	}
 
 	public void UpdateContentPosition()

@@ -152,14 +152,14 @@ public class DialogCoinShopBehaviour : Dialog
     void purchaseCoin(int[] coinPack)
     {
         // Diamonds the player owns
-        var mDiamondCost = PlayerData.Current.diamond;
+        var diamondsOwned = PlayerData.Current.diamond;
         // Pay with diamonds
         var mCost = coinPack[0];
         // How many coins do you get
         var mCoinGain = coinPack[PlayerData.Current.Level];
 
         // Enough diamonds
-        if (mDiamondCost >= mCost)
+        if (diamondsOwned >= mCost)
         {
             // An equal balance is enough, leaving the player with zero diamonds.
             OnPurchaseSuccess(mCost, mCoinGain);
@@ -291,29 +291,29 @@ public class DialogCoinShopBehaviour : Dialog
         if (!isReward)
         {
             //analytics            
-            var mEvironment = "NONE";
+            var environment = "NONE";
             string gardenID = MonoSingleton<SimulationInstanceBehaviour>.Instance.currentGarden.mInfo.mID;
             // Unlisted garden IDs keep "NONE", and the environment is reported only when source is
             // UNLOCK_GARDEN.
             switch (gardenID)
             {
                 case "GardenFall":
-                    mEvironment = "RED_LEAVES";
+                    environment = "RED_LEAVES";
                     break;
 
                 case "GardenWinter":
-                    mEvironment = "FROZEN BAMBOO";
+                    environment = "FROZEN BAMBOO";
                     break;
 
                 case "GardenGalaxy":
-                    mEvironment = "GALAXY";
+                    environment = "GALAXY";
                     break;
 
                 case "GardenCandy":
-                    mEvironment = "CANDY";
+                    environment = "CANDY";
                     break;
             }
-            Singleton<AnalyticManager>.Instance.SetCoinPurchasedEvent(type, PlayerData.Current.Level, source, source == "UNLOCK_GARDEN" ? mEvironment : "NONE");
+            Singleton<AnalyticManager>.Instance.SetCoinPurchasedEvent(type, PlayerData.Current.Level, source, source == "UNLOCK_GARDEN" ? environment : "NONE");
         }
     }
 

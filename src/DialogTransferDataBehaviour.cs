@@ -156,10 +156,10 @@ public class DialogTransferDataBehaviour : Dialog {
         StorageReference newRef = defaultRef.Child("data.dat");
         // Player data is serialized to JSON and sent as UTF-8 bytes; the download decodes it the
         // same way.
-        byte[] twinChaleEncode = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(PlayerData.Current));
+        byte[] saveBytes = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(PlayerData.Current));
         // The continuation updates panels from the task's thread, not explicitly marshalled to the
         // main thread.
-        newRef.PutBytesAsync(twinChaleEncode).ContinueWith(task => {
+        newRef.PutBytesAsync(saveBytes).ContinueWith(task => {
             // Any fault, cancel or exception counts as a failed upload.
             if (task.IsFaulted || task.IsCanceled || task.Exception != null) {
                 UploadFailed();

@@ -116,10 +116,10 @@ public class LoadShopHelper : MonoBehaviour
 
 		// set grid layout for board
 		// dynamicly change layout count per screen
-		float width0 = 339.0f; // width of each slot
-		float width1 = 352.0f; // height of each slot
+		float slotWidth = 339.0f; // width of each slot
+		float slotHeight = 352.0f; // height of each slot
 		GridLayoutGroup gridLayout = board.GetComponent<GridLayoutGroup>();
-		gridLayout.cellSize = new Vector2(width0, width1);
+		gridLayout.cellSize = new Vector2(slotWidth, slotHeight);
 		gridLayout.spacing = new Vector2(30, 0); // spacing each slot
 
 		// number of grid in row
@@ -137,7 +137,7 @@ public class LoadShopHelper : MonoBehaviour
 
 		// count column each row for each board
 		gridLayout.constraintCount = count;
-		board.GetComponent<RectTransform>().sizeDelta = new Vector2(0, row * width1);
+		board.GetComponent<RectTransform>().sizeDelta = new Vector2(0, row * slotHeight);
 	}
 
 	void LoadFeaturedShop(Transform board){
