@@ -29,11 +29,11 @@ public abstract class FoodItem : MonoBehaviour {
 			context.StopCoroutine(context.findAnotherCorotine);
 		}
 
-		Transform foodItem = context.target;
+		Transform targetCat = context.target;
 
 		// A null target skips the switch. A non-null target must carry a MeowBehaviour.
-		if (foodItem != null) {
-			foodItem.GetComponent<MeowBehaviour>().GetStateMachine().ChangeState<MeowStandState>();
+		if (targetCat != null) {
+			targetCat.GetComponent<MeowBehaviour>().GetStateMachine().ChangeState<MeowStandState>();
 		}
 	}
 

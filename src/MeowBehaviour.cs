@@ -67,7 +67,7 @@ public class MeowBehaviour : MonoBehaviour
 	Collider2D meowCollider;
 	float bigRateFirstTimes = 2f;
 	float bigRateNextTimes = 1.1f;
-	bool cankSetTalkText = true;
+	bool canSetTalkText = true;
 
 	/// <summary>
 	/// Dirty Cat ----------------
@@ -79,7 +79,7 @@ public class MeowBehaviour : MonoBehaviour
 	DirtyCat dirtyScript;
 	///---------------------------
 
-	GameObject pug;
+	GameObject formRenderer;
 
 	Vector3 startPos;
 	Vector3 originalPos;
@@ -139,18 +139,18 @@ public class MeowBehaviour : MonoBehaviour
 			meowRotationBehaviour = mainRenderer.GetComponent<LockMeowRotation>();
 			// Returning to the own skin reapplies clothes to the main renderer before the
 			// temporary form is destroyed.
-			if (pug != null)
+			if (formRenderer != null)
 			{
 				ReloadClothes();
-				Destroy(pug);
+				Destroy(formRenderer);
 			}
 		}
 		else
 		{
 			mainRenderer.GetComponent<MeshRenderer>().enabled = false;
-			if (pug != null)
+			if (formRenderer != null)
 			{
-				Destroy(pug);
+				Destroy(formRenderer);
 			}
 			GameObject renderer = Instantiate(Resources.Load("prefabs/ai/meowrenderer/" + skin)) as GameObject;
 			renderer.transform.SetParent(transform);
@@ -162,7 +162,7 @@ public class MeowBehaviour : MonoBehaviour
 			renderer.AddComponent<LockMeowRotation>();
 			meowRotationBehaviour = renderer.GetComponent<LockMeowRotation>();
 			ReloadClothes();
-			pug = renderer;
+			formRenderer = renderer;
 		}
 	}
 
@@ -1848,12 +1848,12 @@ public class MeowBehaviour : MonoBehaviour
 	IEnumerator _ShowDirtyEffect()
 	{
 		dirtyScript = null;
-		GameObject dirtyEffecty = MonoSingleton<EffectPool>.Instance.getFromPool(EffectPool.effectsIndex.dirtyCat);
-		dirtyEffecty.transform.localScale = Vector3.one;
-		dirtyEffecty.transform.position = transform.position + Vector3.up;
-		dirtyEffecty.transform.rotation = Quaternion.identity;
+		GameObject dirtyEffect = MonoSingleton<EffectPool>.Instance.getFromPool(EffectPool.effectsIndex.dirtyCat);
+		dirtyEffect.transform.localScale = Vector3.one;
+		dirtyEffect.transform.position = transform.position + Vector3.up;
+		dirtyEffect.transform.rotation = Quaternion.identity;
 
-		dirtyScript = dirtyEffecty.GetComponent<DirtyCat>();
+		dirtyScript = dirtyEffect.GetComponent<DirtyCat>();
 		dirtyScript.Init((int) TypeDirty, this);
 		// The dirty effect is not parented to the cat and stays until the Dirty state ends.
 		while (meowState == MeowState.Dirty)
@@ -1862,7 +1862,7 @@ public class MeowBehaviour : MonoBehaviour
 		}
 
 
-		MonoSingleton<EffectPool>.Instance.returnToPool(dirtyEffecty, EffectPool.effectsIndex.dirtyCat);
+		MonoSingleton<EffectPool>.Instance.returnToPool(dirtyEffect, EffectPool.effectsIndex.dirtyCat);
 	}
 
 	public void ShowShowerEffect()
@@ -2073,7 +2073,7 @@ public class MeowBehaviour : MonoBehaviour
 
 	public void ShowTalkText(string content = "", bool forceLeft = false)
 	{
-		if (!cankSetTalkText)
+		if (!canSetTalkText)
 		{
 			return;
 		}
@@ -2091,7 +2091,7 @@ public class MeowBehaviour : MonoBehaviour
 	{
 		if (content != string.Empty)
 		{
-			cankSetTalkText = false;
+			canSetTalkText = false;
 		}
 
 		// Waits until the cat is standing, walking, wandering or laid up before showing text.
@@ -2107,7 +2107,7 @@ public class MeowBehaviour : MonoBehaviour
 			if (isDrag)
 			{
 				stateMachine.ChangeState<MeowWalkState>();
-				cankSetTalkText = true;
+				canSetTalkText = true;
 				yield break;
 			}
 		}
@@ -2163,7 +2163,7 @@ public class MeowBehaviour : MonoBehaviour
 			stateMachine.ChangeState<MeowWalkState>();
 		}
 
-		cankSetTalkText = true;
+		canSetTalkText = true;
 	}
 
 	public void ShowSleepEffect()
@@ -2790,11 +2790,11 @@ public class MeowBehaviour : MonoBehaviour
 	{
 		if (CanPlaySound)
 		{
-			StartCoroutine(_FoodStepSoundDuration());
+			StartCoroutine(_FootStepSoundDuration());
 		}
 	}
 
-	IEnumerator _FoodStepSoundDuration()
+	IEnumerator _FootStepSoundDuration()
 	{
 		yield return new WaitForSeconds(0.3f);
 		while (CanPlaySound && meowState != MeowState.Stand && meowState != MeowState.Walk &&
