@@ -473,7 +473,7 @@ public class CandyBehaviour : BoardObject, IHitable, ICrossable, IDownable, ISwa
 		{
 			return;
 		}
-		Singleton<SoundController>.Instance.playSound(35);
+		Singleton<SoundController>.Instance.playSound(GameConsts.DEFAULT_SOUND_BENTO_HIT);
 		mBlocker.setAnim("Bento_break", false);
 		StartCoroutine(destroyBlockAnimProcess(mBlocker));
 		BoardBehaviours.Instance.removeBoardObjectFromCross(this);

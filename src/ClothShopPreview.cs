@@ -533,7 +533,7 @@ public class ClothShopPreview : Dialog
 			PlayerData.Current.clothsList.Insert (0, new string[]{ type, id });
 		}
 
-		Singleton<SoundController>.Instance.playSound (63);
+		Singleton<SoundController>.Instance.playSound (GameConsts.DEFAULT_SOUND_SIMULATION_BUY_SUCCESS);
 		GameModel.AddNewItemToInventory (1);
 		GameModel.addListClothNotice (type, id);
 		ShopInstanceBehaviour.Instance.UpdateCoinAndDiamond (true);
@@ -573,7 +573,7 @@ public class ClothShopPreview : Dialog
 		thankyou ();
 		PlayerData.Save ();
 
-		Singleton<SoundController>.Instance.playSound (63);
+		Singleton<SoundController>.Instance.playSound (GameConsts.DEFAULT_SOUND_SIMULATION_BUY_SUCCESS);
 	}
 
 	void OnBuyBoxSuccess(ShopItemRare rate){
@@ -595,7 +595,7 @@ public class ClothShopPreview : Dialog
 		thankyou ();
 		PlayerData.Save ();
 
-		Singleton<SoundController>.Instance.playSound (63);
+		Singleton<SoundController>.Instance.playSound (GameConsts.DEFAULT_SOUND_SIMULATION_BUY_SUCCESS);
 	}
 
 	void OnBuyCatSuccess(string skin){
@@ -621,7 +621,7 @@ public class ClothShopPreview : Dialog
 			}
 		}
 		// play buy success sound
-		Singleton<SoundController>.Instance.playSound (63);
+		Singleton<SoundController>.Instance.playSound (GameConsts.DEFAULT_SOUND_SIMULATION_BUY_SUCCESS);
 	}
 
 	void buyWithDiamond(int cost){

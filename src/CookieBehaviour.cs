@@ -287,7 +287,7 @@ public class CookieBehaviour : CupcakeBehaviour, ICrossable, IDownable, ISwapabl
         }
         else
         {
-            Singleton<SoundController>.Instance.playSound(4);
+            Singleton<SoundController>.Instance.playSound(GameConsts.DEFAULT_SOUND_DROP_INDEX);
             // When the cookie arrives, it chains to a new cell below if one opened up meanwhile.
             // Otherwise the speed is reset so the next fall starts slow.
             tempRow = GetRowCandyCanMoveDown();
@@ -401,7 +401,7 @@ public class CookieBehaviour : CupcakeBehaviour, ICrossable, IDownable, ISwapabl
         }
         else
         {
-            Singleton<SoundController>.Instance.playSound(4);
+            Singleton<SoundController>.Instance.playSound(GameConsts.DEFAULT_SOUND_DROP_INDEX);
             // The value of tempRow is not used here; in NORMAL, the next frame's update starts any
             // further fall.
             tempRow = GetRowCandyCanMoveDown();

@@ -347,7 +347,7 @@ public class DropBehaviour : BoardObject, ICrossable, IDownable, ISwapable, IChe
         }
         else
         {
-            Singleton<SoundController>.Instance.playSound(4);
+            Singleton<SoundController>.Instance.playSound(GameConsts.DEFAULT_SOUND_DROP_INDEX);
             tempRow = getRowCandyCanMoveDown();
             if (tempRow > -1)
             {
@@ -392,7 +392,7 @@ public class DropBehaviour : BoardObject, ICrossable, IDownable, ISwapable, IChe
         }
         else
         {
-            Singleton<SoundController>.Instance.playSound(4);
+            Singleton<SoundController>.Instance.playSound(GameConsts.DEFAULT_SOUND_DROP_INDEX);
             tempRow = getRowCandyCanMoveDown();
             if (tempRow == -2)
             {

@@ -38,7 +38,7 @@ public class EffectActive53Behaviour : EffectActive55Behaviour
 		{
 			return;
 		}
-		Singleton<SoundController>.Instance.playSound(36);
+		Singleton<SoundController>.Instance.playSound(GameConsts.DEFAULT_SOUND_MATCH5_TURN_TO_SPECIAL);
 		// As for the 54 trail: the candy's fish (or, in mode 3, its collect goal) is sent off
 		// before the candy turns special.
 		if (GameModel.Instance.currentMode == 3)

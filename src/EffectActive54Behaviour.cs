@@ -54,7 +54,7 @@ public class EffectActive54Behaviour : EffectActive53Behaviour
             // within one step.
             if (transform.localPosition == mDestination)
             {
-                Singleton<SoundController>.Instance.playSound(36);
+                Singleton<SoundController>.Instance.playSound(GameConsts.DEFAULT_SOUND_MATCH5_TURN_TO_SPECIAL);
                 // In mode 3 the candy is also sent to a collect target; a null target transform
                 // means nothing is collected.
                 if (GameModel.Instance.currentMode == 3)

@@ -77,7 +77,7 @@ public class Gift11Behaviour : DropBehaviour
 
     private void catchOut(Vector3 des)
     {
-        Singleton<SoundController>.Instance.playSound(27);
+        Singleton<SoundController>.Instance.playSound(GameConsts.DEFAULT_SOUND_GIFT_FLY);
 
         BoardGiftBehaviour giftBoard = (BoardGiftBehaviour)BoardInstance;
         giftBoard.giftCatchOutList.Add(gameObject);
@@ -185,7 +185,7 @@ public class Gift11Behaviour : DropBehaviour
         if (timeCount >= 1)
         {
             UpdateMission(mID);
-            Singleton<SoundController>.Instance.playSound(25);
+            Singleton<SoundController>.Instance.playSound(GameConsts.DEFAULT_SOUND_GIFT_COLLECT);
 			BoardInstance.updateRewardText();
 			Destroy(this.gameObject);
         }

@@ -106,7 +106,7 @@ public class LadyBugBehaviour : SpineAnimationBehaviour
 
     void fly()
     {
-        Singleton<SoundController>.Instance.playSound(29);
+        Singleton<SoundController>.Instance.playSound(GameConsts.DEFAULT_SOUND_LADYBUG_FLY);
         transform.SetParent(BoardBehaviours.Instance.transform);
         changeSortingLayer("effect", 103);
         Vector3 firstposition;

@@ -1042,7 +1042,7 @@ public class MeowBehaviour : MonoBehaviour
 
 		if (CanPlaySound)
 		{
-			Singleton<SoundController>.Instance.playSound(45);
+			Singleton<SoundController>.Instance.playSound(GameConsts.DEFAULT_SOUND_SIMULATION_CAT_DARE);
 		}
 	}
 
@@ -1815,7 +1815,7 @@ public class MeowBehaviour : MonoBehaviour
 		noticeEffect.transform.rotation = Quaternion.identity;
 		if (CanPlaySound)
 		{
-			Singleton<SoundController>.Instance.playSound(60);
+			Singleton<SoundController>.Instance.playSound(GameConsts.DEFAULT_SOUND_SIMULATION_CAT_NOTICE);
 		}
 	}
 
@@ -2805,12 +2805,12 @@ public class MeowBehaviour : MonoBehaviour
 			float timeDelay = 0f;
 			if (rand == 0)
 			{
-				Singleton<SoundController>.Instance.playSound(51);
+				Singleton<SoundController>.Instance.playSound(GameConsts.DEFAULT_SOUND_SIMULATION_FOOT_STEP_1);
 				timeDelay = 0.8f;
 			}
 			else
 			{
-				Singleton<SoundController>.Instance.playSound(52);
+				Singleton<SoundController>.Instance.playSound(GameConsts.DEFAULT_SOUND_SIMULATION_FOOT_STEP_2);
 				timeDelay = 0.8f;
 			}
 
@@ -2831,7 +2831,7 @@ public class MeowBehaviour : MonoBehaviour
 		while (CanPlaySound && underDogEffect && meowState == MeowState.Chase)
 		{
 			float timeDelay = UnityEngine.Random.Range(0.1f, 0.5f);
-			Singleton<SoundController>.Instance.playSound(46);
+			Singleton<SoundController>.Instance.playSound(GameConsts.DEFAULT_SOUND_SIMULATION_DOG_BARK);
 			yield return new WaitForSeconds(timeDelay);
 		}
 	}
@@ -2863,7 +2863,7 @@ public class MeowBehaviour : MonoBehaviour
 	{
 		if (CanPlaySound)
 		{
-			Singleton<SoundController>.Instance.playSound(61);
+			Singleton<SoundController>.Instance.playSound(GameConsts.DEFAULT_SOUND_SIMULATION_CHILLI_REPEAT);
 		}
 	}
 
@@ -2873,7 +2873,7 @@ public class MeowBehaviour : MonoBehaviour
 		yield return new WaitForSeconds(timeWait);
 		while (CanPlaySound && underChiliEffect)
 		{
-			Singleton<SoundController>.Instance.playSound(61);
+			Singleton<SoundController>.Instance.playSound(GameConsts.DEFAULT_SOUND_SIMULATION_CHILLI_REPEAT);
 			yield return new WaitForSeconds(timeDelay);
 		}
 	}

@@ -316,7 +316,7 @@ public class ShopDetails : Dialog
         PanelItemBehaviour.Instance.scrollRect.updateNumOfItem();
         PanelItemBehaviour.Instance.UpdareFeatureItems();
 
-        Singleton<SoundController>.Instance.playSound(63);
+        Singleton<SoundController>.Instance.playSound(GameConsts.DEFAULT_SOUND_SIMULATION_BUY_SUCCESS);
         // The item scale is divided by 100 and then by 0.6, e.g. a scale of 60 becomes a fly scale
         // of 1.
         MonoSingleton<SimulationInstanceBehaviour>.Instance.DoItemFadeFly(UIToyIconItems.transform.position, UIToyIconItems.sprite, ShopManager.Instance.localItemScale / 100 / 0.6f, UIToyIconItems.transform.localEulerAngles, 0.8f, FlyAndFade.Direction.Up, 2);
@@ -357,7 +357,7 @@ public class ShopDetails : Dialog
             EventDispatcher.Instance.PostEvent(EventID.OnCollect, 9+".0");
         }
         MonoSingleton<SimulationInstanceBehaviour>.Instance.UpdateCoinAndDiamond(true);
-        Singleton<SoundController>.Instance.playSound(63);
+        Singleton<SoundController>.Instance.playSound(GameConsts.DEFAULT_SOUND_SIMULATION_BUY_SUCCESS);
         MonoSingleton<SimulationInstanceBehaviour>.Instance.DoItemFadeFly(UIIconItems.transform.position, UIIconItems.sprite, Vector3.one * 3, UIIconItems.transform.localEulerAngles, 0.8f, FlyAndFade.Direction.Up, 2);
     }
 
@@ -379,7 +379,7 @@ public class ShopDetails : Dialog
 
         Singleton<AchievementController>.Instance.SetCollectMeowEvent();
 
-        Singleton<SoundController>.Instance.playSound(63);
+        Singleton<SoundController>.Instance.playSound(GameConsts.DEFAULT_SOUND_SIMULATION_BUY_SUCCESS);
         MonoSingleton<SimulationInstanceBehaviour>.Instance.DoItemFadeFly(UIIconItems.transform.position, UIIconItems.sprite, Vector3.one * 1.2f, UIIconItems.transform.localEulerAngles, 0.8f, FlyAndFade.Direction.Up, 2);
 
         Singleton<AnalyticManager>.Instance.SetBuyOnCatShop(UINameItems.text);

@@ -98,8 +98,8 @@ public class ShopInstanceBehaviour : MonoBehaviour
     {
         Init();
         preview.disable();
-        SoundController.Instance.playBackgroundMusic(53, true);
-        SoundController.Instance.playSound(70);
+        SoundController.Instance.playBackgroundMusic(GameConsts.DEFAULT_SOUND_SIMULATION_BACKGROUND_MUSIC_SHOP, true);
+        SoundController.Instance.playSound(GameConsts.DEFAULT_SOUND_SIMULATION_SHOP_OPEN);
 
     }
 

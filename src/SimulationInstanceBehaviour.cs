@@ -1381,7 +1381,7 @@ public class SimulationInstanceBehaviour : MonoSingleton<SimulationInstanceBehav
         LoadLanguage();
         SetCatbookStatus(GetNumberOfCatTypeOwned());
         Singleton<AchievementController>.Instance.SetCollectMeowEvent();
-        Singleton<SoundController>.Instance.playBackgroundMusic(41, true);
+        Singleton<SoundController>.Instance.playBackgroundMusic(GameConsts.DEFAULT_SOUND_SIMULATION_BACKGROUND_MUSIC, true);
         Singleton<SoundController>.Instance.playEnviromentSound();
         Singleton<AnalyticManager>.Instance.CheckUpdateOnLauch();
         EngageABTesting();

@@ -193,7 +193,7 @@ public class UnboxReward : MonoBehaviour
 		if (Input.GetMouseButton(0) || Input.touchCount > 0)
 		{
 			mRewardTaptoOpen.gameObject.SetActive(false);
-			Singleton<SoundController>.Instance.playSound(39);
+			Singleton<SoundController>.Instance.playSound(GameConsts.DEFAULT_SOUND_UNBOX_GIFT_REVEAL);
 			switchState(UnboxState.EXPLODEBOX);
 		}
 	}
@@ -538,7 +538,7 @@ public class UnboxReward : MonoBehaviour
 
 		mRewardAnim = box.GetComponent<SpineAnimationBehaviour>();
 		mRewardAnim.Init();
-		mRewardAnim.setEventAction("Play", () => { Singleton<SoundController>.Instance.playSound(38); });
+		mRewardAnim.setEventAction("Play", () => { Singleton<SoundController>.Instance.playSound(GameConsts.DEFAULT_SOUND_UNBOX_GIFT_LAND); });
 		switchState(UnboxState.APPEAR);
 	}
 
@@ -1282,6 +1282,6 @@ public class UnboxReward : MonoBehaviour
 	/// </summary>
 	public void ShowRewardAds()
 	{
-		mRewardAnim.setEventAction("Play", () => { Singleton<SoundController>.Instance.playSound(38); });
+		mRewardAnim.setEventAction("Play", () => { Singleton<SoundController>.Instance.playSound(GameConsts.DEFAULT_SOUND_UNBOX_GIFT_LAND); });
 	}
 }
