@@ -55,7 +55,7 @@ public class BusInfo : Dialog
   {
     Init();
     currentBusProperites = properties;
-    if (currentBusProperites.mode == 0)
+    if (currentBusProperites.mode == GameMode.MODE_PLAY_FEED)
     {
       FeedNumber.text = GameModel.Instance.NUM_OF_FISH_SPAWN.ToString();
     }

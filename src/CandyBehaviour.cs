@@ -100,9 +100,9 @@ public class CandyBehaviour : BoardObject, IHitable, ICrossable, IDownable, ISwa
     //IHitable
     public void hit()
 	{
-		// Mode 3 sends plain pieces to a collect point when the board has one for this id, and
+		// Baking mode sends plain pieces to a collect point when the board has one for this id, and
 		// knocks them off the board otherwise.
-		if (GameModel.Instance.currentMode == 3)
+		if (GameModel.Instance.currentMode == GameMode.MODE_PLAY_BAKING)
 		{
 			bakingModeHit();
 		}
@@ -971,9 +971,9 @@ public class CandyBehaviour : BoardObject, IHitable, ICrossable, IDownable, ISwa
 		}
 		//update fish rotation
 		Vector3 newposition = curvePath.CalculateBezierPoint (timecount);
-		// Outside mode 3, the piece turns to face its direction of travel. The -90 makes the
+		// Outside baking mode, the piece turns to face its direction of travel. The -90 makes the
 		// sprite's up axis point along that path.
-		if (GameModel.Instance.currentMode != 3)
+		if (GameModel.Instance.currentMode != GameMode.MODE_PLAY_BAKING)
 		{
 			Vector3 normalizeVector = newposition - transform.position;
 			float angle = Mathf.Atan2(normalizeVector.y, normalizeVector.x) * Mathf.Rad2Deg;
@@ -1022,8 +1022,8 @@ public class CandyBehaviour : BoardObject, IHitable, ICrossable, IDownable, ISwa
 
     private void UpdateMission(int mID, int mPow = 0)
     {
-        // Mode 3 reports collections through collectReward instead of mission events.
-        if (GameModel.Instance.currentMode == 3) return;
+        // Baking mode reports collections through collectReward instead of mission events.
+        if (GameModel.Instance.currentMode == GameMode.MODE_PLAY_BAKING) return;
         // Only plain pieces (mPow 0 or 1) count as collected here. Specials are reported through
         // UpdateSpecialItemMission when revealed. The event payload is "id.pow".
         if (mPow < 2)
@@ -1032,7 +1032,7 @@ public class CandyBehaviour : BoardObject, IHitable, ICrossable, IDownable, ISwa
 
     private void UpdateSpecialItemMission(int mID, int mPow)
     {
-        if (GameModel.Instance.currentMode == 3) return;
+        if (GameModel.Instance.currentMode == GameMode.MODE_PLAY_BAKING) return;
         if (mPow > 0)
             EventDispatcher.Instance.PostEvent(EventID.OnCollect, mID + "." + mPow);
     }

@@ -38,9 +38,9 @@ public class DialogMoreTurnBehaviour : Dialog
         AppManager.SafeSetText(text, GameText.Instance.KEEP_COLLECTING);
         
         txtReward.font = FontManager.Instance.GetFont(FontType.ChaleOne);
-        // Mode 3 is the cake-baking board and uses the cakes-left label. Every other mode uses the
+        // Baking mode is the cake board and uses the cakes-left label. Every other mode uses the
         // generic reward label.
-        if (GameModel.Instance.currentMode == 3)
+        if (GameModel.Instance.currentMode == GameMode.MODE_PLAY_BAKING)
         {
             AppManager.SafeSetText(txtReward, GameText.Instance.BAKING_CAKES_LEFT);
         }else

@@ -39,9 +39,9 @@ public class EffectActive53Behaviour : EffectActive55Behaviour
 			return;
 		}
 		Singleton<SoundController>.Instance.playSound(GameConsts.DEFAULT_SOUND_MATCH5_TURN_TO_SPECIAL);
-		// As for the 54 trail: the candy's fish (or, in mode 3, its collect goal) is sent off
+		// As for the 54 trail: the candy's fish (or, in baking mode, its collect goal) is sent off
 		// before the candy turns special.
-		if (GameModel.Instance.currentMode == 3)
+		if (GameModel.Instance.currentMode == GameMode.MODE_PLAY_BAKING)
 		{
 			Transform target = BoardBehaviours.Instance.GetDestinatonCollectTransform(mTargetCandy.getCandyID());
 			if (target != null)

@@ -55,9 +55,9 @@ public class EffectActive54Behaviour : EffectActive53Behaviour
             if (transform.localPosition == mDestination)
             {
                 Singleton<SoundController>.Instance.playSound(GameConsts.DEFAULT_SOUND_MATCH5_TURN_TO_SPECIAL);
-                // In mode 3 the candy is also sent to a collect target; a null target transform
-                // means nothing is collected.
-                if (GameModel.Instance.currentMode == 3)
+                // In baking mode the candy is also sent to a collect target; a null target
+                // transform means nothing is collected.
+                if (GameModel.Instance.currentMode == GameMode.MODE_PLAY_BAKING)
                 {
                     Transform tempTransform = BoardBehaviours.Instance.GetDestinatonCollectTransform(mTargetCandy.getCandyID());
                     if (tempTransform != null)

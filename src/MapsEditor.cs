@@ -176,7 +176,7 @@ public class MapsEditor : MonoBehaviour
     //===================================
     public void ChangeArray()
     {
-        if (mode != 3 || !IsJellyMode) return;
+        if (mode != GameMode.MODE_PLAY_BAKING || !IsJellyMode) return;
         if (CurrentArray == 0) CurrentArray = 1; else CurrentArray = 0;
         DoCreate();
         for (int i = 0; i < gridPrefabs.Count; i++)
@@ -420,13 +420,14 @@ public class MapsEditor : MonoBehaviour
             ChocolateShowed.Clear();
         });
 
-        // In mode 3 a jelly layer is created at the current grid size if there is none yet. Only
-        // modes 0 to 2 call ResetMode, so switching into mode 3 keeps the current grid and pieces.
+        // In baking mode a jelly layer is created at the current grid size if there is none yet.
+        // Only modes 0 to 2 call ResetMode, so switching into baking mode keeps the current grid
+        // and pieces.
         UIGameMode.onValueChanged.AddListener(delegate (int value)
         {
             mode = value;
             IsJellyMode = false;
-            if (mode == 3)
+            if (mode == GameMode.MODE_PLAY_BAKING)
             {
                 if (JellyValue == null)
                 {
