@@ -30,7 +30,7 @@ public class MisionControl : MonoBehaviour
 
     
 
-    private Coroutine LastClaled;
+    private Coroutine sharePhotoWait;
     public bool ReadyForUpdate;
     public MissionData MissionData => misionData;
     
@@ -257,7 +257,7 @@ public class MisionControl : MonoBehaviour
             for (int i = 0; i < MissionValue.currentMisionActive.Count; i++)
             {
                 SetTotalValue(MissionValue.currentMisionActive[i]);
-                RigisterListener(MissionValue.currentMisionActive[i].misionType);
+                RegisterListener(MissionValue.currentMisionActive[i].misionType);
             }
 
             if (MissionData.Instance.IsLoadSpecialMission && !PlayerData.Current.IsSpecialMissionExpired)
@@ -265,7 +265,7 @@ public class MisionControl : MonoBehaviour
                 for (int i = 0; i < MissionValue.currentSpecialMissionActive.Count; i++)
                 {
                     SetTotalValue(MissionValue.currentSpecialMissionActive[i]);
-                    RigisterListener(MissionValue.currentSpecialMissionActive[i].missionType, true);
+                    RegisterListener(MissionValue.currentSpecialMissionActive[i].missionType, true);
                 }
             }
             MissionValue.IsFirstTimePlayGame = true;
@@ -318,7 +318,7 @@ public class MisionControl : MonoBehaviour
                 MissionValue.currentSpecialMissionActive.Add(MissionValue.currentSpecialMission[i]);
                 SetTotalValue(MissionValue.currentSpecialMission[i]);
                 PlayerData.Current.CurrentSpecialMissionActive.Add(MissionValue.currentSpecialMission[i].id);
-                RigisterListener(MissionValue.currentSpecialMission[i].missionType, true);
+                RegisterListener(MissionValue.currentSpecialMission[i].missionType, true);
             }
         }
         
@@ -378,7 +378,7 @@ public class MisionControl : MonoBehaviour
                 MissionValue.currentMisionActive.Add(MissionValue.currentMission[i]);
                 SetTotalValue(MissionValue.currentMission[i]);
                 PlayerData.Current.CurrentMissionActive.Add(MissionValue.currentMission[i].id);
-                RigisterListener(MissionValue.currentMission[i].misionType);
+                RegisterListener(MissionValue.currentMission[i].misionType);
             }
         }
            
@@ -450,7 +450,7 @@ public class MisionControl : MonoBehaviour
     /// Attaches the event handler for a mission type and records the current minute plus that
     /// type's saved minutes. The flag is passed through to the dispatcher unchanged.
     /// </summary>
-    private void RigisterListener(MissionsType type, bool actionB = false)
+    private void RegisterListener(MissionsType type, bool actionB = false)
     {
         switch (type)
         {
@@ -490,7 +490,7 @@ public class MisionControl : MonoBehaviour
                 MissionValue.CurrentTimeTapCat = (int)(Time.time / 60) + PlayerPrefs.GetInt(MissionValue.prefTapCat);
                 break;
             case MissionsType.TookPhotos:
-                EventDispatcher.Instance.RegisterListener(EventID.OnTookPhoto, (sender, param) => OnTooksPhoto((MissionValue.TookPhotoType)param), actionB);
+                EventDispatcher.Instance.RegisterListener(EventID.OnTookPhoto, (sender, param) => OnTookPhoto((MissionValue.TookPhotoType)param), actionB);
                 MissionValue.CurrentTimeTookPhoto = (int)(Time.time / 60) + PlayerPrefs.GetInt(MissionValue.prefTookPhoto);
                 break;
             case MissionsType.Toy:
@@ -502,7 +502,7 @@ public class MisionControl : MonoBehaviour
                 MissionValue.CurrentTimeUnbox = (int)(Time.time / 60) + PlayerPrefs.GetInt(MissionValue.prefUnbox);
                 break;
             case MissionsType.UnlockGarden:
-                EventDispatcher.Instance.RegisterListener(EventID.OnUnlockGadern, (sender, param) => OnUnLockGargen((string)param), actionB);
+                EventDispatcher.Instance.RegisterListener(EventID.OnUnlockGadern, (sender, param) => OnUnlockGarden((string)param), actionB);
                 // Gardens already unlocked are posted right away, so a garden mission for one of
                 // them completes on activation.
                 for (int k = 0; k < PlayerData.Current.gardens.Count; k++)
@@ -625,7 +625,7 @@ public class MisionControl : MonoBehaviour
                 EventDispatcher.Instance.RemoveListener(EventID.OnTapCat, (sender, param) => OnTapCat((int)param), actionB);
                 break;
             case MissionsType.TookPhotos:
-                EventDispatcher.Instance.RemoveListener(EventID.OnTookPhoto, (sender, param) => OnTooksPhoto((MissionValue.TookPhotoType)param), actionB);
+                EventDispatcher.Instance.RemoveListener(EventID.OnTookPhoto, (sender, param) => OnTookPhoto((MissionValue.TookPhotoType)param), actionB);
                 break;
             case MissionsType.Toy:
                 EventDispatcher.Instance.RemoveListener(EventID.OnToy, (sender, param) => OnToy((MissionValue.ToyType)param), actionB);
@@ -634,7 +634,7 @@ public class MisionControl : MonoBehaviour
                 EventDispatcher.Instance.RemoveListener(EventID.OnUnbox, (sender, param) => OnUnbox((MissionValue.UnboxType)param), actionB);
                 break;
             case MissionsType.UnlockGarden:
-                EventDispatcher.Instance.RemoveListener(EventID.OnUnlockGadern, (sender, param) => OnUnLockGargen((string)param), actionB);
+                EventDispatcher.Instance.RemoveListener(EventID.OnUnlockGadern, (sender, param) => OnUnlockGarden((string)param), actionB);
                 break;
             case MissionsType.Collect:
                 EventDispatcher.Instance.RemoveListener(EventID.OnCollect, (sender, param) => OnCollect((string)param), actionB);
@@ -953,7 +953,7 @@ public class MisionControl : MonoBehaviour
     /// Photo missions that need a share do not complete on the photo alone. They wait for the share
     /// result, and only one wait runs at a time.
     /// </summary>
-    private void OnTooksPhoto(MissionValue.TookPhotoType type)
+    private void OnTookPhoto(MissionValue.TookPhotoType type)
     {
         for (int i = 0; i < MissionValue.currentMisionActive.Count; i++)
         {
@@ -967,11 +967,11 @@ public class MisionControl : MonoBehaviour
                         GameConsts.shareSocial = ShareSocial.Other;
                         // Any earlier wait is stopped so only one coroutine is watching the share
                         // state.
-                        if (!ReferenceEquals(LastClaled, null))
+                        if (!ReferenceEquals(sharePhotoWait, null))
                         {
-                            StopCoroutine(LastClaled);
+                            StopCoroutine(sharePhotoWait);
                         }
-                        LastClaled = StartCoroutine(WaitingForSharePhoto(i));
+                        sharePhotoWait = StartCoroutine(WaitingForSharePhoto(i));
                         // The share path handles this mission, so the direct completion below is
                         // skipped for it.
                         continue;
@@ -1102,7 +1102,7 @@ public class MisionControl : MonoBehaviour
     /// <summary>
     /// Maps a garden id to its garden type. Unknown ids become None.
     /// </summary>
-    private void OnUnLockGargen(string mID)
+    private void OnUnlockGarden(string mID)
     {
 
         MissionValue.GardenType type = MissionValue.GardenType.None;

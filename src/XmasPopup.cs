@@ -185,7 +185,7 @@ public class XmasPopup : MonoBehaviour {
             timeLeftTile.text = "Expired!";
 
             CompletedPopUp();
-            OnExpried();
+            OnExpired();
             return;
         }
 
@@ -200,7 +200,7 @@ public class XmasPopup : MonoBehaviour {
             timeLeftTile.text = "Expired!";
 
             CompletedPopUp();
-            OnExpried();
+            OnExpired();
         }
 
         float HoursLeft = Hour - DateTime.Now.Hour;
@@ -214,21 +214,21 @@ public class XmasPopup : MonoBehaviour {
             timeLeftTile.text = "Expired!";
 
             CompletedPopUp();
-            OnExpried();
+            OnExpired();
         }
 
         // In the last hour the display counts minutes to the hour's end; at 0 minutes it switches
         // to seconds and expires under 2 seconds.
-        float MiniutsLeft = 59 - DateTime.Now.Minute;
-        timeLeftTile.text = (MiniutsLeft > 1) ? string.Format(Singleton<GameText>.Instance.TEXT_XMAS_MISSION_MINUTES_LEFT, MiniutsLeft) : Singleton<GameText>.Instance.TEXT_XMAS_MISSION_MINUTE_LEFT;
-        if (MiniutsLeft < 1)
+        float MinutesLeft = 59 - DateTime.Now.Minute;
+        timeLeftTile.text = (MinutesLeft > 1) ? string.Format(Singleton<GameText>.Instance.TEXT_XMAS_MISSION_MINUTES_LEFT, MinutesLeft) : Singleton<GameText>.Instance.TEXT_XMAS_MISSION_MINUTE_LEFT;
+        if (MinutesLeft < 1)
         {
             float SecondsLeft = 59 - DateTime.Now.Second;
             timeLeftTile.text = string.Format(Singleton<GameText>.Instance.TEXT_XMAS_MISSION_SECOND_LEFT, SecondsLeft);
             if (SecondsLeft < 2)
             {
                 CompletedPopUp();
-                OnExpried();
+                OnExpired();
             }
         }
     }
@@ -237,7 +237,7 @@ public class XmasPopup : MonoBehaviour {
     /// Clears the special mission lists in memory and in saved player data, then closes the mission
     /// HUD and resets special missions.
     /// </summary>
-    void OnExpried()
+    void OnExpired()
     {
         MissionValue.currentSpecialMissionActive.Clear();
         MissionValue.waitingForSpecialClaim.Clear();
