@@ -710,24 +710,24 @@ public class AnalyticManager : Singleton<AnalyticManager>
         {
             Engagement engagement = new Engagement(decisionPoint);
 
-            DeltaDNA.DDNA.Instance.RequestEngagement(engagement, (Dictionary<string, object> respone) =>
+            DeltaDNA.DDNA.Instance.RequestEngagement(engagement, (Dictionary<string, object> response) =>
             {
-                if (respone != null)
+                if (response != null)
                 {
                     object isCachedResponse;
-                    respone.TryGetValue("isCachedResponse", out isCachedResponse);
+                    response.TryGetValue("isCachedResponse", out isCachedResponse);
                     // Any response carrying the isCachedResponse key is dropped, so a notice comes
                     // only from a live reply.
                     if (isCachedResponse != null)
                         return;
 
                     object heading;
-                    respone.TryGetValue("heading", out heading);
+                    response.TryGetValue("heading", out heading);
                     object message;
-                    respone.TryGetValue("message", out message);
+                    response.TryGetValue("message", out message);
 
                     object param;
-                    respone.TryGetValue("parameters", out param);
+                    response.TryGetValue("parameters", out param);
                     if (param != null)
                     {
 
@@ -764,15 +764,15 @@ public class AnalyticManager : Singleton<AnalyticManager>
         {
             string decisionPoint = "UnboxDecisionPoint";
             string eventName = "ab_unbox";
-            string obtionName = "ORIGINAL";
-            Engagement engagement = new Engagement(decisionPoint).AddParam(eventName, obtionName);
+            string optionName = "ORIGINAL";
+            Engagement engagement = new Engagement(decisionPoint).AddParam(eventName, optionName);
 
-            DeltaDNA.DDNA.Instance.RequestEngagement(engagement, (Dictionary<string, object> respone) =>
+            DeltaDNA.DDNA.Instance.RequestEngagement(engagement, (Dictionary<string, object> response) =>
             {
-                if (respone != null)
+                if (response != null)
                 {
                     object param;
-                    respone.TryGetValue("parameters", out param);
+                    response.TryGetValue("parameters", out param);
                     if (param != null)
                     {
                         var par = (Dictionary<string, object>)param;
@@ -801,12 +801,12 @@ public class AnalyticManager : Singleton<AnalyticManager>
             string decisionPoint = "ShopConfigChangedDecisionPoint";
             Engagement engagement = new Engagement(decisionPoint);
 
-            DeltaDNA.DDNA.Instance.RequestEngagement(engagement, (Dictionary<string, object> respone) =>
+            DeltaDNA.DDNA.Instance.RequestEngagement(engagement, (Dictionary<string, object> response) =>
             {
-                if (respone != null)
+                if (response != null)
                 {
                     object param;
-                    respone.TryGetValue("parameters", out param);
+                    response.TryGetValue("parameters", out param);
                     if (param != null)
                     {
                         var par = (Dictionary<string, object>)param;
@@ -835,12 +835,12 @@ public class AnalyticManager : Singleton<AnalyticManager>
             string decisionPoint = "FeatureShopDecisionPoint";
             Engagement engagement = new Engagement(decisionPoint);
 
-            DeltaDNA.DDNA.Instance.RequestEngagement(engagement, (Dictionary<string, object> respone) =>
+            DeltaDNA.DDNA.Instance.RequestEngagement(engagement, (Dictionary<string, object> response) =>
             {
-                if (respone != null)
+                if (response != null)
                 {
                     object param;
-                    respone.TryGetValue("parameters", out param);
+                    response.TryGetValue("parameters", out param);
                     if (param != null)
                     {
                         var par = (Dictionary<string, object>)param;
@@ -868,12 +868,12 @@ public class AnalyticManager : Singleton<AnalyticManager>
             string decisionPoint = "CatGiftRateDecisionPoint";
             Engagement engagement = new Engagement(decisionPoint);
 
-            DeltaDNA.DDNA.Instance.RequestEngagement(engagement, (Dictionary<string, object> respone) =>
+            DeltaDNA.DDNA.Instance.RequestEngagement(engagement, (Dictionary<string, object> response) =>
             {
-                if (respone != null)
+                if (response != null)
                 {
                     object param;
-                    respone.TryGetValue("parameters", out param);
+                    response.TryGetValue("parameters", out param);
                     if (param != null)
                     {
                         var par = (Dictionary<string, object>)param;
@@ -902,12 +902,12 @@ public class AnalyticManager : Singleton<AnalyticManager>
             string decisionPoint = "Level2UserUnboxDecisionPoint";
             Engagement engagement = new Engagement(decisionPoint);
 
-            DeltaDNA.DDNA.Instance.RequestEngagement(engagement, (Dictionary<string, object> respone) =>
+            DeltaDNA.DDNA.Instance.RequestEngagement(engagement, (Dictionary<string, object> response) =>
             {
-                if (respone != null)
+                if (response != null)
                 {
                     object param;
-                    respone.TryGetValue("parameters", out param);
+                    response.TryGetValue("parameters", out param);
                     if (param != null)
                     {
                         var par = (Dictionary<string, object>)param;

@@ -194,7 +194,7 @@ public class AndroidSync : MonoBehaviour
                       .WithUpdatedPlayedTime(totalPlaytime)
                       .WithUpdatedDescription("Save Game At " + DateTime.Now);
                 SavedGameMetadataUpdate updatedMetadata = builder.Build();
-                (Social.Active as PlayGamesPlatform).SavedGame.CommitUpdate(game, updatedMetadata, dataSave, OnSaveGameWriten);
+                (Social.Active as PlayGamesPlatform).SavedGame.CommitUpdate(game, updatedMetadata, dataSave, OnSaveGameWritten);
             }
             else
             {
@@ -213,7 +213,7 @@ public class AndroidSync : MonoBehaviour
         }
     }
 
-    private void OnSaveGameWriten(SavedGameRequestStatus status, ISavedGameMetadata game)
+    private void OnSaveGameWritten(SavedGameRequestStatus status, ISavedGameMetadata game)
     {
         if (status == SavedGameRequestStatus.Success)
         {

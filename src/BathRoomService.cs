@@ -75,7 +75,7 @@ public class BathRoomService : MonoBehaviour
     /// </summary>
     bool CreateDirtyCat()
     {
-        List<MeowBehaviour> mewoDirtyList = new List<MeowBehaviour>();
+        List<MeowBehaviour> dirtyCandidates = new List<MeowBehaviour>();
         for (int i = 0; i < SimulationInstanceBehaviour.Instance.gardenList.Count; i++)
         {
      
@@ -86,18 +86,18 @@ public class BathRoomService : MonoBehaviour
                     if (SimulationInstanceBehaviour.Instance.gardenList[i].meowList[j].meowProperties.level
                         > 3 && !PlayerData.Current.MewoInDirty.ContainsKey(SimulationInstanceBehaviour.Instance.gardenList[i].meowList[j].meowProperties.id))
                     {
-                        mewoDirtyList.Add(SimulationInstanceBehaviour.Instance.gardenList[i].meowList[j]);
+                        dirtyCandidates.Add(SimulationInstanceBehaviour.Instance.gardenList[i].meowList[j]);
                     }
                 }
             }
         }
 
-        if (mewoDirtyList.Count > 0)
+        if (dirtyCandidates.Count > 0)
         {
       
             // The int overload of Random.Range excludes the max, so the index stays within
             // 0..Count-1.
-            MeowBehaviour mw = mewoDirtyList[UnityEngine.Random.Range(0, mewoDirtyList.Count)];
+            MeowBehaviour mw = dirtyCandidates[UnityEngine.Random.Range(0, dirtyCandidates.Count)];
             if (mw != null)
             {              
                 if (PlayerData.Current.GardenTypeId == (int)GardenType.Earth)
@@ -128,19 +128,19 @@ public class BathRoomService : MonoBehaviour
             for (int j = 0; j < SimulationInstanceBehaviour.Instance.gardenList.Count; j++)
             {
                 int meowId = PlayerData.Current.MewoInDirty.Keys.ElementAt(i);
-                int mewoNow = SimulationInstanceBehaviour.Instance.gardenList[j].meowList.FindIndex(obj => obj.meowProperties.id == meowId);
+                int meowIndex = SimulationInstanceBehaviour.Instance.gardenList[j].meowList.FindIndex(obj => obj.meowProperties.id == meowId);
 
-                if (mewoNow > -1)
+                if (meowIndex > -1)
                 {
          
                     int type = PlayerData.Current.MewoInDirty[meowId];
                     if (type == (int)DirtyCat.Type.Soap)
                     {
-                        SimulationInstanceBehaviour.Instance.gardenList[j].meowList[mewoNow].DirtyStart(DirtyCat.Type.Soap);
+                        SimulationInstanceBehaviour.Instance.gardenList[j].meowList[meowIndex].DirtyStart(DirtyCat.Type.Soap);
                     }
                     else
                     {
-                        SimulationInstanceBehaviour.Instance.gardenList[j].meowList[mewoNow].DirtyStart(DirtyCat.Type.Cut);
+                        SimulationInstanceBehaviour.Instance.gardenList[j].meowList[meowIndex].DirtyStart(DirtyCat.Type.Cut);
                     }
                 }
             }

@@ -20,7 +20,7 @@ public class BusInfo : Dialog
   public Transform[] PanelBakingObject;
   public Button btnQuit;
   public List<Sprite> CakeSprite;
-  private BusProperties currentBusProperites;
+  private BusProperties currentBusProperties;
 
   /// <summary>
   /// Frees the texture of the RawImage at child index 3 when the dialog is destroyed.
@@ -54,8 +54,8 @@ public class BusInfo : Dialog
   public void Show(BusProperties properties)
   {
     Init();
-    currentBusProperites = properties;
-    if (currentBusProperites.mode == GameMode.MODE_PLAY_FEED)
+    currentBusProperties = properties;
+    if (currentBusProperties.mode == GameMode.MODE_PLAY_FEED)
     {
       FeedNumber.text = GameModel.Instance.NUM_OF_FISH_SPAWN.ToString();
     }
@@ -72,7 +72,7 @@ public class BusInfo : Dialog
     }
     else
     {
-      InitPanel(currentBusProperites.mode, Json.Deserialize(currentBusProperites.pack));
+      InitPanel(currentBusProperties.mode, Json.Deserialize(currentBusProperties.pack));
     }
   }
 
@@ -311,7 +311,7 @@ public class BusInfo : Dialog
         // false keeps the tutorial map out of the played-map list.
         StartMode(GameMode.MODE_PLAY_GIFT, GameModel.Instance.getTutorialPack(), false);
       }
-      else if (currentBusProperites.pack == string.Empty || currentBusProperites.mode < 0 || currentBusProperites.mode > 3)
+      else if (currentBusProperties.pack == string.Empty || currentBusProperties.mode < 0 || currentBusProperties.mode > 3)
       {
         ResetMode();
       }
@@ -322,10 +322,10 @@ public class BusInfo : Dialog
           GameModel.Instance.setNextTimeRefreshMode(0);
         }
         // The bus slot is cleared and saved before the level loads.
-        PlayerData.Current.buspro[currentBusProperites.index] = null;
+        PlayerData.Current.buspro[currentBusProperties.index] = null;
         PlayerData.Save();
         Singleton<AchievementController>.Instance.CheckAchievementInSimulation();
-        StartMode(currentBusProperites.mode, currentBusProperites.pack);
+        StartMode(currentBusProperties.mode, currentBusProperties.pack);
       }
     });
   }

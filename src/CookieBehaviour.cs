@@ -34,9 +34,9 @@ public class CookieBehaviour : CupcakeBehaviour, ICrossable, IDownable, ISwapabl
             // The enum's values run 0..9 in order, so the state's int value indexes the table
             // directly. States with no handler, such as HIT, GEN and CATCHOUT, hold null and do
             // nothing per frame.
-            Action acion = actions[(int)_state];
-            if (acion != null)
-                acion();
+            Action action = actions[(int)_state];
+            if (action != null)
+                action();
         }
     }
 

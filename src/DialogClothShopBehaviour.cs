@@ -107,10 +107,10 @@ public class DialogClothShopBehaviour : Dialog
 		grl.cellSize = new Vector2 (width, height);
 		grl.spacing = new Vector2 (10, 0);
 
-		int constrainCount = 3;
+		int constraintCount = 3;
 		// A screen at least 0.7 as wide as it is tall gets four columns, otherwise three.
 		if (currentRatio >= 0.7f) {
-			constrainCount = 4;
+			constraintCount = 4;
 		}
 
 		int count = 0;
@@ -126,11 +126,11 @@ public class DialogClothShopBehaviour : Dialog
 			}
 		}
 
-		grl.constraintCount = constrainCount;
+		grl.constraintCount = constraintCount;
 		// Rows round up: 10 items in 4 columns give 3 rows, so the board is 3 * 352 + 100 = 1156
 		// high.
-		int row = count / constrainCount;
-		if (count % constrainCount != 0) {
+		int row = count / constraintCount;
+		if (count % constraintCount != 0) {
 			row++;
 		}
 		board.GetComponent<RectTransform> ().sizeDelta = new Vector2 (0, row * height + 100);

@@ -164,12 +164,12 @@ public class DialogMoreFoodBehaviour : Dialog
   	/// Gems are spent and fish added before the close, and the save comes last. The UI then shows
   	/// the new totals and the data is written after both changes.
   	/// </summary>
-  	void OnPurchaseSuccess (int diamondCost, int fistGain) 
+  	void OnPurchaseSuccess (int diamondCost, int fishGain) 
 	{
         AnalyticManager.Instance.SetDiamondUseEvent(diamondCost, "MORE_FISH", "NONE", "NONE");
 
 		PlayerData.Current.diamond -= diamondCost;
-		PlayerData.Current.fish += fistGain;
+		PlayerData.Current.fish += fishGain;
         
 		SimulationInstanceBehaviour.Instance.updateDiamond(true);
 		SimulationInstanceBehaviour.Instance.foodBowl.UpdateFoodNumber(PlayerData.Current.fish);

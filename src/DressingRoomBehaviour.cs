@@ -99,7 +99,7 @@ public class DressingRoomBehaviour : Singleton<DressingRoomBehaviour>
 	private const float BUTTON_BUY_RIGHT_POS_X = 1180f;
 	private const float BUTTON_BUY_IDLE_POS_X = 239f;
 
-	private const float BUTTON_CANCEL_LEFT_POST_X = -1110f;
+	private const float BUTTON_CANCEL_LEFT_POS_X = -1110f;
 	private const float BUTTON_CANCEL_IDLE_POS_X = -300f;
 
 	private const float BUTTON_CLOSE_IDLE_POS_Y = -1138f;
@@ -199,11 +199,11 @@ public class DressingRoomBehaviour : Singleton<DressingRoomBehaviour>
 	/// on any pet. Returns null when the list is empty, the feature window has expired, or every
 	/// candidate is already owned.
 	/// </summary>
-	public ClothShopItem GetPriorityCloth(ShopItemRare rarelity)
+	public ClothShopItem GetPriorityCloth(ShopItemRare rarity)
 	{
 		ClothShopItem ClothItem = null;
 		List<ShopItemProperty> items = new List<ShopItemProperty>();
-		switch (rarelity)
+		switch (rarity)
 		{
 			case ShopItemRare.common:
 				items = GameModel.Instance.GetItemsFeatureShop("priority_cloth", ShopItemRare.common);
@@ -826,7 +826,7 @@ public class DressingRoomBehaviour : Singleton<DressingRoomBehaviour>
 			btnCancel.DOKill();
 			btnClose.DOKill();
 			btnBuy.DOAnchorPosX(BUTTON_BUY_RIGHT_POS_X, 0.3f).SetEase(Ease.InBack);
-			btnCancel.DOAnchorPosX(BUTTON_CANCEL_LEFT_POST_X, 0.3f).SetEase(Ease.InBack);
+			btnCancel.DOAnchorPosX(BUTTON_CANCEL_LEFT_POS_X, 0.3f).SetEase(Ease.InBack);
 			btnClose.DOAnchorPosY(BUTTON_CLOSE_IDLE_POS_Y, 0.5f);
 		}
 

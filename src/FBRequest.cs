@@ -16,7 +16,7 @@ public class FBRequest : MonoBehaviour
     public Text BtnText;
 
     public FBRequestData Data { get; private set; }
-    DialogFBRequestsBehaviour _dialogBehaviuor;
+    DialogFBRequestsBehaviour _dialogBehaviour;
 
     public void Init(FBRequestData data, DialogFBRequestsBehaviour dialog)
     {
@@ -24,7 +24,7 @@ public class FBRequest : MonoBehaviour
         {
             return;
         }
-        _dialogBehaviuor = dialog;
+        _dialogBehaviour = dialog;
         Data = data;
         Name.text = Data.FromUserName;
 
@@ -146,7 +146,7 @@ public class FBRequest : MonoBehaviour
     {
         ClassSingleton<FBSocialProvider>.Instance.RemoveRequestData(Data);
         MonoSingleton<SimulationInstanceBehaviour>.Instance.ShowMailNotice(ClassSingleton<FBSocialProvider>.Instance.MessageCount);
-        _dialogBehaviuor.Requests.Remove(this);
+        _dialogBehaviour.Requests.Remove(this);
         // Nothing on this component may be used after this call.
         Destroy(gameObject);
     }
@@ -161,7 +161,7 @@ public class FBRequest : MonoBehaviour
         {
             PlayerData.Current.fish += 30;
             MonoSingleton<SimulationInstanceBehaviour>.Instance.foodBowl.UpdateFoodNumber(PlayerData.Current.fish);
-            _dialogBehaviuor.CreateClaimFishEffect(BtnText.transform.parent.transform.position);
+            _dialogBehaviour.CreateClaimFishEffect(BtnText.transform.parent.transform.position);
             Singleton<AnalyticManager>.Instance.SetClaimFishEvent(string.Concat("LEVEL_", PlayerData.Current.Level));
         }
     }

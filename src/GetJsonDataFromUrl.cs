@@ -9,13 +9,13 @@ public class GetJsonDataFromUrl : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        StartCoroutine(test());
+        StartCoroutine(FetchJson());
     }
 
     /// <summary>
     /// Fetches one JSON document once at start; the parsed value is thrown away.
     /// </summary>
-    IEnumerator test()
+    IEnumerator FetchJson()
     {
         string url = "http://203.0.113.10:7777/fc?id=ios&lang=ja";
         using (WWW www = new WWW(url))

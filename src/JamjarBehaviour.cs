@@ -22,11 +22,11 @@ public class JamjarBehaviour : DropBehaviour {
 			
 			_isCatchOut = true;
 
-			BoardBakingBehaviour booardInstance = (BoardBakingBehaviour)BoardInstance;
-			Transform gift1Trans = booardInstance.GetDestinatonCollectTransform(mID);
+			BoardBakingBehaviour bakingBoard = (BoardBakingBehaviour)BoardInstance;
+			Transform gift1Trans = bakingBoard.GetDestinatonCollectTransform(mID);
 
-			booardInstance.collectReward(mID);
-			booardInstance.setObjectInList (null, mCol, mRow);
+			bakingBoard.collectReward(mID);
+			bakingBoard.setObjectInList (null, mCol, mRow);
 			MonoSingleton<GameInstanceBehaviour>.Instance.switchToRunState ();
 
 			// Falls back to the global gift1 target when the board has none for this id.

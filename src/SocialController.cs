@@ -207,7 +207,7 @@ public class SocialController : MonoSingleton<SocialController>
 		Application.OpenURL(url);
 	}
 
-	private void BuySomeThing(string currency, int cost, string itemName, Action onSuccess)
+	private void BuySomething(string currency, int cost, string itemName, Action onSuccess)
 	{
 		getSocial.CloseView(animated: false);
 		MonoSingleton<SimulationInstanceBehaviour>.Instance.hideUI(isHideOtherUI: false);
@@ -284,7 +284,7 @@ public class SocialController : MonoSingleton<SocialController>
 		{
 			nameLocalized = ArabicSupport.ArabicFixer.Fix(nameLocalized);
 		}
-		BuySomeThing(currency, cost, nameLocalized, delegate
+		BuySomething(currency, cost, nameLocalized, delegate
 		{
 			PanelItemBehaviour.Instance.returnClothToPanel(type, id, makeNewItem: true);
 			GameModel.AddNewItemToInventory();
@@ -306,7 +306,7 @@ public class SocialController : MonoSingleton<SocialController>
 
 	private void BuyCat(string currency, int cost, string skin)
 	{
-		BuySomeThing(currency, cost, skin, delegate
+		BuySomething(currency, cost, skin, delegate
 		{
 			MeowProperties meow = new MeowProperties(skin);
 			PanelItemBehaviour.Instance.returnCatToPanel(meow, makeNewItem: true);
@@ -334,7 +334,7 @@ public class SocialController : MonoSingleton<SocialController>
 		{
 			nameLocalized = ArabicSupport.ArabicFixer.Fix(nameLocalized);
 		}
-		BuySomeThing(currency, cost, nameLocalized, delegate
+		BuySomething(currency, cost, nameLocalized, delegate
 		{
 			PanelItemBehaviour.Instance.returnEffectToPanel(id, 1);
 			GameModel.AddNewItemToInventory();
@@ -378,7 +378,7 @@ public class SocialController : MonoSingleton<SocialController>
 		{
 			itemName = ArabicSupport.ArabicFixer.Fix(itemName);
 		}
-		BuySomeThing(currency, cost, itemName, delegate
+		BuySomething(currency, cost, itemName, delegate
 		{
 			MonoSingleton<SimulationInstanceBehaviour>.Instance.black.turnOn();
 			MonoSingleton<SimulationInstanceBehaviour>.Instance.dialogPreventRayCast.SetActive(value: true);
@@ -510,8 +510,8 @@ public class SocialController : MonoSingleton<SocialController>
 
 	public void shareImageGetSocial(string message, Texture2D texture, Action success, Action fail)
 	{
-		byte[] iTEM = texture.EncodeToPNG();
-		getSocial.PostActivity(message, iTEM, null, null, null, delegate(string data)
+		byte[] pngBytes = texture.EncodeToPNG();
+		getSocial.PostActivity(message, pngBytes, null, null, null, delegate(string data)
 		{
 			if (success != null)
 			{

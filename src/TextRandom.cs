@@ -14,7 +14,7 @@ public class TextRandom: MonoBehaviour
     public Color[] ColorChange;
 
     string textCreate = string.Empty;
-    int maxLengt = 15;
+    int maxLength = 15;
     // Use this for initialization
     void Start ()
     {
