@@ -419,17 +419,17 @@ public class ShopManager : Dialog
     /// </summary>
     private IEnumerator UpdateCoinAnimation()
     {
-        var curretCoin = float.Parse(UITextCoins.text);
-        var ratio = (PlayerData.Current.coin - curretCoin) / 100f;
-        while (curretCoin != PlayerData.Current.coin)
+        var currentCoin = float.Parse(UITextCoins.text);
+        var ratio = (PlayerData.Current.coin - currentCoin) / 100f;
+        while (currentCoin != PlayerData.Current.coin)
         {
             // Clamping to the target on the side the count is moving towards stops it from
             // overshooting, so the loop ends exactly on the balance.
             if (ratio < 0.0f)
-                curretCoin = Mathf.Clamp(curretCoin + ratio, PlayerData.Current.coin, int.MaxValue);
+                currentCoin = Mathf.Clamp(currentCoin + ratio, PlayerData.Current.coin, int.MaxValue);
             else
-                curretCoin = Mathf.Clamp(curretCoin + ratio, 0, PlayerData.Current.coin);
-            UITextCoins.text = ((int)curretCoin).ToString();
+                currentCoin = Mathf.Clamp(currentCoin + ratio, 0, PlayerData.Current.coin);
+            UITextCoins.text = ((int)currentCoin).ToString();
             yield return new WaitForEndOfFrame();
         }
         yield return null;

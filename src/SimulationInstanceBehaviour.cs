@@ -2129,19 +2129,19 @@ public class SimulationInstanceBehaviour : MonoSingleton<SimulationInstanceBehav
         // Counts toward the saved value in 100 equal steps, one per frame. From 500 to 1500 the
         // step is 10. The text must hold an integer for the parse. The clamp stops the last step
         // from overshooting the target.
-        float curretCoin = float.Parse(txtCoin.text);
-        float ratio = (PlayerData.Current.coin - curretCoin) / 100;
-        while (curretCoin != PlayerData.Current.coin)
+        float currentCoin = float.Parse(txtCoin.text);
+        float ratio = (PlayerData.Current.coin - currentCoin) / 100;
+        while (currentCoin != PlayerData.Current.coin)
         {
             if (ratio < 0)
             {
-                curretCoin = Mathf.Clamp(curretCoin + ratio, PlayerData.Current.coin, 2147483647);
+                currentCoin = Mathf.Clamp(currentCoin + ratio, PlayerData.Current.coin, int.MaxValue);
             }
             else
             {
-                curretCoin = Mathf.Clamp(curretCoin + ratio, 0, PlayerData.Current.coin);
+                currentCoin = Mathf.Clamp(currentCoin + ratio, 0, PlayerData.Current.coin);
             }
-            txtCoin.text = ((int)curretCoin).ToString();
+            txtCoin.text = ((int)currentCoin).ToString();
             yield return new WaitForEndOfFrame();
         }
         yield return null;
@@ -2171,7 +2171,7 @@ public class SimulationInstanceBehaviour : MonoSingleton<SimulationInstanceBehav
         {
             if (ratio < 0)
             {
-                currentDiamond = Mathf.Clamp(currentDiamond + ratio, PlayerData.Current.diamond, 2147483647);
+                currentDiamond = Mathf.Clamp(currentDiamond + ratio, PlayerData.Current.diamond, int.MaxValue);
             }
             else
             {
@@ -2210,7 +2210,7 @@ public class SimulationInstanceBehaviour : MonoSingleton<SimulationInstanceBehav
         updateDiamond(withAnim);
     }
 
-    private void InstantiateCoinEffect(Vector3 startPos, TypeEffect type, float mutilpleSpeed = 1f, string overlayLayer = "top", int overlayLayerInt = 10)
+    private void InstantiateCoinEffect(Vector3 startPos, TypeEffect type, float multipleSpeed = 1f, string overlayLayer = "top", int overlayLayerInt = 10)
     {
         GameObject s = null;
         switch (type)
@@ -2236,7 +2236,7 @@ public class SimulationInstanceBehaviour : MonoSingleton<SimulationInstanceBehav
 		// Each effect spawns within 2 units of the start so a burst spreads out.
 		s.transform.position = startPos + UnityEngine.Random.insideUnitSphere * 2;
 		FlyToTargetBehaviour script = s.GetComponent<FlyToTargetBehaviour>();
-		script.multipleSpeed = mutilpleSpeed;
+		script.multipleSpeed = multipleSpeed;
         Vector3 endPosition = Vector3.zero;
         try
 		{
@@ -2274,13 +2274,13 @@ public class SimulationInstanceBehaviour : MonoSingleton<SimulationInstanceBehav
     /// <summary>
     /// Spawns num effects, one every 0.1 s. The default of 5 takes 0.5 s.
     /// </summary>
-    private IEnumerator GetCoinSuccessEffect(Vector3 startPos, int num, TypeEffect type, float mutilpleSpeed, string overlayLayer = "top", int overlayLayerInt = 10)
+    private IEnumerator GetCoinSuccessEffect(Vector3 startPos, int num, TypeEffect type, float multipleSpeed, string overlayLayer = "top", int overlayLayerInt = 10)
     {
         int i = 0;
         while (i < num)
         {
             yield return new WaitForSeconds(0.1f);
-            InstantiateCoinEffect(startPos, type, mutilpleSpeed, overlayLayer, overlayLayerInt);
+            InstantiateCoinEffect(startPos, type, multipleSpeed, overlayLayer, overlayLayerInt);
             i++;
         }
     }
@@ -2299,14 +2299,14 @@ public class SimulationInstanceBehaviour : MonoSingleton<SimulationInstanceBehav
         }
     }
 
-    public void ShowCoinFlyEffect(Vector3 startPos, int num = 5, float mutilpleSpeed = 1f, string overlayLayer = "top", int overlayLayerInt = 10)
+    public void ShowCoinFlyEffect(Vector3 startPos, int num = 5, float multipleSpeed = 1f, string overlayLayer = "top", int overlayLayerInt = 10)
     {
-        StartCoroutine(GetCoinSuccessEffect(startPos, num, TypeEffect.Coin, mutilpleSpeed, overlayLayer, overlayLayerInt));
+        StartCoroutine(GetCoinSuccessEffect(startPos, num, TypeEffect.Coin, multipleSpeed, overlayLayer, overlayLayerInt));
     }
 
-    public void ShowDiamondFlyEffect(Vector3 startPos, int num = 5, float mutilpleSpeed = 1f, string overlayLayer = "top", int overlayLayerInt = 10)
+    public void ShowDiamondFlyEffect(Vector3 startPos, int num = 5, float multipleSpeed = 1f, string overlayLayer = "top", int overlayLayerInt = 10)
     {
-        StartCoroutine(GetCoinSuccessEffect(startPos, num, TypeEffect.Diamonds, mutilpleSpeed, overlayLayer, overlayLayerInt));
+        StartCoroutine(GetCoinSuccessEffect(startPos, num, TypeEffect.Diamonds, multipleSpeed, overlayLayer, overlayLayerInt));
     }
 
     public void DoItemFadeFly(Vector3 startPosition, Sprite itemImage, Vector3 localScale, Vector3 Rotation, float duration = 1f, FlyAndFade.Direction direction = FlyAndFade.Direction.Up, int strength = 10)
@@ -2315,13 +2315,13 @@ public class SimulationInstanceBehaviour : MonoSingleton<SimulationInstanceBehav
         FlyFade.GetComponent<FlyAndFade>().Init(startPosition, itemImage, localScale, Rotation, duration, direction, strength);
     }
 
-    public void ShowFishFlyEffect(Vector3 startPos, int num = 5, float mutilpleSpeed = 1f, string overlayLayer = "top", int overlayLayerInt = 10)
+    public void ShowFishFlyEffect(Vector3 startPos, int num = 5, float multipleSpeed = 1f, string overlayLayer = "top", int overlayLayerInt = 10)
     {
-        StartCoroutine(GetCoinSuccessEffect(startPos, num, TypeEffect.Fish, mutilpleSpeed, overlayLayer, overlayLayerInt));
+        StartCoroutine(GetCoinSuccessEffect(startPos, num, TypeEffect.Fish, multipleSpeed, overlayLayer, overlayLayerInt));
     }
-    public void ShowXpFlyEffect(Vector3 startPos, int num = 5, float mutilpleSpeed = 1f, string overlayLayer = "top", int overlayLayerInt = 10)
+    public void ShowXpFlyEffect(Vector3 startPos, int num = 5, float multipleSpeed = 1f, string overlayLayer = "top", int overlayLayerInt = 10)
     {
-        StartCoroutine(GetCoinSuccessEffect(startPos, num, TypeEffect.Xp, mutilpleSpeed, overlayLayer, overlayLayerInt));
+        StartCoroutine(GetCoinSuccessEffect(startPos, num, TypeEffect.Xp, multipleSpeed, overlayLayer, overlayLayerInt));
     }
 
     /*
