@@ -975,8 +975,8 @@ public class CandyBehaviour : BoardObject, IHitable, ICrossable, IDownable, ISwa
 		// sprite's up axis point along that path.
 		if (GameModel.Instance.currentMode != GameMode.MODE_PLAY_BAKING)
 		{
-			Vector3 normalizeVector = newposition - transform.position;
-			float angle = Mathf.Atan2(normalizeVector.y, normalizeVector.x) * Mathf.Rad2Deg;
+			Vector3 direction = newposition - transform.position;
+			float angle = Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg;
 			transform.localRotation = Quaternion.Euler(0, 0, angle -90);
 		}
 		transform.position = newposition;

@@ -121,8 +121,8 @@ public class Item_Slot : MonoBehaviour
                 val = render.bounds.size.y;
         }
 
-        float returnVal = maxSize / val;
-        go.transform.localScale = go.transform.localScale * returnVal;
+        float scale = maxSize / val;
+        go.transform.localScale = go.transform.localScale * scale;
 
         // Kept so the detail view can reuse the same scale.
         localScaleItem = go.transform.localScale;

@@ -96,10 +96,10 @@ public class eCardsShare : MonoBehaviour {
 	// Public funtions
 	public void DOShare()
 	{
-		int sprite = 0;
+		int cardId = 0;
 		// The analytics id is the sprite name parsed as an integer; a non-numeric name sends 0.
-		int.TryParse(UIImage.sprite.name, out sprite);
-        AnalyticManager.Instance.SetECardEvent(sprite);
+		int.TryParse(UIImage.sprite.name, out cardId);
+        AnalyticManager.Instance.SetECardEvent(cardId);
 
         // Caption
         eCardsManager.Instance.DoShare(string.IsNullOrEmpty(TextInput.text) ? string.Empty : TextInput.text);
