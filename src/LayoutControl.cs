@@ -193,9 +193,9 @@ public class LayoutControl : MonoBehaviour
         }
     }
     protected List<ClothesID> itemsClothes;
-    protected List<MeowBehaviour> MoewItems;
-    protected string[] KeymoewClothes;
-    protected string[] valueMoewClothes;
+    protected List<MeowBehaviour> meowsWearing;
+    protected string[] clothSlots;
+    protected string[] clothIds;
     Coroutine StartLastDress = null;
     IEnumerator DoDressMission()
     {
@@ -203,80 +203,80 @@ public class LayoutControl : MonoBehaviour
         if (Singleton<DressingRoomBehaviour>.Instance != null)
         {
             MeowBehaviour mb = null;
-            KeymoewClothes = new string[itemsClothes.Count];
-            valueMoewClothes = new string[itemsClothes.Count];
+            clothSlots = new string[itemsClothes.Count];
+            clothIds = new string[itemsClothes.Count];
             for (int i = 0; i < itemsClothes.Count; i++)
             {
                 string[] key = itemsClothes[i].ID.Trim().Split('.');
-                KeymoewClothes[i] = key[0];
-                valueMoewClothes[i] = key[1];
+                clothSlots[i] = key[0];
+                clothIds[i] = key[1];
             }
-            if (MoewItems == null)
-                MoewItems = new List<MeowBehaviour>();
+            if (meowsWearing == null)
+                meowsWearing = new List<MeowBehaviour>();
             else
-                MoewItems.Clear();
+                meowsWearing.Clear();
             for (int i = 0; i < MonoSingleton<SimulationInstanceBehaviour>.Instance.gardenList.Count; i++)
             {
                 for(int j = 0; j< MonoSingleton<SimulationInstanceBehaviour>.Instance.gardenList[i].meowList.Count;j++)
                 {
                     mb = MonoSingleton<SimulationInstanceBehaviour>.Instance.gardenList[i].meowList[j];
-                    for (int p = 0; p < KeymoewClothes.Length; p++)
+                    for (int p = 0; p < clothSlots.Length; p++)
                     {
-                        bool IsBreak = false;
-                        if (!string.IsNullOrEmpty(mb.meowProperties.clothFace) && "Face" == KeymoewClothes[p] && mb.meowProperties.clothFace == valueMoewClothes[p])
+                        bool isWearing = false;
+                        if (!string.IsNullOrEmpty(mb.meowProperties.clothFace) && "Face" == clothSlots[p] && mb.meowProperties.clothFace == clothIds[p])
                         {
-                            IsBreak = true;
+                            isWearing = true;
                         }
-                        if (!string.IsNullOrEmpty(mb.meowProperties.clothHead) && !IsBreak && "Head" == KeymoewClothes[p] && mb.meowProperties.clothHead == valueMoewClothes[p])
+                        if (!string.IsNullOrEmpty(mb.meowProperties.clothHead) && !isWearing && "Head" == clothSlots[p] && mb.meowProperties.clothHead == clothIds[p])
                         {
-                            IsBreak = true;
+                            isWearing = true;
                         }
-                        if (!string.IsNullOrEmpty(mb.meowProperties.clothNeck) && !IsBreak && "Neck" == KeymoewClothes[p] && mb.meowProperties.clothNeck == valueMoewClothes[p])
+                        if (!string.IsNullOrEmpty(mb.meowProperties.clothNeck) && !isWearing && "Neck" == clothSlots[p] && mb.meowProperties.clothNeck == clothIds[p])
                         {
-                            IsBreak = true;
+                            isWearing = true;
                         }
-                        if (!string.IsNullOrEmpty(mb.meowProperties.clothWings) && !IsBreak && "Wings" == KeymoewClothes[p] && mb.meowProperties.clothWings == valueMoewClothes[p])
+                        if (!string.IsNullOrEmpty(mb.meowProperties.clothWings) && !isWearing && "Wings" == clothSlots[p] && mb.meowProperties.clothWings == clothIds[p])
                         {
-                            IsBreak = true;
+                            isWearing = true;
                         }
-                        if (IsBreak)
+                        if (isWearing)
                         {
-                            MoewItems.Add(mb);
+                            meowsWearing.Add(mb);
                         }
                     }
                 }   
             }
-            List<ShopItemProperty> ItemPropertys = new List<ShopItemProperty>();
+            List<ShopItemProperty> itemProperties = new List<ShopItemProperty>();
             ShopItemProperty shopItem = null;
-            for (int j = 0; j < MoewItems.Count; j++)
+            for (int j = 0; j < meowsWearing.Count; j++)
             {
-                for (int i = 0; i < KeymoewClothes.Length; i++)
+                for (int i = 0; i < clothSlots.Length; i++)
                 {
-                    string key = KeymoewClothes[i];
+                    string key = clothSlots[i];
                     switch (key)
                     {
                         case "Head":
-                            if (MoewItems[j].meowProperties.clothHead == valueMoewClothes[i])
+                            if (meowsWearing[j].meowProperties.clothHead == clothIds[i])
                             {
-                                shopItem = GameModel.Instance.getShopItemWithId(valueMoewClothes[i], "Head");
+                                shopItem = GameModel.Instance.getShopItemWithId(clothIds[i], "Head");
                             }
                             break;
                         case "Neck":
-                            if (MoewItems[j].meowProperties.clothNeck == valueMoewClothes[i])
+                            if (meowsWearing[j].meowProperties.clothNeck == clothIds[i])
                             {
-                                shopItem = GameModel.Instance.getShopItemWithId(valueMoewClothes[i], "Neck");
+                                shopItem = GameModel.Instance.getShopItemWithId(clothIds[i], "Neck");
                             }
                             break;
                         case "Face":
-                            if (MoewItems[j].meowProperties.clothFace == valueMoewClothes[i])
+                            if (meowsWearing[j].meowProperties.clothFace == clothIds[i])
                             {
-                                shopItem = GameModel.Instance.getShopItemWithId(valueMoewClothes[i], "Face");
+                                shopItem = GameModel.Instance.getShopItemWithId(clothIds[i], "Face");
                             }
                             break;
                         case "Wings":
-                            if (MoewItems[j].meowProperties.clothWings == valueMoewClothes[i])
+                            if (meowsWearing[j].meowProperties.clothWings == clothIds[i])
                             {
-                                shopItem = GameModel.Instance.getShopItemWithId(valueMoewClothes[i], "Wings");
+                                shopItem = GameModel.Instance.getShopItemWithId(clothIds[i], "Wings");
                             }
                             break;
              
@@ -284,7 +284,7 @@ public class LayoutControl : MonoBehaviour
                     try
                     {
                         if (shopItem != null)
-                            ItemPropertys.Add(shopItem);
+                            itemProperties.Add(shopItem);
                     }
                     catch
                     {
@@ -294,46 +294,46 @@ public class LayoutControl : MonoBehaviour
               
             }
             Dictionary<string, string> keyValuePairs = new Dictionary<string, string>();
-            if (ItemPropertys.Count > 0)
+            if (itemProperties.Count > 0)
             {
                 string idShopItem = string.Empty;
                 string typeShopItem = string.Empty;
                 int currentMaxcost = -9999;
-                for (int i = 0; i < ItemPropertys.Count; i++)
+                for (int i = 0; i < itemProperties.Count; i++)
                 {
-                    if (ItemPropertys[i].Cost > currentMaxcost)
+                    if (itemProperties[i].Cost > currentMaxcost)
                     {
-                        idShopItem = ItemPropertys[i].Id;
-                        typeShopItem = ItemPropertys[i].Type.ToString();
-                        currentMaxcost = ItemPropertys[i].Cost;
+                        idShopItem = itemProperties[i].Id;
+                        typeShopItem = itemProperties[i].Type.ToString();
+                        currentMaxcost = itemProperties[i].Cost;
                     }
                 }
-                for (int i = 0; i < MoewItems.Count; i++)
+                for (int i = 0; i < meowsWearing.Count; i++)
                 {
                     switch (typeShopItem)
                     {
                         case "Head":
-                            if(MoewItems[i].meowProperties.clothHead == idShopItem)
+                            if(meowsWearing[i].meowProperties.clothHead == idShopItem)
                             {
-                                mb = MoewItems[i];
+                                mb = meowsWearing[i];
                             }
                             break;
                         case "Neck":
-                            if (MoewItems[i].meowProperties.clothNeck == idShopItem)
+                            if (meowsWearing[i].meowProperties.clothNeck == idShopItem)
                             {
-                                mb = MoewItems[i];
+                                mb = meowsWearing[i];
                             }
                             break;
                         case "Wings":
-                            if (MoewItems[i].meowProperties.clothWings == idShopItem)
+                            if (meowsWearing[i].meowProperties.clothWings == idShopItem)
                             {
-                                mb = MoewItems[i];
+                                mb = meowsWearing[i];
                             }
                             break;
                         case "Face":
-                            if (MoewItems[i].meowProperties.clothFace == idShopItem)
+                            if (meowsWearing[i].meowProperties.clothFace == idShopItem)
                             {
-                                mb = MoewItems[i];
+                                mb = meowsWearing[i];
                             }
                             break;          
                     }
@@ -342,27 +342,27 @@ public class LayoutControl : MonoBehaviour
             }
             if (mb != null)
             {
-                for (int i = 0; i < KeymoewClothes.Length; i++)
+                for (int i = 0; i < clothSlots.Length; i++)
                 {
                     Singleton<DressingRoomBehaviour>.Instance.ShowPanel(mb);
-                    string key = KeymoewClothes[i];
+                    string key = clothSlots[i];
                     switch (key)
                     {
                         case "Face":
                             Singleton<DressingRoomBehaviour>.Instance.SelectSlot(ShopType.Face);
-                            Singleton<DressingRoomBehaviour>.Instance.listPanelLoader[1].ShowItemWithoutPanel(valueMoewClothes[i], KeymoewClothes[i]);
+                            Singleton<DressingRoomBehaviour>.Instance.listPanelLoader[1].ShowItemWithoutPanel(clothIds[i], clothSlots[i]);
                             break;
                         case "Head":
                             Singleton<DressingRoomBehaviour>.Instance.SelectSlot(ShopType.Head);
-                            Singleton<DressingRoomBehaviour>.Instance.listPanelLoader[0].ShowItemWithoutPanel(valueMoewClothes[i], KeymoewClothes[i]);
+                            Singleton<DressingRoomBehaviour>.Instance.listPanelLoader[0].ShowItemWithoutPanel(clothIds[i], clothSlots[i]);
                             break;
                         case "Neck":
                             Singleton<DressingRoomBehaviour>.Instance.SelectSlot(ShopType.Neck);
-                            Singleton<DressingRoomBehaviour>.Instance.listPanelLoader[2].ShowItemWithoutPanel(valueMoewClothes[i], KeymoewClothes[i]);
+                            Singleton<DressingRoomBehaviour>.Instance.listPanelLoader[2].ShowItemWithoutPanel(clothIds[i], clothSlots[i]);
                             break;
                         case "Wings":
                             Singleton<DressingRoomBehaviour>.Instance.SelectSlot(ShopType.Wings);
-                            Singleton<DressingRoomBehaviour>.Instance.listPanelLoader[3].ShowItemWithoutPanel(valueMoewClothes[i], KeymoewClothes[i]);
+                            Singleton<DressingRoomBehaviour>.Instance.listPanelLoader[3].ShowItemWithoutPanel(clothIds[i], clothSlots[i]);
                             break;
                     }
                 }
@@ -989,9 +989,9 @@ public class LayoutControl : MonoBehaviour
     }
     public void UpdateDressItem(string IdList)
     {
-        int CountCheckItemts = 0;
+        int matchedCount = 0;
 
-        string[] Split = IdList.Trim().Split(':');
+        string[] wornIds = IdList.Trim().Split(':');
         for (int i = 0; i < transFinishItems.Length; i++)
         {
             iconCheckItems[i].gameObject.SetActive(false);
@@ -1001,20 +1001,20 @@ public class LayoutControl : MonoBehaviour
             ids.AddRange(itemsSpecial.clothesID);
         else
             ids.AddRange(items.clothesID);
-        for (int i = 0; i < Split.Length; i++)
+        for (int i = 0; i < wornIds.Length; i++)
         {
-            if (ids.Exists((ClothesID vids) => { return vids.ID.Trim().ToLower() == Split[i].Trim().ToLower(); }))
+            if (ids.Exists((ClothesID vids) => { return vids.ID.Trim().ToLower() == wornIds[i].Trim().ToLower(); }))
             {
                 for (int j = 0; j < transFinishItems.Length; j++)
                 {
-                    if (transFinishItems[j].name.Trim().ToLower() == Split[i].Trim().ToLower())
+                    if (transFinishItems[j].name.Trim().ToLower() == wornIds[i].Trim().ToLower())
                     {
                         iconCheckItems[j].gameObject.SetActive(true);
                     }
                 }
-                CountCheckItemts += 1;
+                matchedCount += 1;
             }
-            if (CountCheckItemts >= ids.Count)
+            if (matchedCount >= ids.Count)
             {
                 break;
             }
