@@ -248,37 +248,37 @@ public class MapsEditor : MonoBehaviour
     /// </summary>
     public void CreateSpawnChocolate(Vector3 position, Vector3 withHeight, Vector2 distance, Vector3 Rotation, out Transform transformCreated)
     {
-        GameObject objest = Instantiate(ChocolateCatPrefab.gameObject) as GameObject;
-        objest.transform.SetParent(ParrentChocolateShower);
-        objest.transform.localScale = Vector3.one;
-        objest.transform.localPosition = Vector3.zero;
-        objest.GetComponent<RectTransform>().sizeDelta = new Vector2(withHeight.x, withHeight.y);
-        transformCreated = objest.transform;
+        GameObject piece = Instantiate(ChocolateCatPrefab.gameObject) as GameObject;
+        piece.transform.SetParent(ParrentChocolateShower);
+        piece.transform.localScale = Vector3.one;
+        piece.transform.localPosition = Vector3.zero;
+        piece.GetComponent<RectTransform>().sizeDelta = new Vector2(withHeight.x, withHeight.y);
+        transformCreated = piece.transform;
         if (Rotation == Vector3.up)
         {
-            objest.transform.localEulerAngles = Vector3.forward * 0;
+            piece.transform.localEulerAngles = Vector3.forward * 0;
             // Adding half the size moves the centre so the top-left corner lands on position. For
             // a 100x200 piece pointing up, the offset is (50, -100).
-            objest.transform.localPosition = position + new Vector3(withHeight.x, -withHeight.y) / 2;
+            piece.transform.localPosition = position + new Vector3(withHeight.x, -withHeight.y) / 2;
         }
         else if (Rotation == Vector3.left)
         {
-            objest.transform.localEulerAngles = Vector3.forward * 90f;
+            piece.transform.localEulerAngles = Vector3.forward * 90f;
             // A piece turned by 90 degrees lies across, so width and height swap in the centring
             // offset. For a 100x200 piece it becomes (100, -50).
-            objest.transform.localPosition = position + new Vector3(withHeight.y, -withHeight.x) / 2;
+            piece.transform.localPosition = position + new Vector3(withHeight.y, -withHeight.x) / 2;
         }
         else if (Rotation == Vector3.down)
         {
-            objest.transform.localEulerAngles = Vector3.forward * 180f;
-            objest.transform.localPosition = position + new Vector3(withHeight.x, -withHeight.y) / 2;
+            piece.transform.localEulerAngles = Vector3.forward * 180f;
+            piece.transform.localPosition = position + new Vector3(withHeight.x, -withHeight.y) / 2;
         }
         else
         {
             // Any direction other than up, left or down, right included, is treated as a -90
             // degree turn.
-            objest.transform.localEulerAngles = Vector3.forward * -90f;
-            objest.transform.localPosition = position + new Vector3(withHeight.y, -withHeight.x) / 2;
+            piece.transform.localEulerAngles = Vector3.forward * -90f;
+            piece.transform.localPosition = position + new Vector3(withHeight.y, -withHeight.x) / 2;
         }
         ChocolateShowed.Add(transformCreated);
     }
@@ -878,8 +878,8 @@ public class MapsEditor : MonoBehaviour
             Dictionary<string, object> commonPack = pack["Common"] as Dictionary<string, object>;
             UIMove.text = commonPack["GameTurn"].ToString();
             UINumberOfCandyType.text = commonPack["NumOfCandyTypes"].ToString();
-            List<object> collumPack = pack["tiles"] as List<object>;
-            object[] Row = collumPack.ToArray();
+            List<object> tileRows = pack["tiles"] as List<object>;
+            object[] Row = tileRows.ToArray();
             arrayValue = new int[Row.Length][];
             for (int i = 0; i < Row.Length; i++)
             {
@@ -908,8 +908,8 @@ public class MapsEditor : MonoBehaviour
                     UIPercentFish.text = pack["FishSpawnPercent"].ToString();
                     break;
                 case 1:
-                    List<object> gistList = pack["GiftList"] as List<object>;
-                    object[] row = gistList.ToArray();
+                    List<object> giftList = pack["GiftList"] as List<object>;
+                    object[] row = giftList.ToArray();
                     // The stored array is rebuilt as option text, for example [1,2] becomes
                     // "[1,2]", so it can be matched against the gift options.
                     string value = "[";
@@ -922,8 +922,8 @@ public class MapsEditor : MonoBehaviour
                     int index = UIGiftlist.options.FindIndex(x => x.text == value);
                     UIGiftlist.value = index < 0 ? 0 : index;
 
-                    gistList = pack["GiftCol"] as List<object>;
-                    row = gistList.ToArray();
+                    giftList = pack["GiftCol"] as List<object>;
+                    row = giftList.ToArray();
                     value = "[";
                     for (int i = 0; i < row.Length; i++)
                     {
@@ -977,19 +977,19 @@ public class MapsEditor : MonoBehaviour
                         List<object> jellyChocolate = pack["ChocolateCat"] as List<object>;
                         // Setting the count rebuilds JellyEditMode, so the rows are filled in only
                         // afterwards.
-                        int indexLocket2 = UINumberJellyMode.options.FindIndex(x => x.text == jellyChocolate.Count.ToString());
-                        UINumberJellyMode.value = indexLocket2 < 0 ? 0 : indexLocket2;
+                        int chocolateCountIndex = UINumberJellyMode.options.FindIndex(x => x.text == jellyChocolate.Count.ToString());
+                        UINumberJellyMode.value = chocolateCountIndex < 0 ? 0 : chocolateCountIndex;
                         for (int i = 0; i < jellyChocolate.Count; i++)
                         {
-                            Dictionary<string, object> locketPack = jellyChocolate[i] as Dictionary<string, object>;
+                            Dictionary<string, object> chocolateEntry = jellyChocolate[i] as Dictionary<string, object>;
 
-                            int indexType = JellyEditMode[i].Type.options.FindIndex(x => x.text == locketPack["Type"].ToString());
+                            int indexType = JellyEditMode[i].Type.options.FindIndex(x => x.text == chocolateEntry["Type"].ToString());
                             JellyEditMode[i].Type.value = indexType < 0 ? 0 : indexType;
 
-                            JellyEditMode[i].Col.text = locketPack["Col"].ToString();
-                            JellyEditMode[i].Row.text = locketPack["Row"].ToString();
+                            JellyEditMode[i].Col.text = chocolateEntry["Col"].ToString();
+                            JellyEditMode[i].Row.text = chocolateEntry["Row"].ToString();
 
-                            int indexDire = JellyEditMode[i].Direction.options.FindIndex(x => x.text == locketPack["Direction"].ToString());
+                            int indexDire = JellyEditMode[i].Direction.options.FindIndex(x => x.text == chocolateEntry["Direction"].ToString());
                             JellyEditMode[i].Direction.value = indexDire < 0 ? 0 : indexDire;
                         }
                     }
@@ -999,8 +999,8 @@ public class MapsEditor : MonoBehaviour
                         Dictionary<string, object> normal = pack["Normal"] as Dictionary<string, object>;
                         // CollectNum is stored as a list and shown as array text such as "[3,5]".
                         // AddPack writes that text back unchanged.
-                        List<object> gisNormalt = normal["CollectNum"] as List<object>;
-                        object[] Row2 = gisNormalt.ToArray();
+                        List<object> collectNums = normal["CollectNum"] as List<object>;
+                        object[] Row2 = collectNums.ToArray();
                         string value2 = "[";
                         for (int i = 0; i < Row2.Length; i++)
                         {
@@ -1058,8 +1058,8 @@ public class MapsEditor : MonoBehaviour
                 Dictionary<string, object> commonPack = pack["Common"] as Dictionary<string, object>;
                 UIMove.text = commonPack["GameTurn"].ToString();
                 UINumberOfCandyType.text = commonPack["NumOfCandyTypes"].ToString();
-                List<object> collumPack = pack["tiles"] as List<object>;
-                object[] Row = collumPack.ToArray();
+                List<object> tileRows = pack["tiles"] as List<object>;
+                object[] Row = tileRows.ToArray();
                 arrayValue = new int[Row.Length][];
                 for (int i = 0; i < Row.Length; i++)
                 {
@@ -1085,8 +1085,8 @@ public class MapsEditor : MonoBehaviour
                         UIPercentFish.text = pack["FishSpawnPercent"].ToString();
                         break;
                     case 1:
-                        List<object> gistList = pack["GiftList"] as List<object>;
-                        object[] row = gistList.ToArray();
+                        List<object> giftList = pack["GiftList"] as List<object>;
+                        object[] row = giftList.ToArray();
                         string value = "[";
                         for (int i = 0; i < row.Length; i++)
                         {
@@ -1097,8 +1097,8 @@ public class MapsEditor : MonoBehaviour
                         int index = UIGiftlist.options.FindIndex(x => x.text == value);
                         UIGiftlist.value = index < 0 ? 0 : index;
 
-                        gistList = pack["GiftCol"] as List<object>;
-                        row = gistList.ToArray();
+                        giftList = pack["GiftCol"] as List<object>;
+                        row = giftList.ToArray();
                         value = "[";
                         for (int i = 0; i < row.Length; i++)
                         {
@@ -1146,19 +1146,19 @@ public class MapsEditor : MonoBehaviour
                                 }
                             }
                             List<object> jellyChocolate = pack["ChocolateCat"] as List<object>;
-                            int indexLocket2 = UINumberJellyMode.options.FindIndex(x => x.text == jellyChocolate.Count.ToString());
-                            UINumberJellyMode.value = indexLocket2 < 0 ? 0 : indexLocket2;
+                            int chocolateCountIndex = UINumberJellyMode.options.FindIndex(x => x.text == jellyChocolate.Count.ToString());
+                            UINumberJellyMode.value = chocolateCountIndex < 0 ? 0 : chocolateCountIndex;
                             for (int i = 0; i < jellyChocolate.Count; i++)
                             {
-                                Dictionary<string, object> locketPack = jellyChocolate[i] as Dictionary<string, object>;
+                                Dictionary<string, object> chocolateEntry = jellyChocolate[i] as Dictionary<string, object>;
 
-                                int indexType = JellyEditMode[i].Type.options.FindIndex(x => x.text == locketPack["Type"].ToString());
+                                int indexType = JellyEditMode[i].Type.options.FindIndex(x => x.text == chocolateEntry["Type"].ToString());
                                 JellyEditMode[i].Type.value = indexType < 0 ? 0 : indexType;
 
-                                JellyEditMode[i].Col.text = locketPack["Col"].ToString();
-                                JellyEditMode[i].Row.text = locketPack["Row"].ToString();
+                                JellyEditMode[i].Col.text = chocolateEntry["Col"].ToString();
+                                JellyEditMode[i].Row.text = chocolateEntry["Row"].ToString();
 
-                                int indexDire = JellyEditMode[i].Direction.options.FindIndex(x => x.text == locketPack["Direction"].ToString());
+                                int indexDire = JellyEditMode[i].Direction.options.FindIndex(x => x.text == chocolateEntry["Direction"].ToString());
                                 JellyEditMode[i].Direction.value = indexDire < 0 ? 0 : indexDire;
                             }
                         }
@@ -1166,8 +1166,8 @@ public class MapsEditor : MonoBehaviour
                         {
                             IsHaveCommon.isOn = true;
                             Dictionary<string, object> normal = pack["Normal"] as Dictionary<string, object>;
-                            List<object> gisNormalt = normal["CollectNum"] as List<object>;
-                            object[] Row2 = gisNormalt.ToArray();
+                            List<object> collectNums = normal["CollectNum"] as List<object>;
+                            object[] Row2 = collectNums.ToArray();
                             string value2 = "[";
                             for (int i = 0; i < Row2.Length; i++)
                             {
@@ -1244,11 +1244,11 @@ public class MapsEditor : MonoBehaviour
     {
         try
         {
-            object ojbectcreate = MiniJSON.Json.Deserialize(pack);
+            object newLevel = MiniJSON.Json.Deserialize(pack);
             switch (mode)
             {
                 case 0:
-                    if (feedPack.Contains(ojbectcreate))
+                    if (feedPack.Contains(newLevel))
                     {
                         AppManager.ShowAlert("Thông Báo", "Map này đã lưu!", null, null);
                         return;
@@ -1259,13 +1259,13 @@ public class MapsEditor : MonoBehaviour
                     foreach (var item in feedPack)
                     {
                         Dictionary<string, object> dic = item as Dictionary<string, object>;
-                        var i = ojbectcreate as Dictionary<string, object>;
+                        var i = newLevel as Dictionary<string, object>;
                         if (dic["ID"].ToString() == i["ID"].ToString())
                         {
                             AppManager.ShowAlert("Thông Báo", "Map ID này đã tồn tại! Bạn có muốn lưu đè vào Map cũ!", () =>
                              {
                                  feedPack.Remove(dic);
-                                 feedPack.Add(ojbectcreate);
+                                 feedPack.Add(newLevel);
                                  Dictionary<string, object> obj = new Dictionary<string, object>();
                                  obj.Add("tutorial", tutorialPack);
                                  obj.Add("gift", giftPack);
@@ -1279,10 +1279,10 @@ public class MapsEditor : MonoBehaviour
                         }
                     }
                     // A new ID is added to the end of its section.
-                    feedPack.Add(ojbectcreate);
+                    feedPack.Add(newLevel);
                     break;
                 case 1:
-                    if (giftPack.Contains(ojbectcreate))
+                    if (giftPack.Contains(newLevel))
                     {
                         AppManager.ShowAlert("Thông Báo", "Map này đã lưu!", null, null);
                         return;
@@ -1290,13 +1290,13 @@ public class MapsEditor : MonoBehaviour
                     foreach (var item in giftPack)
                     {
                         Dictionary<string, object> dic = item as Dictionary<string, object>;
-                        var i = ojbectcreate as Dictionary<string, object>;
+                        var i = newLevel as Dictionary<string, object>;
                         if (dic["ID"].ToString() == i["ID"].ToString())
                         {
                             AppManager.ShowAlert("Thông Báo", "Map ID này đã tồn tại! Bạn có muốn lưu đè vào Map cũ!", () =>
                             {
                                 giftPack.Remove(dic);
-                                giftPack.Add(ojbectcreate);
+                                giftPack.Add(newLevel);
                                 Dictionary<string, object> obj = new Dictionary<string, object>();
                                 obj.Add("tutorial", tutorialPack);
                                 obj.Add("gift", giftPack);
@@ -1309,10 +1309,10 @@ public class MapsEditor : MonoBehaviour
                             return;
                         }
                     }
-                    giftPack.Add(ojbectcreate);
+                    giftPack.Add(newLevel);
                     break;
                 case 2:
-                    if (locketPack.Contains(ojbectcreate))
+                    if (locketPack.Contains(newLevel))
                     {
                         AppManager.ShowAlert("Thông Báo", "Map này đã lưu!", null, null);
                         return;
@@ -1320,13 +1320,13 @@ public class MapsEditor : MonoBehaviour
                     foreach (var item in locketPack)
                     {
                         Dictionary<string, object> dic = item as Dictionary<string, object>;
-                        var i = ojbectcreate as Dictionary<string, object>;
+                        var i = newLevel as Dictionary<string, object>;
                         if (dic["ID"].ToString() == i["ID"].ToString())
                         {
                             AppManager.ShowAlert("Thông Báo", "Map ID này đã tồn tại! Bạn có muốn lưu đè vào Map cũ!", () =>
                             {
                                 locketPack.Remove(dic);
-                                locketPack.Add(ojbectcreate);
+                                locketPack.Add(newLevel);
                                 Dictionary<string, object> obj = new Dictionary<string, object>();
                                 obj.Add("tutorial", tutorialPack);
                                 obj.Add("gift", giftPack);
@@ -1339,10 +1339,10 @@ public class MapsEditor : MonoBehaviour
                             return;
                         }
                     }
-                    locketPack.Add(ojbectcreate);
+                    locketPack.Add(newLevel);
                     break;
                 case 3:
-                    if (bakingPack.Contains(ojbectcreate))
+                    if (bakingPack.Contains(newLevel))
                     {
                         AppManager.ShowAlert("Thông Báo", "Map này đã lưu!", null, null);
                         return;
@@ -1350,13 +1350,13 @@ public class MapsEditor : MonoBehaviour
                     foreach (var item in bakingPack)
                     {
                         Dictionary<string, object> dic = item as Dictionary<string, object>;
-                        var i = ojbectcreate as Dictionary<string, object>;
+                        var i = newLevel as Dictionary<string, object>;
                         if (dic["ID"].ToString() == i["ID"].ToString())
                         {
                             AppManager.ShowAlert("Thông Báo", "Map ID này đã tồn tại! Bạn có muốn lưu đè vào Map cũ!", () =>
                             {
                                 bakingPack.Remove(dic);
-                                bakingPack.Add(ojbectcreate);
+                                bakingPack.Add(newLevel);
                                 Dictionary<string, object> obj = new Dictionary<string, object>();
                                 obj.Add("tutorial", tutorialPack);
                                 obj.Add("gift", giftPack);
@@ -1369,20 +1369,20 @@ public class MapsEditor : MonoBehaviour
                             return;
                         }
                     }
-                    bakingPack.Add(ojbectcreate);
+                    bakingPack.Add(newLevel);
                     break;
                 default:
                     break;
             }
             // The whole file is rewritten with all five sections, including the tutorial data that
             // was loaded unchanged.
-            Dictionary<string, object> wrong = new Dictionary<string, object>();
-            wrong.Add("tutorial", tutorialPack);
-            wrong.Add("gift", giftPack);
-            wrong.Add("feed", feedPack);
-            wrong.Add("locket", locketPack);
-            wrong.Add("baking", bakingPack);
-            WriteToJsonFile(GameUtils.SavePath + "/map.json", wrong);
+            Dictionary<string, object> mapFile = new Dictionary<string, object>();
+            mapFile.Add("tutorial", tutorialPack);
+            mapFile.Add("gift", giftPack);
+            mapFile.Add("feed", feedPack);
+            mapFile.Add("locket", locketPack);
+            mapFile.Add("baking", bakingPack);
+            WriteToJsonFile(GameUtils.SavePath + "/map.json", mapFile);
             AppManager.ShowAlert("Thông Báo", "Merge Completed", null, null);
         }
         catch
