@@ -343,7 +343,7 @@ public class BusInfo : Dialog
     GameModel.Instance.setUpMode(mode, dicmap);
 
     if (isUpdatePlayMap)
-      GameModel.Instance.InsertMapPlay((string)dicmap["ID"].ToString());
+      GameModel.Instance.InsertMapPlay(dicmap["ID"].ToString());
 
     Singleton<SoundController>.Instance.pauseBackgroundMusic();
     Singleton<NewLoadingScreenBehaviour>.Instance.LoadScene("State_Game");

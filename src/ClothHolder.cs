@@ -123,7 +123,7 @@ public class ClothHolder : MonoBehaviour, IDropHandler, IBeginDragHandler, IDrag
 		if (path.IndexOf ('#') >= 0) {
 			path = path.Split ('#') [0];
 		}
-		GameObject obj = (GameObject)Instantiate (Resources.Load ("prefabs/simulation/ware/cloth/ClothItem")) as GameObject;
+		GameObject obj = (GameObject)Instantiate (Resources.Load ("prefabs/simulation/ware/cloth/ClothItem"));
 		obj.transform.SetParent (PanelItemBehaviour.Instance.Holder);
 		obj.transform.position = getWorldPosition (Input.mousePosition);
 		
@@ -169,7 +169,7 @@ public class ClothHolder : MonoBehaviour, IDropHandler, IBeginDragHandler, IDrag
         {
             id = id.Split('#')[0];
         }
-		GameObject obj = (GameObject)Instantiate (Resources.Load ("prefabs/simulation/ware/cloth/shop/item/Clothes_" + type + "_" + id.Trim ())) as GameObject;
+		GameObject obj = (GameObject)Instantiate (Resources.Load ("prefabs/simulation/ware/cloth/shop/item/Clothes_" + type + "_" + id.Trim ()));
 		obj.transform.SetParent (ClothImage.transform);
 		obj.transform.localPosition = Vector3.zero;
 		obj.transform.localScale = Vector3.one * 100.0f;

@@ -57,7 +57,7 @@ public class EffectPool : MonoSingleton<EffectPool>
 		else
 		{
 			GameObject prefab = Resources.Load<GameObject>(PREFAB_PATH + index);
-			effect = prefab != null ? Instantiate(prefab) as GameObject : new GameObject();
+			effect = prefab != null ? Instantiate(prefab) : new GameObject();
 			effect.name = index.ToString();
 		}
 

@@ -140,7 +140,7 @@ public class FBSocialProvider : ClassSingleton<FBSocialProvider>
 
     public void UpdateAvatarUrl(Action<string> onSuccess)
     {
-        FB.API(string.Concat("me?fields=picture.type(large)"), HttpMethod.GET, delegate (IGraphResult result) {
+        FB.API("me?fields=picture.type(large)", HttpMethod.GET, delegate (IGraphResult result) {
             if (result.Error != null)
             {
                 return;

@@ -83,7 +83,7 @@ public class GardenBehaviour : MonoBehaviour
 		// is switched on) sets the cat up for its own breed.
 		GameObject prefab = Resources.Load<GameObject>(MEOW_PREFAB);
 		prefab.SetActive(false);
-		GameObject cat = Instantiate(prefab) as GameObject;
+		GameObject cat = Instantiate(prefab);
 		prefab.SetActive(true);
 		cat.name = "Meow." + prop.id;
 		cat.transform.SetParent(meowHolder);

@@ -145,7 +145,7 @@ public class GlobalObjectPool : Singleton<GlobalObjectPool>
 
             for ( int j = 0; j < poolSize; j++ )
             {
-                GameObject clone = GameObject.Instantiate( objectFades[i] ) as GameObject;
+                GameObject clone = GameObject.Instantiate( objectFades[i] );
                 clone.transform.SetParent( parentObject.transform );
                 pooledObjectsFade[i].Add( clone );
                 clone.SetActive( false );
@@ -181,8 +181,7 @@ public class GlobalObjectPool : Singleton<GlobalObjectPool>
             return val;
         }
 
-        GameObject result = GameObject.Instantiate( objectFades[(int)index] ) as GameObject; ;
-        return result;
+        return GameObject.Instantiate( objectFades[(int)index] );
     }
 
     public void ReturnToPoolFade( GameObject effect, objectFade index )
@@ -209,7 +208,7 @@ public class GlobalObjectPool : Singleton<GlobalObjectPool>
 
             for ( int j = 0; j < poolSize; j++ )
             {
-                GameObject clone = GameObject.Instantiate( objects[i] ) as GameObject;
+                GameObject clone = GameObject.Instantiate( objects[i] );
                 clone.transform.SetParent( parentObject.transform );
                 pooledObjects[i].Add( clone );
                 clone.SetActive( false );
@@ -236,8 +235,7 @@ public class GlobalObjectPool : Singleton<GlobalObjectPool>
             return val;
         }
 
-        GameObject result = GameObject.Instantiate( objects[(int)index] ) as GameObject; ;
-        return result;
+        return GameObject.Instantiate( objects[(int)index] );
     }
 
     public void returnToPool( GameObject effect, objectsIndex index)

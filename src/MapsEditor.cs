@@ -248,7 +248,7 @@ public class MapsEditor : MonoBehaviour
     /// </summary>
     public void CreateSpawnChocolate(Vector3 position, Vector3 withHeight, Vector2 distance, Vector3 Rotation, out Transform transformCreated)
     {
-        GameObject piece = Instantiate(ChocolateCatPrefab.gameObject) as GameObject;
+        GameObject piece = Instantiate(ChocolateCatPrefab.gameObject);
         piece.transform.SetParent(ParrentChocolateShower);
         piece.transform.localScale = Vector3.one;
         piece.transform.localPosition = Vector3.zero;
@@ -397,7 +397,7 @@ public class MapsEditor : MonoBehaviour
             JellyEditMode.Clear();
             for (int i = 0; i < value; i++)
             {
-                GameObject Ges = Instantiate(ChocolateAddPrefab.gameObject) as GameObject;
+                GameObject Ges = Instantiate(ChocolateAddPrefab.gameObject);
                 Ges.transform.SetParent(ParrentJellyEdit);
                 Ges.transform.localScale = Vector3.one;
                 JellyEdit edit = new JellyEdit();
@@ -575,7 +575,7 @@ public class MapsEditor : MonoBehaviour
 
             for (int k = 0; k < column; k++)
             {
-                GameObject OBJ = Instantiate(GridPrefab.gameObject, this.transform.position, Quaternion.Euler(Vector3.zero)) as GameObject;
+                GameObject OBJ = Instantiate(GridPrefab.gameObject, this.transform.position, Quaternion.Euler(Vector3.zero));
                 OBJ.transform.SetParent(ParrentLayout.transform);
                 OBJ.transform.localScale = Vector3.one;
                 OBJ.GetComponent<GridContents>().Init(i, k, this);
@@ -630,9 +630,8 @@ public class MapsEditor : MonoBehaviour
     /// </summary>
     private void AddPack()
     {
-        string value = string.Empty;
-        value = "{\"HardPoint\":" + hardpoint.ToString() + ",";
-        value += "\"ID\":\"" + ID.ToString() + "\",";
+        string value = "{\"HardPoint\":" + hardpoint.ToString() + ",";
+        value += "\"ID\":\"" + ID + "\",";
         value += "\"lvl\":" + Level.ToString() + ",";
         string arrayValue2 = "[";
         for (int i = 0; i < row; i++)

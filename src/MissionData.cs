@@ -468,7 +468,7 @@ public class MissionData : MonoBehaviour
                             var splitVal = specialMissionLoad[i].requireClothes.Split(',');
                             for (int iC = 0; iC < splitVal.Length; iC++)
                             {
-                                specialMissionItems[i].clothesID.Add(new ClothesID(splitVal[iC].ToString().Trim()));
+                                specialMissionItems[i].clothesID.Add(new ClothesID(splitVal[iC].Trim()));
                             }
                         }
                         break;
@@ -543,7 +543,7 @@ public class MissionData : MonoBehaviour
                         var splitVal = missionLoad[i].requireClothes.Split(',');
                         for (int iC = 0; iC < splitVal.Length; iC++)
                         {
-                            missionItems[i].clothesID.Add(new ClothesID(splitVal[iC].ToString().Trim()));
+                            missionItems[i].clothesID.Add(new ClothesID(splitVal[iC].Trim()));
 
                         }
                     }

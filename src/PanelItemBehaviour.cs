@@ -305,7 +305,7 @@ public class PanelItemBehaviour : Panel
 			if (kind == Item.Kind.Cloth)
 			{
 				GameObject prefab = Resources.Load<GameObject>(CLOTH_ITEM_PREFAB);
-				view = prefab != null ? Instantiate(prefab) as GameObject : null;
+				view = prefab != null ? Instantiate(prefab) : null;
 			}
 			if (view == null)
 			{
@@ -778,7 +778,7 @@ public class PanelItemBehaviour : Panel
 			goback();
 			return;
 		}
-		GameObject toy = Instantiate(prefab) as GameObject;
+		GameObject toy = Instantiate(prefab);
 		toy.name = item.id;
 		toy.transform.SetParent(garden.transform);
 		toy.transform.position = point;

@@ -157,7 +157,7 @@ public class ShopDetails : Dialog
             // clone on every Init.
             if (!listCreate.Contains(iconItemObject))
             {
-                GameObject tempt = Instantiate(iconItemObject.gameObject) as GameObject;
+                GameObject tempt = Instantiate(iconItemObject);
                 tempt.transform.SetParent(UIIconItems.transform);
                 tempt.transform.localScale = Vector3.one;
                 tempt.transform.localPosition = Vector3.zero;

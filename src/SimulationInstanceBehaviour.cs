@@ -1115,7 +1115,7 @@ public class SimulationInstanceBehaviour : MonoSingleton<SimulationInstanceBehav
         {
             foreach (var fishBowlData in PlayerData.Current.fishBowls)
             {
-                GameObject temp = (GameObject)Instantiate(fishBowlPrefab.gameObject);
+                GameObject temp = Instantiate(fishBowlPrefab.gameObject);
                 if (fishBowlData.GardenIndex >= this.gardenList.Count)
                 {
                     fishBowlData.GardenIndex = this.gardenList.Count - 1;
@@ -1140,7 +1140,7 @@ public class SimulationInstanceBehaviour : MonoSingleton<SimulationInstanceBehav
             {
                 foreach (var fishBowlData in PlayerData.Current.fishBowlsSkyGarden)
                 {
-                    GameObject temp = (GameObject)Instantiate(fishBowlPrefab.gameObject);
+                    GameObject temp = Instantiate(fishBowlPrefab.gameObject);
                     if (fishBowlData.GardenIndex >= this.gardenList.Count + GameConsts.NUM_OF_EARTH_GARDEN)
                     {
                         fishBowlData.GardenIndex = this.gardenList.Count + GameConsts.NUM_OF_EARTH_GARDEN - 1;
@@ -1189,13 +1189,13 @@ public class SimulationInstanceBehaviour : MonoSingleton<SimulationInstanceBehav
     #region Notify New Item
     public void turnOffNotifyNewItem()
     {
-        ((Component)inventoryNewItemText.transform.parent).gameObject.SetActive(false);
+        inventoryNewItemText.transform.parent.gameObject.SetActive(false);
         GameModel.ResetInventoryNotify(0);
     }
 
     public void turnOnNotifyNewItem()
     {
-        ((Component)inventoryNewItemText.transform.parent).gameObject.SetActive(true);
+        inventoryNewItemText.transform.parent.gameObject.SetActive(true);
         inventoryNewItemText.text = GameModel.GetNumOfNewItem().ToString();
     }
     #endregion

@@ -867,7 +867,7 @@ public class UnboxReward : MonoBehaviour
 
 			var itemid = "Shop" + item.Type + "." + item.Id;
 			var index = GameModel.Instance.analyticClothesID.IndexOf(itemid) + 1;
-			SetUnboxEvent(mGiftID, itemid + string.Empty);
+			SetUnboxEvent(mGiftID, itemid);
 
 			switch (item.Type)
 			{
@@ -895,7 +895,7 @@ public class UnboxReward : MonoBehaviour
 			// are reported.
 			if (index >= 1)
 			{
-				SetUnboxEvent(mGiftID, itemid + string.Empty);
+				SetUnboxEvent(mGiftID, itemid);
 			}
 		}
 
