@@ -173,7 +173,7 @@ public class ClothHolder : MonoBehaviour, IDropHandler, IBeginDragHandler, IDrag
 		obj.transform.SetParent (ClothImage.transform);
 		obj.transform.localPosition = Vector3.zero;
 		obj.transform.localScale = Vector3.one * 100.0f;
-		// The starting value of 1 means meshes smaller than one unit are never enlarged.
+		// The starting value of 1 means a mesh smaller than one unit is scaled as a one-unit one.
 		float max = 1.0f;
 		MeshRenderer meshRender;
 		MeshFilter meshFilter;

@@ -423,7 +423,8 @@ public class Gift22Behaviour : GiftBehaviour {
 
 	protected virtual void updateLandingState ()
 	{
-		// The gift is collected only after the landing clip finishes and it is on the bottom row.
+		// The gift is collected once the landing clip finishes on the bottom row, or above a hole
+		// with no room for it below.
 		if(giftFake.IsEndOfAnimation()) {
 			int row = getRowCandyCanMoveDown();
 			if(row == -2) {

@@ -36,7 +36,8 @@ public class IState<T> {
 public class IStateEffect<T> :IState<T>
 {
     /// <summary>
-    /// Maximum time the state will stay alive by default in seconds.
+    /// Shortest and longest time the state stays alive by default, in seconds; stateDuration is
+    /// the time it stays this run.
     /// </summary>
     protected float stateDurationMin;
     protected float stateDurationMax;

@@ -109,11 +109,11 @@ public static class MissionValue
 		}
 
 		;
+		public static bool IsFirstTimePlayGame = false;
 		/// <summary>
 		/// Mission progress moves from currentMission to the active list once accepted, then to
 		/// waitingForClaim once complete.
 		/// </summary>
-		public static bool IsFirstTimePlayGame = false;
 		public static List<MissionItems> currentMission = new List<MissionItems> (); //missions currnt
 	
 		public static List<MissionItems> currentMisionActive = new List<MissionItems> ();

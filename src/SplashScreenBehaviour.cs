@@ -214,7 +214,7 @@ public class SplashScreenBehaviour : MonoBehaviour
 		{
 			// First time, when use new version
 			// Lost FishBowl
-			PlayerData.Current.fishBowls.Clear(); // FIX ORB BUG
+			PlayerData.Current.fishBowls.Clear();
 			PlayerData.Save();
 			PlayerPrefs.SetInt("[FoodBowl]FirstTimeLoad", 1);
 

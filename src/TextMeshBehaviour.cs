@@ -74,8 +74,8 @@ public class TextMeshBehaviour : MonoBehaviour {
             {
                 if (resultLine.Length + arrstr[i].Length <= maxchar)
                 {
-                    // Each new line starts with a leading space, and the length check ignores the
-                    // added separator, so a line can run one character past maxchar.
+                    // The first line starts with a space and a later one has two after its first
+                    // word; the length check leaves these out, so a line can run past maxchar.
                     resultLine = resultLine + ' ' + arrstr[i];
                 }
                 else
