@@ -215,9 +215,9 @@ public class PlayerData
     {
         get 
         {
-            if (level >= 15)
+            if (level >= GameConsts.MAX_LEVEL)
             {
-                return 15;
+                return GameConsts.MAX_LEVEL;
             }
 
             return level;
@@ -225,9 +225,9 @@ public class PlayerData
         set
         {
             level = value;
-            if (level >= 15)
+            if (level >= GameConsts.MAX_LEVEL)
             {
-                level = 15;
+                level = GameConsts.MAX_LEVEL;
             }
         }
     }
@@ -330,9 +330,9 @@ public class PlayerData
         {
             Current = Newtonsoft.Json.JsonConvert.DeserializeObject<PlayerData>(PlayerPrefs.GetString("SecondBackup"));
 
-            if (Current.level >= 15)
+            if (Current.level >= GameConsts.MAX_LEVEL)
             {
-                Current.level = 15;
+                Current.level = GameConsts.MAX_LEVEL;
             }
 
             Save();
@@ -504,9 +504,9 @@ public class PlayerData
             {
                 Current = Newtonsoft.Json.JsonConvert.DeserializeObject<PlayerData>(PlayerPrefs.GetString("TransferData"));
 
-                if (Current.level >= 15)
+                if (Current.level >= GameConsts.MAX_LEVEL)
                 {
-                    Current.level = 15;
+                    Current.level = GameConsts.MAX_LEVEL;
                 }
 
                 CheckToysValid();
@@ -589,9 +589,9 @@ public class PlayerData
                     fs.Close();
                 }
 
-                if (Current.level >= 15)
+                if (Current.level >= GameConsts.MAX_LEVEL)
                 {
-                    Current.level = 15;
+                    Current.level = GameConsts.MAX_LEVEL;
                 }
 
                 if (!Current.HaveShowFirstTimesSimulationTutorial)

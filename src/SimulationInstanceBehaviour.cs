@@ -2686,8 +2686,8 @@ public class SimulationInstanceBehaviour : MonoSingleton<SimulationInstanceBehav
     {
         int cattype = 0;
         List<MeowSkin> meows = AllCatsInData();
-        // Counts distinct skin values 1 to 39. That matches the /39 shown in the catbook status.
-        for (int i = 1; i <= 39; i++)
+        // Counts distinct skin values 1 to MAX_MEOW, the total the catbook status shows.
+        for (int i = 1; i <= GameConsts.MAX_MEOW; i++)
         {
             if (meows.Contains((MeowSkin)i))
             {
@@ -2713,7 +2713,7 @@ public class SimulationInstanceBehaviour : MonoSingleton<SimulationInstanceBehav
     public CatbookBehaviour catbook = null;
     public void SetCatbookStatus(int totalCatType)
     {
-        catbookStatus.text = totalCatType + "/" + 39;
+        catbookStatus.text = totalCatType + "/" + GameConsts.MAX_MEOW;
     }
     public void ReloadCatbook()
     {
