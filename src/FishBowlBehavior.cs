@@ -23,17 +23,17 @@ public class FishBowlBehavior : MonoBehaviour
     public Animator animator;
     public FishBowlProp prop;
     
-    private Collider2D collision;
+    private Collider2D bowlCollider;
 
     public bool canEat = true;
     private bool canDestroy = true;
 
     void Awake()
     {
-        collision = GetComponent<Collider2D>();
+        bowlCollider = GetComponent<Collider2D>();
         // The collider stays off until Start has recorded the position, so no interaction happens
         // before setup.
-        collision.enabled = false;
+        bowlCollider.enabled = false;
 
     }
 
@@ -50,7 +50,7 @@ public class FishBowlBehavior : MonoBehaviour
             prop.GardenIndex = MonoSingleton<SimulationInstanceBehaviour>.Instance.currentGarden.mIndex;
         }
         
-        collision.enabled = true;
+        bowlCollider.enabled = true;
     }
 
     void Update()
@@ -108,7 +108,7 @@ public class FishBowlBehavior : MonoBehaviour
         }
         canEat = false;
         canDestroy = false;
-        collision.enabled = false;
+        bowlCollider.enabled = false;
         Vector3 endPos = MonoSingleton<SimulationInstanceBehaviour>.Instance.foodBowl.transform.position;
         spriteRenderer.transform.localPosition = Vector3.zero;
         spriteRenderer.sortingLayerName = "items";

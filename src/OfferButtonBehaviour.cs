@@ -61,10 +61,10 @@ public class OfferButtonBehaviour : MonoBehaviour
         if (IsEngaging == false && GameConsts.TimeOffer != null)
         {
             MonoSingleton<SimulationInstanceBehaviour>.Instance.hideUI(false, true);
-            var DDNAOffer = AppManager.ShowDialog<DialogDDNAOffer>("prefabs/simulation/DialogDDNAOffer");
+            var offerDialog = AppManager.ShowDialog<DialogDDNAOffer>("prefabs/simulation/DialogDDNAOffer");
             // The dialog's parent is attached to the main camera so it follows camera pans.
-            DDNAOffer.transform.parent.SetParent(Camera.main.transform);
-            DDNAOffer.SetDialogData(GameConsts.TimeOffer, false, false);
+            offerDialog.transform.parent.SetParent(Camera.main.transform);
+            offerDialog.SetDialogData(GameConsts.TimeOffer, false, false);
             IsEngaging = true;
         }
         

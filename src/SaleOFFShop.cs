@@ -166,7 +166,7 @@ public class SaleOFFShop : MonoBehaviour
 
         DontgetItems.Clear();
         ClothShopItem item = null;
-        int priority = 0;
+        int typeIndex = 0;
         // A priority item takes precedence over a random pick. Its own mType is saved so that
         // Reload can map it back to a position.
         item = Singleton<DressingRoomBehaviour>.Instance.GetPriorityCloth(ShopItemRare.common);
@@ -177,8 +177,8 @@ public class SaleOFFShop : MonoBehaviour
             // Range(0, 4) gives 0 to 3, with 3 falling to the default Wings case. The type string
             // is saved even if GetRandomItem then returns null, which leaves the previous ID under
             // the new type.
-            priority = UnityEngine.Random.Range(0, 4);
-            switch (priority)
+            typeIndex = UnityEngine.Random.Range(0, 4);
+            switch (typeIndex)
             {
                 case 0:
                     // Common uses GetValue.Equal, rare uses Smaller, and legendary uses Bigger,
@@ -217,8 +217,8 @@ public class SaleOFFShop : MonoBehaviour
             PlayerPrefs.SetString("[RareTypeClothes]Type", item.mType);
         else
         {
-            priority = UnityEngine.Random.Range(0, 4);
-            switch (priority)
+            typeIndex = UnityEngine.Random.Range(0, 4);
+            switch (typeIndex)
             {
                 case 0:
                     item = Singleton<DressingRoomBehaviour>.Instance.GetRandomItem(level, DressingRoomBehaviour.TypeItem.Head, DressingRoomBehaviour.GetValue.Smaller, DontgetItems);
@@ -251,8 +251,8 @@ public class SaleOFFShop : MonoBehaviour
             PlayerPrefs.SetString("[LengedTypeClothes]Type", item.mType);
         else
         {
-            priority = UnityEngine.Random.Range(0, 4);
-            switch (priority)
+            typeIndex = UnityEngine.Random.Range(0, 4);
+            switch (typeIndex)
             {
                 case 0:
                     item = Singleton<DressingRoomBehaviour>.Instance.GetRandomItem(level, DressingRoomBehaviour.TypeItem.Head, DressingRoomBehaviour.GetValue.Bigger, DontgetItems);

@@ -706,7 +706,7 @@ public class UnboxReward : MonoBehaviour
 	private void AddObject(ref Transform holder, int giftid, int rewardtype, ref int rewardnum)
 	{
 		rewardObj = null;
-		var checkIfBellowNumObj = true;
+		var showAmountLabel = true;
 		var numObjBySelf = false;
 		var haveReward = false;
 		// numObjBySelf means the amount label is a UI Text one level below the first child.
@@ -724,8 +724,8 @@ public class UnboxReward : MonoBehaviour
 		}
 		else if (rewardtype == 2) // diamond
 		{
-			var coinname = GetDiamondName(giftid);
-			rewardObj = Instantiate(Resources.Load("prefabs/puzzle/reward/diamond/" + coinname)) as GameObject;
+			var diamondName = GetDiamondName(giftid);
+			rewardObj = Instantiate(Resources.Load("prefabs/puzzle/reward/diamond/" + diamondName)) as GameObject;
 		}
 		else if (rewardtype == 3) // fish
 		{
@@ -737,13 +737,13 @@ public class UnboxReward : MonoBehaviour
 		{
 			addRewardGardenCat(ref rewardObj, giftid, rewardnum);
 			// Cats and clothes show no amount label.
-			checkIfBellowNumObj = false;
+			showAmountLabel = false;
 			HaveReceiveRewardCat = true;
 		}
 		else if (rewardtype == 5) //cloth
 		{
 			addCloth(ref rewardObj, giftid, rewardnum);
-			checkIfBellowNumObj = false;
+			showAmountLabel = false;
 			haveReward = true;
 		}
 		else if (rewardtype == 6) // toy
@@ -755,7 +755,7 @@ public class UnboxReward : MonoBehaviour
 		{
 			if (rewardObj.transform.childCount > 0)
 			{
-				if (checkIfBellowNumObj)
+				if (showAmountLabel)
 				{
 					var numTrans = rewardObj.transform.GetChild(0);
 					if (numObjBySelf)
