@@ -255,14 +255,14 @@ public class ClothShopPreview : Dialog
 	}
 
 	void updatePreviewItem(ClothShopItem item){
-		String extendInfo = LanguageManager.Instance.GetTextValue("Shop" + item.mType + "." + item.mID);
-		Debug.Log ("Name Localized: " + extendInfo);
+		String localizedName = LanguageManager.Instance.GetTextValue("Shop" + item.mType + "." + item.mID);
+		Debug.Log ("Name Localized: " + localizedName);
 		// update contents
-		if (!String.IsNullOrEmpty (extendInfo)) {
+		if (!String.IsNullOrEmpty (localizedName)) {
 			if (LanguageManager.Instance.CurrentlyLoadedCulture.languageCode == "ar") {
-				extendInfo = ArabicFixer.Fix (extendInfo);
+				localizedName = ArabicFixer.Fix (localizedName);
 			}  
-			Name.text = extendInfo;
+			Name.text = localizedName;
 		} else {
 			Name.text = item.mName;
 		}
@@ -366,12 +366,12 @@ public class ClothShopPreview : Dialog
 		updatePrice (item);
 		updateLevelItem (item);
 
-		string skuAPBackpack = "Shop" + item.mType + "." + item.mID;
+		string clothSku = "Shop" + item.mType + "." + item.mID;
 		// Analytics ids are 1-based positions in analyticClothesID; 0 means the item is not listed
 		// and no event is sent.
-		int skuBackpack = (GameModel.Instance.analyticClothesID.IndexOf (skuAPBackpack)) + 1;
-		if (skuBackpack != 0) {
-			Singleton<AnalyticManager>.Instance.SetItemPreviewEvent (skuBackpack.ToString ());
+		int analyticsClothId = (GameModel.Instance.analyticClothesID.IndexOf (clothSku)) + 1;
+		if (analyticsClothId != 0) {
+			Singleton<AnalyticManager>.Instance.SetItemPreviewEvent (analyticsClothId.ToString ());
 		}
 	}
 
@@ -497,11 +497,11 @@ public class ClothShopPreview : Dialog
 			diamond = PreviewItem.mCost;
 		}
 
-		string skuAPBackpack = "Shop" + PreviewItem.mType + "." + PreviewItem.mID;
+		string clothSku = "Shop" + PreviewItem.mType + "." + PreviewItem.mID;
 		// IndexOf returns -1 when the SKU is absent, so this sends "0" for unknown items;
 		// changeItem and buyWithCoin skip that case.
-		int skuBackpack = (GameModel.Instance.analyticClothesID.IndexOf (skuAPBackpack)) + 1;
-		Singleton<AnalyticManager>.Instance.SetClothesShopPurchasedEvent (skuBackpack.ToString(),PreviewItem.mUnlockLevel,gold,diamond);
+		int analyticsClothId = (GameModel.Instance.analyticClothesID.IndexOf (clothSku)) + 1;
+		Singleton<AnalyticManager>.Instance.SetClothesShopPurchasedEvent (analyticsClothId.ToString(),PreviewItem.mUnlockLevel,gold,diamond);
 	}
 
 	void OnBuyClothSuccess(string type, string id){
@@ -644,10 +644,10 @@ public class ClothShopPreview : Dialog
 			PlayerData.Current.coin -= cost;
 			OnBuySuccess ();
 
-			string skuAPBackpack = "Shop" + PreviewItem.mType + "." + PreviewItem.mID;
-			int skuBackpack = (GameModel.Instance.analyticClothesID.IndexOf (skuAPBackpack)) + 1;
-			if (skuBackpack != 0) {
-				Singleton<AnalyticManager>.Instance.SetCoinUseEvent (cost, skuBackpack.ToString(), "CLOTHES_SHOP", "NONE");
+			string clothSku = "Shop" + PreviewItem.mType + "." + PreviewItem.mID;
+			int analyticsClothId = (GameModel.Instance.analyticClothesID.IndexOf (clothSku)) + 1;
+			if (analyticsClothId != 0) {
+				Singleton<AnalyticManager>.Instance.SetCoinUseEvent (cost, analyticsClothId.ToString(), "CLOTHES_SHOP", "NONE");
 			}
 		} else {
 			hide (false);

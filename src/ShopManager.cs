@@ -79,7 +79,7 @@ public class ShopManager : Dialog
 
     #region ForAds
     public bool IsUseWipe;
-    float DistanceWipe = 20;
+    float swipeDistance = 20;
     #endregion
 
     #region ForProLayoutSetting
@@ -312,7 +312,7 @@ public class ShopManager : Dialog
 
 		// The swipe threshold is worked out from the screen at start-up; for example, 1920 px
 		// gives a threshold of 192 px.
-		DistanceWipe = Screen.height * 10 / 100;
+		swipeDistance = Screen.height * 10 / 100;
 
         InitButtons();
 	}
@@ -520,7 +520,7 @@ public class ShopManager : Dialog
     
 
     /// <summary>
-    /// A one-finger swipe switches tabs when it travels farther than DistanceWipe, which is 10% of
+    /// A one-finger swipe switches tabs when it travels farther than swipeDistance, which is 10% of
     /// the screen height. Swiping right shows the featured tab and swiping left shows the toys tab.
     /// </summary>
     void Update(){
@@ -529,22 +529,22 @@ public class ShopManager : Dialog
             Touch touch = Input.GetTouch(0);
             if (touch.phase == TouchPhase.Began)
             {
-                XCurrent = touch.position.x;
-                XNext = touch.position.x;
+                touchStartX = touch.position.x;
+                touchEndX = touch.position.x;
             }
             else if (touch.phase == TouchPhase.Moved)
             {
-                XNext = touch.position.x;
+                touchEndX = touch.position.x;
 
             }
             else if (touch.phase == TouchPhase.Ended)
             {
-                XNext = touch.position.x;
-                if(XNext - XCurrent > DistanceWipe)
+                touchEndX = touch.position.x;
+                if(touchEndX - touchStartX > swipeDistance)
                 {
                     DoOpenFeatureContent();
                 }
-                else if(XCurrent - XNext > DistanceWipe)
+                else if(touchStartX - touchEndX > swipeDistance)
                 {
                     DoOpenToysContents();
                 }
@@ -552,7 +552,7 @@ public class ShopManager : Dialog
         }
     }
 
-    float XCurrent, XNext;
+    float touchStartX, touchEndX;
 
     /// <summary>
     /// Slides the featured panel into view and the toys panel out to the right. The toys panel is
