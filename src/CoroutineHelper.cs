@@ -39,7 +39,7 @@ public class Run
 /// </summary>
 public class CoroutineHelper : Singleton<CoroutineHelper>
 {
-    private List<Run> m_OnGUIObjects = new List<Run>();
+    private List<Run> m_Runs = new List<Run>();
 
     /// <summary>
     /// Null is ignored but still returned, so callers can chain on the result.
@@ -47,22 +47,22 @@ public class CoroutineHelper : Singleton<CoroutineHelper>
     public Run Add(Run aRun)
     {
         if (aRun != null)
-            m_OnGUIObjects.Add(aRun);
+            m_Runs.Add(aRun);
         return aRun;
     }
 
     void Update()
     {
         // Walks backwards so RemoveAt does not shift entries that have not been checked yet.
-        for (int i = m_OnGUIObjects.Count - 1; i >= 0; i--)
+        for (int i = m_Runs.Count - 1; i >= 0; i--)
         {
-            if (m_OnGUIObjects[i].isDone)
-                m_OnGUIObjects.RemoveAt(i);
+            if (m_Runs[i].isDone)
+                m_Runs.RemoveAt(i);
         }
     }
 
     public int ScheduledOnGUIItems
     {
-        get { return m_OnGUIObjects.Count; }
+        get { return m_Runs.Count; }
     }
 }

@@ -35,14 +35,14 @@ public class MissionHud : Dialog
 
     [SerializeField]
     private LayoutControl[] missionLayouts;
-    private int[] arrayPosition; 
+    private int[] slotOccupied; 
     protected List<MissionItems> ItemsActive;
     protected bool waitingForActiveMissionBoard;
     protected bool waitingForActive;
 
-    protected int previousFoodBowlOderInLayer;
-    protected int previousTopHUDOderInlayer;
-    protected int previousFadeCanvas;
+    protected int previousFoodBowlOrderInLayer;
+    protected int previousTopHUDOrderInLayer;
+    protected int previousFadeCanvasOrder;
     protected bool IstotalSmallerThanThree = false;
 
     protected int numberLayoutLoad = 3;
@@ -99,7 +99,7 @@ public class MissionHud : Dialog
         GameConsts.NumberOfMissionFinish += MissionValue.waitingForSpecialClaim.Count;
         // Three slot flags, one per mission layout. A value of 1 means occupied and 0 means free.
         // The code assumes missionLayouts has at least three entries.
-        arrayPosition = new int[3];
+        slotOccupied = new int[3];
         for (int i = 0;i<missionLayouts.Length;i++)
         {
             missionLayouts[i].gameObject.SetActive(true);
@@ -127,12 +127,12 @@ public class MissionHud : Dialog
         {
             SpecialLayout.gameObject.SetActive(false);
         }
-        previousFoodBowlOderInLayer = FoodBowl.sortingOrder;
-        previousTopHUDOderInlayer = TopHUD.sortingOrder;
+        previousFoodBowlOrderInLayer = FoodBowl.sortingOrder;
+        previousTopHUDOrderInLayer = TopHUD.sortingOrder;
         // The fade canvas sits one order below this dialog, so it darkens everything behind the
         // panel but not the panel itself.
-        previousFadeCanvas = GetComponent<Canvas>().sortingOrder - 1;
-        FadeCanvas.sortingOrder = previousFadeCanvas;
+        previousFadeCanvasOrder = GetComponent<Canvas>().sortingOrder - 1;
+        FadeCanvas.sortingOrder = previousFadeCanvasOrder;
         transform.localPosition = new Vector3(0f, 25f, 10f);
         if (AppManager.mCurrentActiveDialog == this)
         {
@@ -277,10 +277,10 @@ public class MissionHud : Dialog
         Renderer[] rendererChilds = FoodBowl.GetComponentsInChildren<Renderer>();
         for (int i = 0; i < rendererChilds.Length; ++i)
         {
-            rendererChilds[i].sortingOrder = previousFoodBowlOderInLayer + i;
+            rendererChilds[i].sortingOrder = previousFoodBowlOrderInLayer + i;
         }
-        TopHUD.sortingOrder = previousTopHUDOderInlayer;
-        FadeCanvas.sortingOrder = previousFadeCanvas;
+        TopHUD.sortingOrder = previousTopHUDOrderInLayer;
+        FadeCanvas.sortingOrder = previousFadeCanvasOrder;
         FoodBowl.gameObject.SetActive(false);
         FoodBowlHud.gameObject.SetActive(false);
     }
@@ -351,13 +351,13 @@ public class MissionHud : Dialog
                 {
                     // A mission gets the first free slot. If all three are occupied, it is
                     // silently left unshown.
-                    for (int j = 0; j < arrayPosition.Length; j++)
+                    for (int j = 0; j < slotOccupied.Length; j++)
                     {
-                        if (arrayPosition[j].Equals(0))
+                        if (slotOccupied[j].Equals(0))
                         {
                             missionLayouts[j].Init(MissionValue.waitingForClaim[i], MissionValue.waitingForClaim[i].description, MissionValue.waitingForClaim[i].iconTitle, MissionValue.waitingForClaim[i].totalProcess, MissionValue.waitingForClaim[i].rewardDiamonds, MissionValue.waitingForClaim[i].rewardFish, MissionValue.waitingForClaim[i].rewardsStars, MissionValue.waitingForClaim[i].rewardCoins, MissionValue.waitingForClaim[i].clothesID, "Claim");
                             missionLayouts[j].gameObject.SetActive(true);
-                            arrayPosition[j] = 1;
+                            slotOccupied[j] = 1;
                             Vector3 pos = LayoutPosition[j];
                             missionLayouts[j].transform.localPosition = pos;
                             ItemsActive.Add(MissionValue.waitingForClaim[i]);
@@ -371,15 +371,15 @@ public class MissionHud : Dialog
             {
                 if (!ItemsActive.Contains(MissionValue.currentMisionActive[i]))
                 {
-                    for (int j = 0; j < arrayPosition.Length; j++)
+                    for (int j = 0; j < slotOccupied.Length; j++)
                     {
-                        if (arrayPosition[j].Equals(0))
+                        if (slotOccupied[j].Equals(0))
                         {
                             this.missionLayouts[j].Init(MissionValue.currentMisionActive[i], MissionValue.currentMisionActive[i].description, MissionValue.currentMisionActive[i].iconTitle, MissionValue.currentMisionActive[i].totalProcess, MissionValue.currentMisionActive[i].rewardDiamonds, MissionValue.currentMisionActive[i].rewardFish, MissionValue.currentMisionActive[i].rewardsStars, MissionValue.currentMisionActive[i].rewardCoins, MissionValue.currentMisionActive[i].clothesID, "Claim");
 
                             missionLayouts[j].gameObject.SetActive(true);
 
-                            arrayPosition[j] = 1;
+                            slotOccupied[j] = 1;
                             Vector3 pos = LayoutPosition[j];
                             missionLayouts[j].transform.localPosition = pos;
                             this.ItemsActive.Add(MissionValue.currentMisionActive[i]);
@@ -393,9 +393,9 @@ public class MissionHud : Dialog
     }
     public void UpdateHud()
     {
-        for(int i = 0; i < arrayPosition.Length; i++)
+        for(int i = 0; i < slotOccupied.Length; i++)
         {
-            if (arrayPosition[i].Equals(1))
+            if (slotOccupied[i].Equals(1))
             {
                 switch (missionLayouts[i].Items.misionType)
                 {
@@ -503,7 +503,7 @@ public class MissionHud : Dialog
                 {
                     if (completeLayout == this.missionLayouts[i])
                     {
-                        this.arrayPosition[i] = 0;
+                        this.slotOccupied[i] = 0;
                     }
                 }
                 // The slot is freed before the scale-out coroutine, so the compaction inside it
@@ -592,9 +592,9 @@ public class MissionHud : Dialog
                         // their occupancy flags are swapped, so missionLayouts[i] stays matched
                         // with LayoutPosition[i]. Example: flags {0,1,1} become {1,0,1} and then
                         // {1,1,0}.
-                        for (int i = 0; i < this.arrayPosition.Length - 1; ++i)
+                        for (int i = 0; i < this.slotOccupied.Length - 1; ++i)
                         {
-                            if(this.arrayPosition[i] == 0 && this.arrayPosition[i + 1] == 1)
+                            if(this.slotOccupied[i] == 0 && this.slotOccupied[i + 1] == 1)
                             {
                                 Vector3 pos = LayoutPosition[i];
                                missionLayouts[i + 1].transform.DOLocalMove(pos, 0.5f);
@@ -604,8 +604,8 @@ public class MissionHud : Dialog
                                LayoutControl layoutCopy = missionLayouts[i];
                                missionLayouts[i] = missionLayouts[i + 1];
                                missionLayouts[i + 1] = layoutCopy;
-                               this.arrayPosition[i + 1] = 0;
-                               this.arrayPosition[i] = 1;
+                               this.slotOccupied[i + 1] = 0;
+                               this.slotOccupied[i] = 1;
                             }
                         }
                     }
@@ -624,7 +624,7 @@ public class MissionHud : Dialog
         {
             yield return new WaitForSeconds(0.5f);
         }
-        // Init only fills slots whose arrayPosition is 0 with missions not yet in ItemsActive.
+        // Init only fills slots whose slotOccupied is 0 with missions not yet in ItemsActive.
         // Missions already shown are skipped.
         Init();
         GameConsts.WaitingForClaim = false;
