@@ -123,7 +123,7 @@ public class ClothHolder : MonoBehaviour, IDropHandler, IBeginDragHandler, IDrag
 		if (path.IndexOf ('#') >= 0) {
 			path = path.Split ('#') [0];
 		}
-		GameObject obj = (GameObject)Instantiate (Resources.Load ("prefabs/simulation/ware/cloth/ClothItem")) as GameObject;
+		GameObject obj = (GameObject)Instantiate (Resources.Load ("prefabs/simulation/ware/cloth/ClothItem"));
 		obj.transform.SetParent (PanelItemBehaviour.Instance.Holder);
 		obj.transform.position = getWorldPosition (Input.mousePosition);
 		
@@ -169,11 +169,11 @@ public class ClothHolder : MonoBehaviour, IDropHandler, IBeginDragHandler, IDrag
         {
             id = id.Split('#')[0];
         }
-		GameObject obj = (GameObject)Instantiate (Resources.Load ("prefabs/simulation/ware/cloth/shop/item/Clothes_" + type + "_" + id.Trim ())) as GameObject;
+		GameObject obj = (GameObject)Instantiate (Resources.Load ("prefabs/simulation/ware/cloth/shop/item/Clothes_" + type + "_" + id.Trim ()));
 		obj.transform.SetParent (ClothImage.transform);
 		obj.transform.localPosition = Vector3.zero;
 		obj.transform.localScale = Vector3.one * 100.0f;
-		// The starting value of 1 means meshes smaller than one unit are never enlarged.
+		// The starting value of 1 means a mesh smaller than one unit is scaled as a one-unit one.
 		float max = 1.0f;
 		MeshRenderer meshRender;
 		MeshFilter meshFilter;

@@ -34,9 +34,9 @@ public class CookieBehaviour : CupcakeBehaviour, ICrossable, IDownable, ISwapabl
             // The enum's values run 0..9 in order, so the state's int value indexes the table
             // directly. States with no handler, such as HIT, GEN and CATCHOUT, hold null and do
             // nothing per frame.
-            Action acion = actions[(int)_state];
-            if (acion != null)
-                acion();
+            Action action = actions[(int)_state];
+            if (action != null)
+                action();
         }
     }
 
@@ -247,6 +247,7 @@ public class CookieBehaviour : CupcakeBehaviour, ICrossable, IDownable, ISwapabl
     }
 
     private bool _isPlayingDropAnim;
+    private Tween _dropTween;
     /// <summary>
     /// The flag stops a new coroutine from starting each frame while the 0.8 s jump is already
     /// running.
@@ -261,7 +262,7 @@ public class CookieBehaviour : CupcakeBehaviour, ICrossable, IDownable, ISwapabl
     {
         _isPlayingDropAnim = true;
         // A jump in place of height 0.2 with 2 hops. The wait below matches its 0.8 s duration.
-        transform.DOJump(transform.position, 0.2f, 2, 0.8f);
+        _dropTween = transform.DOJump(transform.position, 0.2f, 2, 0.8f);
 
         yield return new WaitForSeconds(0.8f);
         _isPlayingDropAnim = false;
@@ -286,7 +287,7 @@ public class CookieBehaviour : CupcakeBehaviour, ICrossable, IDownable, ISwapabl
         }
         else
         {
-            Singleton<SoundController>.Instance.playSound(4);
+            Singleton<SoundController>.Instance.playSound(GameConsts.DEFAULT_SOUND_DROP_INDEX);
             // When the cookie arrives, it chains to a new cell below if one opened up meanwhile.
             // Otherwise the speed is reset so the next fall starts slow.
             tempRow = GetRowCandyCanMoveDown();
@@ -364,6 +365,8 @@ public class CookieBehaviour : CupcakeBehaviour, ICrossable, IDownable, ISwapabl
         mCol = col;
         mRow = row;
         mDestinationPosition = swapposition;
+        if (_dropTween != null && _dropTween.IsActive())
+            _dropTween.Kill();
         _state = State.SWAP;
     }
 
@@ -385,6 +388,8 @@ public class CookieBehaviour : CupcakeBehaviour, ICrossable, IDownable, ISwapabl
         mCol = col;
         mRow = row;
         mDestinationPosition = crossposition;
+        if (_dropTween != null && _dropTween.IsActive())
+            _dropTween.Kill();
         SwitchState(State.CROSS);
     }
 
@@ -396,7 +401,7 @@ public class CookieBehaviour : CupcakeBehaviour, ICrossable, IDownable, ISwapabl
         }
         else
         {
-            Singleton<SoundController>.Instance.playSound(4);
+            Singleton<SoundController>.Instance.playSound(GameConsts.DEFAULT_SOUND_DROP_INDEX);
             // The value of tempRow is not used here; in NORMAL, the next frame's update starts any
             // further fall.
             tempRow = GetRowCandyCanMoveDown();

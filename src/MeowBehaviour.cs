@@ -67,7 +67,7 @@ public class MeowBehaviour : MonoBehaviour
 	Collider2D meowCollider;
 	float bigRateFirstTimes = 2f;
 	float bigRateNextTimes = 1.1f;
-	bool cankSetTalkText = true;
+	bool canSetTalkText = true;
 
 	/// <summary>
 	/// Dirty Cat ----------------
@@ -79,7 +79,7 @@ public class MeowBehaviour : MonoBehaviour
 	DirtyCat dirtyScript;
 	///---------------------------
 
-	GameObject pug;
+	GameObject formRenderer;
 
 	Vector3 startPos;
 	Vector3 originalPos;
@@ -139,15 +139,19 @@ public class MeowBehaviour : MonoBehaviour
 			meowRotationBehaviour = mainRenderer.GetComponent<LockMeowRotation>();
 			// Returning to the own skin reapplies clothes to the main renderer before the
 			// temporary form is destroyed.
-			if (pug != null)
+			if (formRenderer != null)
 			{
 				ReloadClothes();
-				Destroy(pug);
+				Destroy(formRenderer);
 			}
 		}
 		else
 		{
 			mainRenderer.GetComponent<MeshRenderer>().enabled = false;
+			if (formRenderer != null)
+			{
+				Destroy(formRenderer);
+			}
 			GameObject renderer = Instantiate(Resources.Load("prefabs/ai/meowrenderer/" + skin)) as GameObject;
 			renderer.transform.SetParent(transform);
 			renderer.transform.localScale = Vector3.one;
@@ -158,7 +162,7 @@ public class MeowBehaviour : MonoBehaviour
 			renderer.AddComponent<LockMeowRotation>();
 			meowRotationBehaviour = renderer.GetComponent<LockMeowRotation>();
 			ReloadClothes();
-			pug = renderer;
+			formRenderer = renderer;
 		}
 	}
 
@@ -434,7 +438,7 @@ public class MeowBehaviour : MonoBehaviour
 		Vector3 mousePosition =
 			MonoSingleton<AppManager>.Instance.GetMouseWorldPosition(Camera.main);
 		Vector3 startPosition = new Vector3(mousePosition.x, mousePosition.y, 0f);
-		RaycastHit2D[] hits = Physics2D.RaycastAll(startPosition, mousePosition);
+		RaycastHit2D[] hits = Physics2D.RaycastAll(startPosition, Vector2.zero);
 		foreach (var hit in hits)
 		{
 			// Only a drop below the bottom bound, over the inventory or panel, returns the cat to
@@ -1038,7 +1042,7 @@ public class MeowBehaviour : MonoBehaviour
 
 		if (CanPlaySound)
 		{
-			Singleton<SoundController>.Instance.playSound(45);
+			Singleton<SoundController>.Instance.playSound(GameConsts.DEFAULT_SOUND_SIMULATION_CAT_DARE);
 		}
 	}
 
@@ -1811,7 +1815,7 @@ public class MeowBehaviour : MonoBehaviour
 		noticeEffect.transform.rotation = Quaternion.identity;
 		if (CanPlaySound)
 		{
-			Singleton<SoundController>.Instance.playSound(60);
+			Singleton<SoundController>.Instance.playSound(GameConsts.DEFAULT_SOUND_SIMULATION_CAT_NOTICE);
 		}
 	}
 
@@ -1844,12 +1848,12 @@ public class MeowBehaviour : MonoBehaviour
 	IEnumerator _ShowDirtyEffect()
 	{
 		dirtyScript = null;
-		GameObject dirtyEffecty = MonoSingleton<EffectPool>.Instance.getFromPool(EffectPool.effectsIndex.dirtyCat);
-		dirtyEffecty.transform.localScale = Vector3.one;
-		dirtyEffecty.transform.position = transform.position + Vector3.up;
-		dirtyEffecty.transform.rotation = Quaternion.identity;
+		GameObject dirtyEffect = MonoSingleton<EffectPool>.Instance.getFromPool(EffectPool.effectsIndex.dirtyCat);
+		dirtyEffect.transform.localScale = Vector3.one;
+		dirtyEffect.transform.position = transform.position + Vector3.up;
+		dirtyEffect.transform.rotation = Quaternion.identity;
 
-		dirtyScript = dirtyEffecty.GetComponent<DirtyCat>();
+		dirtyScript = dirtyEffect.GetComponent<DirtyCat>();
 		dirtyScript.Init((int) TypeDirty, this);
 		// The dirty effect is not parented to the cat and stays until the Dirty state ends.
 		while (meowState == MeowState.Dirty)
@@ -1858,7 +1862,7 @@ public class MeowBehaviour : MonoBehaviour
 		}
 
 
-		MonoSingleton<EffectPool>.Instance.returnToPool(dirtyEffecty, EffectPool.effectsIndex.dirtyCat);
+		MonoSingleton<EffectPool>.Instance.returnToPool(dirtyEffect, EffectPool.effectsIndex.dirtyCat);
 	}
 
 	public void ShowShowerEffect()
@@ -2069,7 +2073,7 @@ public class MeowBehaviour : MonoBehaviour
 
 	public void ShowTalkText(string content = "", bool forceLeft = false)
 	{
-		if (!cankSetTalkText)
+		if (!canSetTalkText)
 		{
 			return;
 		}
@@ -2087,7 +2091,7 @@ public class MeowBehaviour : MonoBehaviour
 	{
 		if (content != string.Empty)
 		{
-			cankSetTalkText = false;
+			canSetTalkText = false;
 		}
 
 		// Waits until the cat is standing, walking, wandering or laid up before showing text.
@@ -2103,7 +2107,7 @@ public class MeowBehaviour : MonoBehaviour
 			if (isDrag)
 			{
 				stateMachine.ChangeState<MeowWalkState>();
-				cankSetTalkText = true;
+				canSetTalkText = true;
 				yield break;
 			}
 		}
@@ -2159,7 +2163,7 @@ public class MeowBehaviour : MonoBehaviour
 			stateMachine.ChangeState<MeowWalkState>();
 		}
 
-		cankSetTalkText = true;
+		canSetTalkText = true;
 	}
 
 	public void ShowSleepEffect()
@@ -2786,11 +2790,11 @@ public class MeowBehaviour : MonoBehaviour
 	{
 		if (CanPlaySound)
 		{
-			StartCoroutine(_FoodStepSoundDuration());
+			StartCoroutine(_FootStepSoundDuration());
 		}
 	}
 
-	IEnumerator _FoodStepSoundDuration()
+	IEnumerator _FootStepSoundDuration()
 	{
 		yield return new WaitForSeconds(0.3f);
 		while (CanPlaySound && meowState != MeowState.Stand && meowState != MeowState.Walk &&
@@ -2801,12 +2805,12 @@ public class MeowBehaviour : MonoBehaviour
 			float timeDelay = 0f;
 			if (rand == 0)
 			{
-				Singleton<SoundController>.Instance.playSound(51);
+				Singleton<SoundController>.Instance.playSound(GameConsts.DEFAULT_SOUND_SIMULATION_FOOT_STEP_1);
 				timeDelay = 0.8f;
 			}
 			else
 			{
-				Singleton<SoundController>.Instance.playSound(52);
+				Singleton<SoundController>.Instance.playSound(GameConsts.DEFAULT_SOUND_SIMULATION_FOOT_STEP_2);
 				timeDelay = 0.8f;
 			}
 
@@ -2827,7 +2831,7 @@ public class MeowBehaviour : MonoBehaviour
 		while (CanPlaySound && underDogEffect && meowState == MeowState.Chase)
 		{
 			float timeDelay = UnityEngine.Random.Range(0.1f, 0.5f);
-			Singleton<SoundController>.Instance.playSound(46);
+			Singleton<SoundController>.Instance.playSound(GameConsts.DEFAULT_SOUND_SIMULATION_DOG_BARK);
 			yield return new WaitForSeconds(timeDelay);
 		}
 	}
@@ -2859,7 +2863,7 @@ public class MeowBehaviour : MonoBehaviour
 	{
 		if (CanPlaySound)
 		{
-			Singleton<SoundController>.Instance.playSound(61);
+			Singleton<SoundController>.Instance.playSound(GameConsts.DEFAULT_SOUND_SIMULATION_CHILLI_REPEAT);
 		}
 	}
 
@@ -2869,7 +2873,7 @@ public class MeowBehaviour : MonoBehaviour
 		yield return new WaitForSeconds(timeWait);
 		while (CanPlaySound && underChiliEffect)
 		{
-			Singleton<SoundController>.Instance.playSound(61);
+			Singleton<SoundController>.Instance.playSound(GameConsts.DEFAULT_SOUND_SIMULATION_CHILLI_REPEAT);
 			yield return new WaitForSeconds(timeDelay);
 		}
 	}

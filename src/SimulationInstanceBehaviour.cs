@@ -930,7 +930,7 @@ public class SimulationInstanceBehaviour : MonoSingleton<SimulationInstanceBehav
                     bus = at.GetComponent<BusBehaviour>();
                     bus.Init(mode);
                     bus.ReloadAnim();
-                    busList.Insert(i, bus);
+                    busList.Insert(Mathf.Min(i, busList.Count), bus);
                 }
             }
         }
@@ -986,12 +986,13 @@ public class SimulationInstanceBehaviour : MonoSingleton<SimulationInstanceBehav
                     }
                 }break;
         }
-        if (infolist.Count < listName.Count)
+        if (infolist.Contains(null))
         {
-            for (int i = infolist.Count; i < listName.Count; i++)
+            for (int i = 0; i < listName.Count; i++)
             {
                 // Padded infos take the local index i as their id, not the global saved index.
-                infolist.Add(new GardenInfo(i, gardenconfig: listName[i], pos: null, unblock: false));
+                if (infolist[i] == null)
+                    infolist[i] = new GardenInfo(i, gardenconfig: listName[i], pos: null, unblock: false);
             }
             switch (PlayerData.Current.GardenTypeId)
             {
@@ -1114,7 +1115,7 @@ public class SimulationInstanceBehaviour : MonoSingleton<SimulationInstanceBehav
         {
             foreach (var fishBowlData in PlayerData.Current.fishBowls)
             {
-                GameObject temp = (GameObject)Instantiate(fishBowlPrefab.gameObject);
+                GameObject temp = Instantiate(fishBowlPrefab.gameObject);
                 if (fishBowlData.GardenIndex >= this.gardenList.Count)
                 {
                     fishBowlData.GardenIndex = this.gardenList.Count - 1;
@@ -1139,7 +1140,7 @@ public class SimulationInstanceBehaviour : MonoSingleton<SimulationInstanceBehav
             {
                 foreach (var fishBowlData in PlayerData.Current.fishBowlsSkyGarden)
                 {
-                    GameObject temp = (GameObject)Instantiate(fishBowlPrefab.gameObject);
+                    GameObject temp = Instantiate(fishBowlPrefab.gameObject);
                     if (fishBowlData.GardenIndex >= this.gardenList.Count + GameConsts.NUM_OF_EARTH_GARDEN)
                     {
                         fishBowlData.GardenIndex = this.gardenList.Count + GameConsts.NUM_OF_EARTH_GARDEN - 1;
@@ -1188,13 +1189,13 @@ public class SimulationInstanceBehaviour : MonoSingleton<SimulationInstanceBehav
     #region Notify New Item
     public void turnOffNotifyNewItem()
     {
-        ((Component)inventoryNewItemText.transform.parent).gameObject.SetActive(false);
+        inventoryNewItemText.transform.parent.gameObject.SetActive(false);
         GameModel.ResetInventoryNotify(0);
     }
 
     public void turnOnNotifyNewItem()
     {
-        ((Component)inventoryNewItemText.transform.parent).gameObject.SetActive(true);
+        inventoryNewItemText.transform.parent.gameObject.SetActive(true);
         inventoryNewItemText.text = GameModel.GetNumOfNewItem().ToString();
     }
     #endregion
@@ -1380,7 +1381,7 @@ public class SimulationInstanceBehaviour : MonoSingleton<SimulationInstanceBehav
         LoadLanguage();
         SetCatbookStatus(GetNumberOfCatTypeOwned());
         Singleton<AchievementController>.Instance.SetCollectMeowEvent();
-        Singleton<SoundController>.Instance.playBackgroundMusic(41, true);
+        Singleton<SoundController>.Instance.playBackgroundMusic(GameConsts.DEFAULT_SOUND_SIMULATION_BACKGROUND_MUSIC, true);
         Singleton<SoundController>.Instance.playEnviromentSound();
         Singleton<AnalyticManager>.Instance.CheckUpdateOnLauch();
         EngageABTesting();
@@ -2128,19 +2129,19 @@ public class SimulationInstanceBehaviour : MonoSingleton<SimulationInstanceBehav
         // Counts toward the saved value in 100 equal steps, one per frame. From 500 to 1500 the
         // step is 10. The text must hold an integer for the parse. The clamp stops the last step
         // from overshooting the target.
-        float curretCoin = float.Parse(txtCoin.text);
-        float ratio = (PlayerData.Current.coin - curretCoin) / 100;
-        while (curretCoin != PlayerData.Current.coin)
+        float currentCoin = float.Parse(txtCoin.text);
+        float ratio = (PlayerData.Current.coin - currentCoin) / 100;
+        while (currentCoin != PlayerData.Current.coin)
         {
             if (ratio < 0)
             {
-                curretCoin = Mathf.Clamp(curretCoin + ratio, PlayerData.Current.coin, 2147483647);
+                currentCoin = Mathf.Clamp(currentCoin + ratio, PlayerData.Current.coin, int.MaxValue);
             }
             else
             {
-                curretCoin = Mathf.Clamp(curretCoin + ratio, 0, PlayerData.Current.coin);
+                currentCoin = Mathf.Clamp(currentCoin + ratio, 0, PlayerData.Current.coin);
             }
-            txtCoin.text = ((int)curretCoin).ToString();
+            txtCoin.text = ((int)currentCoin).ToString();
             yield return new WaitForEndOfFrame();
         }
         yield return null;
@@ -2170,7 +2171,7 @@ public class SimulationInstanceBehaviour : MonoSingleton<SimulationInstanceBehav
         {
             if (ratio < 0)
             {
-                currentDiamond = Mathf.Clamp(currentDiamond + ratio, PlayerData.Current.diamond, 2147483647);
+                currentDiamond = Mathf.Clamp(currentDiamond + ratio, PlayerData.Current.diamond, int.MaxValue);
             }
             else
             {
@@ -2209,7 +2210,7 @@ public class SimulationInstanceBehaviour : MonoSingleton<SimulationInstanceBehav
         updateDiamond(withAnim);
     }
 
-    private void InstantiateCoinEffect(Vector3 startPos, TypeEffect type, float mutilpleSpeed = 1f, string overlayLayer = "top", int overlayLayerInt = 10)
+    private void InstantiateCoinEffect(Vector3 startPos, TypeEffect type, float multipleSpeed = 1f, string overlayLayer = "top", int overlayLayerInt = 10)
     {
         GameObject s = null;
         switch (type)
@@ -2235,7 +2236,7 @@ public class SimulationInstanceBehaviour : MonoSingleton<SimulationInstanceBehav
 		// Each effect spawns within 2 units of the start so a burst spreads out.
 		s.transform.position = startPos + UnityEngine.Random.insideUnitSphere * 2;
 		FlyToTargetBehaviour script = s.GetComponent<FlyToTargetBehaviour>();
-		script.multipleSpeed = mutilpleSpeed;
+		script.multipleSpeed = multipleSpeed;
         Vector3 endPosition = Vector3.zero;
         try
 		{
@@ -2273,13 +2274,13 @@ public class SimulationInstanceBehaviour : MonoSingleton<SimulationInstanceBehav
     /// <summary>
     /// Spawns num effects, one every 0.1 s. The default of 5 takes 0.5 s.
     /// </summary>
-    private IEnumerator GetCoinSuccessEffect(Vector3 startPos, int num, TypeEffect type, float mutilpleSpeed, string overlayLayer = "top", int overlayLayerInt = 10)
+    private IEnumerator GetCoinSuccessEffect(Vector3 startPos, int num, TypeEffect type, float multipleSpeed, string overlayLayer = "top", int overlayLayerInt = 10)
     {
         int i = 0;
         while (i < num)
         {
             yield return new WaitForSeconds(0.1f);
-            InstantiateCoinEffect(startPos, type, mutilpleSpeed, overlayLayer, overlayLayerInt);
+            InstantiateCoinEffect(startPos, type, multipleSpeed, overlayLayer, overlayLayerInt);
             i++;
         }
     }
@@ -2298,14 +2299,14 @@ public class SimulationInstanceBehaviour : MonoSingleton<SimulationInstanceBehav
         }
     }
 
-    public void ShowCoinFlyEffect(Vector3 startPos, int num = 5, float mutilpleSpeed = 1f, string overlayLayer = "top", int overlayLayerInt = 10)
+    public void ShowCoinFlyEffect(Vector3 startPos, int num = 5, float multipleSpeed = 1f, string overlayLayer = "top", int overlayLayerInt = 10)
     {
-        StartCoroutine(GetCoinSuccessEffect(startPos, num, TypeEffect.Coin, mutilpleSpeed, overlayLayer, overlayLayerInt));
+        StartCoroutine(GetCoinSuccessEffect(startPos, num, TypeEffect.Coin, multipleSpeed, overlayLayer, overlayLayerInt));
     }
 
-    public void ShowDiamondFlyEffect(Vector3 startPos, int num = 5, float mutilpleSpeed = 1f, string overlayLayer = "top", int overlayLayerInt = 10)
+    public void ShowDiamondFlyEffect(Vector3 startPos, int num = 5, float multipleSpeed = 1f, string overlayLayer = "top", int overlayLayerInt = 10)
     {
-        StartCoroutine(GetCoinSuccessEffect(startPos, num, TypeEffect.Diamonds, mutilpleSpeed, overlayLayer, overlayLayerInt));
+        StartCoroutine(GetCoinSuccessEffect(startPos, num, TypeEffect.Diamonds, multipleSpeed, overlayLayer, overlayLayerInt));
     }
 
     public void DoItemFadeFly(Vector3 startPosition, Sprite itemImage, Vector3 localScale, Vector3 Rotation, float duration = 1f, FlyAndFade.Direction direction = FlyAndFade.Direction.Up, int strength = 10)
@@ -2314,13 +2315,13 @@ public class SimulationInstanceBehaviour : MonoSingleton<SimulationInstanceBehav
         FlyFade.GetComponent<FlyAndFade>().Init(startPosition, itemImage, localScale, Rotation, duration, direction, strength);
     }
 
-    public void ShowFishFlyEffect(Vector3 startPos, int num = 5, float mutilpleSpeed = 1f, string overlayLayer = "top", int overlayLayerInt = 10)
+    public void ShowFishFlyEffect(Vector3 startPos, int num = 5, float multipleSpeed = 1f, string overlayLayer = "top", int overlayLayerInt = 10)
     {
-        StartCoroutine(GetCoinSuccessEffect(startPos, num, TypeEffect.Fish, mutilpleSpeed, overlayLayer, overlayLayerInt));
+        StartCoroutine(GetCoinSuccessEffect(startPos, num, TypeEffect.Fish, multipleSpeed, overlayLayer, overlayLayerInt));
     }
-    public void ShowXpFlyEffect(Vector3 startPos, int num = 5, float mutilpleSpeed = 1f, string overlayLayer = "top", int overlayLayerInt = 10)
+    public void ShowXpFlyEffect(Vector3 startPos, int num = 5, float multipleSpeed = 1f, string overlayLayer = "top", int overlayLayerInt = 10)
     {
-        StartCoroutine(GetCoinSuccessEffect(startPos, num, TypeEffect.Xp, mutilpleSpeed, overlayLayer, overlayLayerInt));
+        StartCoroutine(GetCoinSuccessEffect(startPos, num, TypeEffect.Xp, multipleSpeed, overlayLayer, overlayLayerInt));
     }
 
     /*
@@ -2685,8 +2686,8 @@ public class SimulationInstanceBehaviour : MonoSingleton<SimulationInstanceBehav
     {
         int cattype = 0;
         List<MeowSkin> meows = AllCatsInData();
-        // Counts distinct skin values 1 to 39. That matches the /39 shown in the catbook status.
-        for (int i = 1; i <= 39; i++)
+        // Counts distinct skin values 1 to MAX_MEOW, the total the catbook status shows.
+        for (int i = 1; i <= GameConsts.MAX_MEOW; i++)
         {
             if (meows.Contains((MeowSkin)i))
             {
@@ -2712,7 +2713,7 @@ public class SimulationInstanceBehaviour : MonoSingleton<SimulationInstanceBehav
     public CatbookBehaviour catbook = null;
     public void SetCatbookStatus(int totalCatType)
     {
-        catbookStatus.text = totalCatType + "/" + 39;
+        catbookStatus.text = totalCatType + "/" + GameConsts.MAX_MEOW;
     }
     public void ReloadCatbook()
     {

@@ -1,5 +1,5 @@
 // Cloud transfer, social SDKs, free stuff, deep links, analytics, A/B tests, offers, update check and HTTP
-// helpers (issue 10, jobs 69-79, 81-85, 87), driven from the garden.
+// helpers, driven from the garden.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -61,12 +61,12 @@ public class SocialTests : GameTest
 	// The cats of every garden, by id and breed.
 	static string Cats() => string.Join(",", PlayerData.Current.gardens.Where(g => g.catList != null).SelectMany(g => g.catList.Values).Select(c => c.id + ":" + c.skin));
 
-	// Job 69
 	[Fact]
 	public void TransferCodeMovesTheSaveToANewDeviceOnce()
 	{
 		StartNewGame();
 		PlayerData.Current.coin = 4321;
+		PlayerData.Current.gardenname = "Jardín Nº 1";
 		PlayerData.Current.HaveShowFirstTimesSimulationTutorial = true;
 		PlayerData.Current.CurrentMissionActive = new List<int> { 1, 2 };
 		PlayerData.Current.waitingForClaimMission = new List<int> { 3 };
@@ -102,6 +102,7 @@ public class SocialTests : GameTest
 			Run("frames 600");
 			Assert.Equal("State_Simulation", Scene);
 			Assert.Equal(4321, PlayerData.Current.coin);
+			Assert.Equal("Jardín Nº 1", PlayerData.Current.gardenname);
 			Assert.Equal(cats, Cats());
 			Assert.Equal(new[] { 1, 2 }, PlayerData.Current.CurrentMissionActive);
 			Assert.Equal(new[] { 3 }, PlayerData.Current.waitingForClaimMission);
@@ -120,7 +121,6 @@ public class SocialTests : GameTest
 		}
 	}
 
-	// Job 70
 	[Fact]
 	public void SaveUploadedUnderTheDeviceIdComesBackOnce()
 	{
@@ -128,12 +128,14 @@ public class SocialTests : GameTest
 		AppManager app = Live<AppManager>();
 		string id = app.GetDeviceID(), file = Cloud(DataDir, "YOUR_FIREBASE_BUCKET", id);
 		PlayerData.Current.coin = 777;
+		PlayerData.Current.gardenname = "Café";
 		Run("call AppManager SendDataToFBHost " + id);
 		Assert.True(File.Exists(file));
 
 		Run("call AppManager GetDataFromFBHost");
 		Assert.False(app.IsLoadingDataFromeFireBase);
-		Assert.Equal(777, Newtonsoft.Json.JsonConvert.DeserializeObject<PlayerData>(app.FireBaseData).coin);
+		var downloaded = Newtonsoft.Json.JsonConvert.DeserializeObject<PlayerData>(app.FireBaseData);
+		Assert.Equal((777, "Café"), (downloaded.coin, downloaded.gardenname));
 		Assert.False(File.Exists(file));
 		Run("call AppManager GetDataFromFBHost");
 		Assert.Equal("", app.FireBaseData);
@@ -144,7 +146,6 @@ public class SocialTests : GameTest
 		Assert.False(File.Exists(file));
 	}
 
-	// Job 71
 	[Fact]
 	public void ICloudRestoreTakesTheBase64SaveAndIgnoresUnreadableData()
 	{
@@ -162,7 +163,6 @@ public class SocialTests : GameTest
 		Assert.DoesNotContain("error", Run("call AppManager OnFetchICloudDataSucces {}"));
 	}
 
-	// Job 72
 	[Fact]
 	public void SocialSdksStartAndTheirViewsOpenAndBadWordsAreStarred()
 	{
@@ -178,7 +178,6 @@ public class SocialTests : GameTest
 		Assert.Equal("You are *** and ***, not stupidity", Live<SocialController>().FilterBadWord("You are stupid and IDIOTS, not stupidity"));
 	}
 
-	// Job 73
 	[Fact]
 	public void FacebookLoginAnswersNotLoggedInSoTheMailboxShowsTheLoginError()
 	{
@@ -201,7 +200,6 @@ public class SocialTests : GameTest
 		Assert.Equal(2, failed);
 	}
 
-	// Job 74
 	[Fact]
 	public void MailboxWithoutRequestsShowsTheEmptyState()
 	{
@@ -218,7 +216,6 @@ public class SocialTests : GameTest
 		Assert.Null(Live<DialogFBRequestsBehaviour>());
 	}
 
-	// Job 75
 	[Fact]
 	public void AskingFriendsForFishNeedsAFacebookUser()
 	{
@@ -240,7 +237,6 @@ public class SocialTests : GameTest
 		Assert.Null(Live<DialogAskFriendsBehaviour>());
 	}
 
-	// Job 76
 	[Fact]
 	public void PostingToFacebookAsksForThePublishPermissionUnlessTheUserHoldsIt()
 	{
@@ -259,7 +255,6 @@ public class SocialTests : GameTest
 
 	string Buy(string action) => Run("call SocialController HandleAction " + action, "frames 10", "tap btnYes", "frames 30", "screen");
 
-	// Job 77
 	[Fact]
 	public void GetSocialActionsBuyClothCatToyAndBoxWithCoinsOrDiamonds()
 	{
@@ -304,7 +299,6 @@ public class SocialTests : GameTest
 
 	string OpenFreeStuff() => Run("call AppManager ShowDialog prefabs/simulation/DialogFreeStuff", "frames 10", "screen");
 
-	// Job 78
 	[Fact]
 	public void FreeStuffLikeAndTweetPayOnceAndRatingGivesTheCat()
 	{
@@ -347,7 +341,6 @@ public class SocialTests : GameTest
 		Assert.Equal(0, PlayerPrefs.GetInt("record_free_stuff_twABC"));
 	}
 
-	// Job 79
 	[Fact]
 	public void DeepLinkWithAnIdGivesOneFreeCatPerId()
 	{
@@ -369,7 +362,6 @@ public class SocialTests : GameTest
 		Assert.Equal(new List<string> { "link7", "link8" }, PlayerData.Current.listRewardIdFromDeepLink);
 	}
 
-	// Job 81
 	[Fact]
 	public void AnalyticsEventsAreRecordedUnlessTrackingIsOff()
 	{
@@ -390,7 +382,6 @@ public class SocialTests : GameTest
 		Assert.Equal(2, PlayerData.Current.sessionCounter);
 	}
 
-	// Job 82
 	[Fact]
 	public void ABTestsTakeTheABranchUnlessTheEngagementAnswersB()
 	{
@@ -409,7 +400,6 @@ public class SocialTests : GameTest
 		Assert.Equal(1, PlayerPrefs.GetInt("Level2UserUnbox"));
 	}
 
-	// Job 83
 	[Fact]
 	public void NoOfferWithoutAnEngagementAndACachedLocalOfferCountsDown()
 	{
@@ -434,7 +424,7 @@ public class SocialTests : GameTest
 		Assert.Contains("Starter|5|01/01/2030|2|COIN:100", PlayerPrefs.GetString("UsedLocalOffer"));
 	}
 
-	// Job 83: a one-time offer the campaign server answers, its picture loaded from the server
+	// A one-time offer the campaign server answers, its picture loaded from the server
 	[Fact]
 	public void AnOfferTheCampaignServerAnswersOpensAndItsBuyTakesItsDiamonds()
 	{
@@ -448,11 +438,14 @@ public class SocialTests : GameTest
 			Run("tap btnBuy", "frames 30");
 			Assert.Equal((diamond - 5, coin + 100), (P.diamond, P.coin));
 			Assert.Contains("Starter|5|01/01/2030|0|COIN:100", PlayerPrefs.GetString("UsedLocalOffer"));
+
+			// An offer running two days from today opens as the mission board closes.
+			Run(Engage("OfferMissionDecisionPoint", "{'image':{'url':'http://127.0.0.1:" + port + "/offer.png'},'parameters':{'offerString':'Weekend|3|" + DateTime.Now.ToString("dd'/'MM'/'yyyy") + "|48|COIN:50'}}"));
+			Assert.Contains("txtName: Text \"Weekend\"", Run("tap btnMission", "frames 30", "tap btnCancel", "frames 60", "screen"));
 		}
 		finally { http.Close(); }
 	}
 
-	// Job 84
 	[Fact]
 	public void AnnouncementOpensItsLinkAndAForcedUpdateCannotBeClosed()
 	{
@@ -463,6 +456,11 @@ public class SocialTests : GameTest
 		Assert.Contains("OpenURL http://www.game-site.example/news", Run("tap btnUpdate", "frames 30"));
 		Assert.Null(Live<DialogForceUpdate>());
 
+		// A notice without a link opens too; its button goes to the store.
+		Run(Engage("checkForNewAnnouncementOnGameResume", "{'heading':'Hello','message':'New hats','parameters':{'announcementType':'URL'}}"));
+		Assert.Contains("txtTitle: Text \"Hello\"", Run("call AnalyticManager CheckUpdateOnResume", "frames 30", "screen"));
+		Assert.Contains("OpenURL market://details?id=", Run("tap btnUpdate", "frames 30"));
+
 		Run(Engage("checkForNewAnnouncementOnGameResume", "{'heading':'Update','message':'Please update','parameters':{'announcementType':'FORCE_UPDATE','url':''}}"));
 		Run("call AnalyticManager CheckUpdateOnResume", "frames 30");
 		Assert.Contains("txtTitle: Text \"Update\"", Run("screen"));
@@ -471,7 +469,6 @@ public class SocialTests : GameTest
 		Assert.NotNull(Live<DialogForceUpdate>());
 	}
 
-	// Job 85
 	[Fact]
 	public void SwitchGameNoticeUploadsTheSaveThenOpensTheNewGame()
 	{
@@ -498,7 +495,6 @@ public class SocialTests : GameTest
 		Assert.True(done());
 	}
 
-	// Job 87
 	[Fact]
 	public void RestHelperGetsAndPostsThroughTheMappedAddress()
 	{
