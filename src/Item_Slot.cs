@@ -58,10 +58,10 @@ public class Item_Slot : MonoBehaviour
         // Scaled by 100 then 0.8, giving 80; SetImage then rescales relative to this value.
         objResource.transform.localScale = Vector3.one * 100 * 0.8f;
 
-        // The instance is kept only to measure and to take its sprite, so it stays hidden under
-        // the icon.
-        objResource.SetActive(false);
+        // The instance is kept only to measure and to take its sprite, so it is hidden under the
+        // icon once measured: an inactive renderer reports empty bounds.
         SetImage(objResource, 2, 2);
+        objResource.SetActive(false);
 
         // A prefab without a SpriteRenderer throws here; itemIcon then keeps its previous value,
         // null on a fresh slot.
