@@ -108,6 +108,9 @@ public class ShopManager : Dialog
     /// </summary>
     public void OpenShop(OpenShopTo openShopTo = OpenShopTo.None, Action OnCompletedOpenShop = null, Action OnCompletedCloseShop = null)
     {
+        // The callbacks are stored before the dialog is activated, so OnEnable runs this
+        // opening's open callback.
+        SetAction(OnCompletedOpenShop, OnCompletedCloseShop);
         gameObject.SetActive(true);
         // Any scroll tween still running from an earlier opening is killed, so it cannot override
         // the new target.
@@ -172,10 +175,6 @@ public class ShopManager : Dialog
             MonoSingleton<SimulationInstanceBehaviour>.Instance.MainCamera.enabled = false;
             MonoSingleton<SimulationInstanceBehaviour>.Instance.ShopCamera.enabled = true;
         }
-
-        // The callbacks are stored after the dialog has been activated. OnEnable has therefore
-        // already run for this opening and has not seen the new open callback.
-        SetAction(OnCompletedOpenShop, OnCompletedCloseShop);
     }
 
     /// <summary>

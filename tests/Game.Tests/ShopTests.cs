@@ -507,6 +507,7 @@ public class ShopTests : GameTest
 		Assert.Contains("Not enough diamonds", Run("screen"));
 		Run("tap btnYes", "frames 30");
 		Assert.True(Shop.IsShopOpening);
+		Assert.Equal("UNLOCK_CLOTHES", IAPController.source);
 		Run("tap UICloseShop", "frames 30", "tap btnCancel[0]", "frames 10");
 		Assert.Equal((0, "Chef"), (Room.diamondCost, Meow(cat).meowProperties.clothHead));
 	}
