@@ -48,6 +48,8 @@ public class ShopDetails : Dialog
     protected float Duration_Animation = 0.4f;
 
     protected List<GameObject> listCreate = new List<GameObject>();
+    // The object each clone in listCreate was made from, at the same index.
+    protected List<GameObject> listSource = new List<GameObject>();
 
     /// <summary>
     /// The fade and the scale-in run for Duration_Animation seconds. IsShopClose is reset so the
@@ -152,20 +154,19 @@ public class ShopDetails : Dialog
         // (which also treats destroyed objects as null) is bypassed here.
         if((object)iconItemObject != null)
         {
-            // listCreate holds the clones, not the prefab passed in, so this test matches only
-            // when the caller hands back an object that is already a clone; a prefab makes a new
-            // clone on every Init.
-            if (!listCreate.Contains(iconItemObject))
+            // An object is cloned the first time only; later Inits show its clone again.
+            if (!listSource.Contains(iconItemObject))
             {
                 GameObject tempt = Instantiate(iconItemObject);
                 tempt.transform.SetParent(UIIconItems.transform);
                 tempt.transform.localScale = Vector3.one;
                 tempt.transform.localPosition = Vector3.zero;
                 listCreate.Add(tempt);
+                listSource.Add(iconItemObject);
             }
             else
             {
-                GameObject tempt = listCreate.Find((GameObject items) => { return items.gameObject == iconItemObject; });
+                GameObject tempt = listCreate[listSource.IndexOf(iconItemObject)];
                 tempt.transform.SetParent(UIIconItems.transform);
                 tempt.transform.localScale = Vector3.one;
                 tempt.transform.localPosition = Vector3.zero;

@@ -317,6 +317,9 @@ public class ShopTests : GameTest
 			Assert.Equal(cost.ToString(), Shop.ShopConfig.UISellOriginPrice.text);
 			Run("tap btnCloseDetail", "frames 20");
 		}
+		items[0].DoBuy();   // its icon's clone is shown again, not cloned once more
+		Assert.Equal(3, Shop.ShopConfig.UIIconItems.transform.childCount);
+		Run("tap btnCloseDetail", "frames 20");
 
 		Relaunch();
 		Assert.Contains(P.cats, c => c.id == cat);
