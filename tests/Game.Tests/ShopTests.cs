@@ -317,6 +317,9 @@ public class ShopTests : GameTest
 			Assert.Equal(cost.ToString(), Shop.ShopConfig.UISellOriginPrice.text);
 			Run("tap btnCloseDetail", "frames 20");
 		}
+		items[0].DoBuy();   // its icon's clone is shown again, not cloned once more
+		Assert.Equal(3, Shop.ShopConfig.UIIconItems.transform.childCount);
+		Run("tap btnCloseDetail", "frames 20");
 
 		Relaunch();
 		Assert.Contains(P.cats, c => c.id == cat);
@@ -507,6 +510,7 @@ public class ShopTests : GameTest
 		Assert.Contains("Not enough diamonds", Run("screen"));
 		Run("tap btnYes", "frames 30");
 		Assert.True(Shop.IsShopOpening);
+		Assert.Equal("UNLOCK_CLOTHES", IAPController.source);
 		Run("tap UICloseShop", "frames 30", "tap btnCancel[0]", "frames 10");
 		Assert.Equal((0, "Chef"), (Room.diamondCost, Meow(cat).meowProperties.clothHead));
 	}
